@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Linq;
+using RalreLor;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace RalreLor.Tests
+{
+    public class OfflineStoreTests
+    {
+        public OfflineStoreTests()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "ralrelor-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(home);
+            Environment.SetEnvironmentVariable("HOME", home);
+        }
+
+        static TrackGroupList Track(string album, int disc, int track) => new TrackGroupList
+        {
+            AlbumCode = album, AlbumTitle = "Album " + album, Disc = disc, Track = track, ID = track,
+            Title = "Track " + track, Audio = new BasicInfo { Resource = "/audio/" + album + "/" + track },
+            PlayerType = "Album", PlayerTypeSource = album, PlayerTypeSourceTitle = "Album " + album
+        };
+
+        [Fact]
+        public async System.Threading.Tasks.Task RecentlyPlayedKeepsOneRowPerTrackNewestFirst()
+        {
+            OfflineHelper.UpdateRecentlyPlayed("ann", Track("A1", 1, 1));
+            OfflineHelper.UpdateRecentlyPlayed("ann", Track("A1", 1, 2));
+            OfflineHelper.UpdateRecentlyPlayed("bob", Track("B1", 1, 1));
+            OfflineHelper.UpdateRecentlyPlayed("ann", Track("A1", 1, 1));
+
+            var list = await OfflineHelper.GetRecentlyPlayed("ann");
+            Assert.Equal(new[] { 1, 2 }, list.Select(r => r.TrackNo).ToArray());
+            Assert.Equal("/audio/A1/1", list[0].AudioResource);
+
+            var incomplete = Track("A1", 1, 3);
+            incomplete.PlayerTypeSource = null;
+            OfflineHelper.UpdateRecentlyPlayed("ann", incomplete);
+            Assert.Equal(2, (await OfflineHelper.GetRecentlyPlayed("ann")).Count);
+            Assert.Empty(await OfflineHelper.GetRecentlyPlayed(""));
+        }
+    }
+}

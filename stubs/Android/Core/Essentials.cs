@@ -6,7 +6,7 @@ namespace Xamarin.Essentials
     public static class FileSystem
     {
         /// <summary>The app's data folder, chosen by the host.</summary>
-        public static string AppDataDirectory { get; set; } = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+        public static string AppDataDirectory => Android.StandIn.Device.DataDir ?? Environment.GetFolderPath(Environment.SpecialFolder.Personal);
         public static string CacheDirectory => System.IO.Path.Combine(AppDataDirectory, "cache");
     }
 }

@@ -221,9 +221,9 @@ namespace RalreLor.Droid
                 FAQURL = "/mobile/faq?site=QUATELOR",
                 PrivacyPolicyURL = "/mobile/privacypolicy?site=QUATELOR",
                 TermsOfUseURL = "/mobile/termsconditions?site=QUATELOR",
-                APIURL = "https://api.classicalstream.example",
-                CentralRepoURL = "https://cdn.classicalstream.example",
-                CustomXML = "https://api.classicalstream.example/sharedfiles/QUATELOR/XML/FeaturedNewAdditions.xml",
+                APIURL = System.Environment.GetEnvironmentVariable("RALRELOR_API_URL") ?? "https://api.classicalstream.example",
+                CentralRepoURL = System.Environment.GetEnvironmentVariable("RALRELOR_CDN_URL") ?? "https://cdn.classicalstream.example",
+                CustomXML = (System.Environment.GetEnvironmentVariable("RALRELOR_API_URL") ?? "https://api.classicalstream.example") + "/sharedfiles/QUATELOR/XML/FeaturedNewAdditions.xml",
                 SeekRate = 10,
                 AboutToExpireWarningDays = 20,
                 OfflineContentExpirationDays = 30

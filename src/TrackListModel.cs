@@ -24,6 +24,8 @@ namespace RalreLor
         public string AlbumCover { get; set; }
         public BasicInfo ArtworkLowRes { get; set; }
         public DateTime ReleaseDate { get; set; }
+        /// <summary>The menu the album was opened from.</summary>
+        public Globals.MenuButton Source { get; set; }
 
         /// <summary>
         /// Built from Id rather than stored. An empty Id gives an empty string, and the Id is

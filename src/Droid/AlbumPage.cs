@@ -19,8 +19,6 @@ using Android.Views.InputMethods;
 using Android.Webkit;
 using Android.Widget;
 using Newtonsoft.Json;
-using RalreLor.Droid.Helpers;
-using RalreLor.Droid.Models;
 using RestSharp;
 using Square.Picasso;
 using AlertDialog = Android.App.AlertDialog;
@@ -33,7 +31,7 @@ namespace RalreLor.Droid
         private Android.Support.V7.Widget.Toolbar NMLToolBar;
         private IMenuItem OptionAlbum;
         private FooterPlayerView viewFooter;
-        private NMLMenuBar NMLMenuToolBar;
+        private SELBERIOMenuBar NMLMenuToolBar;
 
         public TrackViewModel AutoPlayTrack { get; set; }
         private bool AlbumDataLoaded;
@@ -216,21 +214,21 @@ namespace RalreLor.Droid
             {
                 // Unbind media service
                 // detach player event handlers (remove from events)
-                App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared -= HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched -= HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState -= HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared -= HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched -= HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState -= HandleMediaPlayingState;
                 EventHanlderLoaded = false;
             }
             else 
             {
                 if ((int)Android.OS.Build.VERSION.SdkInt <= 20)
                 {
-                    NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
                 }
                 else
                 {
-                    NMLWMediaCallbackEvent.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEvent.BuildLockScreenNotification();
                 }
             }
         }
@@ -243,10 +241,10 @@ namespace RalreLor.Droid
             if (!EventHanlderLoaded)
             {
                 // Bind event handlers for player prepared and player ending
-                App.Current.NMLWMediaService.MediaEnded += HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared += HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched += HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState += HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded += HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared += HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched += HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState += HandleMediaPlayingState;
                 EventHanlderLoaded = true;
             }
 
@@ -294,15 +292,15 @@ namespace RalreLor.Droid
 
         private void InitMenuToolBar()
         {
-            LinearLayout MenuToolBar = FindViewById<LinearLayout>(Resource.Id.NMLMenuBar);
-            NMLMenuToolBar = new NMLMenuBar(this, MenuToolBar);
+            LinearLayout MenuToolBar = FindViewById<LinearLayout>(Resource.Id.SELBERIOMenuBar);
+            NMLMenuToolBar = new SELBERIOMenuBar(this, MenuToolBar);
             NMLMenuToolBar.InitMenuBar();
         }
 
         private void InitActionBar()
         {
             FontIconDrawable iconBack = new FontIconDrawable(Android.App.Application.Context, char.ConvertFromUtf32(0XF053),
-                                        AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+                                        AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
 
             if (ScreenUtility.ScreenDensity > 0)
             {
@@ -357,12 +355,12 @@ namespace RalreLor.Droid
             if (visible == true)
             {
                 iOptionMenu = new FontIconDrawable(Android.App.Application.Context, char.ConvertFromUtf32(0XF39B),
-                                              AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+                                              AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             }
             else
             {
                 iOptionMenu = new FontIconDrawable(Android.App.Application.Context, " ",
-                              AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+                              AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             }
 
             if (ScreenUtility.ScreenDensity > 0)
@@ -456,15 +454,15 @@ namespace RalreLor.Droid
         {
             try
             {
-                int iWidth = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(40);
+                int iWidth = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(40);
                 int iAlbumHeight = iWidth;
-                int PageNumberHeight = NMLUtility.ConvertDPToPixels(20);
+                int PageNumberHeight = SELBERIOUtility.ConvertDPToPixels(20);
 
                 TypedArray styledAttributes = this.Theme.ObtainStyledAttributes(new int[] { Android.Resource.Attribute.ActionBarSize });
                 nActionBarHeight = (int)styledAttributes.GetDimension(0, 0);
                 styledAttributes.Recycle();
 
-                if (iAlbumHeight > NMLUtility.ConvertDPToPixels(400)) { iAlbumHeight = NMLUtility.ConvertDPToPixels(400); }
+                if (iAlbumHeight > SELBERIOUtility.ConvertDPToPixels(400)) { iAlbumHeight = SELBERIOUtility.ConvertDPToPixels(400); }
 
                 iAlbumHeight = iAlbumHeight + (((int)Android.OS.Build.VERSION.SdkInt) <= 18 ? PageNumberHeight : ScreenUtility.StatusBarHeight) + nActionBarHeight + PageNumberHeight;
                 
@@ -503,7 +501,7 @@ namespace RalreLor.Droid
                 ScreenUtility.StartLoading(this, "Loading Album...");
 
                 // Check for network accessibility prior to loading
-                NMLUtility.CheckNetwork(this);
+                SELBERIOUtility.CheckNetwork(this);
 
                 if (!Globals.NetworkBroken)
                 {
@@ -591,7 +589,7 @@ namespace RalreLor.Droid
                 }
                 else
                 {
-                    AlbumHeaderView.SetBackgroundColor(AndroidColors.NMLColorOvershadow);
+                    AlbumHeaderView.SetBackgroundColor(AndroidColors.SELBERIOColorOvershadow);
                 }
                 AlbumInfoAdapter = new AlbumPagerAdapter(this, LoadedAlbumInfoSubViews, LoadedAlbum);
 
@@ -603,7 +601,7 @@ namespace RalreLor.Droid
             else
             {
                 AlbumInfoAdapter = null;
-                AlbumHeaderView.SetBackgroundColor(AndroidColors.NMLColorOvershadow);
+                AlbumHeaderView.SetBackgroundColor(AndroidColors.SELBERIOColorOvershadow);
                 LoadedAlbumTitle.Text = ""; ;
                 LoadedAlbumInfoView.Adapter = null;
             }
@@ -653,8 +651,8 @@ namespace RalreLor.Droid
         private void ResizeAlbumTracks()
         {
             int albumHeight = 0;
-            int marginHeight = NMLUtility.ConvertDPToPixels(42);
-            int workHeight = NMLUtility.ConvertDPToPixels(63);
+            int marginHeight = SELBERIOUtility.ConvertDPToPixels(42);
+            int workHeight = SELBERIOUtility.ConvertDPToPixels(63);
 
             // Force updating
             LoadedAlbumTracksView.RefreshDrawableState();
@@ -849,11 +847,11 @@ namespace RalreLor.Droid
             TextView txtAlbumPageRightMenuMessage = MenuWindow.FindViewById<TextView>(Resource.Id.PopDialogMessage);
             txtAlbumPageRightMenuMessage.Text = AlbumUtility.GetAlbumComposers(LoadedAlbum, AlbumUtility.ComposerPersonTypes.Composer);
             txtAlbumPageRightMenuMessage.Gravity = GravityFlags.Center;
-            int iWidth = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60);
+            int iWidth = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60);
             int iHeight = iWidth; //Ensures that the imageview is a Square
 
-            if (iWidth > NMLUtility.ConvertDPToPixels(400)) { iWidth = NMLUtility.ConvertDPToPixels(400); }
-            else if (iWidth > NMLUtility.ConvertDPToPixels(200)) { iWidth = NMLUtility.ConvertDPToPixels(200); }
+            if (iWidth > SELBERIOUtility.ConvertDPToPixels(400)) { iWidth = SELBERIOUtility.ConvertDPToPixels(400); }
+            else if (iWidth > SELBERIOUtility.ConvertDPToPixels(200)) { iWidth = SELBERIOUtility.ConvertDPToPixels(200); }
 
             ImageView txtAlbumPageRightMenuIcon = MenuWindow.FindViewById<ImageView>(Resource.Id.MenuTrackImageView);
             txtAlbumPageRightMenuIcon.LayoutParameters.Height = iWidth;
@@ -988,7 +986,7 @@ namespace RalreLor.Droid
                                 if (oView != null)
                                 {
                                     itemTempScroll = oView.Bottom;
-                                    oView.SetBackgroundColor(AndroidColors.NMLColorAlphaLightBlue);
+                                    oView.SetBackgroundColor(AndroidColors.SELBERIOColorAlphaLightBlue);
                                 }
                                 else
                                 {
@@ -1183,11 +1181,11 @@ namespace RalreLor.Droid
             TextView txtAlbumPageRightMenuMessage = MenuWindow.FindViewById<TextView>(Resource.Id.PopDialogMessage);
             txtAlbumPageRightMenuMessage.Text = itemSelected.AlbumTitle;
             txtAlbumPageRightMenuMessage.Gravity = GravityFlags.Center;
-            int iWidth = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60);
+            int iWidth = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60);
             int iHeight = iWidth; //Ensures that the imageview is a Square
 
-            if (iWidth > NMLUtility.ConvertDPToPixels(400)) { iWidth = NMLUtility.ConvertDPToPixels(400); }
-            else if (iWidth > NMLUtility.ConvertDPToPixels(200)) { iWidth = NMLUtility.ConvertDPToPixels(200); }
+            if (iWidth > SELBERIOUtility.ConvertDPToPixels(400)) { iWidth = SELBERIOUtility.ConvertDPToPixels(400); }
+            else if (iWidth > SELBERIOUtility.ConvertDPToPixels(200)) { iWidth = SELBERIOUtility.ConvertDPToPixels(200); }
             ImageView txtAlbumPageRightMenuIcon = MenuWindow.FindViewById<ImageView>(Resource.Id.MenuTrackImageView);
             txtAlbumPageRightMenuIcon.LayoutParameters.Height = iWidth;
 
@@ -1271,7 +1269,7 @@ namespace RalreLor.Droid
             else
             {
                 AutoPlayTrack = null;
-                App.Current.NMLWMediaService.PlayCurrentTrackFromCurrentList(this);
+                App.Current.QUATELORMediaService.PlayCurrentTrackFromCurrentList(this);
             }
         }
 
@@ -1457,28 +1455,28 @@ namespace RalreLor.Droid
         private async void StartDownloadAlbum(bool allowDownload, TrackListModel selectedAlbum, List<TrackViewModel> selectedTracks)
         {
             ScreenUtility.StopLoading();
-            AndroidDownloadHelper.NMLWDownloadResult result = await AndroidDownloadHelper.DownloadAlbumAsync(this, allowDownload, selectedAlbum, selectedTracks, AndroidUserDefaultSetting.GetUserName());
+            AndroidDownloadHelper.QUATELORDownloadResult result = await AndroidDownloadHelper.DownloadAlbumAsync(this, allowDownload, selectedAlbum, selectedTracks, AndroidUserDefaultSetting.GetUserName());
             RunOnUiThread(() =>
             {
                 HandleDownloadResult(result);
             });
         }
 
-        private void HandleDownloadResult(AndroidDownloadHelper.NMLWDownloadResult result)
+        private void HandleDownloadResult(AndroidDownloadHelper.QUATELORDownloadResult result)
         {
-            if (result == AndroidDownloadHelper.NMLWDownloadResult.Success)
+            if (result == AndroidDownloadHelper.QUATELORDownloadResult.Success)
             {
                 AlertUtility.Alert(this, "", "Download Successful");
             }
-            else if (result == AndroidDownloadHelper.NMLWDownloadResult.NoEnoughSpace)
+            else if (result == AndroidDownloadHelper.QUATELORDownloadResult.NoEnoughSpace)
             {
                 AlertUtility.Alert(this, "Download Cancelled", Messages.Download_NoEnoughSpace);
             }
-            else if (result == AndroidDownloadHelper.NMLWDownloadResult.NoNetwork)
+            else if (result == AndroidDownloadHelper.QUATELORDownloadResult.NoNetwork)
             {
                 AlertUtility.Alert(this, "Download Cancelled", Messages.Gen_Failure);
             }
-            else if (result == AndroidDownloadHelper.NMLWDownloadResult.NoRequiredData)
+            else if (result == AndroidDownloadHelper.QUATELORDownloadResult.NoRequiredData)
             {
                 AlertUtility.Alert(this, "Download Cancelled", Messages.OfflineMode_DownloadMessages[4]);
             }
@@ -1545,7 +1543,7 @@ namespace RalreLor.Droid
 
             float buttonHeight = UserListCreate.LayoutParameters.Height;
             GradientDrawable buttonBorder = new GradientDrawable();
-            buttonBorder = BitmapUtility.GetRoundedCorners(this, buttonHeight, AndroidColors.NMLColorLightBlue);
+            buttonBorder = BitmapUtility.GetRoundedCorners(this, buttonHeight, AndroidColors.SELBERIOColorLightBlue);
             if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
             {
                 UserListCreate.Background = buttonBorder;
@@ -1562,7 +1560,7 @@ namespace RalreLor.Droid
             UserListCancel = MenuWindow.FindViewById<Button>(Resource.Id.CancelButton);
             float buttonHeight2 = UserListCancel.LayoutParameters.Height;
             GradientDrawable buttonBorder2 = new GradientDrawable();
-            buttonBorder2 = BitmapUtility.GetRoundedCorners(this, buttonHeight2, AndroidColors.NMLColorWhite);
+            buttonBorder2 = BitmapUtility.GetRoundedCorners(this, buttonHeight2, AndroidColors.SELBERIOColorWhite);
             if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
             {
                 UserListCancel.Background = buttonBorder2;
@@ -1666,7 +1664,7 @@ namespace RalreLor.Droid
 
             float buttonHeight = UserListCreate.LayoutParameters.Height;
             GradientDrawable buttonBorder = new GradientDrawable();
-            buttonBorder = BitmapUtility.GetRoundedCorners(this, buttonHeight, AndroidColors.NMLColorLightBlue);
+            buttonBorder = BitmapUtility.GetRoundedCorners(this, buttonHeight, AndroidColors.SELBERIOColorLightBlue);
             if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
             {
                 UserListCreate.Background = buttonBorder;
@@ -1683,7 +1681,7 @@ namespace RalreLor.Droid
             UserListCancel = MenuWindow.FindViewById<Button>(Resource.Id.CancelButton);
             float buttonHeight2 = UserListCancel.LayoutParameters.Height;
             GradientDrawable buttonBorder2 = new GradientDrawable();
-            buttonBorder2 = BitmapUtility.GetRoundedCorners(this, buttonHeight2, AndroidColors.NMLColorWhite);
+            buttonBorder2 = BitmapUtility.GetRoundedCorners(this, buttonHeight2, AndroidColors.SELBERIOColorWhite);
             if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
             {
                 UserListCancel.Background = buttonBorder2;
@@ -1736,7 +1734,7 @@ namespace RalreLor.Droid
             {
                 RelativeLayout MainLayout = FindViewById<RelativeLayout>(Resource.Id.MainActivityLayout);
                 View CreatePlaylistPopView = LayoutInflater.From(this).Inflate(Resource.Layout.PromptNewPlaylist, null);
-                PopupWindow CreatePopPlaylistPopupWindow = new PopupWindow(CreatePlaylistPopView, ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60), ScreenUtility.ScreenHeight / 3);
+                PopupWindow CreatePopPlaylistPopupWindow = new PopupWindow(CreatePlaylistPopView, ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60), ScreenUtility.ScreenHeight / 3);
                 CreatePopPlaylistPopupWindow.Focusable = true;
                 CreatePopPlaylistPopupWindow.OutsideTouchable = false;
 
@@ -1930,7 +1928,7 @@ namespace RalreLor.Droid
             {
                 RelativeLayout MainLayout = FindViewById<RelativeLayout>(Resource.Id.MainActivityLayout);
                 View PasswordPopView = LayoutInflater.From(this).Inflate(Resource.Layout.PromptPlaylistPassword, null);
-                PopupWindow PasswordPopupWindow = new PopupWindow(PasswordPopView, ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60), (ScreenUtility.ScreenHeight / 3) + NMLUtility.ConvertDPToPixels(20));
+                PopupWindow PasswordPopupWindow = new PopupWindow(PasswordPopView, ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60), (ScreenUtility.ScreenHeight / 3) + SELBERIOUtility.ConvertDPToPixels(20));
                 PasswordPopupWindow.Focusable = true;
                 PasswordPopupWindow.OutsideTouchable = false;
 
@@ -1990,7 +1988,7 @@ namespace RalreLor.Droid
                     txtNewPlaylistName.ClearFocus();
                 };
 
-                PasswordPopupWindow.ShowAtLocation(UserPlaylistMenuView.CurrentFocus, GravityFlags.Center, 0, -NMLUtility.ConvertDPToPixels(20));
+                PasswordPopupWindow.ShowAtLocation(UserPlaylistMenuView.CurrentFocus, GravityFlags.Center, 0, -SELBERIOUtility.ConvertDPToPixels(20));
             }
             catch (Exception ex)
             {
@@ -2006,18 +2004,18 @@ namespace RalreLor.Droid
                 if ((res != null) && (res.Count > 0))
                 {
                     playlistResources = res;
-                    UserPlaylistMenuDataAdapter = new UserPlaylistMenuAdapter(activity: this, UserPlaylistResources: playlistResources, ContentType: ContentType);
+                    UserPlaylistMenuDataAdapter = new UserPlaylistMenuAdapter(this, playlistResources, ContentType);
                 }
                 else
                 {
                     playlistResources = new List<ResourcesModel>();
-                    UserPlaylistMenuDataAdapter = new UserPlaylistMenuAdapter(activity: this, UserPlaylistResources: playlistResources, ContentType: ContentType);
+                    UserPlaylistMenuDataAdapter = new UserPlaylistMenuAdapter(this, playlistResources, ContentType);
                 }
             }
             else
             {
                 playlistResources = new List<ResourcesModel>();
-                UserPlaylistMenuDataAdapter = new UserPlaylistMenuAdapter(activity: this, UserPlaylistResources: playlistResources, ContentType: ContentType);
+                UserPlaylistMenuDataAdapter = new UserPlaylistMenuAdapter(this, playlistResources, ContentType);
             }
             if (ContentType == "Tab")
             {
@@ -2237,8 +2235,8 @@ namespace RalreLor.Droid
         {
             try
             {
-                int iHeight = ScrollViewContainer.Height - NMLUtility.ConvertDPToPixels(30);
-                int iWidth = ScrollViewContainer.Width - NMLUtility.ConvertDPToPixels(30);
+                int iHeight = ScrollViewContainer.Height - SELBERIOUtility.ConvertDPToPixels(30);
+                int iWidth = ScrollViewContainer.Width - SELBERIOUtility.ConvertDPToPixels(30);
 
                 Drawable ActionBarBG;
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
@@ -2272,12 +2270,12 @@ namespace RalreLor.Droid
                 txtMessage.Text = Messages.OfflineMode_Messages[1];
                 txtMessage.Gravity = GravityFlags.Center;
 
-                int iIconWidth = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60);
-                if (iIconWidth > NMLUtility.ConvertDPToPixels(120)) { iIconWidth = NMLUtility.ConvertDPToPixels(120); }
+                int iIconWidth = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60);
+                if (iIconWidth > SELBERIOUtility.ConvertDPToPixels(120)) { iIconWidth = SELBERIOUtility.ConvertDPToPixels(120); }
 
 
                 FontIconDrawable offlineIcon = new FontIconDrawable(Android.App.Application.Context, char.ConvertFromUtf32(0XF1EB),
-                                              AndroidColors.DisabledMenu, 80, NMLFontWeight.Bold);
+                                              AndroidColors.DisabledMenu, 80, SELBERIOFontWeight.Bold);
 
                 ImageView offlineModeIcon = OfflineModePopView.FindViewById<ImageView>(Resource.Id.MenuTrackImageView);
                 offlineModeIcon.LayoutParameters.Height = iIconWidth;
@@ -2398,7 +2396,7 @@ namespace RalreLor.Droid
 
         private void HandleErrorCatched(object sender, EventArgs e)
         {
-            NMLUtility.CheckNetwork(this);
+            SELBERIOUtility.CheckNetwork(this);
             if (Globals.NetworkBroken)
             {
                 AlertUtility.Alert(this, Messages.Gen_title, Messages.Gen_Failure);

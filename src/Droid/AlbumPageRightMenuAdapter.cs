@@ -93,15 +93,15 @@ namespace RalreLor.Droid
             // MenuName throws here.
             if (customerArticlesItem.MenuName.ToLower().Contains("rename") || customerArticlesItem.MenuName.ToLower().Contains("delete"))
             {
-                _viewHolder.LeftIcon.Typeface = AndroidFonts.FontAwesome5(NMLFontWeight.Light);
+                _viewHolder.LeftIcon.Typeface = AndroidFonts.FontAwesome5(SELBERIOFontWeight.Light);
             }
             else
             {
-                _viewHolder.LeftIcon.Typeface = AndroidFonts.AppleFont(NMLFontWeight.Regular);
+                _viewHolder.LeftIcon.Typeface = AndroidFonts.AppleFont(SELBERIOFontWeight.Regular);
             }
             _viewHolder.LeftIcon.Text = customerArticlesItem.MenuIcon.ToString();
             _viewHolder.MenuText.Text = customerArticlesItem.MenuName;
-            _viewHolder.MenuText.Typeface = AndroidFonts.OpenSans(NMLFontWeight.SemiBold, NMLFontStyle.Normal);
+            _viewHolder.MenuText.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.SemiBold, SELBERIOFontStyle.Normal);
             // Must be set so the click handlers pass the current item.
             _viewHolder.MenuModelItem = customerArticlesItem;
 

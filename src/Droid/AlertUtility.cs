@@ -34,7 +34,7 @@ namespace RalreLor.Droid
                 // With backToLogin set, OK navigates to login instead of disposing the dialog.
                 alert.SetButton("OK", (c, ev) =>
                 {
-                    NMLUtility.BackToLogin(context);
+                    SELBERIOUtility.BackToLogin(context);
                 });
             }
             else
@@ -75,8 +75,8 @@ namespace RalreLor.Droid
             int float_left_right = 0;
             // For example, with 50 dp at density 2 plus a 48 px status bar, the top and bottom
             // insets are 148 px each, so a height of 1920 gives a window of 1624 px.
-            float_top = NMLUtility.ConvertDPToPixels(50) + ScreenUtility.StatusBarHeight;
-            float_left_right = NMLUtility.ConvertDPToPixels(20);
+            float_top = SELBERIOUtility.ConvertDPToPixels(50) + ScreenUtility.StatusBarHeight;
+            float_left_right = SELBERIOUtility.ConvertDPToPixels(20);
             AlertDialog.Builder builder = new AlertDialog.Builder(context);
             builder.SetTitle("");
             builder.SetMessage("");
@@ -102,35 +102,35 @@ namespace RalreLor.Droid
             Resources resources = context.Resources;
             Bitmap bitmap = BitmapFactory.DecodeResource(resources, Resource.Drawable.headerbg);
             RoundedBitmapDrawable roundedBitmapDrawable = RoundedBitmapDrawableFactory.Create(resources, bitmap);
-            roundedBitmapDrawable.CornerRadius = NMLUtility.ConvertDPToPixels(23);
+            roundedBitmapDrawable.CornerRadius = SELBERIOUtility.ConvertDPToPixels(23);
             img.SetImageDrawable(roundedBitmapDrawable);
             img.SetScaleType(ImageView.ScaleType.FitCenter);
 
             TextView t_title = window.FindViewById<TextView>(Resource.Id.t_title);
-            t_title.Typeface = AndroidFonts.SystemFont(NMLFontWeight.Black, NMLFontStyle.Normal);
-            t_title.SetTextColor(AndroidColors.NMLColorContentTitle);
+            t_title.Typeface = AndroidFonts.SystemFont(SELBERIOFontWeight.Black, SELBERIOFontStyle.Normal);
+            t_title.SetTextColor(AndroidColors.SELBERIOColorContentTitle);
             t_title.Text = Messages.Gen_PreviewNML[0];
 
             TextView t2 = window.FindViewById<TextView>(Resource.Id.t_preview2);
-            t2.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
-            t2.SetTextColor(AndroidColors.NMLColorContentTitle);
+            t2.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
+            t2.SetTextColor(AndroidColors.SELBERIOColorContentTitle);
             t2.Text = Messages.Gen_PreviewNML[1];
 
             TextView t3 = window.FindViewById<TextView>(Resource.Id.t3);
-            t3.Typeface = AndroidFonts.SystemFont(NMLFontWeight.Black, NMLFontStyle.Normal);
-            t3.SetTextColor(AndroidColors.NMLColorContentTitle);
+            t3.Typeface = AndroidFonts.SystemFont(SELBERIOFontWeight.Black, SELBERIOFontStyle.Normal);
+            t3.SetTextColor(AndroidColors.SELBERIOColorContentTitle);
             t3.Text = Messages.Gen_PreviewNML[2];
 
             Button btn_yes = window.FindViewById<Button>(Resource.Id.btn_preview_yes);
-            btn_yes.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
-            btn_yes.SetTextColor(AndroidColors.NMLColorWhite);
+            btn_yes.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
+            btn_yes.SetTextColor(AndroidColors.SELBERIOColorWhite);
             btn_yes.SetAllCaps(true);
             // This reads the height from the layout params. If the layout uses wrap_content or
             // match_parent, the value is a negative constant rather than pixels, and that value
             // becomes the corner radius.
             float h = btn_yes.LayoutParameters.Height;
             GradientDrawable gd = new GradientDrawable();
-            gd = BitmapUtility.GetRoundedCorners(context, radius: h, color: AndroidColors.NMLColorLightBlue);
+            gd = BitmapUtility.GetRoundedCorners(context, h, AndroidColors.SELBERIOColorLightBlue);
             if ((int)Build.VERSION.SdkInt >= 16)
             {
                 btn_yes.Background = gd;
@@ -160,8 +160,8 @@ namespace RalreLor.Droid
         {
             int float_top = 0;
             int float_left_right = 0;
-            float_top = NMLUtility.ConvertDPToPixels(50) + ScreenUtility.StatusBarHeight;
-            float_left_right = NMLUtility.ConvertDPToPixels(20);
+            float_top = SELBERIOUtility.ConvertDPToPixels(50) + ScreenUtility.StatusBarHeight;
+            float_left_right = SELBERIOUtility.ConvertDPToPixels(20);
             AlertDialog.Builder builder = new AlertDialog.Builder(context);
             builder.SetTitle("");
             builder.SetMessage("");
@@ -200,11 +200,11 @@ namespace RalreLor.Droid
             img.SetScaleType(ImageView.ScaleType.FitCenter);
 
             TextView t1 = window.FindViewById<TextView>(Resource.Id.t1);
-            t1.Typeface = AndroidFonts.SystemFont(NMLFontWeight.Black, NMLFontStyle.Normal);
+            t1.Typeface = AndroidFonts.SystemFont(SELBERIOFontWeight.Black, SELBERIOFontStyle.Normal);
             t1.Text = Messages.Subscription_AboutToExpire[0];
 
             TextView t2 = window.FindViewById<TextView>(Resource.Id.t2);
-            t2.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
+            t2.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
             // 0 shows "today", 1 shows "1 day", and any larger value shows "N days". Negative
             // values leave the text empty.
             if (AndroidGlobal.RemainingDaysBeforeExpiration == 0)
@@ -224,12 +224,12 @@ namespace RalreLor.Droid
                 t2.Text = "";
             }
             Button btn_yes = window.FindViewById<Button>(Resource.Id.btn_yes);
-            btn_yes.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
-            btn_yes.SetTextColor(AndroidColors.NMLColorWhite);
+            btn_yes.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
+            btn_yes.SetTextColor(AndroidColors.SELBERIOColorWhite);
             btn_yes.SetAllCaps(true);
             float h = btn_yes.LayoutParameters.Height;
             GradientDrawable gd = new GradientDrawable();
-            gd = BitmapUtility.GetRoundedCorners(context, radius: h, color: AndroidColors.NMLColorLightBlue);
+            gd = BitmapUtility.GetRoundedCorners(context, h, AndroidColors.SELBERIOColorLightBlue);
             if ((int)Build.VERSION.SdkInt >= 16)
             {
                 btn_yes.Background = gd;
@@ -257,8 +257,8 @@ namespace RalreLor.Droid
         {
             int float_top = 0;
             int float_left_right = 0;
-            float_top = NMLUtility.ConvertDPToPixels(50) + ScreenUtility.StatusBarHeight;
-            float_left_right = NMLUtility.ConvertDPToPixels(20);
+            float_top = SELBERIOUtility.ConvertDPToPixels(50) + ScreenUtility.StatusBarHeight;
+            float_left_right = SELBERIOUtility.ConvertDPToPixels(20);
             AlertDialog.Builder builder = new AlertDialog.Builder(context);
             builder.SetTitle("");
             builder.SetMessage("");
@@ -295,20 +295,20 @@ namespace RalreLor.Droid
             img.SetScaleType(ImageView.ScaleType.FitCenter);
 
             TextView t1 = window.FindViewById<TextView>(Resource.Id.t1);
-            t1.Typeface = AndroidFonts.SystemFont(NMLFontWeight.Black, NMLFontStyle.Normal);
+            t1.Typeface = AndroidFonts.SystemFont(SELBERIOFontWeight.Black, SELBERIOFontStyle.Normal);
             t1.Text = Messages.Student_AboutToStale[0];
 
             TextView t2 = window.FindViewById<TextView>(Resource.Id.t2);
-            t2.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
+            t2.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
             t2.Text = Messages.Student_AboutToStale[1];
 
             Button btn_yes = window.FindViewById<Button>(Resource.Id.btn_yes);
-            btn_yes.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
-            btn_yes.SetTextColor(AndroidColors.NMLColorWhite);
+            btn_yes.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
+            btn_yes.SetTextColor(AndroidColors.SELBERIOColorWhite);
             btn_yes.SetAllCaps(true);
             float h = btn_yes.LayoutParameters.Height;
             GradientDrawable gd = new GradientDrawable();
-            gd = BitmapUtility.GetRoundedCorners(context, radius: h, color: AndroidColors.NMLColorLightBlue);
+            gd = BitmapUtility.GetRoundedCorners(context, h, AndroidColors.SELBERIOColorLightBlue);
             if ((int)Build.VERSION.SdkInt >= 16)
             {
                 btn_yes.Background = gd;

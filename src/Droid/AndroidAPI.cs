@@ -58,7 +58,7 @@ namespace RalreLor.Droid
         static void LogApiEvent(string eventName)
         {
             Microsoft.AppCenter.Analytics.Analytics.TrackEvent(eventName, null);
-            FirebaseAnalytics tracker = App.Current.NMLWMusicApplication.GetTracker();
+            FirebaseAnalytics tracker = App.Current.QUATELORMusicApplication.GetTracker();
             Bundle bundle = new Bundle();
             bundle.PutString("item_id", eventName);
             tracker.LogEvent("select_content", bundle);
@@ -73,7 +73,7 @@ namespace RalreLor.Droid
             Dictionary<string, string> properties = new Dictionary<string, string>();
             properties.Add("id", id);
             Microsoft.AppCenter.Analytics.Analytics.TrackEvent(eventName, properties);
-            FirebaseAnalytics tracker = App.Current.NMLWMusicApplication.GetTracker();
+            FirebaseAnalytics tracker = App.Current.QUATELORMusicApplication.GetTracker();
             Bundle bundle = new Bundle();
             bundle.PutString("item_id", eventName);
             bundle.PutString("item_name", id);

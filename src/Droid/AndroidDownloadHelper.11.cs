@@ -64,13 +64,13 @@ namespace RalreLor.Droid
         {
             try
             {
-                // Track and contributor rows are limited to the user stored in Settings; album
+                // Track and contributor rows are limited to the signed-in user; album
                 // rows are not filtered by user.
-                var currentUserName = new Settings().UserName;
+                var currentUserName = AndroidUserDefaultSetting.GetUserName();
                 var imagePath = Path.Combine(Android.OS.Environment.DataDirectory.ToString() + "/SELBERIO/Images");
                 var audioPath = Path.Combine(Android.OS.Environment.DataDirectory.ToString() + "/SELBERIO/Audio");
 
-                var db = new SQLiteAsyncConnection(OfflineHelper.DBPath());
+                var db = OfflineHelper.OpenDbAsync();
 
                 await db.CreateTableAsync<tblAlbum>();
                 // Every album is visited, whether or not it has expired, because its tracks can

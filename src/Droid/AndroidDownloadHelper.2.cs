@@ -12,7 +12,6 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using Java.IO;
-using RalreLor.Droid.Resources.Animations;
 
 namespace RalreLor.Droid
 {
@@ -20,16 +19,15 @@ namespace RalreLor.Droid
     {
         public static async Task<QUATELORDownloadResult> DownloadAlbumAsync(Activity activity, bool allowDownload, TrackListModel selectedAlbum, List<TrackViewModel> selectedTracks, string CurrentUserName)
         {
-            // When downloading is not allowed, the caller gets AlreadyDownloaded without any file
-            // or database work.
+            // allowDownload is the free-storage check, so a refusal is reported as NoEnoughSpace.
             if (!allowDownload)
             {
-                return await Task.FromResult(QUATELORDownloadResult.AlreadyDownloaded);
+                return await Task.FromResult(QUATELORDownloadResult.NoEnoughSpace);
             }
 
-            // The cellular setting decides whether the current network may be used, and the method
-            // stops before any folders or rows are created.
-            if (!IsNetworkPermitted(Globals.Instance.IsDownloadOnCellular))
+            // The app has no setting against cellular downloads, so only a connection is required;
+            // the method stops before any folders or rows are created.
+            if (!IsNetworkPermitted())
             {
                 return await Task.FromResult(QUATELORDownloadResult.UnPermitted);
             }
@@ -45,33 +43,32 @@ namespace RalreLor.Droid
             // order.
             selectedTracks = selectedTracks.OrderBy(t => t.Seq).ToList();
 
-            // Images and audio live under separate base paths, each in an "Offline" subfolder
+            // Images and audio live in the user's Album Cover and Audio folders, each in a subfolder
             // named after the album Id. The readers and deleters below rebuild the same layout.
-            string imageDirectory =  Path.Combine(FileSystemPath.GetExpandURIPath(Globals.Instance.BaseImagePath), "Offline", selectedAlbum.Id);
+            string imageDirectory =  AlbumDir(false, CurrentUserName, selectedAlbum.Id);
             if (!Directory.Exists(imageDirectory))
             {
                 Directory.CreateDirectory(imageDirectory);
             }
 
-            string audioDirectory =Path.Combine(FileSystemPath.GetExpandURIPath(Globals.Instance.BaseAudioPath), "Offline", selectedAlbum.Id);
+            string audioDirectory =AlbumDir(true, CurrentUserName, selectedAlbum.Id);
             if (!Directory.Exists(audioDirectory))
             {
                 Directory.CreateDirectory(audioDirectory);
             }
 
-            var db = SQLiteDatabase.Instance.mConn;
+            var db = OfflineHelper.OpenDbAsync();
 
-            DownloadQueueStatus tmp = new DownloadQueueStatus();
             // The tables are created if they are missing, so the queries below work on a first
             // run.
-            await db.CreateTableAsync<tblPlaylist>();
-            await db.CreateTableAsync<tblPlaylistTrack>();
-            await db.CreateTableAsync<tblPlaylistTrackContributor>();
+            await db.CreateTableAsync<tblAlbum>();
+            await db.CreateTableAsync<tblTrack>();
+            await db.CreateTableAsync<tblTrackContributors>();
 
 
             // The lookup is started here, and its Result is read only after the artwork downloads
             // have been started.
-            var tblA = db.Table<tblPlaylist>().Where(p => p.Id.Equals(selectedAlbum.Id)).FirstOrDefaultAsync();
+            var tblA = db.Table<tblAlbum>().Where(p => p.Id.Equals(selectedAlbum.Id)).FirstOrDefaultAsync();
 
             string highRes = AndroidAPI.GetSignedStreamingUrl(selectedAlbum.Artwork.Resource);
             string lowRes = AndroidAPI.GetSignedStreamingUrl(selectedAlbum.ArtworkLowRes.Resource);
@@ -81,9 +78,8 @@ namespace RalreLor.Droid
             DownloadImageAysnc(highRes, System.IO.Path.Combine(imageDirectory, highResLocal));
             DownloadImageAysnc(lowRes, System.IO.Path.Combine(imageDirectory, lowResLocal));
 
-            // An existing album row keeps its UpdatedDate, so its expiry is recomputed from the
-            // first save rather than from now. Only a new row gets UpdatedDate set to UtcNow.
-            if (tblA.Result != null && tblA.Result.tblPlaylistID > 0) //EDIT TBL PLAYLIST HERE
+            // An existing album row is refreshed, so its expiry restarts from now like its tracks'.
+            if (tblA.Result != null && tblA.Result.tblAlbumID > 0) //EDIT TBL PLAYLIST HERE
             {
                 tblA.Result.ArtworkHighResResource = highResLocal;
                 tblA.Result.ArtworkLowResResource = lowResLocal;
@@ -91,9 +87,8 @@ namespace RalreLor.Droid
                 tblA.Result.Resource = selectedAlbum.Resource;
                 tblA.Result.Title = selectedAlbum.Title;
                 tblA.Result.UserName = CurrentUserName;
-                // Expiry is UpdatedDate plus Globals.OfflineContentExpirationDays. For example, if
-                // that setting is 30 and the row was first saved on day 0, it expires on day 30
-                // even when downloaded again on day 20.
+                // Expiry is UpdatedDate plus Globals.OfflineContentExpirationDays.
+                tblA.Result.UpdatedDate = DateTime.UtcNow;
                 tblA.Result.ExpirationDate = tblA.Result.UpdatedDate.AddDays(Globals.OfflineContentExpirationDays);
                 // This update and the inserts below are not awaited, so the rows may still be in
                 // flight while the file downloads run.
@@ -101,7 +96,7 @@ namespace RalreLor.Droid
             }
             else
             {
-                tblPlaylist tblP = new tblPlaylist
+                tblAlbum tblP = new tblAlbum
                 {
                     ArtworkHighResResource = highResLocal,
                     ArtworkLowResResource = lowResLocal,
@@ -121,10 +116,8 @@ namespace RalreLor.Droid
 
             foreach (TrackViewModel track in selectedTracks)
             {
-                // Track rows are matched by title and user only, not by album. A track with the
-                // same title in another album reuses and overwrites that album's row, including
-                // its PlaylistID.
-                var tblT = db.Table<tblPlaylistTrack>().Where(t => t.Title.Equals(track.Title) && t.UserName.Equals(CurrentUserName)).FirstOrDefaultAsync();
+                // Track rows are matched by album, disc, track number and user.
+                var tblT = db.Table<tblTrack>().Where(t => t.CatalogueID == selectedAlbum.Id && t.Disc == track.Disc && t.Track == track.Track && t.UserName == CurrentUserName).FirstOrDefaultAsync();
 
                 string imgHigh = track.TrackCoverHighRes;
                 // Local file names are the part after the last "/" of each remote resource, so all
@@ -153,10 +146,10 @@ namespace RalreLor.Droid
                 dlQueue.Add(dl);
 
 
-                if (tblT != null &&  tblT.Result != null && tblT.Result.tblPlaylistTrackID > 0) //EDIT TBL PLAYLIST TRACK HERE
+                if (tblT != null &&  tblT.Result != null && tblT.Result.tblTrackID > 0) //EDIT TBL PLAYLIST TRACK HERE
                 {
                     tblT.Result.AlbumCode = track.AlbumCode;
-                    tblT.Result.PlaylistID = selectedAlbum.Id;
+                    tblT.Result.CatalogueID = selectedAlbum.Id;
                     tblT.Result.AlbumResource = selectedAlbum.Resource;
                     tblT.Result.AlbumTitle = track.AlbumTitle;
                     tblT.Result.AudioResource = trackLocal;
@@ -181,10 +174,10 @@ namespace RalreLor.Droid
 
                 }else 
                 {
-                    tblPlaylistTrack tblTrack = new tblPlaylistTrack
+                    tblTrack row = new tblTrack
                     {
                         AlbumCode = track.AlbumCode,
-                        PlaylistID = selectedAlbum.Id,
+                        CatalogueID = selectedAlbum.Id,
                         AlbumResource = selectedAlbum.Resource,
                         AlbumTitle = track.AlbumTitle,
                         AudioResource = trackLocal,
@@ -205,33 +198,28 @@ namespace RalreLor.Droid
                         StreamingLogResource = track.Audio.Resource
                     };
 
-                    db.InsertAsync(tblTrack);
+                    db.InsertAsync(row);
                 }
                 
             }
 
             foreach (TrackViewModel track in selectedTracks)
             {
-                if (track.Contributors != null && track.Contributors.Count > 0)
+                if (track.contributors != null && track.contributors.Count > 0)
                 {
-                    foreach (Contributor contributor in track.Contributors)
+                    foreach (Contributor contributor in track.contributors)
                     {
-                        // This match requires name to equal both the track title and the
-                        // contributor name, so it finds a row only when those two are equal.
-                        // Otherwise a new contributor row is inserted on every download.
-                        var tblC = db.Table<tblPlaylistTrackContributor>().Where(t =>
-                             t.name.Equals(track.Title)
-                             && t.PlaylistID.Equals(selectedAlbum.Id)
-                             && t.CatalogueID.Equals(track.AlbumCode)
+                        var tblC = db.Table<tblTrackContributors>().Where(t =>
+                             t.UserName == CurrentUserName
+                             && t.CatalogueID.Equals(selectedAlbum.Id)
                              && t.TrackNo.Equals(track.Track)
                              && t.DiscNo.Equals(track.Disc)
                              && t.name.Equals(contributor.name)
                              && t.type.Equals(contributor.type)).FirstOrDefaultAsync();
 
-                        if (tblC != null && tblC.Result != null && tblC.Result.tblPlaylistTrackContributorID > 0)
+                        if (tblC != null && tblC.Result != null && tblC.Result.tblTrackContributorsID > 0)
                         {
-                            tblC.Result.PlaylistID = selectedAlbum.Id;
-                            tblC.Result.CatalogueID = track.AlbumCode;
+                            tblC.Result.CatalogueID = selectedAlbum.Id;
                             tblC.Result.TrackNo = track.Track;
                             tblC.Result.DiscNo = track.Disc;
                             tblC.Result.name = contributor.name;
@@ -243,10 +231,9 @@ namespace RalreLor.Droid
                         }
                         else
                         {
-                            tblPlaylistTrackContributor tblContributor = new tblPlaylistTrackContributor
+                            tblTrackContributors tblContributor = new tblTrackContributors
                             {
-                                PlaylistID = selectedAlbum.Id,
-                                CatalogueID = track.AlbumCode,
+                                CatalogueID = selectedAlbum.Id,
                                 TrackNo = track.Track,
                                 DiscNo = track.Disc,
                                 name = contributor.name,
@@ -272,61 +259,9 @@ namespace RalreLor.Droid
             {
                 try
                 {
-                    OfflineManager downloadQueue = new OfflineManager(activity, OfflineManager.TypeDownload.AUDIO_IMAGE);
-
-                    downloadQueue.OnDownloadProgress += (s, a) =>
-                    {
-                        // Progress events arrive off the UI thread, so dialog changes are posted
-                        // to the application's synchronization context.
-                        Application.SynchronizationContext.Post(n =>
-                        {
-                            // The percentage comes from the status captured by the previous
-                            // progress event, because tmp is only reassigned after this post is
-                            // queued. For example, 2500 of 10000 bytes gives Floor(0.25 * 100) =
-                            // 25.
-                            int percentCompleted = (int)(Math.Floor(((double)tmp.TotalBytes / tmp.FileSize) * 100));
-                            int overallCompleted = downloadQueue.CountDownloadedFiles();
-
-                            if (mDialog != null)
-                            {
-                                mDialog.Progress = percentCompleted;
-                                mDialog.Max = 100;
-
-                                // The message joins the count of files downloaded so far and the
-                                // current file's percentage, so 3 files and 25% shows as "3.25%".
-                                mDialog.SetMessage(string.Format("{0}.{1}%", overallCompleted, percentCompleted));
-                            }
-
-                        }, null);
-
-                        // Storing the event's status here is what the next posted UI update reads.
-                        // Until the first event arrives, tmp is the empty status created before
-                        // the download started.
-                        tmp = a.DownloadStatus;
-                    };
-
-                    foreach (var url in dlQueue)
-                    {
-                        downloadQueue.AddToQueue(url.DownloadURL, url.LocalPath);
-                    }
-                    downloadQueue.StartDownload();
-
-
-                    // A queue item counts as finished only when its status equals 200. Any other
-                    // status on any item makes the whole album report UnknownError.
-                    var cnt = downloadQueue.mDownloadQueue.Where(q => q.DownloadStatus.Equals(200));
-                    if (cnt.Count() == downloadQueue.mDownloadQueue.Count)
-                    {
-                        // The queue is cleared on both outcomes, so a later download starts with
-                        // no leftover entries.
-                        downloadQueue.RemoveDownload();
-                        tcs.TrySetResult(QUATELORDownloadResult.OK);
-                    }
-                    else
-                    {
-                        downloadQueue.RemoveDownload();
-                        tcs.TrySetResult(QUATELORDownloadResult.UnknownError);
-                    }
+                    // The audio files are fetched one after another by DownloadTheQueue.
+                    var status = DownloadTheQueue(dlQueue).Result;
+                    tcs.TrySetResult(status.DLStatus == HttpStatusCode.OK ? QUATELORDownloadResult.OK : QUATELORDownloadResult.UnknownError);
                 }
                 catch (Java.Net.UnknownHostException)
                 {
@@ -366,47 +301,45 @@ namespace RalreLor.Droid
 
         /// <summary>
         /// This rebuilds every offline album of the signed-in user from the database, pointing
-        /// artwork and audio at the local "Offline" folders.
+        /// artwork and audio at the local album folders.
         /// </summary>
         public static async Task<List<TrackListModel>> GetAlbumFromOfflineContent()
         {
             var albums = new List<TrackListModel>();
 
-            var db = SQLiteDatabase.Instance.mConn;
+            var db = OfflineHelper.OpenDbAsync();
 
-            await db.CreateTableAsync<tblPlaylist>();
+            await db.CreateTableAsync<tblAlbum>();
 
-            // Albums are filtered by Settings.UserName, but their track and contributor rows are
-            // looked up by album Id alone.
-            var tbl = db.Table<tblPlaylist>().Where(p => p.UserName.Equals(Settings.UserName)).ToListAsync();
+            // Albums, their tracks and their contributors are those of the signed-in user.
+            string user = AndroidUserDefaultSetting.GetUserName();
+            var tbl = db.Table<tblAlbum>().Where(p => p.UserName.Equals(user)).ToListAsync();
 
             foreach (var p in tbl.Result)
             {
                 var album = new TrackListModel
                 {
-                    Artwork = new Artwork
+                    Artwork = new BasicInfo
                     {
-                        Resource =  Path.Combine(FileSystemPath.GetTruncateURIPath(Globals.Instance.BaseImagePath), "Offline", p.Id, p.ArtworkHighResResource)
+                        Resource =  Path.Combine(AlbumDir(false, p.UserName, p.Id), p.ArtworkHighResResource)
                     },
-                    ArtworkLowRes = new Artwork
+                    ArtworkLowRes = new BasicInfo
                     {
-                        Resource = Path.Combine(FileSystemPath.GetTruncateURIPath(Globals.Instance.BaseImagePath), "Offline", p.Id, p.ArtworkLowResResource)
+                        Resource = Path.Combine(AlbumDir(false, p.UserName, p.Id), p.ArtworkLowResResource)
                     },
                     Id = p.Id,
                     Resource = p.Resource,
-                    Title = p.Title,
-                    TrackContentType = TrackListModel.ContentType.Offline
+                    Title = p.Title
                 };
 
-                var plTracks = db.Table<tblPlaylistTrack>().Where(t => t.PlaylistID.Equals(p.Id)).ToListAsync();
+                var plTracks = db.Table<tblTrack>().Where(t => t.CatalogueID.Equals(p.Id) && t.UserName.Equals(p.UserName)).ToListAsync();
 
                 foreach(var t in plTracks.Result)
                 {
                     var track = new TrackViewModel
                     {
                         AlbumCode = t.AlbumCode,
-                        PlaylistCode = p.Id,
-                        AlbumResource = p.Resource,
+                        Album = new BasicInfo { Resource = p.Resource },
                         AlbumTitle = t.AlbumTitle,
                         Title = t.Title,
                         Track = t.Track,
@@ -417,23 +350,20 @@ namespace RalreLor.Droid
                         Duration = t.Duration,
                         TrackGroupID = t.TrackGroupID,
                         Timing = t.Timing,
-                        TrackCoverHighRes = Path.Combine(FileSystemPath.GetTruncateURIPath(Globals.Instance.BaseImagePath), "Offline", p.Id, t.TrackCoverHighRes),
-                        TrackCoverLowRes = Path.Combine(FileSystemPath.GetTruncateURIPath(Globals.Instance.BaseImagePath), "Offline", p.Id, t.TrackCoverLowRes),
-                        AudioResource = t.AudioResource,
-                        UrlStream = Path.Combine(FileSystemPath.GetTruncateURIPath(Globals.Instance.BaseAudioPath), "Offline", p.Id, t.AudioResource),
-                        UrlStreamHD = Path.Combine(FileSystemPath.GetTruncateURIPath(Globals.Instance.BaseAudioPath), "Offline", p.Id, t.AudioResource),
-                        Audio = new Audio { Resource = t.StreamingLogResource }
+                        TrackCoverOfflineHiRes = Path.Combine(AlbumDir(false, p.UserName, p.Id), t.TrackCoverHighRes),
+                        TrackCoverOfflineLowRes = Path.Combine(AlbumDir(false, p.UserName, p.Id), t.TrackCoverLowRes),
+                        Audio = new BasicInfo { Resource = Path.Combine(AlbumDir(true, p.UserName, p.Id), t.AudioResource), StreamingLogResource = t.StreamingLogResource }
                     };
 
-                    var plCont = db.Table<tblPlaylistTrackContributor>()
-                        .Where(c => c.PlaylistID.Equals(p.Id) && c.CatalogueID.Equals(t.AlbumCode) && c.TrackNo.Equals(t.Track) && c.DiscNo.Equals(t.Disc)).ToListAsync();
+                    var plCont = db.Table<tblTrackContributors>()
+                        .Where(c => c.UserName.Equals(user) && c.CatalogueID.Equals(p.Id) && c.TrackNo.Equals(t.Track) && c.DiscNo.Equals(t.Disc)).ToListAsync();
 
                     foreach (var contributor in plCont.Result)
                     {
-                        if (track.Contributors == null)
-                            track.Contributors = new List<Contributor>();
+                        if (track.contributors == null)
+                            track.contributors = new List<Contributor>();
 
-                        track.Contributors.Add(new Contributor
+                        track.contributors.Add(new Contributor
                         {
                             name = contributor.name,
                             resource = contributor.resource,
@@ -442,7 +372,7 @@ namespace RalreLor.Droid
                     }
 
                     if (album.Tracks == null)
-                        album.Tracks = new List<TrackViewModel>();
+                        album.Tracks = new List<Tracks>();
 
                     album.Tracks.Add(track);
                 }
@@ -461,44 +391,43 @@ namespace RalreLor.Droid
         }
 
         /// <summary>
-        /// This looks up one album by matching Title against the given value for the current user.
+        /// This looks up one album by its Id for the current user.
         /// If nothing matches, it returns an empty model with Tracks left null.
         /// </summary>
         public static async Task<TrackListModel> GetAlbumFromOfflineContent(string CatalogueID)
         {
             TrackListModel album = new TrackListModel();
 
-            var db = SQLiteDatabase.Instance.mConn;
+            var db = OfflineHelper.OpenDbAsync();
 
-            await db.CreateTableAsync<tblPlaylist>();
+            await db.CreateTableAsync<tblAlbum>();
 
-            var tbl = db.Table<tblPlaylist>().Where(p => p.Title.Equals(CatalogueID) && p.UserName.Equals(Settings.UserName)).FirstOrDefaultAsync();
+            string user = AndroidUserDefaultSetting.GetUserName();
+            var tbl = db.Table<tblAlbum>().Where(p => p.Id.Equals(CatalogueID) && p.UserName.Equals(user)).FirstOrDefaultAsync();
             if(tbl != null && tbl.Result != null)
             {
                  
-                album.Artwork = new Artwork
+                album.Artwork = new BasicInfo
                 {
-                    Resource = Path.Combine(FileSystemPath.GetTruncateURIPath(Globals.Instance.BaseImagePath), "Offline", tbl.Result.Id, tbl.Result.ArtworkHighResResource)
+                    Resource = Path.Combine(AlbumDir(false, tbl.Result.UserName, tbl.Result.Id), tbl.Result.ArtworkHighResResource)
                 };
-                album.ArtworkLowRes = new Artwork
+                album.ArtworkLowRes = new BasicInfo
                 {
-                    Resource = Path.Combine(FileSystemPath.GetTruncateURIPath(Globals.Instance.BaseImagePath), "Offline", tbl.Result.Id, tbl.Result.ArtworkLowResResource)
+                    Resource = Path.Combine(AlbumDir(false, tbl.Result.UserName, tbl.Result.Id), tbl.Result.ArtworkLowResResource)
                 };
                 album.Id = tbl.Result.Id;
                 album.Resource = tbl.Result.Resource;
                 album.Title = tbl.Result.Title;
-                album.TrackContentType = TrackListModel.ContentType.Offline;
 
 
-                var plTracks = db.Table<tblPlaylistTrack>().Where(t => t.PlaylistID.Equals(tbl.Result.Id)).ToListAsync();
+                var plTracks = db.Table<tblTrack>().Where(t => t.CatalogueID.Equals(tbl.Result.Id) && t.UserName.Equals(user)).ToListAsync();
 
                 foreach (var p in plTracks.Result)
                 {
                     var track = new TrackViewModel
                     {
                         AlbumCode = album.Id,
-                        PlaylistCode = p.PlaylistID,
-                        AlbumResource = album.Resource,
+                        Album = new BasicInfo { Resource = album.Resource },
                         AlbumTitle = p.AlbumTitle,
                         Title = p.Title,
                         Track = p.Track,
@@ -509,24 +438,21 @@ namespace RalreLor.Droid
                         Duration = p.Duration,
                         TrackGroupID = p.TrackGroupID,
                         Timing = p.Timing,
-                        TrackCoverHighRes = Path.Combine(FileSystemPath.GetTruncateURIPath(Globals.Instance.BaseImagePath), "Offline", tbl.Result.Id, p.TrackCoverHighRes),
-                        TrackCoverLowRes = Path.Combine(FileSystemPath.GetTruncateURIPath(Globals.Instance.BaseImagePath), "Offline", tbl.Result.Id, p.TrackCoverLowRes),
-                        AudioResource = p.AudioResource,
-                        UrlStream = Path.Combine(FileSystemPath.GetTruncateURIPath(Globals.Instance.BaseAudioPath), "Offline", tbl.Result.Id, p.AudioResource),
-                        UrlStreamHD = Path.Combine(FileSystemPath.GetTruncateURIPath(Globals.Instance.BaseAudioPath), "Offline", tbl.Result.Id, p.AudioResource),
-                        Audio = new Audio { Resource = p.StreamingLogResource }
+                        TrackCoverOfflineHiRes = Path.Combine(AlbumDir(false, tbl.Result.UserName, tbl.Result.Id), p.TrackCoverHighRes),
+                        TrackCoverOfflineLowRes = Path.Combine(AlbumDir(false, tbl.Result.UserName, tbl.Result.Id), p.TrackCoverLowRes),
+                        Audio = new BasicInfo { Resource = Path.Combine(AlbumDir(true, tbl.Result.UserName, tbl.Result.Id), p.AudioResource), StreamingLogResource = p.StreamingLogResource }
                     };
 
 
-                    var plCont = db.Table<tblPlaylistTrackContributor>()
-                        .Where(c => c.PlaylistID.Equals(tbl.Result.Id) && c.CatalogueID.Equals(p.AlbumCode) && c.TrackNo.Equals(p.Track) && c.DiscNo.Equals(p.Disc)).ToListAsync();
+                    var plCont = db.Table<tblTrackContributors>()
+                        .Where(c => c.UserName.Equals(user) && c.CatalogueID.Equals(tbl.Result.Id) && c.TrackNo.Equals(p.Track) && c.DiscNo.Equals(p.Disc)).ToListAsync();
 
                     foreach (var contributor in plCont.Result)
                     {
-                        if (track.Contributors == null)
-                            track.Contributors = new List<Contributor>();
+                        if (track.contributors == null)
+                            track.contributors = new List<Contributor>();
 
-                        track.Contributors.Add(new Contributor
+                        track.contributors.Add(new Contributor
                         {
                             name = contributor.name,
                             resource = contributor.resource,
@@ -535,7 +461,7 @@ namespace RalreLor.Droid
                     }
 
                     if (album.Tracks == null)
-                        album.Tracks = new List<TrackViewModel>();
+                        album.Tracks = new List<Tracks>();
 
                     album.Tracks.Add(track);
                 }
@@ -551,29 +477,28 @@ namespace RalreLor.Droid
         }
 
         /// <summary>
-        /// This removes the album's image and audio folders. DeleteMain decides whether the album
-        /// row goes as well, while the listed tracks' rows are always removed.
+        /// With DeleteMain this removes the album's image and audio folders and its row; the listed
+        /// tracks' rows and audio files are always removed.
         /// </summary>
         public static async Task<OfflineDeleteResult> DeleteAlbumAsync(Activity activity, TrackListModel selectedAlbum, List<TrackViewModel> selectedTracks, string CurrentUserName, bool DeleteMain = false)
         {
-            var db = SQLiteDatabase.Instance.mConn;
+            var db = OfflineHelper.OpenDbAsync();
 
-            await db.CreateTableAsync<tblPlaylist>();
-            await db.CreateTableAsync<tblPlaylistTrack>();
-            await db.CreateTableAsync<tblPlaylistTrackContributor>();
+            await db.CreateTableAsync<tblAlbum>();
+            await db.CreateTableAsync<tblTrack>();
+            await db.CreateTableAsync<tblTrackContributors>();
 
 
             TaskCompletionSource<OfflineDeleteResult> tcs = new TaskCompletionSource<OfflineDeleteResult>();
 
-            await Task.Factory.StartNew(() =>
+            if (DeleteMain) await Task.Factory.StartNew(() =>
             {
                 try
                 {
 
-                    Java.IO.File dir = new Java.IO.File(Path.Combine(FileSystemPath.GetExpandURIPath(Globals.Instance.BaseImagePath), "Offline", selectedAlbum.Id));
+                    Java.IO.File dir = new Java.IO.File(AlbumDir(false, CurrentUserName, selectedAlbum.Id));
 
-                    // ListFiles returns null when the folder does not exist, so the check guards
-                    // only the loop. The count below relies on the folder being there.
+                    // ListFiles returns null when the folder does not exist.
                     if (dir.ListFiles() != null && dir.ListFiles().Count() > 0)
                     {
                         foreach (Java.IO.File f in dir.ListFiles())
@@ -583,10 +508,10 @@ namespace RalreLor.Droid
                     }
 
                     // The folder itself is removed only once it is empty.
-                    if (dir.ListFiles().Count() == 0)
+                    if (dir.ListFiles()?.Count() == 0)
                         dir.Delete();
 
-                    dir = new Java.IO.File(Path.Combine(FileSystemPath.GetExpandURIPath(Globals.Instance.BaseAudioPath), "Offline", selectedAlbum.Id));
+                    dir = new Java.IO.File(AlbumDir(true, CurrentUserName, selectedAlbum.Id));
 
                     if (dir.ListFiles() != null && dir.ListFiles().Count() > 0)
                     {
@@ -596,7 +521,7 @@ namespace RalreLor.Droid
                         }
                     }
 
-                    if (dir.ListFiles().Count() == 0)
+                    if (dir.ListFiles()?.Count() == 0)
                         dir.Delete();
                 }
                 catch
@@ -606,20 +531,22 @@ namespace RalreLor.Droid
             });
 
 
-            var tblA = db.Table<tblPlaylist>().Where(p => p.Id.Equals(selectedAlbum.Id) && p.UserName.Equals(CurrentUserName)).FirstOrDefaultAsync();
+            var tblA = db.Table<tblAlbum>().Where(p => p.Id.Equals(selectedAlbum.Id) && p.UserName.Equals(CurrentUserName)).FirstOrDefaultAsync();
 
             if(tblA != null && tblA.Result != null && DeleteMain)
             {
                 await db.DeleteAsync(tblA.Result);
+                await db.Table<tblTrackContributors>().DeleteAsync(c => c.CatalogueID == selectedAlbum.Id && c.UserName == CurrentUserName);
             }
 
             foreach (TrackViewModel track in selectedTracks)
             {
-                // Track rows are found by title and user, the same key used when they were saved.
-                var tblT = db.Table<tblPlaylistTrack>().Where(t => t.Title.Equals(track.Title) && t.UserName.Equals(CurrentUserName)).FirstOrDefaultAsync();
+                // Track rows are found by album, disc, track and user, the key used when saving.
+                var tblT = db.Table<tblTrack>().Where(t => t.CatalogueID == selectedAlbum.Id && t.Disc == track.Disc && t.Track == track.Track && t.UserName == CurrentUserName).FirstOrDefaultAsync();
 
-                if (tblT != null && tblT.Result != null && tblT.Result.tblPlaylistTrackID > 0)
+                if (tblT != null && tblT.Result != null && tblT.Result.tblTrackID > 0)
                 {
+                    DeleteOfflinePhysicalData(Path.Combine(AlbumDir(true, CurrentUserName, selectedAlbum.Id), tblT.Result.AudioResource));
                     await db.DeleteAsync(tblT.Result);
                 }
             }
@@ -632,11 +559,11 @@ namespace RalreLor.Droid
         /// </summary>
         public static async Task<OfflineDeleteResult> DeleteAllAlbumsAsync(Activity activity, List<TrackListModel> list, string CurrentUserName, bool DeleteMain = false)
         {
-            var db = SQLiteDatabase.Instance.mConn;
+            var db = OfflineHelper.OpenDbAsync();
 
-            await db.CreateTableAsync<tblPlaylist>();
-            await db.CreateTableAsync<tblPlaylistTrack>();
-            await db.CreateTableAsync<tblPlaylistTrackContributor>();
+            await db.CreateTableAsync<tblAlbum>();
+            await db.CreateTableAsync<tblTrack>();
+            await db.CreateTableAsync<tblTrackContributors>();
 
             foreach (var selectedAlbum in list)
             {
@@ -647,7 +574,7 @@ namespace RalreLor.Droid
                     try
                     {
 
-                        Java.IO.File dir = new Java.IO.File(Path.Combine(FileSystemPath.GetExpandURIPath(Globals.Instance.BaseImagePath), "Offline", selectedAlbum.Id));
+                        Java.IO.File dir = new Java.IO.File(AlbumDir(false, CurrentUserName, selectedAlbum.Id));
 
                         if (dir.ListFiles() != null && dir.ListFiles().Count() > 0)
                         {
@@ -657,10 +584,10 @@ namespace RalreLor.Droid
                             }
                         }
 
-                        if (dir.ListFiles().Count() == 0)
+                        if (dir.ListFiles()?.Count() == 0)
                             dir.Delete();
 
-                        dir = new Java.IO.File(Path.Combine(FileSystemPath.GetExpandURIPath(Globals.Instance.BaseAudioPath), "Offline", selectedAlbum.Id));
+                        dir = new Java.IO.File(AlbumDir(true, CurrentUserName, selectedAlbum.Id));
 
                         if (dir.ListFiles() != null && dir.ListFiles().Count() > 0)
                         {
@@ -670,7 +597,7 @@ namespace RalreLor.Droid
                             }
                         }
 
-                        if (dir.ListFiles().Count() == 0)
+                        if (dir.ListFiles()?.Count() == 0)
                             dir.Delete();
                     }
                     catch
@@ -680,20 +607,21 @@ namespace RalreLor.Droid
                 });
 
 
-                var tblA = db.Table<tblPlaylist>().Where(p => p.Id.Equals(selectedAlbum.Id) && p.UserName.Equals(CurrentUserName)).FirstOrDefaultAsync();
+                var tblA = db.Table<tblAlbum>().Where(p => p.Id.Equals(selectedAlbum.Id) && p.UserName.Equals(CurrentUserName)).FirstOrDefaultAsync();
 
                 if (tblA != null && tblA.Result != null)
                 {
                     await db.DeleteAsync(tblA.Result);
+                    await db.Table<tblTrackContributors>().DeleteAsync(c => c.CatalogueID == selectedAlbum.Id && c.UserName == CurrentUserName);
                 }
 
                 // Rows are removed only for the tracks carried on each album model, so Tracks must
                 // be filled, as GetAlbumFromOfflineContent does.
                 foreach (TrackViewModel track in selectedAlbum.Tracks)
                 {
-                    var tblT = db.Table<tblPlaylistTrack>().Where(t => t.Title.Equals(track.Title) && t.UserName.Equals(CurrentUserName)).FirstOrDefaultAsync();
+                    var tblT = db.Table<tblTrack>().Where(t => t.CatalogueID == selectedAlbum.Id && t.Disc == track.Disc && t.Track == track.Track && t.UserName == CurrentUserName).FirstOrDefaultAsync();
 
-                    if (tblT != null && tblT.Result != null && tblT.Result.tblPlaylistTrackID > 0)
+                    if (tblT != null && tblT.Result != null && tblT.Result.tblTrackID > 0)
                     {
                         await db.DeleteAsync(tblT.Result);
                     }
@@ -703,68 +631,22 @@ namespace RalreLor.Droid
         }
 
         /// <summary>
-        /// This is async void, so callers cannot await it or catch its errors. It returns at once
-        /// when offline, leaving the logs for the next call.
+        /// It returns at once when offline, leaving the logs for the next call.
         /// </summary>
-        public static async void UploadOfflineStreamingLogs(string username)
+        public static void UploadOfflineStreamingLogs(string username)
         {
-            if (StreamingOfflineManager.Instance(ApplicationContext).listStreaming.Count > 0)
-            {
-                //check internet connection
-                if (Xamarin.Essentials.Connectivity.NetworkAccess != Xamarin.Essentials.NetworkAccess.Internet)
-                   return;
+            //check internet connection
+            if (Xamarin.Essentials.Connectivity.NetworkAccess != Xamarin.Essentials.NetworkAccess.Internet)
+                return;
 
-                // ToList takes a snapshot, so changes to the shared list during the loop do not
-                // affect which logs are processed.
-                foreach (StreamingLog streamLog in StreamingOfflineManager.Instance(ApplicationContext).listStreaming.ToList())
-                {
-                    try
-                    {
-                        StreamingOfflineManager man = new StreamingOfflineManager(ApplicationContext);
-                        // This condition string is built for the update call. Single quotes are
-                        // doubled so a title such as O'Brien stays one SQL literal.
-                        var addCondition = "Title = '" + EscapeSqlValue(streamLog.Title) + "' AND " +
-                                           "Disc = '" + EscapeSqlValue(streamLog.Disc) + "' AND " +
-                                           "Track = '" + EscapeSqlValue(streamLog.Track) + "' AND " +
-                                           "Category = '" + EscapeSqlValue(streamLog.Category) + "' AND " +
-                                           "Group = '" + EscapeSqlValue(streamLog.Group) + "' AND " +
-                                           "CatalogID = '" + EscapeSqlValue(streamLog.CatalogID) + "' AND " +
-                                           "SpotifyPlayedDateTime = '" + EscapeSqlValue(streamLog.SpotifyPlayedDateTime) + "' AND " +
-                                           "UserName = '" + EscapeSqlValue(streamLog.UserName) + "'";
-                        // A log matches an existing row only when all eight fields are equal, and
-                        // the play time is part of the key. Two plays of the same track are
-                        // therefore stored as separate rows.
-                        var tblW = man.GelAllWhereCondition().Where(x => x.Title.Equals(streamLog.Title)
-                                                                && x.Disc.Equals(streamLog.Disc)
-                                                                && x.Track.Equals(streamLog.Track)
-                                                                && x.Category.Equals(streamLog.Category)                                    
-                                                                && x.Group.Equals(streamLog.Group)       
-                                                                && x.CatalogID.Equals(streamLog.CatalogID)       
-                                                                && x.SpotifyPlayedDateTime.Equals(streamLog.SpotifyPlayedDateTime)    
-                                                                && x.UserName.Equals(streamLog.UserName)            
-                                                                                                            
-                                                                ).FirstOrDefault();
-                        if (tblW != null && tblW.id > 0)
-                        {
-                            await man.UpdateStreamingLog(addCondition, streamLog);
-                        }
-                        else
-                        {
-                            await man.AddStreamingLog(streamLog);
-                        }
-
-                    }
-                    catch
-                    {
-
-                    }
-                }
-
-                // The upload starts only after every log has been written or has failed.
-                UploadStreamingLogs(username);
-                
-            }
+            // The logs kept by OfflineHelper.SaveOfflineStreamingLog are sent by DeleteAllTracksAsync.
+            DeleteAllTracksAsync(username);
         }
+
+        static bool IsNetworkPermitted() => Xamarin.Essentials.Connectivity.NetworkAccess == Xamarin.Essentials.NetworkAccess.Internet;
+
+        // An album's covers or audio: the user's Album Cover or Audio folder, one subfolder per album Id.
+        static string AlbumDir(bool audio, string user, string id) => Path.Combine(audio ? OfflineHelper.GetAudioPath(user, OfflineHelper.GetLibraryPath(), "Album") : OfflineHelper.GetImagePath(user, OfflineHelper.GetLibraryPath(), "Album"), id);
 
         static string EscapeSqlValue(object value)
         {
@@ -793,14 +675,14 @@ namespace RalreLor.Droid
 
         static async void DeleteExpiredAlbums()
         {
-            var db = SQLiteDatabase.Instance.mConn;
+            var db = OfflineHelper.OpenDbAsync();
 
-            await db.CreateTableAsync<tblPlaylist>();
-            await db.CreateTableAsync<tblPlaylistTrack>();
-            await db.CreateTableAsync<tblPlaylistTrackContributor>();
+            await db.CreateTableAsync<tblAlbum>();
+            await db.CreateTableAsync<tblTrack>();
+            await db.CreateTableAsync<tblTrackContributors>();
 
 
-            var savedPlaylists = db.Table<tblPlaylist>().ToListAsync();
+            var savedPlaylists = db.Table<tblAlbum>().ToListAsync();
 
             var now = DateTime.UtcNow;
 
@@ -813,7 +695,7 @@ namespace RalreLor.Droid
                 foreach (var p in expiredVideos)
                 {
 
-                    var plTracks = db.Table<tblPlaylistTrack>().Where(t => t.PlaylistID.Equals(p.Id)).ToListAsync();
+                    var plTracks = db.Table<tblTrack>().Where(t => t.CatalogueID.Equals(p.Id) && t.UserName.Equals(p.UserName)).ToListAsync();
 
                     List<string> files = new List<string>();
 
@@ -821,8 +703,8 @@ namespace RalreLor.Droid
                     {
                         // These lists of file names are built but never read. The whole album
                         // folders are deleted below instead.
-                        string imageFile = Path.Combine(FileSystemPath.GetExpandURIPath(Globals.Instance.BaseImagePath), "Offline", p.Id, t.TrackCoverLowRes);
-                        string videoFile = Path.Combine(FileSystemPath.GetExpandURIPath(Globals.Instance.BaseAudioPath), "Offline", p.Id, t.AudioResource);
+                        string imageFile = Path.Combine(AlbumDir(false, p.UserName, p.Id), t.TrackCoverLowRes);
+                        string videoFile = Path.Combine(AlbumDir(true, p.UserName, p.Id), t.AudioResource);
 
                         files.Add(imageFile);
                         files.Add(videoFile);
@@ -830,7 +712,7 @@ namespace RalreLor.Droid
 
                     await Task.Factory.StartNew(() =>
                     {
-                        Java.IO.File dir = new Java.IO.File(Path.Combine(FileSystemPath.GetExpandURIPath(Globals.Instance.BaseImagePath), "Offline", p.Id));
+                        Java.IO.File dir = new Java.IO.File(AlbumDir(false, p.UserName, p.Id));
 
                         if (dir.ListFiles() != null && dir.ListFiles().Count() > 0)
                         {
@@ -840,10 +722,10 @@ namespace RalreLor.Droid
                             }
                         }
 
-                        if (dir.ListFiles().Count() == 0)
+                        if (dir.ListFiles()?.Count() == 0)
                             dir.Delete();
 
-                        dir = new Java.IO.File(Path.Combine(FileSystemPath.GetExpandURIPath(Globals.Instance.BaseAudioPath), "Offline", p.Id));
+                        dir = new Java.IO.File(AlbumDir(true, p.UserName, p.Id));
 
                         if (dir.ListFiles() != null && dir.ListFiles().Count() > 0)
                         {
@@ -854,7 +736,7 @@ namespace RalreLor.Droid
 
                         }
 
-                        if (dir.ListFiles().Count() == 0)
+                        if (dir.ListFiles()?.Count() == 0)
                             dir.Delete();
                     });
 
@@ -872,71 +754,6 @@ namespace RalreLor.Droid
             }
 
 
-        }
-
-        /// <summary>
-        /// This removes track rows that expired on their own, since a re-download can give a track
-        /// a later expiry than its album.
-        /// </summary>
-        static async void DeleteExpiredPlaylists()
-        {
-            var db = SQLiteDatabase.Instance.mConn;
-
-            await db.CreateTableAsync<tblPlaylist>();
-            await db.CreateTableAsync<tblPlaylistTrack>();
-            await db.CreateTableAsync<tblPlaylistTrackContributor>();
-
-
-            var savedTracks = db.Table<tblPlaylistTrack>().ToListAsync();
-
-            var now = DateTime.UtcNow;
-
-            var expiredVideos = savedTracks.Result.Where(p => DateTime.Compare(p.ExpirationDate, now) <= 0).ToList();
-
-            if (expiredVideos != null && expiredVideos.Count() > 0)
-            {
-
-
-                List<string> files = new List<string>();
-
-                foreach (var t in expiredVideos)
-                {
-                    // Paths here are built from the system Pictures and Music folders rather than
-                    // from the base paths used when saving, so the files are deleted only if those
-                    // locations match.
-                    string imageFile = Path.Combine(FileSystemPath.GetExpandURIPath(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures)), "Offline", t.PlaylistID, t.TrackCoverLowRes);
-                    string videoFile = Path.Combine(FileSystemPath.GetExpandURIPath(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyMusic)), "Offline", t.PlaylistID, t.AudioResource);
-
-                    files.Add(imageFile);
-                    files.Add(videoFile);
-
-                }
-
-                await Task.Factory.StartNew(() =>
-                {
-
-                    foreach (var s in files)
-                    {
-
-                        if (System.IO.File.Exists(s))
-                            System.IO.File.Delete(s);
-
-                    }
-                });
-
-
-                foreach (var t in expiredVideos)
-                {
-                    // The parent album row is deleted along with each expired track. A later track
-                    // of the same album then finds no row, which passes null to DeleteAsync.
-                    var playlist = db.Table<tblPlaylist>().Where(p => p.Id.Equals(t.PlaylistID)).FirstOrDefaultAsync();
-
-                    await db.DeleteAsync(playlist.Result);
-
-                    await db.DeleteAsync(t);
-                }
-
-            }
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using Android.Content;
 using Android.OS;
 using Android.Widget;
-using RalreLor.Models;
 using Square.Picasso;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +9,6 @@ using SQLite;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using RalreLor.Droid.Offline;
 using System.IO;
 using Xamarin.Essentials;
 using RestSharp;
@@ -26,7 +24,7 @@ namespace RalreLor.Droid
         /// UTC time, newest UpdatedDate first. Callers get an empty list when none are found or
         /// when reading fails; the result is never null.
         /// </summary>
-        public async Task<List<PlaylistViewModel>> GetPlaylistsAsync()
+        public static async Task<List<PlaylistViewModel>> GetPlaylistFromOfflineContent()
         {
             var tcs = new TaskCompletionSource<List<PlaylistViewModel>>();
             var currentUserName = AndroidUserDefaultSetting.GetUserName();
@@ -78,15 +76,13 @@ namespace RalreLor.Droid
         /// contributors. Callers get an empty TrackListModel when the resource is not found or
         /// reading fails.
         /// </summary>
-        public async Task<TrackListModel> GetOfflinePlaylistByResourceAsync(string offlineresource)
+        public static async Task<TrackListModel> GetPlaylistFromOfflineContent(string offlineresource)
         {
             var tcs = new TaskCompletionSource<TrackListModel>();
             var    currentUserName = AndroidUserDefaultSetting.GetUserName();
             var    rootLib = OfflineHelper.GetLibraryPath();
             var imagePath = OfflineHelper.GetImagePath(currentUserName, rootLib, "Playlist");
-            // Audio files are resolved through the same folder helper as images, using the "Track"
-            // folder.
-            var     audioPath = OfflineHelper.GetImagePath(currentUserName, rootLib, "Track");
+            var     audioPath = OfflineHelper.GetAudioPath(currentUserName, rootLib, "Playlist");
             try
             {
                 TrackListModel tmpPlaylist = null;
@@ -96,9 +92,7 @@ namespace RalreLor.Droid
                 // track continuation, one query per track.
                 SQLiteConnection dbo = dbAsync.GetConnection();
                 await dbAsync.CreateTableAsync<tblPlaylist>();
-                // The playlist lookup matches on Resource only. UserName is checked only on the
-                // track and contributor rows.
-                await dbAsync.Table<tblPlaylist>().Where(p => p.Resource == offlineresource).FirstOrDefaultAsync().ContinueWith(tblP =>
+                await dbAsync.Table<tblPlaylist>().Where(p => p.Resource == offlineresource && p.UserName == currentUserName).FirstOrDefaultAsync().ContinueWith(tblP =>
                    {
                        if (tblP != null && tblP.Result != null && tblP.Result.tblPlaylistID > 0)
                        {

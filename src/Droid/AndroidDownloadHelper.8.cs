@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using RalreLor.Models;
 using System.Threading.Tasks;
-using RalreLor.Models.OfflineModel;
 using System.Net.NetworkInformation;
-using RalreLor.Helpers;
 using System.Security.Cryptography.X509Certificates;
 using Xamarin.Essentials;
 using System.Security.Cryptography;
@@ -110,10 +107,10 @@ namespace RalreLor.Droid
 
             var libraryPath = OfflineHelper.GetLibraryPath();
 
-            string imagePath = OfflineHelper.GetImagePath(userName, libraryPath, QUATELORConstant.cAlbum);
+            string imagePath = OfflineHelper.GetImagePath(userName, libraryPath, "Album");
             // Audio files use a separate folder under the same user library. The folder is
             // resolved through the same helper as images, keyed by the track constant.
-            string audioPath = OfflineHelper.GetImagePath(userName, libraryPath, QUATELORConstant.cTrack);
+            string audioPath = OfflineHelper.GetImagePath(userName, libraryPath, "Track");
 
             try
             {
@@ -122,7 +119,7 @@ namespace RalreLor.Droid
                 // This synchronous connection is used for the contributor lookups inside the
                 // continuations. Those lookups run inline while each continuation builds its
                 // objects.
-                SQLiteConnection dbo = OfflineHelper.OpenDB();
+                SQLiteConnection dbo = OfflineHelper.OpenDb();
 
                 var db = OfflineHelper.OpenDbAsync();
                 await db.CreateTableAsync<tblAlbum>();

@@ -219,7 +219,7 @@ namespace RalreLor.Droid
         /// Downloads the queued files one after another, awaiting each before starting the next. An
         /// empty or null queue reports the failure message without downloading anything.
         /// </summary>
-        static async Task<DownloadQueueStatus> DownloadTheQueue(List<DownloadQueue> dlQueue)
+        internal static async Task<DownloadQueueStatus> DownloadTheQueue(List<DownloadQueue> dlQueue)
         {
             TaskCompletionSource<DownloadQueueStatus> tcs = new TaskCompletionSource<DownloadQueueStatus>();
             
@@ -338,7 +338,7 @@ namespace RalreLor.Droid
 
                     // Creates the table if it is missing, so the queries below do not fail on a
                     // new database.
-                    db.CreateTable<DataAccess.Droid.Models.tblTrack>();
+                    db.CreateTable<tblPlaylistTrack>();
 
                     var userName = AndroidUserDefaultSetting.GetUserName();
 
@@ -350,7 +350,7 @@ namespace RalreLor.Droid
                         {
                             foreach (var track in tracks)
                             {
-                                var foundTrack = db.Table<DataAccess.Droid.Models.tblPlaylistTrack>()
+                                var foundTrack = db.Table<tblPlaylistTrack>()
                                     .OrderBy(t => t.tblPlaylistTrackID)
                                       .Where(t => t.UserName == userName 
                                                   && t.PlaylistID == playlist.Id
@@ -425,14 +425,14 @@ namespace RalreLor.Droid
         }
 
         /// <summary>
-        /// Returns without touching the queue when the current user is the offline user, so only a
-        /// signed-in user gets tracks queued for download.
+        /// Returns without touching the queue for the free (preview) user, so only a subscriber
+        /// gets tracks queued for download.
         /// </summary>
-        public static async Task<NMLWDownloadResult> DownloadPlaylistAsync(Activity activity, Boolean allowDownload, TrackListModel selectedPlaylist, List<TrackViewModel> selectedTracks, string CurrentUserName)
+        public static async Task<QUATELORDownloadResult> DownloadPlaylistAsync(Activity activity, Boolean allowDownload, TrackListModel selectedPlaylist, List<TrackViewModel> selectedTracks, string CurrentUserName)
         {
             TrackListModel tempoPlaylist = null;
 
-            if (CurrentUserName != RalreLorGlobal.Instance.OfflineUserName)
+            if (!Globals.IsFreeUser)
             {
                 //WHEN User wants to download offline content
 
@@ -440,12 +440,9 @@ namespace RalreLor.Droid
                 {
                     tempoPlaylist = new TrackListModel
                                         {
-                                            Id = (allowDownload == false ? 9999999 : 99999999),
-                                            Name = (allowDownload == false ? "Cached Playlist" : "Offline Playlist"),
-                                            CreatedDate = DateTime.Now,
-                                            UpdatedDate = DateTime.Now,
-                                            Resource = "$" + Convert.ToString(selectedTracks[0].AlbumCode),
-                                            User=CurrentUserName
+                                            Id = (allowDownload == false ? "9999999" : "99999999"),
+                                            Title = (allowDownload == false ? "Cached Playlist" : "Offline Playlist"),
+                                            Resource = "$" + Convert.ToString(selectedTracks[0].AlbumCode)
                                         };
                 }
                 else
@@ -453,157 +450,15 @@ namespace RalreLor.Droid
                     tempoPlaylist = selectedPlaylist;
                 }
 
-                // Files go under the user's local folder in a subfolder named after the playlist,
-                // ending in a separator. For example, a local path ".../user/" and the name
-                // "Offline Playlist" give ".../user/Offline Playlist/".
-                return new NMLWDownloadResult()
-                {
-                    ReturnStatus = OfflineDataAccess.FillInDowloadQueue(allowDownload, String.Format("{0}{1}{2}", AndroidUtilityTool.GetUserLocalPath(), tempoPlaylist.Name, System.IO.Path.DirectorySeparatorChar), tempoPlaylist, selectedTracks),
-                    PlaylistData = tempoPlaylist
-                };
+                // Audio files go to the user's Playlist Audio folder.
+                var status = await Task.Run(() => OfflineDataAccess.FillInDowloadQueue(allowDownload, OfflineHelper.GetAudioPath(CurrentUserName, OfflineHelper.GetLibraryPath(), "Playlist"), tempoPlaylist, selectedTracks));
+                return status == HttpStatusCode.OK ? QUATELORDownloadResult.Success : status == HttpStatusCode.InsufficientStorage ? QUATELORDownloadResult.NoEnoughSpace : QUATELORDownloadResult.UnknownError;
             }
             else
             {
                 //WHEN User was download / free content
 
-                return new NMLWDownloadResult()
-                {
-                    ReturnStatus = System.Net.HttpStatusCode.OK,
-                    StatusMessage = "OK"
-                };
-            }
-        }
-
-        /// <summary>
-        /// Builds one entry per PlaylistID from this user's rows with PlaylistType 1. The first row
-        /// met gives the name, resource and album code, and each row adds one to TracksCount. For
-        /// example, four rows with the same PlaylistID give one playlist with 4 tracks.
-        /// </summary>
-        public static async Task<List<PlaylistViewModel>> GetPlaylistFromOfflineContent()
-        {
-            List<PlaylistViewModel> playlists = new List<PlaylistViewModel>();
-
-            var userName = AndroidUserDefaultSetting.GetUserName();
-
-            if (!string.IsNullOrEmpty(userName))
-            {
-                using (var db = OfflineHelper.OpenDb())
-                {
-                    db.CreateTable<DataAccess.Droid.Models.tblTrack>();
-
-                    var list = db.Table<DataAccess.Droid.Models.tblPlaylistTrack>()
-                                .OrderBy(t => t.tblPlaylistTrackID)
-                                .Where(t => t.UserName == userName 
-                                       && t.PlaylistType==1).ToList() 
-                                       ?? new List<DataAccess.Droid.Models.tblPlaylistTrack>();
-
-                    foreach (var item in list)
-                    {
-                        var foundPlaylist = playlists.Where(p => p.Id == item.PlaylistID).FirstOrDefault();
-
-                        if (foundPlaylist == null)
-                        {
-                            playlists.Add(new PlaylistViewModel()
-                            {
-                                Id = item.PlaylistID,
-                                Name = item.PlaylistName,
-                                Resource = item.AlbumResource,
-                                Description = item.AlbumCode,
-                                CountryCode = "UK",
-                                CreatedDate = null,
-                                UpdatedDate = null,
-                                TracksCount = 1
-                            });
-                        }
-                        else
-                        {
-                            foundPlaylist.TracksCount += 1;
-                        }
-                    }
-                }
-            }
-
-            return playlists;
-        }
-
-        /// <summary>
-        /// Rebuilds a playlist and its tracks from the stored rows with this resource. The playlist
-        /// fields are overwritten on every row, so the last row's values remain. With no rows, the
-        /// result has an empty track list and default fields.
-        /// </summary>
-        public static async Task<TrackListModel> GetPlaylistFromOfflineContent(string offlineresource)
-        {
-            TrackListModel playlistModel = new TrackListModel();
-
-            try
-            {
-                using (var db = OfflineHelper.OpenDb())
-                {
-                    db.CreateTable<DataAccess.Droid.Models.tblTrack>();
-
-                    var list = db.Table<DataAccess.Droid.Models.tblPlaylistTrack>()
-                                    .OrderBy(t => t.tblPlaylistTrackID)
-                                    .Where(t => t.AlbumResource == offlineresource).ToList()
-                                    ?? new List<DataAccess.Droid.Models.tblPlaylistTrack>();
-
-                    List<TrackViewModel> tracks = new List<TrackViewModel>();
-
-                    if (list != null && list.Count > 0)
-                    {
-                        foreach (var item in list)
-                        {
-                            playlistModel.Id = item.PlaylistID;
-                            playlistModel.Name = item.PlaylistName;
-                            playlistModel.Resource = item.AlbumResource;
-                            playlistModel.Description = item.AlbumCode;
-                            playlistModel.CountryCode = "UK";
-                            playlistModel.CreatedDate = null;
-                            playlistModel.UpdatedDate = null;
-                            playlistModel.TracksCount = 0;
-
-                            var track = new TrackViewModel()
-                            {
-                                AlbumCode = item.AlbumCode,
-                                AlbumId = 0,
-                                AlbumResource = item.AlbumResource,
-                                AlbumTitle = item.AlbumTitle,
-                                ArtistName = item.ArtistName,
-                                BackgroundImageUrl=null,
-                                ArtworkUrl=null,
-                                Disc = item.Disc,
-                                Downloaded=true,
-                                IsFree=false,
-                                IsPayment=false,
-                                IsDownload=false,
-                                Length = item.Length,
-                                LengthString = "",
-                                NonPublicTeaser=false,
-                                Progressive=false,
-                                Prominence=0,
-                                Resource=offlineresource,
-                                Sample=false,
-                                Title = item.Title,
-                                Track = item.Track,
-                                Release=new DateTime(item.ReleaseYear,item.ReleaseMonth,item.ReleaseDate),
-                                UrlStream=System.IO.Path.Combine(AndroidUtilityTool.GetUserLocalPath(), item.AlbumCode, item.FileName + ".mp3")
-                            };
-
-                            tracks.Add(track);
-                        }
-                    }
-
-                    playlistModel.Tracks = tracks;
-                }
-
-                return playlistModel;
-            }
-            catch (Exception ex)
-            {
-                System.Console.WriteLine(ex.Message);
-
-                playlistModel.Tracks = new List<TrackViewModel>();
-
-                return playlistModel;
+                return QUATELORDownloadResult.Success;
             }
         }
 
@@ -692,80 +547,41 @@ namespace RalreLor.Droid
         }
 
         /// <summary>
-        /// Removes this user's rows for the playlist's resource. A track's file is deleted only
-        /// after the playlist has no rows left and the join against the remaining rows finds no row
-        /// with the same local path.
+        /// Removes this user's rows for the given tracks of the playlist, or for all of them with
+        /// DeleteMain, which also removes the playlist row. A file goes once no row names it.
         /// </summary>
         public static async Task<OfflineDeleteResult> DeletePlaylistAsync(Android.App.Activity activity, TrackListModel selectedPlaylist, List<TrackViewModel> selectedTracks, string CurrentUserName, Boolean DeleteMain=false)
         {
             try
             {
-                //tracks removed from the playlist. NOT the Offline Content.
-
-                OfflineDeleteResult result = new OfflineDeleteResult();
-
                 using (var db = OfflineHelper.OpenDb())
                 {
-                    db.CreateTable<DataAccess.Droid.Models.tblTrack>();
+                    db.CreateTable<tblPlaylist>();
+                    db.CreateTable<tblPlaylistTrack>();
 
-                    var trackList = new DataAccess.Droid.Models.tblPlaylistTrack();
-
-                    var allPlaylistTracks = db.Table<DataAccess.Droid.Models.tblPlaylistTrack>()
+                    var tracksAboutToRemoved = db.Table<tblPlaylistTrack>()
                                                     .OrderBy(t => t.tblPlaylistTrackID)
-                                                    .Where(t => t.UserName == CurrentUserName).ToList();
+                                                    .Where(t => t.UserName == CurrentUserName && t.PlaylistID == selectedPlaylist.Id).ToList()
+                                                    .Where(t => DeleteMain || selectedTracks.Any(s => s.AlbumCode == t.AlbumCode && s.Disc == t.Disc && s.Track == t.Track)).ToList();
 
-                    var tracksAboutToRemoved = db.Table<DataAccess.Droid.Models.tblPlaylistTrack>()
-                                                    .OrderBy(t => t.tblPlaylistTrackID)
-                                                    .Where(t => t.UserName == CurrentUserName && t.AlbumResource == selectedPlaylist.Resource).ToList();
-
-                    if (tracksAboutToRemoved != null && tracksAboutToRemoved.Count > 0)
+                    foreach (var item in tracksAboutToRemoved)
                     {
-                        for (int i = 0; i < tracksAboutToRemoved.Count; i++)
+                        db.Delete<tblPlaylistTrack>(item.tblPlaylistTrackID);
+
+                        foreach (var f in new[] { item.AudioResource, item.TrackCoverHighRes, item.TrackCoverLowRes })
                         {
-                            var item = tracksAboutToRemoved[i];
-
-                            string filePath = item.LocalPath;
-
-                            db.Delete<DataAccess.Droid.Models.tblPlaylistTrack>(item.tblPlaylistTrackID);
-
-                            // Keeps the in-memory list matching the table, so the join below only
-                            // sees rows that are still stored.
-                            allPlaylistTracks.Remove(item);
-
-                            var anyMoreData = db.Table<DataAccess.Droid.Models.tblPlaylistTrack>()
-                                                        .OrderBy(t => t.tblPlaylistTrackID)
-                                                        .Where(t => t.UserName == CurrentUserName && t.AlbumResource == selectedPlaylist.Resource).ToList();
-
-                            // File deletion is only considered once the last row of this playlist
-                            // is gone. The earlier passes only delete rows.
-                            if (anyMoreData == null || anyMoreData.Count == 0)
+                            if (!string.IsNullOrEmpty(f) && db.Table<tblPlaylistTrack>().Count(t => t.UserName == CurrentUserName && (t.AudioResource == f || t.TrackCoverHighRes == f || t.TrackCoverLowRes == f)) == 0)
                             {
-                                var foundAssociatedTracks = from ltm in allPlaylistTracks
-                                                            join dlt in tracksAboutToRemoved on ltm.LocalPath equals dlt.LocalPath
-                                                            select ltm;
-
-                                if (foundAssociatedTracks == null || foundAssociatedTracks.Count() <= 0)
-                                {
-                                    //delete actual data, BUT within playlist only
-                                    if (!string.IsNullOrEmpty(filePath))
-                                    {
-                                        if (System.IO.File.Exists(filePath))
-                                        {
-                                            System.IO.File.Delete(filePath);
-                                        }
-                                    }
-                                }
+                                DeleteOfflinePhysicalData(PlaylistFile(CurrentUserName, f, true));
+                                DeleteOfflinePhysicalData(PlaylistFile(CurrentUserName, f, false));
                             }
                         }
                     }
 
                     // Without DeleteMain, the method ends here. If the latest played playlist
-                    // matches, it is stored again with only the tracks that are still playing.
+                    // matches, it is stored again without the removed tracks.
                     if (!DeleteMain)
                     {
-                        result.IsError = false;
-                        result.Message = Messages.RemoveMessages[3];
-
                         //Update the Latest if the selected playlist was the same as the one being used for offline playing.
 
                         string latest = AndroidUserDefaultSetting.GetLatestPlayedPlaylist();
@@ -774,160 +590,48 @@ namespace RalreLor.Droid
                         // string.
                         if (latest == selectedPlaylist.Resource)
                         {
-                            selectedPlaylist.Tracks.Clear();
-
-                            var tracks = from track in selectedTracks
-                                         where track.IsPlaying
-                                         select track;
-
-                            selectedPlaylist.Tracks.AddRange(tracks.ToList());
+                            selectedPlaylist.Tracks.RemoveAll(t => selectedTracks.Any(s => s.AlbumCode == t.AlbumCode && s.Disc == t.Disc && s.Track == t.Track));
 
                             AndroidUserDefaultSetting.SetLatestPlayedPlaylist(Newtonsoft.Json.JsonConvert.SerializeObject(selectedPlaylist));
                         }
 
-                        return result;
+                        return OfflineDeleteResult.Success;
                     }
 
-                    // FirstOrDefault returns null when no row is left, and reading AlbumResource
-                    // then throws into the catch.
-                    trackList = db.Table<DataAccess.Droid.Models.tblPlaylistTrack>()
-                                                .OrderBy(t => t.tblPlaylistTrackID)
-                                                .Where(t => t.UserName == CurrentUserName && t.AlbumResource == selectedPlaylist.Resource).FirstOrDefault();
+                    var header = db.Table<tblPlaylist>().Where(p => p.UserName == CurrentUserName && p.Id == selectedPlaylist.Id).FirstOrDefault();
 
-                    if (string.IsNullOrEmpty(trackList.AlbumResource))
+                    if (header != null)
                     {
-                        db.Delete<DataAccess.Droid.Models.tblPlaylistTrack>(trackList.tblPlaylistTrackID);
+                        DeleteOfflinePhysicalData(PlaylistFile(CurrentUserName, header.ArtworkHighResResource, false));
+                        DeleteOfflinePhysicalData(PlaylistFile(CurrentUserName, header.ArtworkLowResResource, false));
+                        db.Delete(header);
                     }
                 }
 
-                result.IsError = false;
-                result.Message = Messages.RemoveMessages[0];
-
-                return result;
+                return OfflineDeleteResult.Success;
             }
             catch(Exception ex)
             {
                 System.Console.WriteLine("Delete Failed: " + ex.Message);
 
-                return new OfflineDeleteResult()
-                {
-                    IsError = false,
-                    Message = Messages.RemoveMessages[5] + ex.Message
-                };
+                return OfflineDeleteResult.Error;
             }
         }
 
+        // A stored playlist file: a name in the user's Playlist Audio or Cover folder.
+        static string PlaylistFile(string user, string name, bool audio) => System.IO.Path.Combine(audio ? OfflineHelper.GetAudioPath(user, OfflineHelper.GetLibraryPath(), "Playlist") : OfflineHelper.GetImagePath(user, OfflineHelper.GetLibraryPath(), "Playlist"), name ?? "");
+
         /// <summary>
-        /// Runs the same row and file removal as DeletePlaylistAsync for each playlist, opening a
-        /// separate connection per playlist. Any exception stops the loop and is reported with
-        /// IsError true.
+        /// Runs DeletePlaylistAsync for each playlist. Any failure is reported as Error.
         /// </summary>
         public static async Task<OfflineDeleteResult> DeleteAllPlaylistsAsync(Android.App.Activity activity, List<TrackListModel> list, string CurrentUserName, bool DeleteMain=false)
         {
-            OfflineDeleteResult result = new OfflineDeleteResult();
+            OfflineDeleteResult result = OfflineDeleteResult.Success;
 
-            try
+            foreach (var playlist in list ?? new List<TrackListModel>())
             {
-                if (list != null && list.Count > 0)
-                {
-                    foreach (var playlist in list)
-                    {
-                        using (var db = OfflineHelper.OpenDb())
-                        {
-                            db.CreateTable<DataAccess.Droid.Models.tblTrack>();
-
-                            var firstRow = new DataAccess.Droid.Models.tblPlaylistTrack();
-
-                            var allPlaylistTracks = db.Table<DataAccess.Droid.Models.tblPlaylistTrack>()
-                                .OrderBy(t => t.tblPlaylistTrackID)
-                                .Where(t => t.UserName == CurrentUserName).ToList();
-
-                            var tracksAboutToRemoved = db.Table<DataAccess.Droid.Models.tblPlaylistTrack>()
-                                .OrderBy(t => t.tblPlaylistTrackID)
-                                .Where(t => t.UserName == CurrentUserName && t.AlbumResource == playlist.Resource).ToList();
-
-                            if (tracksAboutToRemoved != null && tracksAboutToRemoved.Count > 0)
-                            {
-                                for (int i = 0; i < tracksAboutToRemoved.Count; i++)
-                                {
-                                    var item = tracksAboutToRemoved[i];
-
-                                    string filePath = item.LocalPath;
-
-                                    db.Delete<DataAccess.Droid.Models.tblPlaylistTrack>(item.tblPlaylistTrackID);
-
-                                    allPlaylistTracks.Remove(item);
-
-                                    var anyMoreData = db.Table<DataAccess.Droid.Models.tblPlaylistTrack>()
-                                                                .OrderBy(t => t.tblPlaylistTrackID)
-                                                                .Where(t => t.UserName == CurrentUserName && t.AlbumResource == playlist.Resource).ToList();
-
-                                    if (anyMoreData == null || anyMoreData.Count == 0)
-                                    {
-                                        var foundAssociatedTracks = from ltm in allPlaylistTracks
-                                                                    join dlt in tracksAboutToRemoved on ltm.LocalPath equals dlt.LocalPath
-                                                                    select ltm;
-
-                                        if (foundAssociatedTracks == null || foundAssociatedTracks.Count() <= 0)
-                                        {
-                                            //delete actual data, BUT within playlist only
-                                            if (!string.IsNullOrEmpty(filePath))
-                                            {
-                                                if (System.IO.File.Exists(filePath))
-                                                {
-                                                    System.IO.File.Delete(filePath);
-                                                }
-                                            }
-                                        }
-                                    }
-                                }
-                            }
-
-                            if (!DeleteMain)
-                            {
-                                result.IsError = false;
-                                result.Message = Messages.RemoveMessages[0];
-
-                                //Update the Latest if the selected playlist was the same as the one being used for offline playing.
-
-                                string latest = AndroidUserDefaultSetting.GetLatestPlayedPlaylist();
-
-                                if (latest == playlist.Resource)
-                                {
-                                    // The list is cleared before the query reads it, so the
-                                    // playlist is saved with no tracks.
-                                    playlist.Tracks.Clear();
-
-                                    var tracks = from track in playlist.Tracks
-                                                 where track.IsPlaying
-                                                 select track;
-
-                                    playlist.Tracks.AddRange(tracks.ToList());
-
-                                    AndroidUserDefaultSetting.SetLatestPlayedPlaylist(Newtonsoft.Json.JsonConvert.SerializeObject(playlist));
-                                }
-                            }
-                            else
-                            {
-                                // FirstOrDefault returns null when no row is left, and the
-                                // exception ends the whole loop.
-                                firstRow = db.Table<DataAccess.Droid.Models.tblPlaylistTrack>()
-                                                                .OrderBy(t => t.tblPlaylistTrackID)
-                                                                .Where(t => t.UserName == CurrentUserName && t.AlbumResource == playlist.Resource).FirstOrDefault();
-
-                                if (string.IsNullOrEmpty(firstRow.AlbumResource))
-                                {
-                                    db.Delete<DataAccess.Droid.Models.tblPlaylistTrack>(firstRow.tblPlaylistTrackID);
-                                }
-                            }
-                        }
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                result.IsError = true;
-                result.Message = Messages.RemoveMessages[5] + ex.Message;
+                if (await DeletePlaylistAsync(activity, playlist, playlist.Tracks?.OfType<TrackViewModel>().ToList() ?? new List<TrackViewModel>(), CurrentUserName, DeleteMain) != OfflineDeleteResult.Success)
+                    result = OfflineDeleteResult.Error;
             }
 
             return result;
@@ -948,7 +652,7 @@ namespace RalreLor.Droid
                 {
                     int ok = 0;
 
-                    db.CreateTable<DataAccess.Droid.Models.tblTrack>();
+                    db.CreateTable<tblTrack>();
 
                     var userName = AndroidUserDefaultSetting.GetUserName();
 
@@ -958,7 +662,7 @@ namespace RalreLor.Droid
                         {
                             foreach (var track in tracks)
                             {
-                                var foundTrack = db.Table<DataAccess.Droid.Models.tblTrack>()
+                                var foundTrack = db.Table<tblTrack>()
                                     .OrderBy(t => t.tblTrackID)
                                       .Where(t => t.UserName == userName
                                              && t.CatalogueID == track.AlbumCode

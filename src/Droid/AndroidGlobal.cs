@@ -6,7 +6,6 @@ using Android.Content.PM;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Media;
-using Android.Opengl;
 using Android.OS;
 using Android.Provider;
 using Android.Widget;
@@ -60,6 +59,7 @@ namespace RalreLor.Droid
         /// </summary>
         public static List<TrackViewModel> OriginalPlayList;
         public static TrackListModel CurrentAlbumInfo;
+        public static int nActionBarTitleLayoutId = Resource.Layout.ActionBarPhotoAlbumTitle;
         public static string BitRate;
         public static string MemberName;
         public static int RemainingDaysBeforeExpiration;

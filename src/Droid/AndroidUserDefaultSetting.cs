@@ -40,6 +40,15 @@ namespace RalreLor.Droid
         {
             return SharedSettings.GetString("UserName", "");
         }
+        /// <summary>The playlist last opened for playing, as JSON, under the key the playlist pages write.</summary>
+        public static string GetLatestPlayedPlaylist()
+        {
+            return GetUserDefault("LastSelectedPlaylist");
+        }
+        public static void SetLatestPlayedPlaylist(string playlist)
+        {
+            SetDefaultPath("LastSelectedPlaylist", playlist);
+        }
         public static void RemoveUserDefault(string keyName)
         {
             ISharedPreferencesEditor editor = SharedSettings.Edit();

@@ -17,9 +17,6 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using ColorThiefDotNet;
-using RalreLor.Core;
-using RalreLor.Layer0;
-using RalreLor.Managers;
 using Newtonsoft.Json;
 using RestSharp;
 using Square.Picasso;
@@ -131,10 +128,10 @@ namespace RalreLor.Droid
             {
                 // The service outlives this activity, so every += here needs a matching -= in
                 // OnStop. Otherwise callbacks would reach a stopped page.
-                App.Current.NMLWMediaService.MediaEnded += HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared += HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched += HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState += HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded += HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared += HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched += HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState += HandleMediaPlayingState;
                 EventHanlderLoaded = true;
             }
         }
@@ -149,10 +146,10 @@ namespace RalreLor.Droid
             // notification is built instead.
             if (!ScreenUtility.isDeviceLocked(this))
             {
-                App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared -= HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched -= HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState -= HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared -= HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched -= HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState -= HandleMediaPlayingState;
                 EventHanlderLoaded = false;
             }
             else
@@ -161,11 +158,11 @@ namespace RalreLor.Droid
                 // newer versions use the media-session one.
                 if((int)Build.VERSION.SdkInt <=20)
                 {
-                    NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
                 }
                 else
                 {
-                    NMLWMediaCallbackEvent.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEvent.BuildLockScreenNotification();
                 }
 
             }
@@ -288,7 +285,7 @@ namespace RalreLor.Droid
         private void SetupOptionMenu(IMenu menu, bool showAddToPlaylist = true)
         {
             //Add in the view album/playlist option
-            FontIconDrawable ImageAdd = new FontIconDrawable(Android.App.Application.Context, '\uF078'.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+            FontIconDrawable ImageAdd = new FontIconDrawable(Android.App.Application.Context, '\uF078'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             if (ScreenUtility.ScreenDensity > 0)
             {
                 // The icon size scales 24 by the screen density, which is truncated to an int.
@@ -312,7 +309,7 @@ namespace RalreLor.Droid
             //hide it if this is offline mode/free user
             if (!AndroidGlobal.CurrentPlayingTrack.PlayerType.Trim().ToLower().Contains("offline") && Globals.IsFreeUser == false)
             {
-                FontIconDrawable ImageAdd2 = new FontIconDrawable(Android.App.Application.Context, '\uF39B'.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+                FontIconDrawable ImageAdd2 = new FontIconDrawable(Android.App.Application.Context, '\uF39B'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
                 if (ScreenUtility.ScreenDensity > 0)
                 {
                     ImageAdd2.size = 24 * (int)ScreenUtility.ScreenDensity;
@@ -341,7 +338,7 @@ namespace RalreLor.Droid
         /// </summary>
         private void InitActionBar()
         {
-            FontIconDrawable MenuLeftIcon = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+            FontIconDrawable MenuLeftIcon = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             if (ScreenUtility.ScreenDensity > 0)
             {
                 MenuLeftIcon.size = 24 * (int)ScreenUtility.ScreenDensity;
@@ -433,24 +430,24 @@ namespace RalreLor.Droid
             btnShuffle.Text = '\uF074'.ToString();
             if (Globals.isPlayListShuffle)
             {
-                btnShuffle.SetTextColor(AndroidColors.NMLColorLightBlue);
+                btnShuffle.SetTextColor(AndroidColors.SELBERIOColorLightBlue);
             }
             else
             {
-                btnShuffle.SetTextColor(AndroidColors.NMLColorWhite);
+                btnShuffle.SetTextColor(AndroidColors.SELBERIOColorWhite);
             }
             btnShuffle.Click += BtnShuffle_Click;
 
             btnPrevious = FindViewById<Button>(Resource.Id.btnPrevious);
             btnPrevious.Typeface = AndroidFonts.FontAwesome();
             btnPrevious.Text = '\uF048'.ToString();
-            btnPrevious.SetTextColor(AndroidColors.NMLColorWhite);
+            btnPrevious.SetTextColor(AndroidColors.SELBERIOColorWhite);
             btnPrevious.Click += BtnPrevious_Click;
 
             btnPlay = FindViewById<Button>(Resource.Id.btnPlay);
             btnPlay.Typeface = AndroidFonts.FontAwesome();
             btnPlay.Text = '\uF04B'.ToString();
-            btnPlay.SetPadding(NMLUtility.ConvertDPToPixels(7), 0, 0, 0);
+            btnPlay.SetPadding(SELBERIOUtility.ConvertDPToPixels(7), 0, 0, 0);
             btnPlay.Tag = "Paused";
             btnPlay.Click += BtnPlay_Click;
             SetPlayIcons(Globals.isAudioPlaying);
@@ -464,7 +461,7 @@ namespace RalreLor.Droid
             btnNext = FindViewById<Button>(Resource.Id.btnNext);
             btnNext.Typeface = AndroidFonts.FontAwesome();
             btnNext.Text = '\uF051'.ToString();
-            btnNext.SetTextColor(AndroidColors.NMLColorWhite);
+            btnNext.SetTextColor(AndroidColors.SELBERIOColorWhite);
             btnNext.Click += BtnNext_Click;
 
             btnRepeat = FindViewById<Button>(Resource.Id.btnRepeat);
@@ -472,11 +469,11 @@ namespace RalreLor.Droid
             btnRepeat.Text = '\uF079'.ToString();
             if (Globals.isPlayListLoop)
             {
-                btnRepeat.SetTextColor(AndroidColors.NMLColorLightBlue);
+                btnRepeat.SetTextColor(AndroidColors.SELBERIOColorLightBlue);
             }
             else
             {
-                btnRepeat.SetTextColor(AndroidColors.NMLColorWhite);
+                btnRepeat.SetTextColor(AndroidColors.SELBERIOColorWhite);
             }
             btnRepeat.Click += BtnRepeat_Click;
 
@@ -493,14 +490,14 @@ namespace RalreLor.Droid
                 {
                     // Progress is in the same unit as the slider Max, which UpdateCurrentTime sets
                     // from the service Duration or from seconds times 1000.
-                    await App.Current.NMLWMediaService.SeekTo(e.Progress);
+                    await App.Current.QUATELORMediaService.SeekTo(e.Progress);
                     UpdateCurrentTime();
                 }
             };
 
 
             //与屏幕等款的封面/歌词(90dp)/工具栏(未来增加)
-            int nAlbumHeaderViewHeight = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(40);
+            int nAlbumHeaderViewHeight = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(40);
             AlbumHeaderView.LayoutParameters.Width = ScreenUtility.ScreenWidth;
             LoadedAlbumInfoView.LayoutParameters.Width = nAlbumHeaderViewHeight;
             LoadedAlbumInfoView.AddOnPageChangeListener(new AudioPlayerPageChangeListener(this));
@@ -569,7 +566,7 @@ namespace RalreLor.Droid
         {
             try
             {
-                int AlbumInfoSubRowHeight = NMLUtility.ConvertDPToPixels(21);
+                int AlbumInfoSubRowHeight = SELBERIOUtility.ConvertDPToPixels(21);
                 int AlbumInfoTotalHeight = 0;
 
                 //Set album name at actionbar
@@ -761,7 +758,7 @@ namespace RalreLor.Droid
                 }
 
                 //计算专辑信息头部需要的空间
-                int nHeaderHeightBySquare = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(40);
+                int nHeaderHeightBySquare = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(40);
                 // The space the header may take is the top of the progress area plus the heights
                 // of the shown info rows.
                 int nHeaderHeightByClildPlayer = vContainerPlayerProgress.Top + AlbumInfoTotalHeight;
@@ -800,7 +797,7 @@ namespace RalreLor.Droid
                 timer.Dispose();
             }
 
-            if (App.Current.NMLWMediaService.MediaPlayerState == PlaybackStateCode.Playing)
+            if (App.Current.QUATELORMediaService.MediaPlayerState == PlaybackStateCode.Playing)
             {
                 // Ticks start at once and repeat every 0.05 s, which is 20 progress updates a
                 // second. The callback runs on a thread-pool thread, so view updates are
@@ -833,12 +830,12 @@ namespace RalreLor.Droid
             if (Globals.isPlayListLoop)
             {
                 Globals.isPlayListLoop = false;
-                btnRepeat.SetTextColor(AndroidColors.NMLColorWhite);
+                btnRepeat.SetTextColor(AndroidColors.SELBERIOColorWhite);
             }
             else
             {
                 Globals.isPlayListLoop = true;
-                btnRepeat.SetTextColor(AndroidColors.NMLColorLightBlue);
+                btnRepeat.SetTextColor(AndroidColors.SELBERIOColorLightBlue);
             }
             btnRepeat.Selected = Globals.isPlayListLoop;
             // The saved value is the JSON of a bool; readers must deserialize it the same way.
@@ -858,7 +855,7 @@ namespace RalreLor.Droid
                 timer.Dispose();
                 timer = null;
             }
-            App.Current.NMLWMediaService.Next();
+            App.Current.QUATELORMediaService.Next();
         }
 
         /// <summary>
@@ -874,7 +871,7 @@ namespace RalreLor.Droid
                 timer.Dispose();
                 timer = null;
             }
-            App.Current.NMLWMediaService.Previous();
+            App.Current.QUATELORMediaService.Previous();
 
         }
 
@@ -889,7 +886,7 @@ namespace RalreLor.Droid
             if (Globals.isPlayListShuffle)
             {
                 Globals.isPlayListShuffle = false;
-                btnShuffle.SetTextColor(AndroidColors.NMLColorWhite);
+                btnShuffle.SetTextColor(AndroidColors.SELBERIOColorWhite);
                 //restore the play number to the position of the current track in the original list
                 Globals.iPlayNumber = AndroidGlobal.CurrentPlayingList[Globals.iPlayNumber].Seq - 1;
                 // The original list is restored only if one was saved and is non-empty. Otherwise
@@ -905,7 +902,7 @@ namespace RalreLor.Droid
                 // restore it.
                 AndroidGlobal.OriginalPlayList = AndroidGlobal.CurrentPlayingList;
                 Globals.isPlayListShuffle = true;
-                btnShuffle.SetTextColor(AndroidColors.NMLColorLightBlue);
+                btnShuffle.SetTextColor(AndroidColors.SELBERIOColorLightBlue);
                 // The shuffle is built around the current index, so the playing track stays tied
                 // to iPlayNumber.
                 AndroidGlobal.CurrentPlayingList = PlayersUtility.GetShuffleList(Globals.iPlayNumber, AndroidGlobal.CurrentPlayingList);
@@ -936,11 +933,11 @@ namespace RalreLor.Droid
             {
                 // State None means nothing is loaded yet, so the current track is started from the
                 // list. Any other state toggles between pause and resume.
-                if (App.Current.NMLWMediaService.MediaPlayerState == PlaybackStateCode.None)
+                if (App.Current.QUATELORMediaService.MediaPlayerState == PlaybackStateCode.None)
                 {
                     Globals.HandlingOnError = false;
                     Globals.LastPlaySong = false;
-                    App.Current.NMLWMediaService.PlayCurrentTrackFromCurrentList(this);
+                    App.Current.QUATELORMediaService.PlayCurrentTrackFromCurrentList(this);
                     Globals.isShowPlayingFooter = true;
                     Globals.isAudioPlaying = true;
                     // After starting the first track, the index is realigned to the playing track:
@@ -951,7 +948,7 @@ namespace RalreLor.Droid
                 }
                 else
                 {
-                    App.Current.NMLWMediaService.StartOrPause(this);
+                    App.Current.QUATELORMediaService.StartOrPause(this);
                     SetPlayIcons(Globals.isAudioPlaying);
                     InitializePlayer();
                 }
@@ -990,7 +987,7 @@ namespace RalreLor.Droid
             else
             {
                 btnPlay.Text = '\uF04B'.ToString();
-                btnPlay.SetPadding(NMLUtility.ConvertDPToPixels(7), 0, 0, 0);
+                btnPlay.SetPadding(SELBERIOUtility.ConvertDPToPixels(7), 0, 0, 0);
                 btnPlay.Tag = "Paused";
             }
         }
@@ -1027,7 +1024,7 @@ namespace RalreLor.Droid
                 else
                 {
                     //this drawable is to use without album image
-                    int[] gradientColors = { new Android.Graphics.Color(0, 0, 0, 128), AndroidColors.NMLColorPlayerBG, new Android.Graphics.Color(30, 40, 45), new Android.Graphics.Color(30, 40, 45) };
+                    int[] gradientColors = { new Android.Graphics.Color(0, 0, 0, 128), AndroidColors.SELBERIOColorPlayerBG, new Android.Graphics.Color(30, 40, 45), new Android.Graphics.Color(30, 40, 45) };
                     GradientDrawable gd = new GradientDrawable(GradientDrawable.Orientation.TopBottom, gradientColors);
                     gd.SetCornerRadius(0f);
                     if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
@@ -1126,9 +1123,9 @@ namespace RalreLor.Droid
             {
                 if (ProcessSlider != null)
                 {
-                    if (App.Current.NMLWMediaService.Duration > 0)
+                    if (App.Current.QUATELORMediaService.Duration > 0)
                     {
-                        ProcessSlider.Max = App.Current.NMLWMediaService.Duration;
+                        ProcessSlider.Max = App.Current.QUATELORMediaService.Duration;
                     }
                     else
                     {
@@ -1140,9 +1137,9 @@ namespace RalreLor.Droid
 
                     // A zero or negative position shows the slider at the start rather than
                     // passing through a negative value.
-                    if (App.Current.NMLWMediaService.Position > 0)
+                    if (App.Current.QUATELORMediaService.Position > 0)
                     {
-                        ProcessSlider.Progress = App.Current.NMLWMediaService.Position;
+                        ProcessSlider.Progress = App.Current.QUATELORMediaService.Position;
                     }
                     else
                     {
@@ -1152,9 +1149,9 @@ namespace RalreLor.Droid
 
                 if (LabelCurrentTime != null)
                 {
-                    if (App.Current.NMLWMediaService.Position > 0)
+                    if (App.Current.QUATELORMediaService.Position > 0)
                     {
-                        LabelCurrentTime.Text = AlbumUtility.GetFormattedTime(App.Current.NMLWMediaService.Position);
+                        LabelCurrentTime.Text = AlbumUtility.GetFormattedTime(App.Current.QUATELORMediaService.Position);
                     }
                     else
                     {
@@ -1164,9 +1161,9 @@ namespace RalreLor.Droid
 
                 if (LabelDuration != null)
                 {
-                    if (App.Current.NMLWMediaService.Duration > 0)
+                    if (App.Current.QUATELORMediaService.Duration > 0)
                     {
-                        LabelDuration.Text = AlbumUtility.GetFormattedTime(App.Current.NMLWMediaService.Duration);
+                        LabelDuration.Text = AlbumUtility.GetFormattedTime(App.Current.QUATELORMediaService.Duration);
                     }
                     else
                     {
@@ -1232,15 +1229,15 @@ namespace RalreLor.Droid
                 Album.Gravity = GravityFlags.Center;
 
                 //This is to calculate the image size for the menu picture
-                int TempWidthOne = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60);
+                int TempWidthOne = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60);
                 int TempWidthTwo = TempWidthOne;
-                if (TempWidthOne > NMLUtility.ConvertDPToPixels(400))
+                if (TempWidthOne > SELBERIOUtility.ConvertDPToPixels(400))
                 {
-                    TempWidthTwo = NMLUtility.ConvertDPToPixels(400);
+                    TempWidthTwo = SELBERIOUtility.ConvertDPToPixels(400);
                 }
-                else if (TempWidthOne > NMLUtility.ConvertDPToPixels(200))
+                else if (TempWidthOne > SELBERIOUtility.ConvertDPToPixels(200))
                 {
-                    TempWidthTwo = NMLUtility.ConvertDPToPixels(200);
+                    TempWidthTwo = SELBERIOUtility.ConvertDPToPixels(200);
                 }
 
                 ImageView menuCoverImage = window.FindViewById<ImageView>(Resource.Id.menu_image);
@@ -1635,7 +1632,7 @@ namespace RalreLor.Droid
             //set rounded border
             float BtnCreateHeight = UserListCreate.LayoutParameters.Height;
             GradientDrawable CreateDrawObject = new GradientDrawable();
-            CreateDrawObject = BitmapUtility.GetRoundedCorners(this, BtnCreateHeight, AndroidColors.NMLColorLightBlue);
+            CreateDrawObject = BitmapUtility.GetRoundedCorners(this, BtnCreateHeight, AndroidColors.SELBERIOColorLightBlue);
             if ((int)Build.VERSION.SdkInt >= 16)
                 UserListCreate.Background = CreateDrawObject as Drawable;
             else
@@ -1649,7 +1646,7 @@ namespace RalreLor.Droid
             //set rounded border
             float BtnCancelHeight = UserListCancel.LayoutParameters.Height;
             GradientDrawable CancelDrawObject = new GradientDrawable();
-            CancelDrawObject = BitmapUtility.GetRoundedCorners(this, BtnCancelHeight, AndroidColors.NMLColorWhite);
+            CancelDrawObject = BitmapUtility.GetRoundedCorners(this, BtnCancelHeight, AndroidColors.SELBERIOColorWhite);
             if ((int)Build.VERSION.SdkInt >= 16)
                 UserListCancel.Background = CancelDrawObject as Drawable;
             else
@@ -1702,7 +1699,7 @@ namespace RalreLor.Droid
             {
                 RelativeLayout MainLayout = FindViewById<RelativeLayout>(Resource.Id.mainLayout);
                 Android.Views.View ActPopupView = LayoutInflater.From(this).Inflate(Resource.Layout.NewPlaylistConfirmation, null);
-                PopupWindow pop = new PopupWindow(ActPopupView, ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60), ScreenUtility.ScreenHeight / 3);
+                PopupWindow pop = new PopupWindow(ActPopupView, ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60), ScreenUtility.ScreenHeight / 3);
                 pop.Focusable = true;
                 pop.OutsideTouchable = false;
                 TextView newTitulo = ActPopupView.FindViewById<TextView>(Resource.Id.createTitulo);
@@ -2340,21 +2337,21 @@ namespace RalreLor.Droid
         /// handle download result value
         /// </summary>
         /// <param name="result">Result.</param>
-        private void HandleDownloadResult(AndroidDownloadHelper.NMLWDownloadResult result)
+        private void HandleDownloadResult(AndroidDownloadHelper.QUATELORDownloadResult result)
         {
-            if (result == AndroidDownloadHelper.NMLWDownloadResult.Success)
+            if (result == AndroidDownloadHelper.QUATELORDownloadResult.Success)
             {
                 AlertUtility.Alert(this, "", "Download Successful", false);
             }
-            else if (result == AndroidDownloadHelper.NMLWDownloadResult.NoEnoughSpace)
+            else if (result == AndroidDownloadHelper.QUATELORDownloadResult.NoEnoughSpace)
             {
                 AlertUtility.Alert(this, "Download Cancelled", Messages.Download_NoEnoughSpace, false);
             }
-            else if (result == AndroidDownloadHelper.NMLWDownloadResult.NoNetwork)
+            else if (result == AndroidDownloadHelper.QUATELORDownloadResult.NoNetwork)
             {
                 AlertUtility.Alert(this, "Download Cancelled", Messages.Gen_Failure, false);
             }
-            else if (result == AndroidDownloadHelper.NMLWDownloadResult.NoRequiredData)
+            else if (result == AndroidDownloadHelper.QUATELORDownloadResult.NoRequiredData)
             {
                 AlertUtility.Alert(this, "Download Cancelled", Messages.OfflineMode_DownloadMessages[4], false);
             }

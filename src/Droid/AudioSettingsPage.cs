@@ -161,10 +161,10 @@ namespace RalreLor.Droid
             // they stay attached and a lock screen notification is built instead.
             if (!ScreenUtility.isDeviceLocked(this))
             {
-                App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared -= HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched -= HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState -= HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared -= HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched -= HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState -= HandleMediaPlayingState;
                 EventHanlderLoaded = false;
             }
             else
@@ -173,11 +173,11 @@ namespace RalreLor.Droid
                 // other one.
                 if ((int)Android.OS.Build.VERSION.SdkInt <= 20)
                 {
-                    NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
                 }
                 else
                 {
-                    NMLWMediaCallbackEvent.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEvent.BuildLockScreenNotification();
                 }
             }
         }
@@ -188,10 +188,10 @@ namespace RalreLor.Droid
 
             if (!EventHanlderLoaded)
             {
-                App.Current.NMLWMediaService.MediaEnded += HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared += HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched += HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState += HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded += HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared += HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched += HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState += HandleMediaPlayingState;
                 EventHanlderLoaded = true;
             }
 

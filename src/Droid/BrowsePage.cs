@@ -11,7 +11,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using Newtonsoft.Json;
-using static RalreLor.Droid.NMLUtility;
+using static RalreLor.Droid.SELBERIOUtility;
 
 namespace RalreLor.Droid
 {
@@ -25,7 +25,7 @@ namespace RalreLor.Droid
     {
 
         Android.Support.V7.Widget.Toolbar NMLToolBar;
-        NMLMenuBar NMLMenuToolBar;
+        SELBERIOMenuBar NMLMenuToolBar;
         List<CategoryModel> CategoryList;
         RecyclerView lvwCategories;
         private RecyclerView.LayoutManager layoutManager;
@@ -106,10 +106,10 @@ namespace RalreLor.Droid
 
             if (!ScreenUtility.isDeviceLocked(this))
             {
-                App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared -= HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched -= HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState -= HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared -= HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched -= HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState -= HandleMediaPlayingState;
                 EventHanlderLoaded = false;
             }
             else
@@ -118,11 +118,11 @@ namespace RalreLor.Droid
                 // platform media callback.
                 if ((int)Android.OS.Build.VERSION.SdkInt <= 20)
                 {
-                    NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
                 }
                 else
                 {
-                    NMLWMediaCallbackEvent.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEvent.BuildLockScreenNotification();
                 }
                      
             }
@@ -138,10 +138,10 @@ namespace RalreLor.Droid
 
             if (!EventHanlderLoaded)
             {
-                App.Current.NMLWMediaService.MediaEnded += HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared += HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched += HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState += HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded += HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared += HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched += HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState += HandleMediaPlayingState;
                 EventHanlderLoaded = true;
             }
             // The footer is rebuilt on every resume because the shared footer fragment may have
@@ -203,7 +203,7 @@ namespace RalreLor.Droid
         private void InitMenuToolBar()
         {
             var NMLmainMenu = FindViewById<LinearLayout>(Resource.Id.NMLMenuToolbar);
-            NMLMenuToolBar = new NMLMenuBar(this, NMLmainMenu);
+            NMLMenuToolBar = new SELBERIOMenuBar(this, NMLmainMenu);
             NMLMenuToolBar.InitMenuBar();
         }
 
@@ -213,7 +213,7 @@ namespace RalreLor.Droid
         private void InitActionBar()
         {
             // Chevron icon drawn from an icon font, used as the Up indicator.
-            var drawable = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+            var drawable = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             // Size is 24 scaled by the integer screen density, for example 24 * 3 = 72 at density
             // 3. A density cast below 1 gives 0, and an unknown density of 0 or less falls back to
             // 48.

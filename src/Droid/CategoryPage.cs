@@ -13,7 +13,6 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using Newtonsoft.Json;
-using RalreLor.Droid.Lib;
 using RestSharp;
 
 namespace RalreLor.Droid
@@ -28,11 +27,11 @@ namespace RalreLor.Droid
     {
         public CategoryModel LoadedCategory { get; set; }
         Android.Support.V7.Widget.Toolbar NMLToolBar;
-        NMLMenuBar NMLMenuToolBar;
+        SELBERIOMenuBar NMLMenuToolBar;
 
         List<TrackListModel> CatalogueList;
         ListView lvwCategory;
-        NMLListViewAdapter adapter;
+        SELBERIOListViewAdapter adapter;
 
         ImageView imgCategoryArtwork;
 
@@ -113,21 +112,21 @@ namespace RalreLor.Droid
 
             if (!ScreenUtility.isDeviceLocked(this))
             {
-                App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared -= HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched -= HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState -= HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared -= HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched -= HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState -= HandleMediaPlayingState;
                 EventHanlderLoaded = false;
             }
             else
             {
                 if ((int)Android.OS.Build.VERSION.SdkInt <= 20)
                 {
-                    NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
                 }
                 else
                 {
-                    NMLWMediaCallbackEvent.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEvent.BuildLockScreenNotification();
                 }
 
                 
@@ -141,10 +140,10 @@ namespace RalreLor.Droid
             // Guarded so the four media handlers are attached at most once between unlocked stops.
             if (!EventHanlderLoaded)
             {
-                App.Current.NMLWMediaService.MediaEnded += HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared += HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched += HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState += HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded += HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared += HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched += HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState += HandleMediaPlayingState;
                 EventHanlderLoaded = true;
             }
             InitFooter();
@@ -218,7 +217,7 @@ namespace RalreLor.Droid
         private void InitMenuToolBar()
         {
             var NMLmainMenu = FindViewById<LinearLayout>(Resource.Id.NMLMenuToolbar);
-            NMLMenuToolBar = new NMLMenuBar(this, NMLmainMenu);
+            NMLMenuToolBar = new SELBERIOMenuBar(this, NMLmainMenu);
             NMLMenuToolBar.InitMenuBar();
         }
 
@@ -229,7 +228,7 @@ namespace RalreLor.Droid
         {
             // The icon size is 24 times the integer screen density, falling back to 48 when
             // density is unknown (0 or less).
-            var drawable = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+            var drawable = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             if (ScreenUtility.ScreenDensity > 0)
             {
                 drawable.size = 24 * (int)ScreenUtility.ScreenDensity;
@@ -318,7 +317,7 @@ namespace RalreLor.Droid
             bool showAlert = false;
 
             // check internet availabillity
-            NMLUtility.CheckNetwork(this);
+            SELBERIOUtility.CheckNetwork(this);
             if (!Globals.NetworkBroken)
             {
                 // showAlert is always false here, so the request branch always runs when online.
@@ -382,7 +381,7 @@ namespace RalreLor.Droid
             // logged and the spinner is still stopped.
             try
             {
-                adapter = new NMLListViewAdapter(this, CatalogueList);
+                adapter = new SELBERIOListViewAdapter(this, CatalogueList);
                 lvwCategory.Adapter = adapter;
                 ScreenUtility.StopLoading();
             }
@@ -417,8 +416,8 @@ namespace RalreLor.Droid
             // come out negative.
             try
             {
-                var h = lvwCategory.Height - NMLUtility.ConvertDPToPixels(30);
-                var w = lvwCategory.Width - NMLUtility.ConvertDPToPixels(30);
+                var h = lvwCategory.Height - SELBERIOUtility.ConvertDPToPixels(30);
+                var w = lvwCategory.Width - SELBERIOUtility.ConvertDPToPixels(30);
 
                 lvwCategory.Visibility = ViewStates.Invisible;
                 var rLayoutParent = FindViewById<RelativeLayout>(Resource.Id.categoryPage);
@@ -438,11 +437,11 @@ namespace RalreLor.Droid
                 lblMessage.Gravity = GravityFlags.Center;
 
                 // The icon height is the screen width minus 60 dp, capped at 120 dp.
-                int sizeImage = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60);
-                if (sizeImage > NMLUtility.ConvertDPToPixels(120)) {
-                    sizeImage = NMLUtility.ConvertDPToPixels(120);
+                int sizeImage = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60);
+                if (sizeImage > SELBERIOUtility.ConvertDPToPixels(120)) {
+                    sizeImage = SELBERIOUtility.ConvertDPToPixels(120);
                 }
-                var imgFontDrawable = new FontIconDrawable(Android.App.Application.Context, '\uF1EB'.ToString(), AndroidColors.DisabledMenu, 80, NMLFontWeight.Bold);
+                var imgFontDrawable = new FontIconDrawable(Android.App.Application.Context, '\uF1EB'.ToString(), AndroidColors.DisabledMenu, 80, SELBERIOFontWeight.Bold);
                 var imgOffline = view.FindViewById<ImageView>(Resource.Id.imgEmptyList);
                 imgOffline.LayoutParameters.Height = sizeImage;
                 imgOffline.SetImageDrawable(imgFontDrawable);
@@ -483,8 +482,8 @@ namespace RalreLor.Droid
         {
             try
             {
-                var h = lvwCategory.Height - NMLUtility.ConvertDPToPixels(30);
-                var w = lvwCategory.Width - NMLUtility.ConvertDPToPixels(30);
+                var h = lvwCategory.Height - SELBERIOUtility.ConvertDPToPixels(30);
+                var w = lvwCategory.Width - SELBERIOUtility.ConvertDPToPixels(30);
 
                 lvwCategory.Visibility = ViewStates.Invisible;
                 var rLayoutParent = FindViewById<RelativeLayout>(Resource.Id.categoryPage);

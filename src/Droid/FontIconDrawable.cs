@@ -80,14 +80,14 @@ namespace RalreLor.Droid
         {
             context = _context;
             icon = _text;
-            Typeface font = AndroidFonts.SystemFont(NMLFontWeight.Regular, NMLFontStyle.Normal);
+            Typeface font = AndroidFonts.SystemFont(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
 
             paint = new TextPaint();
             paint.SetTypeface(font);
             paint.SetStyle(Android.Graphics.Paint.Style.Fill);
             paint.TextAlign = Android.Graphics.Paint.Align.Center;
             paint.UnderlineText = false;
-            paint.Color = AndroidColors.NMLColorWhite;
+            paint.Color = AndroidColors.SELBERIOColorWhite;
             paint.AntiAlias = true;
             paint.Alpha = alpha;
 
@@ -96,7 +96,7 @@ namespace RalreLor.Droid
             SetBounds(0, 0, fontsize, fontsize);
         }
 
-        public FontIconDrawable(Context _context, String _icon, Android.Graphics.Color fontcolor, int fontsize, NMLFontWeight fontweight = NMLFontWeight.Light)
+        public FontIconDrawable(Context _context, String _icon, Android.Graphics.Color fontcolor, int fontsize, SELBERIOFontWeight fontweight = SELBERIOFontWeight.Light)
         {
             context = _context;
             icon = _icon;

@@ -99,7 +99,7 @@ namespace RalreLor.Droid
             base.OnStop();
             // Only removes the handler; subscribing is left to the caller, so the handler must be
             // added again after every restart or media-end updates stop.
-            App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
+            App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
         }
         public void SetAlbumInfo()
         {
@@ -208,7 +208,7 @@ namespace RalreLor.Droid
                 // toggles on it rather than on the service.
                 if (LPlayPauseButton.Selected)
                 {
-                    App.Current.NMLWMediaService.PausePlay();
+                    App.Current.QUATELORMediaService.PausePlay();
                     Globals.isAudioPlaying = false;
                     // iPlayNumber holds the zero-based position, so Seq is taken as one-based.
                     Globals.iPlayNumber = CurrentTrack.Seq - 1;
@@ -218,7 +218,7 @@ namespace RalreLor.Droid
                 }
                 else
                 {
-                    App.Current.NMLWMediaService.StartPlay();
+                    App.Current.QUATELORMediaService.StartPlay();
                     Globals.isAudioPlaying = true;
                     Globals.iPlayNumber = CurrentTrack.Seq - 1;
                     LPlayPauseButton.Selected = true;

@@ -20,7 +20,7 @@ namespace RalreLor.Droid
     public class HomePage : Android.Support.V7.App.AppCompatActivity
     {
         Android.Support.V7.Widget.Toolbar NMLToolBar;
-        NMLMenuBar NMLMenuToolBar;
+        SELBERIOMenuBar NMLMenuToolBar;
         List<TrackListModel> RecentList,FeaturedList;
         ImageLoader image_loader;
         View viewRecentAdditions;
@@ -103,10 +103,10 @@ namespace RalreLor.Droid
             // screen locks they stay attached and a lock-screen notification is built instead.
             if (!ScreenUtility.isDeviceLocked(this))
             {
-                App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared -= HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched -= HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState -= HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared -= HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched -= HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState -= HandleMediaPlayingState;
                 EventHanlderLoaded = false;
             }
             else
@@ -114,11 +114,11 @@ namespace RalreLor.Droid
                 // API level 20 and below use the compat notification builder.
                 if ((int) Android.OS.Build.VERSION.SdkInt <= 20)
                 {
-                    NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
                 }
                 else
                 {
-                    NMLWMediaCallbackEvent.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEvent.BuildLockScreenNotification();
                 }
             }
         }
@@ -131,10 +131,10 @@ namespace RalreLor.Droid
             // after every OnStop as well as after OnCreate.
             if (!EventHanlderLoaded)
             {
-                App.Current.NMLWMediaService.MediaEnded += HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared += HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched += HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState += HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded += HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared += HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched += HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState += HandleMediaPlayingState;
                 EventHanlderLoaded = true;
             }
 
@@ -164,13 +164,13 @@ namespace RalreLor.Droid
         {
             LinearLayout vwMenu = FindViewById<LinearLayout>(Resource.Id.vwMenu);
 
-            NMLMenuToolBar = new NMLMenuBar(this, vwMenu);
+            NMLMenuToolBar = new SELBERIOMenuBar(this, vwMenu);
             NMLMenuToolBar.InitMenuBar();
         }
 
         void InitActionBar()
         {
-            FontIconDrawable icon = new FontIconDrawable(Application.Context, '\uF053'.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+            FontIconDrawable icon = new FontIconDrawable(Application.Context, '\uF053'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
 
             if (ScreenUtility.ScreenDensity > 0)
             {
@@ -272,7 +272,7 @@ namespace RalreLor.Droid
             // the first covers fill the row and the rest scroll.
             int _nWidth = ScreenUtility.ScreenWidth / 3;
             viewRecentAdditions.FindViewById<LinearLayout>(Resource.Id.lblLinear).LayoutParameters.Width = _nWidth;
-            viewRecentAdditions.FindViewById<TextView>(Resource.Id.lblRecents).Typeface = AndroidFonts.SystemFont(NMLFontWeight.Black);
+            viewRecentAdditions.FindViewById<TextView>(Resource.Id.lblRecents).Typeface = AndroidFonts.SystemFont(SELBERIOFontWeight.Black);
 
             RecentList = new List<TrackListModel>();
 
@@ -392,7 +392,7 @@ namespace RalreLor.Droid
                 viewFeaturedAdditions.Post(() =>
                 {
                     int _nHeight = ScreenUtility.ScreenHeight;
-                    int _nImageWidth = (ScreenUtility.ScreenWidth / 3) + NMLUtility.ConvertDPToPixels(35);
+                    int _nImageWidth = (ScreenUtility.ScreenWidth / 3) + SELBERIOUtility.ConvertDPToPixels(35);
                     bool isShowFooter = false;
 
                     // The footer test repeats the one in InitFooter, so the height reserved here
@@ -429,11 +429,11 @@ namespace RalreLor.Droid
                         // (three when the footer shows). For example, a 1080x1920 screen at
                         // density 3 with a 168px action bar and 72px status bar gives _nImageWidth
                         // 360+105=465, and 1920-1395-30-72-336 = 87 without the footer.
-                        _nHeight = _nHeight - (_nImageWidth * 3) - NMLUtility.ConvertDPToPixels(10) - ScreenUtility.StatusBarHeight - nActionBarHeight - nActionBarHeight - nActionBarHeight;
+                        _nHeight = _nHeight - (_nImageWidth * 3) - SELBERIOUtility.ConvertDPToPixels(10) - ScreenUtility.StatusBarHeight - nActionBarHeight - nActionBarHeight - nActionBarHeight;
                     }
                     else
                     {
-                        _nHeight = _nHeight - (_nImageWidth * 3) - NMLUtility.ConvertDPToPixels(10) - ScreenUtility.StatusBarHeight - nActionBarHeight - nActionBarHeight;
+                        _nHeight = _nHeight - (_nImageWidth * 3) - SELBERIOUtility.ConvertDPToPixels(10) - ScreenUtility.StatusBarHeight - nActionBarHeight - nActionBarHeight;
                     }
 
                     // The result is then held between one action-bar height and one grid cell
@@ -521,7 +521,7 @@ namespace RalreLor.Droid
                 // Any offline popup from an earlier attempt is removed before the network is
                 // checked again.
                 HideOfflineMode();
-                NMLUtility.CheckNetwork(this);
+                SELBERIOUtility.CheckNetwork(this);
                 if (!Globals.NetworkBroken)
                 {
                     if (Globals.IsFreeUser)
@@ -615,8 +615,8 @@ namespace RalreLor.Droid
             {
                 // The popup is sized 30dp smaller than the grid it covers, so it needs the grid to
                 // have been laid out already.
-                int _nHeight = viewFeaturedAdditions.Height - NMLUtility.ConvertDPToPixels(30);
-                int _nWidth = viewFeaturedAdditions.Width - NMLUtility.ConvertDPToPixels(30);
+                int _nHeight = viewFeaturedAdditions.Height - SELBERIOUtility.ConvertDPToPixels(30);
+                int _nWidth = viewFeaturedAdditions.Width - SELBERIOUtility.ConvertDPToPixels(30);
 
                 viewRecentAdditions.Visibility = ViewStates.Invisible;
                 viewFeaturedAdditions.Visibility = ViewStates.Invisible;
@@ -640,13 +640,13 @@ namespace RalreLor.Droid
 
                 // The offline icon is at most 120dp tall and shrinks on screens narrower than
                 // 180dp.
-                int _nMaxWidth = (ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60));
-                if (_nMaxWidth > NMLUtility.ConvertDPToPixels(120))
+                int _nMaxWidth = (ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60));
+                if (_nMaxWidth > SELBERIOUtility.ConvertDPToPixels(120))
                 {
-                    _nMaxWidth = NMLUtility.ConvertDPToPixels(120);
+                    _nMaxWidth = SELBERIOUtility.ConvertDPToPixels(120);
                 }
 
-                FontIconDrawable icon = new FontIconDrawable(Application.Context, '\uF1EB'.ToString(), AndroidColors.DisabledMenu, 80, NMLFontWeight.Bold);
+                FontIconDrawable icon = new FontIconDrawable(Application.Context, '\uF1EB'.ToString(), AndroidColors.DisabledMenu, 80, SELBERIOFontWeight.Bold);
                 var imgOffline = viewOffline.FindViewById<ImageView>(Resource.Id.imgOffline);
                 imgOffline.LayoutParameters.Height = _nMaxWidth;
                 imgOffline.SetImageDrawable(icon);

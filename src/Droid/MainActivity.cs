@@ -9,31 +9,24 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Support.V7.App;
+using AlertDialog = Android.App.AlertDialog;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using RalreLor.Core;
-using RalreLor.Core.Constants;
-using RalreLor.Droid.Helpers;
-using RalreLor.Droid.NativeImpl;
-using RalreLor.Shared;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter.Push;
 using Newtonsoft.Json;
-using RalreLor.Shared.Core.Models;
-using RalreLor.Shared.Models.NMLServices;
-using RalreLor.Delegates;
 using RestSharp;
-using RalreLor.Shared.Models;
 
 namespace RalreLor.Droid
 {
     /// <summary>
     /// Portrait only, so the dialog and button sizes below are computed for one orientation.
     /// </summary>
-    [Activity(Label = "@string/ApplicationName", Theme = "@style/NMLTheme.Login", ScreenOrientation = ScreenOrientation.Portrait)]
+    [Activity(Label = "@string/ApplicationName", Theme = "@style/NMLTheme.Login", ScreenOrientation = ScreenOrientation.Portrait, MainLauncher = true)]
+    [IntentFilter(new[] { Intent.ActionView }, Categories = new[] { "android.intent.category.DEFAULT", "android.intent.category.BROWSABLE" }, DataScheme = "ralrelor", DataHost = "activation")]
     public class MainActivity : AppCompatActivity
     {
         EditText txtUserName;
@@ -75,11 +68,11 @@ namespace RalreLor.Droid
 
 
             //Setup MediaPlayer Service
-            NMLWMusicApplication nmlwMusicApplication = Application as NMLWMusicApplication;
-            // The application object is published on App.Current before BindNMLService, which is
+            QUATELORMusicApplication nmlwMusicApplication = Application as QUATELORMusicApplication;
+            // The application object is published on App.Current before BindSELBERIOService, which is
             // reached through that property.
-            App.Current.NMLWMusicApplication = nmlwMusicApplication;
-            App.Current.NMLWMusicApplication.BindNMLService();
+            App.Current.QUATELORMusicApplication = nmlwMusicApplication;
+            App.Current.QUATELORMusicApplication.BindSELBERIOService();
 
             //Get Values passed from LaunchScreen
             GetExtraValues();
@@ -99,8 +92,8 @@ namespace RalreLor.Droid
 
             // The application reference is set again here because OnStart can run without
             // OnCreate, for example after OnRestart.
-            NMLWMusicApplication nmlwMusicApplication = Application as NMLWMusicApplication;
-            App.Current.NMLWMusicApplication = nmlwMusicApplication;
+            QUATELORMusicApplication nmlwMusicApplication = Application as QUATELORMusicApplication;
+            App.Current.QUATELORMusicApplication = nmlwMusicApplication;
 
             //Setup Device Constants for API Calls
             OSUtility.SetupDeviceConstants();
@@ -126,7 +119,7 @@ namespace RalreLor.Droid
         protected override void OnRestart()
         {
             base.OnRestart();
-            App.Current.NMLWMusicApplication.UnBind();
+            App.Current.QUATELORMusicApplication.UnBind();
         }
         /// <summary>
         /// A preview session leaves nothing behind: its recently played list and every stored user
@@ -135,7 +128,7 @@ namespace RalreLor.Droid
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            NMLWMediaCallbackEvent.CancellAllNotifcation();
+            QUATELORMediaCallbackEvent.CancellAllNotifcation();
             if (Globals.IsFreeUser)
             {
                 // GetUserName is read before RemoveAllUserDefault, because the removal would clear
@@ -145,7 +138,7 @@ namespace RalreLor.Droid
             }
             else
             {
-                Console.WriteLine(DateTime.Now.ToString() + " - MainActivity : OnDestroy" + Environment.NewLine);
+                Console.WriteLine(DateTime.Now.ToString() + " - MainActivity : OnDestroy" + System.Environment.NewLine);
             }
         }
 
@@ -155,6 +148,8 @@ namespace RalreLor.Droid
         private void GetExtraValues()
         {
             ShowExpiredMessage = Intent.GetBooleanExtra("ShowExpiredMessage", false);
+            // The ralrelor://activation link the app was opened with, handled in ContinueToAutoLogin.
+            AndroidGlobal.ActivationCode = Intent.Data?.ToString();
         }
 
 
@@ -173,18 +168,18 @@ namespace RalreLor.Droid
 
 
             //Setup components
-            txtUserName.Typeface = AndroidFonts.SystemFont(NMLFontWeight.Regular, NMLFontStyle.Normal);
-            NMLUtility.SetEditTextIcon(
-                txtUserName, NMLIcon.Username, NMLIconPosition.LeftSide);
+            txtUserName.Typeface = AndroidFonts.SystemFont(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
+            SELBERIOUtility.SetEditTextIcon(
+                txtUserName, SELBERIOIcon.Username, SELBERIOIconPosition.LeftSide);
 
-            txtPassword.Typeface = AndroidFonts.SystemFont(NMLFontWeight.Regular, NMLFontStyle.Normal);
-            NMLUtility.SetEditTextIcon(
-               txtPassword, NMLIcon.Password, NMLIconPosition.LeftSide);
+            txtPassword.Typeface = AndroidFonts.SystemFont(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
+            SELBERIOUtility.SetEditTextIcon(
+               txtPassword, SELBERIOIcon.Password, SELBERIOIconPosition.LeftSide);
             // Lets the keyboard's Done key on the password field trigger a login.
             txtPassword.EditorAction += HandleEditorAction;
 
-            btnLogin.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
-            btnLogin.SetTextColor(AndroidColors.NMLColorLightBlue);
+            btnLogin.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
+            btnLogin.SetTextColor(AndroidColors.SELBERIOColorLightBlue);
             btnLogin.SetAllCaps(true);
 
 
@@ -195,7 +190,7 @@ namespace RalreLor.Droid
             GradientDrawable rShape = new GradientDrawable();
             rShape = BitmapUtility.GetRoundedCorners(this,
                                cornerRadius,
-                               AndroidColors.NMLColorWhite);
+                               AndroidColors.SELBERIOColorWhite);
 
             // The Background property setter needs API 16. Older versions use the
             // SetBackgroundDrawable call.
@@ -212,16 +207,16 @@ namespace RalreLor.Droid
                 DoLogin();
             };
             //Other Buttons
-            btnForgotPassword.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Medium, NMLFontStyle.Normal);
-            btnForgotPassword.SetTextColor(AndroidColors.NMLColorWhite);
+            btnForgotPassword.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Medium, SELBERIOFontStyle.Normal);
+            btnForgotPassword.SetTextColor(AndroidColors.SELBERIOColorWhite);
             btnForgotPassword.SetBackgroundColor(Color.Transparent);
             btnForgotPassword.SetAllCaps(false);
             btnForgotPassword.Click += delegate
             {
                 ForgotPassword();
             };
-            btnPreviewNML.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
-            btnPreviewNML.SetTextColor(AndroidColors.NMLColorWhite);
+            btnPreviewNML.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
+            btnPreviewNML.SetTextColor(AndroidColors.SELBERIOColorWhite);
             btnPreviewNML.SetAllCaps(true);
 
 
@@ -229,7 +224,7 @@ namespace RalreLor.Droid
             rShape = new GradientDrawable();
             rShape = BitmapUtility.GetRoundedCorners(this,
                                 cornerRadius,
-                                AndroidColors.NMLColorLightBlue);
+                                AndroidColors.SELBERIOColorLightBlue);
 
             if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
             {
@@ -243,8 +238,8 @@ namespace RalreLor.Droid
             {
                 PreviewNML();
             };
-            btnSignUp.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Medium, NMLFontStyle.Normal);
-            btnSignUp.SetTextColor(AndroidColors.NMLColorWhite);
+            btnSignUp.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Medium, SELBERIOFontStyle.Normal);
+            btnSignUp.SetTextColor(AndroidColors.SELBERIOColorWhite);
             btnSignUp.SetBackgroundColor(Color.Transparent);
             btnSignUp.SetAllCaps(false);
             btnSignUp.Click += delegate
@@ -252,8 +247,8 @@ namespace RalreLor.Droid
                 DoSignUp();
             };
 
-            lblVersion.Typeface = AndroidFonts.SystemFont(NMLFontWeight.Light, NMLFontStyle.Normal);
-            lblVersion.SetTextColor(AndroidColors.NMLColorWhite);
+            lblVersion.Typeface = AndroidFonts.SystemFont(SELBERIOFontWeight.Light, SELBERIOFontStyle.Normal);
+            lblVersion.SetTextColor(AndroidColors.SELBERIOColorWhite);
             lblVersion.Text = AndroidAppVersion.GetAppFullVersion();
 
             //Hide Keyboard when View Clicked
@@ -298,7 +293,7 @@ namespace RalreLor.Droid
             try
             {
                 //Check Network
-                NMLUtility.CheckNetwork(this);
+                SELBERIOUtility.CheckNetwork(this);
                 //Check Network
                 if (!Globals.NetworkBroken)
                 {
@@ -429,18 +424,18 @@ namespace RalreLor.Droid
                 window.SetLayout(ScreenUtility.ScreenWidth, ScreenUtility.ScreenHeight);
 
                 TextView lblTitle = window.FindViewById<TextView>(Resource.Id.lblAppMessage);
-                lblTitle.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Black, NMLFontStyle.Normal);
+                lblTitle.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Black, SELBERIOFontStyle.Normal);
                 lblTitle.Text = model.AppMessage;
 
                 TextView lblMessage = window.FindViewById<TextView>(Resource.Id.lblMessage);
-                lblMessage.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
+                lblMessage.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
                 // Only the first entry of NewVersionNotificationMessages is used, so that list
                 // must hold at least one entry.
                 lblMessage.Text = Messages.NewVersionNotificationMessages[0];
 
                 Button btnYes = window.FindViewById<Button>(Resource.Id.btnYes);
-                btnYes.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
-                btnYes.SetTextColor(AndroidColors.NMLColorWhite);
+                btnYes.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
+                btnYes.SetTextColor(AndroidColors.SELBERIOColorWhite);
 
 
                 // The same height-as-radius rule applies here as for the login button.
@@ -448,7 +443,7 @@ namespace RalreLor.Droid
                 GradientDrawable rShape = new GradientDrawable();
                 rShape = BitmapUtility.GetRoundedCorners(this,
                                    cornerRadius,
-                                   AndroidColors.NMLColorLightBlue);
+                                   AndroidColors.SELBERIOColorLightBlue);
 
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
                 {
@@ -469,8 +464,8 @@ namespace RalreLor.Droid
                 };
 
                 Button btnNo = window.FindViewById<Button>(Resource.Id.btnNo);
-                btnNo.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
-                btnNo.SetTextColor(AndroidColors.NMLColorWhite);
+                btnNo.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
+                btnNo.SetTextColor(AndroidColors.SELBERIOColorWhite);
                 btnNo.SetBackgroundColor(Color.Transparent);
                 btnNo.Click += delegate
                 {
@@ -534,23 +529,23 @@ namespace RalreLor.Droid
                 window.SetLayout(ScreenUtility.ScreenWidth, ScreenUtility.ScreenHeight);
 
                 TextView lblTitle = window.FindViewById<TextView>(Resource.Id.lblAppMessage);
-                lblTitle.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Black, NMLFontStyle.Normal);
+                lblTitle.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Black, SELBERIOFontStyle.Normal);
                 lblTitle.Text = model.AppMessage;
 
                 TextView lblMessage = window.FindViewById<TextView>(Resource.Id.lblMessage);
-                lblMessage.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
+                lblMessage.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
                 lblMessage.Text = Messages.NewVersionNotificationMessages[0];
 
                 Button btnYes = window.FindViewById<Button>(Resource.Id.btnYes);
-                btnYes.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
-                btnYes.SetTextColor(AndroidColors.NMLColorWhite);
+                btnYes.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
+                btnYes.SetTextColor(AndroidColors.SELBERIOColorWhite);
 
 
                 float cornerRadius = btnYes.LayoutParameters.Height;
                 GradientDrawable rShape = new GradientDrawable();
                 rShape = BitmapUtility.GetRoundedCorners(this,
                                    cornerRadius,
-                                   AndroidColors.NMLColorLightBlue);
+                                   AndroidColors.SELBERIOColorLightBlue);
 
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
                 {
@@ -570,8 +565,8 @@ namespace RalreLor.Droid
                 };
 
                 Button btnNo = window.FindViewById<Button>(Resource.Id.btnNo);
-                btnNo.Typeface = AndroidFonts.OpenSans(NMLFontWeight.Regular, NMLFontStyle.Normal);
-                btnNo.SetTextColor(AndroidColors.NMLColorWhite);
+                btnNo.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.Regular, SELBERIOFontStyle.Normal);
+                btnNo.SetTextColor(AndroidColors.SELBERIOColorWhite);
                 btnNo.SetBackgroundColor(Color.Transparent);
                 btnNo.Click += delegate
                 {
@@ -604,7 +599,7 @@ namespace RalreLor.Droid
             try
             {
                 //Check Network
-                NMLUtility.CheckNetwork(this);
+                SELBERIOUtility.CheckNetwork(this);
                 //Check Network
                 if (!Globals.NetworkBroken)
                 {
@@ -640,7 +635,7 @@ namespace RalreLor.Droid
             try
             {
                 //Check Network
-                NMLUtility.CheckNetwork(this);
+                SELBERIOUtility.CheckNetwork(this);
                 //Check Network
                 if (!Globals.NetworkBroken)
                 {
@@ -671,7 +666,7 @@ namespace RalreLor.Droid
             {
                 ScreenUtility.StartLoading(this, "");
                 //Check Network
-                NMLUtility.CheckNetwork(this);
+                SELBERIOUtility.CheckNetwork(this);
                 //Check Network
                 if (!Globals.NetworkBroken)
                 {
@@ -990,7 +985,7 @@ namespace RalreLor.Droid
             string MsgStr = "";
             string TitleStr = "Account Activation";
             //Check Network
-            NMLUtility.CheckNetwork(this);
+            SELBERIOUtility.CheckNetwork(this);
             //Check Network
             if (!Globals.NetworkBroken)
             {
@@ -1085,7 +1080,7 @@ namespace RalreLor.Droid
             // and the offline branch use it.
             string[] loginInfo = AndroidKeyChainUtility.GetSavedCredential();
             //Check Network
-            NMLUtility.CheckNetwork(this);
+            SELBERIOUtility.CheckNetwork(this);
             //Check Network
             if (!Globals.NetworkBroken)
             {

@@ -96,8 +96,8 @@ namespace RalreLor.Droid
             ClearNavigationStack();
             AndroidKeyChainUtility.RemoveCredential();
 
-            App.Current.NMLWMediaService.Stop();
-            App.Current.NMLWMusicApplication.UnBind();
+            App.Current.QUATELORMediaService.Stop();
+            App.Current.QUATELORMusicApplication.UnBind();
 
             Intent intent = new Intent(Application.Context, typeof(MainActivity));
             // ClearTop with NewTask removes activities above MainActivity when it is already in

@@ -21,8 +21,6 @@ using Android.Views;
 using Android.Views.Animations;
 using Android.Webkit;
 using Android.Widget;
-using ColorThief.Android;
-using RalreLor.Mobile;
 using Newtonsoft.Json;
 using Square.Picasso;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
@@ -45,7 +43,7 @@ namespace RalreLor.Droid
         Toolbar NMLToolBar = null;
         IMenuItem OptionAlbum = null;
         FooterPlayerView viewFooter = null;
-        NMLMenuBar NMLMenuToolBar = null;
+        SELBERIOMenuBar NMLMenuToolBar = null;
 
         bool AlbumDataLoaded = false;
         TrackListModel LoadedAlbum = null;
@@ -190,21 +188,21 @@ namespace RalreLor.Droid
             base.OnStop();
             if (!ScreenUtility.isDeviceLocked(this))
             {
-                App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared -= HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched -= HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState -= HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared -= HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched -= HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState -= HandleMediaPlayingState;
                 EventHanlderLoaded = false;
             }
             else
             {
                 if ((int)Build.VERSION.SdkInt <= 20)
                 {
-                    NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
                 }
                 else
                 {
-                    NMLWMediaCallbackEvent.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEvent.BuildLockScreenNotification();
                 }
             }
         }
@@ -217,10 +215,10 @@ namespace RalreLor.Droid
             base.OnResume();
             if (!EventHanlderLoaded)
             {
-                App.Current.NMLWMediaService.MediaEnded += HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared += HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched += HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState += HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded += HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared += HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched += HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState += HandleMediaPlayingState;
                 EventHanlderLoaded = true;
             }
             LoadAlbum();
@@ -237,7 +235,7 @@ namespace RalreLor.Droid
         /// </summary>
         void SetupOptionMenu(IMenu menu, bool visible = true)
         {
-            var settingIcon = visible ? new FontIconDrawable(Android.App.Application.Context, '\uF39B'.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular) : new FontIconDrawable(Android.App.Application.Context, " ", AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+            var settingIcon = visible ? new FontIconDrawable(Android.App.Application.Context, '\uF39B'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular) : new FontIconDrawable(Android.App.Application.Context, " ", AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             if (ScreenUtility.ScreenDensity > 0)
             {
                 settingIcon.size = (int)(24 * (int)ScreenUtility.ScreenDensity);
@@ -282,7 +280,7 @@ namespace RalreLor.Droid
         private void InitMenuToolBar()
         {
             var mainLayout = FindViewById<LinearLayout>(Resource.Id.mainLayout);
-            NMLMenuToolBar = new NMLMenuBar(this, mainLayout);
+            NMLMenuToolBar = new SELBERIOMenuBar(this, mainLayout);
             NMLMenuToolBar.InitMenuBar();
         }
         /// <summary>
@@ -291,7 +289,7 @@ namespace RalreLor.Droid
         /// </summary>
         private void InitActionBar()
         {
-            var backIcon = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+            var backIcon = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             if (ScreenUtility.ScreenDensity > 0)
             {
                 backIcon.size = (int)(24 * (int)ScreenUtility.ScreenDensity);
@@ -396,17 +394,17 @@ namespace RalreLor.Droid
         {
             try
             {
-                var headerImageWidth = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(40);
+                var headerImageWidth = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(40);
                 var headerImageHeight = headerImageWidth;
-                var headerPageIndexHeight = NMLUtility.ConvertDPToPixels(20);
+                var headerPageIndexHeight = SELBERIOUtility.ConvertDPToPixels(20);
 
                 TypedArray actionBarRef = Theme.ObtainStyledAttributes(new int[] { Android.Resource.Attribute.ActionBarSize });
                 nActionBarHeight = (int)actionBarRef.GetDimension(0, 0); ;
                 actionBarRef.Recycle();
 
-                if (headerImageHeight > NMLUtility.ConvertDPToPixels(400))
+                if (headerImageHeight > SELBERIOUtility.ConvertDPToPixels(400))
                 {
-                    headerImageHeight = NMLUtility.ConvertDPToPixels(400);
+                    headerImageHeight = SELBERIOUtility.ConvertDPToPixels(400);
                 }
 
                 headerImageHeight = headerImageHeight + ScreenUtility.StatusBarHeight + nActionBarHeight + headerPageIndexHeight;
@@ -577,7 +575,7 @@ namespace RalreLor.Droid
                 }
                 else
                 {
-                    AlbumHeaderView.SetBackgroundColor(AndroidColors.NMLColorOvershadow);
+                    AlbumHeaderView.SetBackgroundColor(AndroidColors.SELBERIOColorOvershadow);
                 }
 
                 AlbumInfoAdapter = new AlbumPagerAdapter(this, LoadedAlbumInfoSubViews, LoadedAlbum);
@@ -588,7 +586,7 @@ namespace RalreLor.Droid
             else
             {
                 AlbumInfoAdapter = null;
-                AlbumHeaderView.SetBackgroundColor(AndroidColors.NMLColorOvershadow);
+                AlbumHeaderView.SetBackgroundColor(AndroidColors.SELBERIOColorOvershadow);
                 LoadedAlbumTitle.Text = "";
                 LoadedAlbumInfoView.Adapter = null;
             }
@@ -661,8 +659,8 @@ namespace RalreLor.Droid
         void ResizeAlbumTracks()
         {
             var totalHeight = 0;
-            var TrackItemHeight = NMLUtility.ConvertDPToPixels(42);
-            var TrackGroupItemHeight = NMLUtility.ConvertDPToPixels(63);
+            var TrackItemHeight = SELBERIOUtility.ConvertDPToPixels(42);
+            var TrackGroupItemHeight = SELBERIOUtility.ConvertDPToPixels(63);
 
             LoadedAlbumTracksView.RefreshDrawableState();
             LoadedAlbumTracksView.RequestLayout();
@@ -784,15 +782,15 @@ namespace RalreLor.Droid
             // The artwork height is the screen width minus 60 dp, limited to 400 dp when wider
             // than that. Any width between 200 and 400 dp is limited to 200 dp. Example: 300 dp
             // available gives 200 dp, and 150 dp stays 150 dp.
-            var maxHeaderNavLayoutWidth = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60); //(2 * 30)
+            var maxHeaderNavLayoutWidth = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60); //(2 * 30)
             var maxHeaderNavLayoutheight = maxHeaderNavLayoutWidth;
-            if (maxHeaderNavLayoutWidth > NMLUtility.ConvertDPToPixels(400))
+            if (maxHeaderNavLayoutWidth > SELBERIOUtility.ConvertDPToPixels(400))
             {
-                maxHeaderNavLayoutheight = NMLUtility.ConvertDPToPixels(400);
+                maxHeaderNavLayoutheight = SELBERIOUtility.ConvertDPToPixels(400);
             }
-            else if (maxHeaderNavLayoutWidth > NMLUtility.ConvertDPToPixels(200))
+            else if (maxHeaderNavLayoutWidth > SELBERIOUtility.ConvertDPToPixels(200))
             {
-                maxHeaderNavLayoutheight = NMLUtility.ConvertDPToPixels(200);
+                maxHeaderNavLayoutheight = SELBERIOUtility.ConvertDPToPixels(200);
             }
 
             var ArtworkURL = "";
@@ -954,15 +952,15 @@ namespace RalreLor.Droid
             headerLine2.Text = itemSelected.AlbumTitle;
             headerLine2.Gravity = GravityFlags.Center;
 
-            var maxHeaderNavLayoutWidth = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60); //(2 * 30)
+            var maxHeaderNavLayoutWidth = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60); //(2 * 30)
             var maxHeaderNavLayoutheight = maxHeaderNavLayoutWidth;
-            if (maxHeaderNavLayoutWidth > NMLUtility.ConvertDPToPixels(400))
+            if (maxHeaderNavLayoutWidth > SELBERIOUtility.ConvertDPToPixels(400))
             {
-                maxHeaderNavLayoutheight = NMLUtility.ConvertDPToPixels(400);
+                maxHeaderNavLayoutheight = SELBERIOUtility.ConvertDPToPixels(400);
             }
-            else if (maxHeaderNavLayoutWidth > NMLUtility.ConvertDPToPixels(200))
+            else if (maxHeaderNavLayoutWidth > SELBERIOUtility.ConvertDPToPixels(200))
             {
-                maxHeaderNavLayoutheight = NMLUtility.ConvertDPToPixels(200);
+                maxHeaderNavLayoutheight = SELBERIOUtility.ConvertDPToPixels(200);
             }
 
             var AlbumArtworkImageView = window.FindViewById<ImageView>(Resource.Id.headerLayoutArtwork);
@@ -1056,7 +1054,7 @@ namespace RalreLor.Droid
                                             // ResizeAlbumTracks can scroll the page down to the
                                             // playing track.
                                             itemTempScroll = v.Bottom;
-                                            v.SetBackgroundColor(AndroidColors.NMLColorAlphaLightBlue);
+                                            v.SetBackgroundColor(AndroidColors.SELBERIOColorAlphaLightBlue);
                                         }
                                         else
                                         {
@@ -1274,7 +1272,7 @@ namespace RalreLor.Droid
                     // AutoPlayTrack is cleared so that the next OnResume reload does not start the
                     // same track again.
                     AutoPlayTrack = null;
-                    App.Current.NMLWMediaService.PlayCurrentTrackFromCurrentList(this);
+                    App.Current.QUATELORMediaService.PlayCurrentTrackFromCurrentList(this);
                 }
             }
         }
@@ -1318,8 +1316,8 @@ namespace RalreLor.Droid
         {
             try
             {
-                var LLWidth = ScrollViewContainer.Width - NMLUtility.ConvertDPToPixels(30);
-                var LLHeight = ScrollViewContainer.Height - NMLUtility.ConvertDPToPixels(30);
+                var LLWidth = ScrollViewContainer.Width - SELBERIOUtility.ConvertDPToPixels(30);
+                var LLHeight = ScrollViewContainer.Height - SELBERIOUtility.ConvertDPToPixels(30);
 
                 Drawable drawable;
                 if ((int)Build.VERSION.SdkInt >= 21)

@@ -90,10 +90,10 @@ namespace RalreLor.Droid
 			// is locked they stay attached and a lock screen notification is built instead.
 			if (!ScreenUtility.isDeviceLocked(this))
 			{
-				App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
-				App.Current.NMLWMediaService.MediaPrepared -= HandleMediaPrepared;
-				App.Current.NMLWMediaService.ErrorCatched -= HandleErrorCatched;
-				App.Current.NMLWMediaService.MediaPlayingState -= HandleMediaPlayingState;
+				App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
+				App.Current.QUATELORMediaService.MediaPrepared -= HandleMediaPrepared;
+				App.Current.QUATELORMediaService.ErrorCatched -= HandleErrorCatched;
+				App.Current.QUATELORMediaService.MediaPlayingState -= HandleMediaPlayingState;
 				EventHanlderLoaded = false;
 			}
 			else
@@ -101,11 +101,11 @@ namespace RalreLor.Droid
 				// API 20 and lower use the compat notification builder.
 				if ((int)Android.OS.Build.VERSION.SdkInt <= 20)
 				{
-					NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+					QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
 				}
 				else
 				{
-					NMLWMediaCallbackEvent.BuildLockScreenNotification();
+					QUATELORMediaCallbackEvent.BuildLockScreenNotification();
 				}
 			}
 		}
@@ -117,10 +117,10 @@ namespace RalreLor.Droid
 			// every media callback twice.
 			if (!EventHanlderLoaded)
 			{
-				App.Current.NMLWMediaService.MediaEnded += HandleMediaEnded;
-				App.Current.NMLWMediaService.MediaPrepared += HandleMediaPrepared;
-				App.Current.NMLWMediaService.ErrorCatched += HandleErrorCatched;
-				App.Current.NMLWMediaService.MediaPlayingState += HandleMediaPlayingState;
+				App.Current.QUATELORMediaService.MediaEnded += HandleMediaEnded;
+				App.Current.QUATELORMediaService.MediaPrepared += HandleMediaPrepared;
+				App.Current.QUATELORMediaService.ErrorCatched += HandleErrorCatched;
+				App.Current.QUATELORMediaService.MediaPlayingState += HandleMediaPlayingState;
 				EventHanlderLoaded = true;
 			}
 			// Free users never get the list loaded, so it stays empty with no empty-state view.

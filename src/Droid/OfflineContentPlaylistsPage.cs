@@ -22,7 +22,7 @@ namespace RalreLor.Droid
     public class OfflineContentPlaylistsPage : AppCompatActivity
     {
         private Android.Support.V7.Widget.Toolbar NMLToolBar;
-        private NMLMenuBar NMLMenuToolBar;
+        private SELBERIOMenuBar NMLMenuToolBar;
         private List<PlaylistViewModel> OfflinePlaylists;
         private TextView txtHeaderTitle;
         private Android.Support.V7.Widget.RecyclerView ListViewContainer;
@@ -194,13 +194,13 @@ namespace RalreLor.Droid
             FontIconDrawable draw;
             if (visible)
             {
-                draw = new FontIconDrawable(Android.App.Application.Context, '\uF39B'.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+                draw = new FontIconDrawable(Android.App.Application.Context, '\uF39B'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             }
             else
             {
                 // A blank glyph keeps the item in place but shows nothing when there are no
                 // playlists.
-                draw = new FontIconDrawable(Android.App.Application.Context, " ", AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+                draw = new FontIconDrawable(Android.App.Application.Context, " ", AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             }
 
             // Icon size is 24 times the density truncated to an integer. For density 2.75 it
@@ -285,13 +285,13 @@ namespace RalreLor.Droid
         private void InitMenuToolBar()
         {
             LinearLayout LowerGoBar = FindViewById<LinearLayout>(Resource.Id.GoMenuBar);
-            NMLMenuToolBar = new NMLMenuBar(this, LowerGoBar);
+            NMLMenuToolBar = new SELBERIOMenuBar(this, LowerGoBar);
             NMLMenuToolBar.InitMenuBar();
         }
 
         private void InitActionBar()
         {
-            FontIconDrawable draw = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+            FontIconDrawable draw = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             if (ScreenUtility.ScreenDensity > 0)
             {
                 draw.size = (int)(24 * (int)ScreenUtility.ScreenDensity);
@@ -668,8 +668,8 @@ namespace RalreLor.Droid
             {
                 // The popup is 30dp smaller than the list in each dimension. For a 1000px-high
                 // list at density 3, 30dp is 90px, giving 910px.
-                int screenHeight = (int)ListViewContainer.Height - NMLUtility.ConvertDPToPixels(30);
-                int screenWidth = (int)ListViewContainer.Width - NMLUtility.ConvertDPToPixels(30);
+                int screenHeight = (int)ListViewContainer.Height - SELBERIOUtility.ConvertDPToPixels(30);
+                int screenWidth = (int)ListViewContainer.Width - SELBERIOUtility.ConvertDPToPixels(30);
                 // Invisible rather than Gone keeps the list's measured size, so the next empty
                 // check reads the same dimensions.
                 ListViewContainer.Visibility = ViewStates.Invisible;
@@ -777,18 +777,18 @@ namespace RalreLor.Droid
                         // capped at 400dp; otherwise, above 200dp it drops to 200dp. For example,
                         // at 1080px wide and density 3: 1080 - 180 = 900, which is not above 1200
                         // but is above 600, so the height is 600px.
-                        int maxImageSize = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60);
+                        int maxImageSize = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60);
                         int finalImageSize = maxImageSize;
-                        if (maxImageSize > NMLUtility.ConvertDPToPixels(400))
+                        if (maxImageSize > SELBERIOUtility.ConvertDPToPixels(400))
                         {
-                            finalImageSize = NMLUtility.ConvertDPToPixels(400);
+                            finalImageSize = SELBERIOUtility.ConvertDPToPixels(400);
                         }
-                        else if (maxImageSize > NMLUtility.ConvertDPToPixels(200))
+                        else if (maxImageSize > SELBERIOUtility.ConvertDPToPixels(200))
                         {
-                            finalImageSize = NMLUtility.ConvertDPToPixels(200);
+                            finalImageSize = SELBERIOUtility.ConvertDPToPixels(200);
                         }
 
-                        FontIconDrawable drawIcon = new FontIconDrawable(Android.App.Application.Context, '\uF310'.ToString(), AndroidColors.NMLColorWhite, 100, NMLFontWeight.Regular);
+                        FontIconDrawable drawIcon = new FontIconDrawable(Android.App.Application.Context, '\uF310'.ToString(), AndroidColors.SELBERIOColorWhite, 100, SELBERIOFontWeight.Regular);
 
                         ImageView imageViewPlaylist = window.FindViewById<ImageView>(Resource.Id.imgListPic);
                         imageViewPlaylist.LayoutParameters.Height = finalImageSize;
@@ -893,15 +893,15 @@ namespace RalreLor.Droid
                                 txtListOwnerName.Gravity = GravityFlags.Center;
                                 txtListOwnerName.LayoutParameters = new LinearLayout.LayoutParams(0, 0);
 
-                                int maxImageSize = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60);
+                                int maxImageSize = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60);
                                 int finalImageSize = maxImageSize;
-                                if (maxImageSize > NMLUtility.ConvertDPToPixels(400))
+                                if (maxImageSize > SELBERIOUtility.ConvertDPToPixels(400))
                                 {
-                                    finalImageSize = NMLUtility.ConvertDPToPixels(400);
+                                    finalImageSize = SELBERIOUtility.ConvertDPToPixels(400);
                                 }
-                                else if (maxImageSize > NMLUtility.ConvertDPToPixels(200))
+                                else if (maxImageSize > SELBERIOUtility.ConvertDPToPixels(200))
                                 {
-                                    finalImageSize = NMLUtility.ConvertDPToPixels(200);
+                                    finalImageSize = SELBERIOUtility.ConvertDPToPixels(200);
                                 }
 
                                 string imgURL = "";

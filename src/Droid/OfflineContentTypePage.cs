@@ -15,9 +15,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Color = Android.Graphics.Color;
 using Uri = Android.Net.Uri;
-using RalreLor.Core.Utilities;
-using RalreLor.Core.Models;
-using RalreLor.Core.ApiData.API;
 using System.Net;
 using Newtonsoft.Json;
 using RestSharp;
@@ -97,10 +94,10 @@ namespace RalreLor.Droid
             // events keep reaching this page while the player shows over the lock screen.
             if (ScreenUtility.isDeviceLocked(this) == false)
             {
-                App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared -= HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched -= HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState -= HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared -= HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched -= HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState -= HandleMediaPlayingState;
 
                 // Clearing this flag lets OnResume attach the four handlers again. It must stay in
                 // step with the unsubscribe above, or a later resume would either skip subscribing
@@ -112,9 +109,9 @@ namespace RalreLor.Droid
                 // API level 20 and below take the compat notification builder; 21 and above take
                 // the other one.
                 if ((int)Android.OS.Build.VERSION.SdkInt <= 20)
-                    NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
                 else
-                    NMLWMediaCallbackEvent.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEvent.BuildLockScreenNotification();
             }
         }
 
@@ -126,10 +123,10 @@ namespace RalreLor.Droid
             // locked-screen OnStop that left the handlers attached.
             if (EventHanlderLoaded == false)
             {
-                App.Current.NMLWMediaService.MediaEnded += HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared += HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched += HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState += HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded += HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared += HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched += HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState += HandleMediaPlayingState;
 
                 EventHanlderLoaded = true;
             }

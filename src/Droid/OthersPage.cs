@@ -100,10 +100,10 @@ namespace RalreLor.Droid
             // true in that case, so OnResume does not add a second set.
             if (!ScreenUtility.isDeviceLocked(this))
             {
-                App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared -= HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched -= HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState -= HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared -= HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched -= HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState -= HandleMediaPlayingState;
                 EventHanlderLoaded = false;
             }
             else
@@ -112,11 +112,11 @@ namespace RalreLor.Droid
                 // platform one.
                 if ((int)Android.OS.Build.VERSION.SdkInt <= 20)
                 {
-                    NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
                 }
                 else
                 {
-                    NMLWMediaCallbackEvent.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEvent.BuildLockScreenNotification();
                 }
             }
         }
@@ -126,10 +126,10 @@ namespace RalreLor.Droid
             base.OnResume();
             if (!EventHanlderLoaded)
             {
-                App.Current.NMLWMediaService.MediaEnded += HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared += HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched += HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState += HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded += HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared += HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched += HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState += HandleMediaPlayingState;
                 EventHanlderLoaded = true;
             }
             // Runs again on resume because another page may have taken the shared footer fragment
@@ -415,9 +415,9 @@ namespace RalreLor.Droid
             }
             // Playback is stopped and its notifications cancelled before leaving, so nothing keeps
             // playing for a user who has logged out.
-            App.Current.NMLWMediaService.Stop();
-            App.Current.NMLWMusicApplication.UnBind();
-            NMLWMediaCallbackEvent.CancellAllNotifcation();
+            App.Current.QUATELORMediaService.Stop();
+            App.Current.QUATELORMusicApplication.UnBind();
+            QUATELORMediaCallbackEvent.CancellAllNotifcation();
             ScreenUtility.StopLoading();
 
             NavigationUtility.GoBackToMainActivity();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
-using NMLWLibrary;
 
 namespace RalreLor.Droid
 {
@@ -27,7 +26,7 @@ namespace RalreLor.Droid
             // Globals.iPlayNumber must be a valid index into the current playing list before this
             // is called.
             AndroidGlobal.CurrentPlayingTrack = AndroidGlobal.CurrentPlayingList[Globals.iPlayNumber];
-            App.Current.NMLWMediaService.PlayCurrentTrackFromCurrentList(Android.App.Application.Context);
+            App.Current.QUATELORMediaService.PlayCurrentTrackFromCurrentList(Android.App.Application.Context);
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace RalreLor.Droid
         Toolbar NMLToolBar;
         IMenuItem OptionPlaylist;
         FooterPlayerView viewFooter;
-        NMLMenuBar NMLMenuToolBar;
+        SELBERIOMenuBar NMLMenuToolBar;
         bool PlaylistDataLoaded;
         UserRights userRights;
         TrackListModel LoadedPlaylist;
@@ -203,10 +203,10 @@ namespace RalreLor.Droid
             // Prevent from lock screen play / pause / switch track event handler which do not work on specific page
             if (!ScreenUtility.isDeviceLocked(this))
             {
-                App.Current.NMLWMediaService.MediaEnded              -= HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared           -= HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched            -= HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState       -= HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded              -= HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared           -= HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched            -= HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState       -= HandleMediaPlayingState;
 
                 EventHanlderLoaded = false;
             }
@@ -214,11 +214,11 @@ namespace RalreLor.Droid
             {
                 if (Android.OS.Build.VERSION.SdkInt <= BuildVersionCodes.KitkatWatch)
                 {
-                    NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
                 }
                 else
                 {
-                    NMLWMediaCallbackEvent.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEvent.BuildLockScreenNotification();
                 }
             }
         }
@@ -232,10 +232,10 @@ namespace RalreLor.Droid
             // Prevent from lock screen play / pause / switch track event handler which do not work on specific page
             if (!EventHanlderLoaded)
             {
-                App.Current.NMLWMediaService.MediaEnded              += HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared           += HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched            += HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState       += HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded              += HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared           += HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched            += HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState       += HandleMediaPlayingState;
 
                 EventHanlderLoaded = true;
             }
@@ -294,7 +294,7 @@ namespace RalreLor.Droid
         void InitMenuToolBar()
         {
             LinearLayout menuContainer = FindViewById<LinearLayout>(Resource.Id.menuToolbar_container);
-            NMLMenuToolBar = new NMLMenuBar(this, menuContainer);
+            NMLMenuToolBar = new SELBERIOMenuBar(this, menuContainer);
             NMLMenuToolBar.InitMenuBar();
         }
 
@@ -303,7 +303,7 @@ namespace RalreLor.Droid
         /// </summary>
         void InitActionBar()
         {
-            FontIconDrawable iconFont = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+            FontIconDrawable iconFont = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
 
             if (ScreenUtility.ScreenDensity > 0)
             {
@@ -398,9 +398,9 @@ namespace RalreLor.Droid
         {
             try
             {
-                int albumPadding = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(40);
+                int albumPadding = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(40);
                 int albumArtSize = albumPadding;
-                int toBottom = NMLUtility.ConvertDPToPixels(20);
+                int toBottom = SELBERIOUtility.ConvertDPToPixels(20);
 
                 using (TypedArray values = this.Theme.ObtainStyledAttributes(new int[] { Resource.Attribute.actionBarSize }))
                 {
@@ -408,9 +408,9 @@ namespace RalreLor.Droid
                     values.Recycle();
                 }
 
-                if (albumArtSize > NMLUtility.ConvertDPToPixels(400))
+                if (albumArtSize > SELBERIOUtility.ConvertDPToPixels(400))
                 {
-                    albumArtSize = NMLUtility.ConvertDPToPixels(400);
+                    albumArtSize = SELBERIOUtility.ConvertDPToPixels(400);
                 }
 
                 albumArtSize = albumArtSize + ScreenUtility.StatusBarHeight + nActionBarHeight + toBottom;
@@ -507,11 +507,11 @@ namespace RalreLor.Droid
                 FontIconDrawable iconFont;
                 if (visible)
                 {
-                    iconFont = new FontIconDrawable(Android.App.Application.Context, '\uF39B'.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+                    iconFont = new FontIconDrawable(Android.App.Application.Context, '\uF39B'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
                 }
                 else
                 {
-                    iconFont = new FontIconDrawable(Android.App.Application.Context, " ", AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+                    iconFont = new FontIconDrawable(Android.App.Application.Context, " ", AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
                 }
 
                 if (ScreenUtility.ScreenDensity > 0)
@@ -545,7 +545,7 @@ namespace RalreLor.Droid
 
                 HideEmptyList();
 
-                NMLUtility.CheckNetwork(this);
+                SELBERIOUtility.CheckNetwork(this);
 
                 if (!Globals.NetworkBroken)
                 {
@@ -685,14 +685,14 @@ namespace RalreLor.Droid
                 }
                 else
                 {
-                    PlaylistHeaderView.SetBackgroundColor(AndroidColors.NMLColorOvershadow);
+                    PlaylistHeaderView.SetBackgroundColor(AndroidColors.SELBERIOColorOvershadow);
                 }
 
                 Picasso.With(this).Load(PlaylistCoverImage).Placeholder(Resource.Drawable.placeholder_square).Into(LoadedPlaylistCover);
             }
             else
             {
-                PlaylistHeaderView.SetBackgroundColor(AndroidColors.NMLColorOvershadow);
+                PlaylistHeaderView.SetBackgroundColor(AndroidColors.SELBERIOColorOvershadow);
                 LoadedPlaylistTitle.Text = "";
             }
         }
@@ -725,7 +725,7 @@ namespace RalreLor.Droid
         private void ResizePlaylistTracks()
         {
             int totalHeight = 0;
-            int itemHeight = NMLUtility.ConvertDPToPixels(54); // Height size for track item
+            int itemHeight = SELBERIOUtility.ConvertDPToPixels(54); // Height size for track item
 
             this.LoadedPlaylistTracksView.RefreshDrawableState();
 
@@ -880,16 +880,16 @@ namespace RalreLor.Droid
                     txvTrackListAlbum.Gravity= GravityFlags.Center;
                     txvTrackListAlbum.LayoutParameters = new LinearLayout.LayoutParams(0, 0);
 
-                    int androidArtWorkSize = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60);
+                    int androidArtWorkSize = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60);
                     int tempArtWorkSize = androidArtWorkSize;
 
-                    if (androidArtWorkSize > NMLUtility.ConvertDPToPixels(400))
+                    if (androidArtWorkSize > SELBERIOUtility.ConvertDPToPixels(400))
                     {
-                        tempArtWorkSize = NMLUtility.ConvertDPToPixels(400);
+                        tempArtWorkSize = SELBERIOUtility.ConvertDPToPixels(400);
                     }
-                    else if (androidArtWorkSize > NMLUtility.ConvertDPToPixels(200))
+                    else if (androidArtWorkSize > SELBERIOUtility.ConvertDPToPixels(200))
                     {
-                        tempArtWorkSize = NMLUtility.ConvertDPToPixels(200);
+                        tempArtWorkSize = SELBERIOUtility.ConvertDPToPixels(200);
                     }
 
                     ImageView imvTrackListCover = window.FindViewById<ImageView>(Resource.Id.TrackList_Cover);
@@ -966,16 +966,16 @@ namespace RalreLor.Droid
             txvTrackListAlbum.Text = itemSelected.AlbumTitle;
             txvTrackListAlbum.Gravity = GravityFlags.Center;
 
-            int androidArtWorkSize = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60);
+            int androidArtWorkSize = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60);
             int tempArtWorkSize = androidArtWorkSize;
 
-            if (androidArtWorkSize > NMLUtility.ConvertDPToPixels(400))
+            if (androidArtWorkSize > SELBERIOUtility.ConvertDPToPixels(400))
             {
-                tempArtWorkSize = NMLUtility.ConvertDPToPixels(400);
+                tempArtWorkSize = SELBERIOUtility.ConvertDPToPixels(400);
             }
-            else if (androidArtWorkSize > NMLUtility.ConvertDPToPixels(200))
+            else if (androidArtWorkSize > SELBERIOUtility.ConvertDPToPixels(200))
             {
-                tempArtWorkSize = NMLUtility.ConvertDPToPixels(200);
+                tempArtWorkSize = SELBERIOUtility.ConvertDPToPixels(200);
             }
 
             var imageSong = itemSelected.TrackCoverHighRes;
@@ -1147,7 +1147,7 @@ namespace RalreLor.Droid
                             if (cell != null)
                             {
                                 itemTempScroll = cell.Bottom;
-                                cell.SetBackgroundColor(AndroidColors.NMLColorAlphaLightBlue);
+                                cell.SetBackgroundColor(AndroidColors.SELBERIOColorAlphaLightBlue);
                             }
                             else
                             {
@@ -1237,7 +1237,7 @@ namespace RalreLor.Droid
             else
             {
                 AutoPlayTrack = null;
-                App.Current.NMLWMediaService.PlayCurrentTrackFromCurrentList(this);
+                App.Current.QUATELORMediaService.PlayCurrentTrackFromCurrentList(this);
             }
         }
 
@@ -1426,20 +1426,20 @@ namespace RalreLor.Droid
             });
         }
 
-        void HandleDownloadResult(AndroidDownloadHelper.NMLWDownloadResult result)
+        void HandleDownloadResult(AndroidDownloadHelper.QUATELORDownloadResult result)
         {
             switch (result)
             {
-                case AndroidDownloadHelper.NMLWDownloadResult.Success:
+                case AndroidDownloadHelper.QUATELORDownloadResult.Success:
                     AlertUtility.Alert(this, "", "Download Successful");
                     break;
-                case AndroidDownloadHelper.NMLWDownloadResult.NoEnoughSpace:
+                case AndroidDownloadHelper.QUATELORDownloadResult.NoEnoughSpace:
                     AlertUtility.Alert(this, "Download Cancelled", Messages.Download_NoEnoughSpace);
                     break;
-                case AndroidDownloadHelper.NMLWDownloadResult.NoNetwork:
+                case AndroidDownloadHelper.QUATELORDownloadResult.NoNetwork:
                     AlertUtility.Alert(this, "Download Cancelled", Messages.Gen_Failure);
                     break;
-                case AndroidDownloadHelper.NMLWDownloadResult.NoRequiredData:
+                case AndroidDownloadHelper.QUATELORDownloadResult.NoRequiredData:
                     AlertUtility.Alert(this, "Download Cancelled", Messages.OfflineMode_DownloadMessages[4]);
                     break;
                 default:
@@ -1483,7 +1483,7 @@ namespace RalreLor.Droid
         {
             ScreenUtility.StartLoading(this);
 
-            NMLUtility.CheckNetwork(this);
+            SELBERIOUtility.CheckNetwork(this);
 
             if (!Globals.NetworkBroken)
             {
@@ -1540,7 +1540,7 @@ namespace RalreLor.Droid
 
                 //Popup Window
                 View contentViewRenamePlaylist = LayoutInflater.From(this).Inflate(Resource.Layout.CreatePlaylist, null);
-                var popupWindow = new PopupWindow(contentViewRenamePlaylist, ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60), ScreenUtility.ScreenHeight / 3)
+                var popupWindow = new PopupWindow(contentViewRenamePlaylist, ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60), ScreenUtility.ScreenHeight / 3)
                 {
                     Focusable = true, 
                     OutsideTouchable = false
@@ -1619,7 +1619,7 @@ namespace RalreLor.Droid
         {
             ScreenUtility.StartLoading(this);
 
-            NMLUtility.CheckNetwork(this);
+            SELBERIOUtility.CheckNetwork(this);
 
             if (!Globals.NetworkBroken)
             {
@@ -1705,7 +1705,7 @@ namespace RalreLor.Droid
             int UserListCreateHeight = this.UserListCreate.LayoutParameters.Height;
 
             GradientDrawable UserListCreateDraw = new GradientDrawable();
-            UserListCreateDraw = BitmapUtility.GetRoundedCorners(this, UserListCreateHeight, AndroidColors.NMLColorLightBlue);
+            UserListCreateDraw = BitmapUtility.GetRoundedCorners(this, UserListCreateHeight, AndroidColors.SELBERIOColorLightBlue);
 
             if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
             {
@@ -1725,7 +1725,7 @@ namespace RalreLor.Droid
             int UserListCancelHeight = this.UserListCancel.LayoutParameters.Height;
 
             GradientDrawable UserListCancelDraw = new GradientDrawable();
-            UserListCancelDraw = BitmapUtility.GetRoundedCorners(this, UserListCancelHeight, AndroidColors.NMLColorWhite);
+            UserListCancelDraw = BitmapUtility.GetRoundedCorners(this, UserListCancelHeight, AndroidColors.SELBERIOColorWhite);
 
             if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
             {
@@ -1821,7 +1821,7 @@ namespace RalreLor.Droid
             int UserListCreateHeight = this.UserListCreate.LayoutParameters.Height;
 
             GradientDrawable UserListCreateDraw = new GradientDrawable();
-            UserListCreateDraw = BitmapUtility.GetRoundedCorners(this, UserListCreateHeight, AndroidColors.NMLColorLightBlue);
+            UserListCreateDraw = BitmapUtility.GetRoundedCorners(this, UserListCreateHeight, AndroidColors.SELBERIOColorLightBlue);
 
             if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
             {
@@ -1841,7 +1841,7 @@ namespace RalreLor.Droid
             int UserListCancelHeight = this.UserListCancel.LayoutParameters.Height;
 
             GradientDrawable UserListCancelDraw = new GradientDrawable();
-            UserListCancelDraw = BitmapUtility.GetRoundedCorners(this, UserListCancelHeight, AndroidColors.NMLColorWhite);
+            UserListCancelDraw = BitmapUtility.GetRoundedCorners(this, UserListCancelHeight, AndroidColors.SELBERIOColorWhite);
 
             if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
             {
@@ -1900,7 +1900,7 @@ namespace RalreLor.Droid
             {
                 //Popup Window
                 View contentViewCreatePlaylist = LayoutInflater.From(this).Inflate(Resource.Layout.CreatePlaylist, null);
-                var popupWindow = new PopupWindow(contentViewCreatePlaylist, ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60), ScreenUtility.ScreenHeight / 3)
+                var popupWindow = new PopupWindow(contentViewCreatePlaylist, ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60), ScreenUtility.ScreenHeight / 3)
                 {
                     Focusable = true,
                     OutsideTouchable = false
@@ -2118,7 +2118,7 @@ namespace RalreLor.Droid
             {
                 //Popup Window
                 View contentViewConfirm = LayoutInflater.From(this).Inflate(Resource.Layout.CreatePlaylist_Password, null);
-                var popupWindow = new PopupWindow(contentViewConfirm, ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60), (ScreenUtility.ScreenHeight / 3) + NMLUtility.ConvertDPToPixels(20))
+                var popupWindow = new PopupWindow(contentViewConfirm, ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60), (ScreenUtility.ScreenHeight / 3) + SELBERIOUtility.ConvertDPToPixels(20))
                 {
                     Focusable = true,
                     OutsideTouchable = false
@@ -2192,7 +2192,7 @@ namespace RalreLor.Droid
                     txvPlaylistPassword.ClearFocus();
                 };
 
-                popupWindow.ShowAtLocation(UserPlaylistMenuView.CurrentFocus, GravityFlags.Center, 0, -NMLUtility.ConvertDPToPixels(20));
+                popupWindow.ShowAtLocation(UserPlaylistMenuView.CurrentFocus, GravityFlags.Center, 0, -SELBERIOUtility.ConvertDPToPixels(20));
             }
             catch (Exception ex)
             {
@@ -2583,7 +2583,7 @@ namespace RalreLor.Droid
             {
                 int mView = ScrollViewContainer.Width;
 
-                int mWidth = ScrollViewContainer.Width - NMLUtility.ConvertDPToPixels(30);
+                int mWidth = ScrollViewContainer.Width - SELBERIOUtility.ConvertDPToPixels(30);
 
                 Drawable ActionBarBGImage;
                 if ((int)Build.VERSION.SdkInt >= 21)
@@ -2620,14 +2620,14 @@ namespace RalreLor.Droid
                 txvMessages.Text = Messages.OfflineMode_Messages[1];
                 txvMessages.Gravity = GravityFlags.Center;
 
-                int androidArtWorkSize = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60);
+                int androidArtWorkSize = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60);
                 int tempArtWorkSize = androidArtWorkSize;
-                if (androidArtWorkSize > NMLUtility.ConvertDPToPixels(120))
+                if (androidArtWorkSize > SELBERIOUtility.ConvertDPToPixels(120))
                 {
-                    tempArtWorkSize = NMLUtility.ConvertDPToPixels(120);
+                    tempArtWorkSize = SELBERIOUtility.ConvertDPToPixels(120);
                 }
 
-                FontIconDrawable iconFont = new FontIconDrawable(Android.App.Application.Context, '\uF1EB'.ToString(), AndroidColors.DisabledMenu, 80, NMLFontWeight.Bold);
+                FontIconDrawable iconFont = new FontIconDrawable(Android.App.Application.Context, '\uF1EB'.ToString(), AndroidColors.DisabledMenu, 80, SELBERIOFontWeight.Bold);
 
                 ImageView imvOfflineModeView = contentViewOfflineModeView.FindViewById<ImageView>(Resource.Id.TrackList_Cover);
                 imvOfflineModeView.LayoutParameters.Height = tempArtWorkSize;
@@ -2666,7 +2666,7 @@ namespace RalreLor.Droid
             try
             {
                 int mView = ScrollViewContainer.Width;
-                int mWidth = ScrollViewContainer.Width - NMLUtility.ConvertDPToPixels(30);
+                int mWidth = ScrollViewContainer.Width - SELBERIOUtility.ConvertDPToPixels(30);
 
                 Drawable ActionBarBGImage;
                 if ((int)Build.VERSION.SdkInt >= 21)
@@ -2704,14 +2704,14 @@ namespace RalreLor.Droid
                 txvMessages.Text = Messages.Playlist_TrackEmpty;
                 txvMessages.Gravity = GravityFlags.Center;
 
-                int androidArtWorkSize = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60);
+                int androidArtWorkSize = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60);
                 int tempArtWorkSize = androidArtWorkSize;
-                if (androidArtWorkSize > NMLUtility.ConvertDPToPixels(120))
+                if (androidArtWorkSize > SELBERIOUtility.ConvertDPToPixels(120))
                 {
-                    tempArtWorkSize = NMLUtility.ConvertDPToPixels(120);
+                    tempArtWorkSize = SELBERIOUtility.ConvertDPToPixels(120);
                 }
 
-                FontIconDrawable iconFont = new FontIconDrawable(Android.App.Application.Context, '\uF001'.ToString(), AndroidColors.NMLColorAlphaLightBlue, 80, NMLFontWeight.Regular);
+                FontIconDrawable iconFont = new FontIconDrawable(Android.App.Application.Context, '\uF001'.ToString(), AndroidColors.SELBERIOColorAlphaLightBlue, 80, SELBERIOFontWeight.Regular);
                 iconFont.alpha = 129; // 50%
 
                 ImageView imvOfflineModeView = contentViewOfflineModeView.FindViewById<ImageView>(Resource.Id.TrackList_Cover);
@@ -2720,9 +2720,9 @@ namespace RalreLor.Droid
 
                 Button btnSearch = contentViewOfflineModeView.FindViewById<Button>(Resource.Id.OfflineMode_Retry);
                 androidArtWorkSize = ScreenUtility.ScreenWidth / 2;
-                if (androidArtWorkSize > NMLUtility.ConvertDPToPixels(600))
+                if (androidArtWorkSize > SELBERIOUtility.ConvertDPToPixels(600))
                 {
-                    androidArtWorkSize = NMLUtility.ConvertDPToPixels(600);
+                    androidArtWorkSize = SELBERIOUtility.ConvertDPToPixels(600);
                 }
 
                 btnSearch.Text = "SEARCH LIBRARY";
@@ -2731,7 +2731,7 @@ namespace RalreLor.Droid
                 int iNButtonHeight = btnSearch.LayoutParameters.Height;
 
                 GradientDrawable drw = new GradientDrawable();
-                drw = BitmapUtility.GetRoundedCorners(this, iNButtonHeight, AndroidColors.NMLColorLightBlue);
+                drw = BitmapUtility.GetRoundedCorners(this, iNButtonHeight, AndroidColors.SELBERIOColorLightBlue);
 
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
                 {
@@ -2846,7 +2846,7 @@ namespace RalreLor.Droid
 
         private void HandleErrorCatched(object sender, EventArgs e)
         {
-            NMLUtility.CheckNetwork(this);
+            SELBERIOUtility.CheckNetwork(this);
 
             if (Globals.NetworkBroken)
             {

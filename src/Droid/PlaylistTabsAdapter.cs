@@ -81,10 +81,10 @@ namespace RalreLor.Droid
 
                 vwHolder = new PlaylistTabViewHolder();
                 vwHolder.TabIcon = vwItem.FindViewById<TextView>(Resource.Id.listtabIcon);
-                vwHolder.TabIcon.Typeface = AndroidFonts.FontAwesome5(NMLFontWeight.Light);
+                vwHolder.TabIcon.Typeface = AndroidFonts.FontAwesome5(SELBERIOFontWeight.Light);
                 vwHolder.TabIcon.TextSize = 22f;
                 vwHolder.TabTitle = vwItem.FindViewById<TextView>(Resource.Id.listtabTitle);
-                vwHolder.TabTitle.Typeface = AndroidFonts.SystemFont(NMLFontWeight.SemiBold, NMLFontStyle.Normal);
+                vwHolder.TabTitle.Typeface = AndroidFonts.SystemFont(SELBERIOFontWeight.SemiBold, SELBERIOFontStyle.Normal);
 
                 vwHolder.TabModel = new MenuModel();
                 vwHolder.TabCellContainer = null;

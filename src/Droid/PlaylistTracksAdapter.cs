@@ -86,7 +86,7 @@ namespace RalreLor.Droid
             TrackViewModel item = items[position];
             vwItem = convertView;
             // Fixed row height of 54 dp, converted to pixels for the title and menu views.
-            int nH54 = NMLUtility.ConvertDPToPixels(54);
+            int nH54 = SELBERIOUtility.ConvertDPToPixels(54);
 
             // A new row is inflated on every call and convertView is ignored, so each row gets
             // exactly one click handler below; reusing the view would stack handlers.
@@ -96,7 +96,7 @@ namespace RalreLor.Droid
             vwHolder.TrackTitle = vwItem.FindViewById<TextView>(Resource.Id.listInstruction);
             vwHolder.TrackTitle.Gravity = GravityFlags.CenterVertical;
             vwHolder.TrackMenu = vwItem.FindViewById<TextView>(Resource.Id.listMenu);
-            vwHolder.TrackMenu.Typeface = AndroidFonts.FontAwesome5(NMLFontWeight.Light);
+            vwHolder.TrackMenu.Typeface = AndroidFonts.FontAwesome5(SELBERIOFontWeight.Light);
             vwHolder.TrackMenu.TextSize = 22f;
 
             vwHolder.TrackItem = new TrackViewModel();
@@ -104,8 +104,8 @@ namespace RalreLor.Droid
 
             vwItem.Tag = vwHolder;
 
-            vwItem.SetPadding(NMLUtility.ConvertDPToPixels(10), 0, NMLUtility.ConvertDPToPixels(10), 0);
-            vwItem.SetBackgroundColor(AndroidColors.NMLColorBackground);
+            vwItem.SetPadding(SELBERIOUtility.ConvertDPToPixels(10), 0, SELBERIOUtility.ConvertDPToPixels(10), 0);
+            vwItem.SetBackgroundColor(AndroidColors.SELBERIOColorBackground);
 
             String composer = "";
             String group = "";

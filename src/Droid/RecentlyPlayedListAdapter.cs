@@ -6,8 +6,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Java.Lang;
-using BRASALIA.Droid;
 using Square.Picasso;
 using System.IO;
 using System.Web;
@@ -36,9 +34,9 @@ namespace RalreLor.Droid
         /// <summary>
         /// Pixel sizes are worked out once per process from dp values and shared by every instance.
         /// </summary>
-        static int nH5 = NMLUtility.ConvertDPToPixels(5);
-        static int nH10 = NMLUtility.ConvertDPToPixels(10);
-        static int nH120 = NMLUtility.ConvertDPToPixels(120);
+        static int nH5 = SELBERIOUtility.ConvertDPToPixels(5);
+        static int nH10 = SELBERIOUtility.ConvertDPToPixels(10);
+        static int nH120 = SELBERIOUtility.ConvertDPToPixels(120);
         View vwItem;
         RecentlyPlayedViewHolder vwHolder;
 
@@ -96,9 +94,9 @@ namespace RalreLor.Droid
             vwHolder.AlbumCellLayout = vwItem.FindViewById<LinearLayout>(Resource.Id.cellLayout);
             vwHolder.AlbumArtwork = vwItem.FindViewById<ImageView>(Resource.Id.cellCover);
             vwHolder.AlbumTitle = vwItem.FindViewById<TextView>(Resource.Id.cellTitle);
-            vwHolder.AlbumTitle.Typeface = AndroidFonts.FiraSans(NMLFontWeight.Regular);
+            vwHolder.AlbumTitle.Typeface = AndroidFonts.FiraSans(SELBERIOFontWeight.Regular);
             vwHolder.TrackTitle = vwItem.FindViewById<TextView>(Resource.Id.cellType);
-            vwHolder.TrackTitle.Typeface = AndroidFonts.FiraSans(NMLFontWeight.Regular);
+            vwHolder.TrackTitle.Typeface = AndroidFonts.FiraSans(SELBERIOFontWeight.Regular);
 
             // The first and last rows are 5 dp taller (120+10+5 dp) than inner rows (120+10 dp),
             // so the list has a 10 dp margin at its top and bottom edges while neighbouring rows

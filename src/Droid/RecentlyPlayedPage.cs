@@ -30,7 +30,7 @@ namespace RalreLor.Droid
         #region Global Variables
 
         Toolbar NMLToolBar;
-        NMLMenuBar NMLMenuToolBar;
+        SELBERIOMenuBar NMLMenuToolBar;
         ListView lvwRecentlyPlayed;
         List<TrackViewModel> RecentlyPlayedData;
         IMenu rightMenu;
@@ -103,10 +103,10 @@ namespace RalreLor.Droid
             // notification is built instead.
             if (!ScreenUtility.isDeviceLocked(this))
             {
-                App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared -= HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched -= HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState -= HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared -= HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched -= HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState -= HandleMediaPlayingState;
                 EventHanlderLoaded = false;
             }
             else
@@ -115,11 +115,11 @@ namespace RalreLor.Droid
                 // callback builder.
                 if ((int)Build.VERSION.SdkInt <= 20)
                 {
-                    NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
                 }
                 else
                 {
-                    NMLWMediaCallbackEvent.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEvent.BuildLockScreenNotification();
                 }
             }
         }
@@ -131,10 +131,10 @@ namespace RalreLor.Droid
             // an OnStop that detached them, such as after a lock and unlock.
             if (!EventHanlderLoaded)
             {
-                App.Current.NMLWMediaService.MediaEnded += HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared += HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched += HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState += HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded += HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared += HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched += HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState += HandleMediaPlayingState;
                 EventHanlderLoaded = true;
             }
 
@@ -188,7 +188,7 @@ namespace RalreLor.Droid
             }
             else
             {
-                icon = new FontIconDrawable(Android.App.Application.Context, " ", AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+                icon = new FontIconDrawable(Android.App.Application.Context, " ", AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             }
 
             // Overrides the 48 passed to the constructor so the icon draws smaller in the toolbar.
@@ -202,7 +202,7 @@ namespace RalreLor.Droid
         void InitMenuToolBar()
         {
             var toolbar = FindViewById<LinearLayout>(Resource.Id.MenuBar);
-            NMLMenuToolBar = new NMLMenuBar(this, toolbar);
+            NMLMenuToolBar = new SELBERIOMenuBar(this, toolbar);
             NMLMenuToolBar.InitMenuBar();
         }
 
@@ -210,7 +210,7 @@ namespace RalreLor.Droid
         {
 
             var menuIconCode = '\uF053';
-            FontIconDrawable iWhite = new FontIconDrawable(Android.App.Application.Context, menuIconCode.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+            FontIconDrawable iWhite = new FontIconDrawable(Android.App.Application.Context, menuIconCode.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             // The up icon is 24 density-independent units scaled by the integer density, for
             // example density 3 gives 72 pixels; the cast truncates, so 1.5 becomes 1 and gives
             // 24. Density of zero or less falls back to 48.
@@ -313,7 +313,7 @@ namespace RalreLor.Droid
                         PlayerType = r.PlayerType,
                         PlayerTypeSource = r.PlayerTypeSource,
                         PlayerTypeSourceTitle = r.PlayerTypeSourceTitle,
-                        TrackCoverOfflineHiRes = r.TrackCoverHighRes,
+                        TrackCoverOfflineHiRes = r.TrackCoverOfflineHighRes,
                         TrackCoverOfflineLowRes = r.TrackCoverOfflineLowRes
                     }).ToList();
                 }
@@ -382,7 +382,7 @@ namespace RalreLor.Droid
                     View popUpView = LayoutInflater.From(this).Inflate(Resource.Layout.CustomPopMessage, null);
                     // The popup is the screen width minus 60dp and one third of the screen height;
                     // for example, on a 1080x1920 screen at density 3 it is 900 by 640 pixels.
-                    var pop = new PopupWindow(popUpView, ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60), (ScreenUtility.ScreenHeight / 3));
+                    var pop = new PopupWindow(popUpView, ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60), (ScreenUtility.ScreenHeight / 3));
                     // Focusable, with outside touches ignored, so YES or NO has to be chosen.
                     pop.Focusable = true;
                     pop.OutsideTouchable = false;
@@ -504,8 +504,8 @@ namespace RalreLor.Droid
                 
                 // Needs the list already laid out. A width or height of zero gives a negative
                 // size, which the catch handles.
-                var Height = lvwRecentlyPlayed.Height - NMLUtility.ConvertDPToPixels(30);
-                var Width = lvwRecentlyPlayed.Width - NMLUtility.ConvertDPToPixels(30);
+                var Height = lvwRecentlyPlayed.Height - SELBERIOUtility.ConvertDPToPixels(30);
+                var Width = lvwRecentlyPlayed.Width - SELBERIOUtility.ConvertDPToPixels(30);
                 // The list is hidden instead of removed so its size still positions the popup, and
                 // HideEmptyList makes it visible again.
                 lvwRecentlyPlayed.Visibility = ViewStates.Invisible;

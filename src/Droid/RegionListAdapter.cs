@@ -8,7 +8,6 @@ using Android.Widget;
 using UniversalImageLoader.Core;
 using Android.App;
 using Android.Support.V7.Widget;
-using BRASALIA.Droid;
 
 
 namespace RalreLor.Droid
@@ -79,7 +78,7 @@ namespace RalreLor.Droid
             int nDefaultMargin = Application.Context.Resources.DisplayMetrics.WidthPixels;
             // Two square cells per row: screen width minus 30 dp of margins (10 + 5 + 5 + 10),
             // halved. For example, 1080 px at 3x density gives (1080 - 90) / 2 = 495 px.
-            int nCellSize = (nDefaultMargin - NMLUtility.ConvertDPToPixels(10 + 20)) / 2;
+            int nCellSize = (nDefaultMargin - SELBERIOUtility.ConvertDPToPixels(10 + 20)) / 2;
             itemView.LayoutParameters.Height = nCellSize;
             itemView.LayoutParameters.Width = nCellSize;
 
@@ -95,8 +94,8 @@ namespace RalreLor.Droid
             // The cast assumes the inflated cell's layout params carry margins.
             ViewGroup.MarginLayoutParams _params = (ViewGroup.MarginLayoutParams)vh.ItemView.LayoutParameters;
 
-            int nOuterMarginSize = NMLUtility.ConvertDPToPixels(10);
-            int nInnerMarginSize = NMLUtility.ConvertDPToPixels(5);
+            int nOuterMarginSize = SELBERIOUtility.ConvertDPToPixels(10);
+            int nInnerMarginSize = SELBERIOUtility.ConvertDPToPixels(5);
             // Even positions are the left column, with a 10 dp outer left margin and a 5 dp inner
             // right margin; odd positions are mirrored. Only the last item also gets a bottom
             // margin, so a full last row leaves its left cell without one.
@@ -125,7 +124,7 @@ namespace RalreLor.Droid
             }
 
             vh.Caption.Text = model.CategoryName;
-            vh.Caption.Typeface = AndroidFonts.SystemFont(NMLFontWeight.Black, NMLFontStyle.Normal); ;
+            vh.Caption.Typeface = AndroidFonts.SystemFont(SELBERIOFontWeight.Black, SELBERIOFontStyle.Normal); ;
 
             vh.Image.SetScaleType(ImageView.ScaleType.CenterCrop);
             // These options are built but not passed to DisplayImage.

@@ -12,15 +12,12 @@ using Android.Support.V7.App;
 using Android.Support.V7.Widget;
 using Android.Support.V4;
 using static Android.Provider.UserDictionary;
-using ColorThief.Bitmap;
 using Android.Graphics;
 using Square.Picasso;
 using Android.Util;
 using Android.Support.V4.View;
 using Android.Views.Animations;
 using Java.Lang;
-using NML;
-using Xamarin.Android;
 using Newtonsoft.Json;
 using System.Dynamic;
 using RestSharp;
@@ -34,7 +31,7 @@ namespace RalreLor.Droid
     {
         #region Control Declaration
         private Android.Support.V7.Widget.Toolbar NMLToolBar = null;
-        private NMLMenuBar NMLMenuToolBar = null;
+        private SELBERIOMenuBar NMLMenuToolBar = null;
         private List<ContinentRegionModel> RegionList = null;
         private RecyclerView lvwCategories;
         private RecyclerView.LayoutManager layoutManager;
@@ -113,10 +110,10 @@ namespace RalreLor.Droid
             // EventHanlderLoaded stops OnResume from attaching them twice.
             if (!ScreenUtility.isDeviceLocked(this))
             {
-                App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared -= HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched -= HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState -= HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared -= HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched -= HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState -= HandleMediaPlayingState;
                 EventHanlderLoaded = false;
             }
             else
@@ -124,11 +121,11 @@ namespace RalreLor.Droid
                 // API level 20 and below are handled by the compat builder.
                 if ((int)global::Android.OS.Build.VERSION.SdkInt <= 20) //Below Android 5.0 Lollipop
                 {
-                    NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
                 }
                 else
                 {
-                    NMLWMediaCallbackEvent.BuildLockScreenNotification();
+                    QUATELORMediaCallbackEvent.BuildLockScreenNotification();
                 }
             }
         }
@@ -140,10 +137,10 @@ namespace RalreLor.Droid
             // handlers attached, which would make each event fire twice.
             if (!EventHanlderLoaded)
             {
-                App.Current.NMLWMediaService.MediaEnded += HandleMediaEnded;
-                App.Current.NMLWMediaService.MediaPrepared += HandleMediaPrepared;
-                App.Current.NMLWMediaService.ErrorCatched += HandleErrorCatched;
-                App.Current.NMLWMediaService.MediaPlayingState += HandleMediaPlayingState;
+                App.Current.QUATELORMediaService.MediaEnded += HandleMediaEnded;
+                App.Current.QUATELORMediaService.MediaPrepared += HandleMediaPrepared;
+                App.Current.QUATELORMediaService.ErrorCatched += HandleErrorCatched;
+                App.Current.QUATELORMediaService.MediaPlayingState += HandleMediaPlayingState;
                 EventHanlderLoaded = true;
             }
             InitFooter();
@@ -209,13 +206,13 @@ namespace RalreLor.Droid
         private void InitMenuToolBar()
         {
             LinearLayout lnrMenuToolBar = FindViewById<LinearLayout>(Resource.Id.lnrMenuToolBar);
-            NMLMenuToolBar = new NMLMenuBar(this, lnrMenuToolBar);
+            NMLMenuToolBar = new SELBERIOMenuBar(this, lnrMenuToolBar);
             NMLMenuToolBar.InitMenuBar();
         }
 
         private void InitActionBar()
         {
-            FontIconDrawable Back_Icon = new FontIconDrawable(Android.App.Application.Context, '\uf053'.ToString(), AndroidColors.NMLColorWhite, 48, NMLFontWeight.Regular);
+            FontIconDrawable Back_Icon = new FontIconDrawable(Android.App.Application.Context, '\uf053'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             if (ScreenUtility.ScreenDensity > 0)
             {
                 // The icon is scaled to 24dp in pixels. A density of 0 or less means it is
@@ -256,7 +253,7 @@ namespace RalreLor.Droid
                 // succeeds does not leave it over the grid.
                 HideOfflineMode();
                 ScreenUtility.StartLoading(this, "");
-                NMLUtility.CheckNetwork(this);
+                SELBERIOUtility.CheckNetwork(this);
                 // CheckNetwork is expected to set Globals.NetworkBroken, and this branch reads it
                 // right after the call.
                 if (!Globals.NetworkBroken)
@@ -331,8 +328,8 @@ namespace RalreLor.Droid
             {
                 // The size comes from the grid's measured bounds minus 30dp. If this runs before
                 // layout, the sizes can be zero or negative.
-                int _popupOfflineHeight = lvwCategories.Height - NMLUtility.ConvertDPToPixels(30);
-                int _popupOfflineWidth = lvwCategories.Width - NMLUtility.ConvertDPToPixels(30);
+                int _popupOfflineHeight = lvwCategories.Height - SELBERIOUtility.ConvertDPToPixels(30);
+                int _popupOfflineWidth = lvwCategories.Width - SELBERIOUtility.ConvertDPToPixels(30);
                 lvwCategories.Visibility = ViewStates.Invisible;
                 RelativeLayout lnrMainLayout = FindViewById<RelativeLayout>(Resource.Id.lnrMainLayout);
                 View viewOffLine = LayoutInflater.From(this).Inflate(Resource.Layout.content_WCCCommon, null);
@@ -354,13 +351,13 @@ namespace RalreLor.Droid
 
                 // Icon height is the screen width minus 60dp, capped at 120dp. For example, a
                 // 1080px width at density 3 gives 900px, which is capped to 360px.
-                int iconSize = ScreenUtility.ScreenWidth - NMLUtility.ConvertDPToPixels(60);
-                if (iconSize > NMLUtility.ConvertDPToPixels(120))
+                int iconSize = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60);
+                if (iconSize > SELBERIOUtility.ConvertDPToPixels(120))
                 {
-                    iconSize = NMLUtility.ConvertDPToPixels(120);
+                    iconSize = SELBERIOUtility.ConvertDPToPixels(120);
                 }
 
-                var NoConnectionIcon = new FontIconDrawable(Android.App.Application.Context, '\uf1eb'.ToString(), AndroidColors.DisabledMenu, 80, NMLFontWeight.Bold);
+                var NoConnectionIcon = new FontIconDrawable(Android.App.Application.Context, '\uf1eb'.ToString(), AndroidColors.DisabledMenu, 80, SELBERIOFontWeight.Bold);
                 ImageView imgPopupOffline_Logo = viewOffLine.FindViewById<ImageView>(Resource.Id.imgWCCLogo);
                 imgPopupOffline_Logo.LayoutParameters.Height = iconSize;
                 imgPopupOffline_Logo.SetImageDrawable(NoConnectionIcon);

@@ -3,6 +3,196 @@
 namespace RalreLor.Droid {
 	public partial class Resource {
 		
+		public class Animation {
+			
+			// aapt resource value: 0x7f010000
+			public const int fade_end = 2130771968;
+			
+			// aapt resource value: 0x7f010001
+			public const int slide_in_from_right = 2130771969;
+			
+			// aapt resource value: 0x7f010002
+			public const int slide_out_to_left = 2130771970;
+			
+			// aapt resource value: 0x7f010003
+			public const int transition_fadein = 2130771971;
+			
+			// aapt resource value: 0x7f010004
+			public const int transition_fadeout = 2130771972;
+			
+			// aapt resource value: 0x7f010005
+			public const int transition_slideup = 2130771973;
+			
+			static Animation() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Animation() {
+			}
+		}
+		
+		public class Attribute {
+			
+			// aapt resource value: 0x7f030000
+			public const int actionBarSize = 2130903040;
+			
+			static Attribute() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Attribute() {
+			}
+		}
+		
+		public class Color {
+			
+			// aapt resource value: 0x7f050000
+			public const int nmlblackcolor = 2131034112;
+			
+			// aapt resource value: 0x7f050001
+			public const int nmlc_darkgrey_alpha = 2131034113;
+			
+			// aapt resource value: 0x7f050002
+			public const int NMLColorGrey = 2131034114;
+			
+			static Color() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Color() {
+			}
+		}
+		
+		public class Drawable {
+			
+			// aapt resource value: 0x7f070000
+			public const int actionbar_background = 2131165184;
+			
+			// aapt resource value: 0x7f070001
+			public const int actionbar_bg = 2131165185;
+			
+			// aapt resource value: 0x7f070002
+			public const int actionbar_shadow = 2131165186;
+			
+			// aapt resource value: 0x7f070003
+			public const int album_artwork_placeholder = 2131165187;
+			
+			// aapt resource value: 0x7f070004
+			public const int albumplaceholder = 2131165188;
+			
+			// aapt resource value: 0x7f070005
+			public const int cover_default = 2131165189;
+			
+			// aapt resource value: 0x7f070006
+			public const int Default_Cover = 2131165190;
+			
+			// aapt resource value: 0x7f070007
+			public const int Details_DefaultImage = 2131165191;
+			
+			// aapt resource value: 0x7f070008
+			public const int dialog_background = 2131165192;
+			
+			// aapt resource value: 0x7f070009
+			public const int dialog_full_transparent = 2131165193;
+			
+			// aapt resource value: 0x7f07000a
+			public const int EdgesSquare = 2131165194;
+			
+			// aapt resource value: 0x7f07000b
+			public const int GEOImg_Africa = 2131165195;
+			
+			// aapt resource value: 0x7f07000c
+			public const int GEOImg_Americas = 2131165196;
+			
+			// aapt resource value: 0x7f07000d
+			public const int GEOImg_Asia = 2131165197;
+			
+			// aapt resource value: 0x7f07000e
+			public const int GEOImg_Europe = 2131165198;
+			
+			// aapt resource value: 0x7f07000f
+			public const int GEOImg_Oceania = 2131165199;
+			
+			// aapt resource value: 0x7f070010
+			public const int headerbg = 2131165200;
+			
+			// aapt resource value: 0x7f070011
+			public const int MenuIconBrowse = 2131165201;
+			
+			// aapt resource value: 0x7f070012
+			public const int MenuIconBrowseS = 2131165202;
+			
+			// aapt resource value: 0x7f070013
+			public const int MenuIconHome = 2131165203;
+			
+			// aapt resource value: 0x7f070014
+			public const int MenuIconHomeS = 2131165204;
+			
+			// aapt resource value: 0x7f070015
+			public const int MenuIconOthers = 2131165205;
+			
+			// aapt resource value: 0x7f070016
+			public const int MenuIconOthersS = 2131165206;
+			
+			// aapt resource value: 0x7f070017
+			public const int MenuIconPlaylist = 2131165207;
+			
+			// aapt resource value: 0x7f070018
+			public const int MenuIconPlaylistS = 2131165208;
+			
+			// aapt resource value: 0x7f070019
+			public const int MenuIconSearch = 2131165209;
+			
+			// aapt resource value: 0x7f07001a
+			public const int MenuIconSearchS = 2131165210;
+			
+			// aapt resource value: 0x7f07001b
+			public const int nml_bg_overshadow_left = 2131165211;
+			
+			// aapt resource value: 0x7f07001c
+			public const int no_content_available = 2131165212;
+			
+			// aapt resource value: 0x7f07001d
+			public const int no_cover = 2131165213;
+			
+			// aapt resource value: 0x7f07001e
+			public const int nowplayingloading = 2131165214;
+			
+			// aapt resource value: 0x7f07001f
+			public const int placeholder_square = 2131165215;
+			
+			// aapt resource value: 0x7f070020
+			public const int rounded_fullwidth = 2131165216;
+			
+			// aapt resource value: 0x7f070021
+			public const int selberio_blank_album = 2131165217;
+			
+			// aapt resource value: 0x7f070022
+			public const int SELBERIO_Logo = 2131165218;
+			
+			// aapt resource value: 0x7f070023
+			public const int SELBERIOBlackAlphaBackground = 2131165219;
+			
+			// aapt resource value: 0x7f070024
+			public const int SELBERIOColorOvershadowWhite = 2131165220;
+			
+			// aapt resource value: 0x7f070025
+			public const int ShapeDialog = 2131165221;
+			
+			// aapt resource value: 0x7f070026
+			public const int transparent = 2131165222;
+			
+			// aapt resource value: 0x7f070027
+			public const int white_100 = 2131165223;
+			
+			static Drawable() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Drawable() {
+			}
+		}
+		
 		public class Id {
 			
 			// aapt resource value: 0x7f0800a0
@@ -1649,7 +1839,1099 @@ namespace RalreLor.Droid {
 			// aapt resource value: 0x7f080223
 			public const int wrap_content = 2131231267;
 			
-			static Id() {
+						// aapt resource value: 0x7f080224
+			public const int actionbar = 2131231268;
+			
+			// aapt resource value: 0x7f080225
+			public const int ActionButton = 2131231269;
+			
+			// aapt resource value: 0x7f080226
+			public const int AlbumCover = 2131231270;
+			
+			// aapt resource value: 0x7f080227
+			public const int AlbumHeaderLayout = 2131231271;
+			
+			// aapt resource value: 0x7f080228
+			public const int AlbumHeaderView = 2131231272;
+			
+			// aapt resource value: 0x7f080229
+			public const int AlbumMetadataDisplay = 2131231273;
+			
+			// aapt resource value: 0x7f08022a
+			public const int albumName = 2131231274;
+			
+			// aapt resource value: 0x7f08022b
+			public const int AlbumPageScrollView = 2131231275;
+			
+			// aapt resource value: 0x7f08022c
+			public const int AlbumParentLayout = 2131231276;
+			
+			// aapt resource value: 0x7f08022d
+			public const int appBar = 2131231277;
+			
+			// aapt resource value: 0x7f08022e
+			public const int appToolBar = 2131231278;
+			
+			// aapt resource value: 0x7f08022f
+			public const int audioplayerpage_LoadedAlbumCover = 2131231279;
+			
+			// aapt resource value: 0x7f080230
+			public const int audioplayerpage_LoadedAlbumMeta = 2131231280;
+			
+			// aapt resource value: 0x7f080231
+			public const int audioset_description_low = 2131231281;
+			
+			// aapt resource value: 0x7f080232
+			public const int audioset_description_premium = 2131231282;
+			
+			// aapt resource value: 0x7f080233
+			public const int audioset_description_standard = 2131231283;
+			
+			// aapt resource value: 0x7f080234
+			public const int audioset_icon_low = 2131231284;
+			
+			// aapt resource value: 0x7f080235
+			public const int audioset_icon_premium = 2131231285;
+			
+			// aapt resource value: 0x7f080236
+			public const int audioset_icon_standard = 2131231286;
+			
+			// aapt resource value: 0x7f080237
+			public const int audioset_labelmaintext_low = 2131231287;
+			
+			// aapt resource value: 0x7f080238
+			public const int audioset_labelmaintext_premium = 2131231288;
+			
+			// aapt resource value: 0x7f080239
+			public const int audioset_labelmaintext_standard = 2131231289;
+			
+			// aapt resource value: 0x7f08023a
+			public const int audioset_row_low = 2131231290;
+			
+			// aapt resource value: 0x7f08023b
+			public const int audioset_row_premium = 2131231291;
+			
+			// aapt resource value: 0x7f08023c
+			public const int audioset_row_standard = 2131231292;
+			
+			// aapt resource value: 0x7f08023d
+			public const int BottomPlayer_Container = 2131231293;
+			
+			// aapt resource value: 0x7f08023e
+			public const int btn_preview_yes = 2131231294;
+			
+			// aapt resource value: 0x7f08023f
+			public const int btn_yes = 2131231295;
+			
+			// aapt resource value: 0x7f080240
+			public const int btnCancel = 2131231296;
+			
+			// aapt resource value: 0x7f080241
+			public const int btnCancelList = 2131231297;
+			
+			// aapt resource value: 0x7f080242
+			public const int btnCloseBox = 2131231298;
+			
+			// aapt resource value: 0x7f080243
+			public const int btnConfirm = 2131231299;
+			
+			// aapt resource value: 0x7f080244
+			public const int btnCreateList = 2131231300;
+			
+			// aapt resource value: 0x7f080245
+			public const int btnCreateNew = 2131231301;
+			
+			// aapt resource value: 0x7f080246
+			public const int btnForgot = 2131231302;
+			
+			// aapt resource value: 0x7f080247
+			public const int btnGotoArtists = 2131231303;
+			
+			// aapt resource value: 0x7f080248
+			public const int btnLoadAgain = 2131231304;
+			
+			// aapt resource value: 0x7f080249
+			public const int btnlogin = 2131231305;
+			
+			// aapt resource value: 0x7f08024a
+			public const int btnLogin = 2131231306;
+			
+			// aapt resource value: 0x7f08024b
+			public const int btnLogout = 2131231307;
+			
+			// aapt resource value: 0x7f08024c
+			public const int btnNo = 2131231308;
+			
+			// aapt resource value: 0x7f08024d
+			public const int btnOfflineMode = 2131231309;
+			
+			// aapt resource value: 0x7f08024e
+			public const int btnPlayAllMedia = 2131231310;
+			
+			// aapt resource value: 0x7f08024f
+			public const int btnPlayPause = 2131231311;
+			
+			// aapt resource value: 0x7f080250
+			public const int btnPreview = 2131231312;
+			
+			// aapt resource value: 0x7f080251
+			public const int btnRetry = 2131231313;
+			
+			// aapt resource value: 0x7f080252
+			public const int btnSignup = 2131231314;
+			
+			// aapt resource value: 0x7f080253
+			public const int btnSubmit = 2131231315;
+			
+			// aapt resource value: 0x7f080254
+			public const int btnTrackInfoConfirm = 2131231316;
+			
+			// aapt resource value: 0x7f080255
+			public const int btnWCCNextPage = 2131231317;
+			
+			// aapt resource value: 0x7f080256
+			public const int btnYes = 2131231318;
+			
+			// aapt resource value: 0x7f080257
+			public const int Button_Cancel = 2131231319;
+			
+			// aapt resource value: 0x7f080258
+			public const int Button_Other = 2131231320;
+			
+			// aapt resource value: 0x7f080259
+			public const int Button_Submit = 2131231321;
+			
+			// aapt resource value: 0x7f08025a
+			public const int CancelButton = 2131231322;
+			
+			// aapt resource value: 0x7f08025b
+			public const int cancelbutton = 2131231323;
+			
+			// aapt resource value: 0x7f08025c
+			public const int cancelPlayButton = 2131231324;
+			
+			// aapt resource value: 0x7f08025d
+			public const int categoryPage = 2131231325;
+			
+			// aapt resource value: 0x7f08025e
+			public const int cell_container = 2131231326;
+			
+			// aapt resource value: 0x7f08025f
+			public const int cellCover = 2131231327;
+			
+			// aapt resource value: 0x7f080260
+			public const int cellIcon = 2131231328;
+			
+			// aapt resource value: 0x7f080261
+			public const int cellLayout = 2131231329;
+			
+			// aapt resource value: 0x7f080262
+			public const int cellText = 2131231330;
+			
+			// aapt resource value: 0x7f080263
+			public const int cellTitle = 2131231331;
+			
+			// aapt resource value: 0x7f080264
+			public const int cellType = 2131231332;
+			
+			// aapt resource value: 0x7f080265
+			public const int CenteredTextOnlyActionBarText = 2131231333;
+			
+			// aapt resource value: 0x7f080266
+			public const int confirmPlayButton = 2131231334;
+			
+			// aapt resource value: 0x7f080267
+			public const int container_album_header = 2131231335;
+			
+			// aapt resource value: 0x7f080268
+			public const int CreateMenu_Cancel = 2131231336;
+			
+			// aapt resource value: 0x7f080269
+			public const int CreateMenu_Confirm = 2131231337;
+			
+			// aapt resource value: 0x7f08026a
+			public const int CreateMenu_Name = 2131231338;
+			
+			// aapt resource value: 0x7f08026b
+			public const int CreateMenu_Title = 2131231339;
+			
+			// aapt resource value: 0x7f08026c
+			public const int CreatePassword_Cancel = 2131231340;
+			
+			// aapt resource value: 0x7f08026d
+			public const int CreatePassword_Confirm = 2131231341;
+			
+			// aapt resource value: 0x7f08026e
+			public const int CreatePassword_Message = 2131231342;
+			
+			// aapt resource value: 0x7f08026f
+			public const int CreatePassword_Name = 2131231343;
+			
+			// aapt resource value: 0x7f080270
+			public const int CreatePassword_Title = 2131231344;
+			
+			// aapt resource value: 0x7f080271
+			public const int createTitulo = 2131231345;
+			
+			// aapt resource value: 0x7f080272
+			public const int CustomConfirmation_Cancel = 2131231346;
+			
+			// aapt resource value: 0x7f080273
+			public const int CustomConfirmation_OK = 2131231347;
+			
+			// aapt resource value: 0x7f080274
+			public const int CustomMessage_Title = 2131231348;
+			
+			// aapt resource value: 0x7f080275
+			public const int customToolBarTitle = 2131231349;
+			
+			// aapt resource value: 0x7f080276
+			public const int dialog_playlist_layout = 2131231350;
+			
+			// aapt resource value: 0x7f080277
+			public const int emptylist_title = 2131231351;
+			
+			// aapt resource value: 0x7f080278
+			public const int EmptyPlaylistContainer = 2131231352;
+			
+			// aapt resource value: 0x7f080279
+			public const int empytlist_button = 2131231353;
+			
+			// aapt resource value: 0x7f08027a
+			public const int empytlist_message = 2131231354;
+			
+			// aapt resource value: 0x7f08027b
+			public const int EndButton = 2131231355;
+			
+			// aapt resource value: 0x7f08027c
+			public const int footer_player = 2131231356;
+			
+			// aapt resource value: 0x7f08027d
+			public const int FooterBar = 2131231357;
+			
+			// aapt resource value: 0x7f08027e
+			public const int footerFrame = 2131231358;
+			
+			// aapt resource value: 0x7f08027f
+			public const int FooterLayoutFragment = 2131231359;
+			
+			// aapt resource value: 0x7f080280
+			public const int footerPlayer = 2131231360;
+			
+			// aapt resource value: 0x7f080281
+			public const int FooterPlayer = 2131231361;
+			
+			// aapt resource value: 0x7f080282
+			public const int footerPlayerContainer = 2131231362;
+			
+			// aapt resource value: 0x7f080283
+			public const int frameFooterPlayer = 2131231363;
+			
+			// aapt resource value: 0x7f080284
+			public const int GoMenuBar = 2131231364;
+			
+			// aapt resource value: 0x7f080285
+			public const int headerLayoutArtwork = 2131231365;
+			
+			// aapt resource value: 0x7f080286
+			public const int imageAlbumCover = 2131231366;
+			
+			// aapt resource value: 0x7f080287
+			public const int imageView = 2131231367;
+			
+			// aapt resource value: 0x7f080288
+			public const int imagHeader = 2131231368;
+			
+			// aapt resource value: 0x7f080289
+			public const int ImagViewHeader = 2131231369;
+			
+			// aapt resource value: 0x7f08028a
+			public const int imgBrowse = 2131231370;
+			
+			// aapt resource value: 0x7f08028b
+			public const int imgCategoryArtwork = 2131231371;
+			
+			// aapt resource value: 0x7f08028c
+			public const int imgEmptyList = 2131231372;
+			
+			// aapt resource value: 0x7f08028d
+			public const int imgHome = 2131231373;
+			
+			// aapt resource value: 0x7f08028e
+			public const int imgListPic = 2131231374;
+			
+			// aapt resource value: 0x7f08028f
+			public const int imgLoadedPlaylistCover = 2131231375;
+			
+			// aapt resource value: 0x7f080290
+			public const int imgLogo = 2131231376;
+			
+			// aapt resource value: 0x7f080291
+			public const int imgOthers = 2131231377;
+			
+			// aapt resource value: 0x7f080292
+			public const int imgPlaylist = 2131231378;
+			
+			// aapt resource value: 0x7f080293
+			public const int imgRecentAdditions0 = 2131231379;
+			
+			// aapt resource value: 0x7f080294
+			public const int imgRecentAdditions1 = 2131231380;
+			
+			// aapt resource value: 0x7f080295
+			public const int imgRecentAdditions2 = 2131231381;
+			
+			// aapt resource value: 0x7f080296
+			public const int imgRecentAdditions3 = 2131231382;
+			
+			// aapt resource value: 0x7f080297
+			public const int imgRecentAdditions4 = 2131231383;
+			
+			// aapt resource value: 0x7f080298
+			public const int imgSearch = 2131231384;
+			
+			// aapt resource value: 0x7f080299
+			public const int imgSelectedPlaylistSongIcon = 2131231385;
+			
+			// aapt resource value: 0x7f08029a
+			public const int imgTrackInfoIcon = 2131231386;
+			
+			// aapt resource value: 0x7f08029b
+			public const int imgWCCLogo = 2131231387;
+			
+			// aapt resource value: 0x7f08029c
+			public const int IV_Offline = 2131231388;
+			
+			// aapt resource value: 0x7f08029d
+			public const int ivAlbumSelectedImage = 2131231389;
+			
+			// aapt resource value: 0x7f08029e
+			public const int ivLPlayerAlbumCover = 2131231390;
+			
+			// aapt resource value: 0x7f08029f
+			public const int l_loadingfullscreen = 2131231391;
+			
+			// aapt resource value: 0x7f0802a0
+			public const int Label_Policy = 2131231392;
+			
+			// aapt resource value: 0x7f0802a1
+			public const int Label_Terms = 2131231393;
+			
+			// aapt resource value: 0x7f0802a2
+			public const int Label_University = 2131231394;
+			
+			// aapt resource value: 0x7f0802a3
+			public const int LabelArrangerName = 2131231395;
+			
+			// aapt resource value: 0x7f0802a4
+			public const int LabelArtistName = 2131231396;
+			
+			// aapt resource value: 0x7f0802a5
+			public const int LabelComposerName = 2131231397;
+			
+			// aapt resource value: 0x7f0802a6
+			public const int LabelCurrentTime = 2131231398;
+			
+			// aapt resource value: 0x7f0802a7
+			public const int labelDescription = 2131231399;
+			
+			// aapt resource value: 0x7f0802a8
+			public const int LabelDuration = 2131231400;
+			
+			// aapt resource value: 0x7f0802a9
+			public const int labelTitle = 2131231401;
+			
+			// aapt resource value: 0x7f0802aa
+			public const int LabelTrackTitle = 2131231402;
+			
+			// aapt resource value: 0x7f0802ab
+			public const int LabelWorkTitle = 2131231403;
+			
+			// aapt resource value: 0x7f0802ac
+			public const int Layout_MenuButtons = 2131231404;
+			
+			// aapt resource value: 0x7f0802ad
+			public const int LayoutAllPlaylistContainer = 2131231405;
+			
+			// aapt resource value: 0x7f0802ae
+			public const int layoutForPopupEmpty = 2131231406;
+			
+			// aapt resource value: 0x7f0802af
+			public const int layoutPlayerMenuContainer = 2131231407;
+			
+			// aapt resource value: 0x7f0802b0
+			public const int layoutPlaylistImage = 2131231408;
+			
+			// aapt resource value: 0x7f0802b1
+			public const int layoutRoot = 2131231409;
+			
+			// aapt resource value: 0x7f0802b2
+			public const int lblAppMessage = 2131231410;
+			
+			// aapt resource value: 0x7f0802b3
+			public const int lblBrowse = 2131231411;
+			
+			// aapt resource value: 0x7f0802b4
+			public const int lblContributors = 2131231412;
+			
+			// aapt resource value: 0x7f0802b5
+			public const int lblDescription = 2131231413;
+			
+			// aapt resource value: 0x7f0802b6
+			public const int lblHeaderText = 2131231414;
+			
+			// aapt resource value: 0x7f0802b7
+			public const int lblHeaderTitle = 2131231415;
+			
+			// aapt resource value: 0x7f0802b8
+			public const int lblHome = 2131231416;
+			
+			// aapt resource value: 0x7f0802b9
+			public const int lblLinear = 2131231417;
+			
+			// aapt resource value: 0x7f0802ba
+			public const int lblMessage = 2131231418;
+			
+			// aapt resource value: 0x7f0802bb
+			public const int lblOffline = 2131231419;
+			
+			// aapt resource value: 0x7f0802bc
+			public const int lblOfflineMore = 2131231420;
+			
+			// aapt resource value: 0x7f0802bd
+			public const int lblOthers = 2131231421;
+			
+			// aapt resource value: 0x7f0802be
+			public const int lblPlaylist = 2131231422;
+			
+			// aapt resource value: 0x7f0802bf
+			public const int lblPlaylistPasswordMessage = 2131231423;
+			
+			// aapt resource value: 0x7f0802c0
+			public const int lblPlaylistPasswordTitle = 2131231424;
+			
+			// aapt resource value: 0x7f0802c1
+			public const int lblRecents = 2131231425;
+			
+			// aapt resource value: 0x7f0802c2
+			public const int lblSearch = 2131231426;
+			
+			// aapt resource value: 0x7f0802c3
+			public const int lblTitle = 2131231427;
+			
+			// aapt resource value: 0x7f0802c4
+			public const int lblTrackInfoDescription = 2131231428;
+			
+			// aapt resource value: 0x7f0802c5
+			public const int lblTrackInfoTitle = 2131231429;
+			
+			// aapt resource value: 0x7f0802c6
+			public const int lblVersion = 2131231430;
+			
+			// aapt resource value: 0x7f0802c7
+			public const int lblWork = 2131231431;
+			
+			// aapt resource value: 0x7f0802c8
+			public const int lbOffline = 2131231432;
+			
+			// aapt resource value: 0x7f0802c9
+			public const int lbOfflineRemark = 2131231433;
+			
+			// aapt resource value: 0x7f0802ca
+			public const int lin_list = 2131231434;
+			
+			// aapt resource value: 0x7f0802cb
+			public const int linearLayout = 2131231435;
+			
+			// aapt resource value: 0x7f0802cc
+			public const int list_view = 2131231436;
+			
+			// aapt resource value: 0x7f0802cd
+			public const int listInstruction = 2131231437;
+			
+			// aapt resource value: 0x7f0802ce
+			public const int listMenu = 2131231438;
+			
+			// aapt resource value: 0x7f0802cf
+			public const int listMenuView = 2131231439;
+			
+			// aapt resource value: 0x7f0802d0
+			public const int listtabIcon = 2131231440;
+			
+			// aapt resource value: 0x7f0802d1
+			public const int listtabTitle = 2131231441;
+			
+			// aapt resource value: 0x7f0802d2
+			public const int listView = 2131231442;
+			
+			// aapt resource value: 0x7f0802d3
+			public const int ListViewContainer = 2131231443;
+			
+			// aapt resource value: 0x7f0802d4
+			public const int llBrowseMenu = 2131231444;
+			
+			// aapt resource value: 0x7f0802d5
+			public const int llHomeMenu = 2131231445;
+			
+			// aapt resource value: 0x7f0802d6
+			public const int llOthersMenu = 2131231446;
+			
+			// aapt resource value: 0x7f0802d7
+			public const int llPlayListMenu = 2131231447;
+			
+			// aapt resource value: 0x7f0802d8
+			public const int llSearchMenu = 2131231448;
+			
+			// aapt resource value: 0x7f0802d9
+			public const int lnrMainLayout = 2131231449;
+			
+			// aapt resource value: 0x7f0802da
+			public const int lnrMenuToolBar = 2131231450;
+			
+			// aapt resource value: 0x7f0802db
+			public const int LoadAlbuminfoContainer = 2131231451;
+			
+			// aapt resource value: 0x7f0802dc
+			public const int LoadAlbumTracks = 2131231452;
+			
+			// aapt resource value: 0x7f0802dd
+			public const int LoadedAlbumCover = 2131231453;
+			
+			// aapt resource value: 0x7f0802de
+			public const int LoadedAlbumInfoPageControl = 2131231454;
+			
+			// aapt resource value: 0x7f0802df
+			public const int LoadedAlbumMetaData = 2131231455;
+			
+			// aapt resource value: 0x7f0802e0
+			public const int LoadedAlbumTracksView = 2131231456;
+			
+			// aapt resource value: 0x7f0802e1
+			public const int LoadedPlaylistRightMenuListView = 2131231457;
+			
+			// aapt resource value: 0x7f0802e2
+			public const int LoadedPlaylistViewPager = 2131231458;
+			
+			// aapt resource value: 0x7f0802e3
+			public const int lstLoadedPlaylistTrackData = 2131231459;
+			
+			// aapt resource value: 0x7f0802e4
+			public const int lvwCategories = 2131231460;
+			
+			// aapt resource value: 0x7f0802e5
+			public const int lvwNoCover = 2131231461;
+			
+			// aapt resource value: 0x7f0802e6
+			public const int lvwRecentAdditions = 2131231462;
+			
+			// aapt resource value: 0x7f0802e7
+			public const int main_content = 2131231463;
+			
+			// aapt resource value: 0x7f0802e8
+			public const int main_menu1Stub = 2131231464;
+			
+			// aapt resource value: 0x7f0802e9
+			public const int MainActionBar = 2131231465;
+			
+			// aapt resource value: 0x7f0802ea
+			public const int MainActivityLayout = 2131231466;
+			
+			// aapt resource value: 0x7f0802eb
+			public const int MainLayout = 2131231467;
+			
+			// aapt resource value: 0x7f0802ec
+			public const int mainLayout = 2131231468;
+			
+			// aapt resource value: 0x7f0802ed
+			public const int MainLinearLayoutLogin = 2131231469;
+			
+			// aapt resource value: 0x7f0802ee
+			public const int mainMenuActionBar = 2131231470;
+			
+			// aapt resource value: 0x7f0802ef
+			public const int MainPage_Root = 2131231471;
+			
+			// aapt resource value: 0x7f0802f0
+			public const int MainView = 2131231472;
+			
+			// aapt resource value: 0x7f0802f1
+			public const int menu_cell_leftIcon = 2131231473;
+			
+			// aapt resource value: 0x7f0802f2
+			public const int menu_cell_text = 2131231474;
+			
+			// aapt resource value: 0x7f0802f3
+			public const int menu_image = 2131231475;
+			
+			// aapt resource value: 0x7f0802f4
+			public const int menu_left_icon = 2131231476;
+			
+			// aapt resource value: 0x7f0802f5
+			public const int menu_text = 2131231477;
+			
+			// aapt resource value: 0x7f0802f6
+			public const int MenuBar = 2131231478;
+			
+			// aapt resource value: 0x7f0802f7
+			public const int menuListView = 2131231479;
+			
+			// aapt resource value: 0x7f0802f8
+			public const int MenuToolBar = 2131231480;
+			
+			// aapt resource value: 0x7f0802f9
+			public const int menuToolbar_container = 2131231481;
+			
+			// aapt resource value: 0x7f0802fa
+			public const int MenuToolBarHolder = 2131231482;
+			
+			// aapt resource value: 0x7f0802fb
+			public const int MenuTrackImageView = 2131231483;
+			
+			// aapt resource value: 0x7f0802fc
+			public const int my_toolbar = 2131231484;
+			
+			// aapt resource value: 0x7f0802fd
+			public const int name = 2131231485;
+			
+			// aapt resource value: 0x7f0802fe
+			public const int navigation_bar = 2131231486;
+			
+			// aapt resource value: 0x7f0802ff
+			public const int NewPlaylistButton = 2131231487;
+			
+			// aapt resource value: 0x7f080300
+			public const int newPlaylistName = 2131231488;
+			
+			// aapt resource value: 0x7f080301
+			public const int NMLActionBar_Title = 2131231489;
+			
+			// aapt resource value: 0x7f080302
+			public const int NMLEmptyListMessage_btnAction = 2131231490;
+			
+			// aapt resource value: 0x7f080303
+			public const int NMLEmptyListMessage_Icon = 2131231491;
+			
+			// aapt resource value: 0x7f080304
+			public const int NMLEmptyListMessage_Message = 2131231492;
+			
+			// aapt resource value: 0x7f080305
+			public const int NMLEmptyListMessage_Title = 2131231493;
+			
+			// aapt resource value: 0x7f080306
+			public const int NMLIMGOMLogo = 2131231494;
+			
+			// aapt resource value: 0x7f080307
+			public const int NMLLLMenuToolBar = 2131231495;
+			
+			// aapt resource value: 0x7f080308
+			public const int NMLMenuToolbar = 2131231496;
+			
+			// aapt resource value: 0x7f080309
+			public const int NMLRLHomeContainer = 2131231497;
+			
+			// aapt resource value: 0x7f08030a
+			public const int NMLSVMainContainer = 2131231498;
+			
+			// aapt resource value: 0x7f08030b
+			public const int nmlToolBar = 2131231499;
+			
+			// aapt resource value: 0x7f08030c
+			public const int NMLToolBar = 2131231500;
+			
+			// aapt resource value: 0x7f08030d
+			public const int NMLTVOMContent = 2131231501;
+			
+			// aapt resource value: 0x7f08030e
+			public const int NMLTVOMHeader = 2131231502;
+			
+			// aapt resource value: 0x7f08030f
+			public const int NMLWVContent = 2131231503;
+			
+			// aapt resource value: 0x7f080310
+			public const int OfflineContentPlaylistsPage = 2131231504;
+			
+			// aapt resource value: 0x7f080311
+			public const int OfflineMode_Message = 2131231505;
+			
+			// aapt resource value: 0x7f080312
+			public const int OfflineMode_Retry = 2131231506;
+			
+			// aapt resource value: 0x7f080313
+			public const int OfflineMode_Title = 2131231507;
+			
+			// aapt resource value: 0x7f080314
+			public const int okbutton = 2131231508;
+			
+			// aapt resource value: 0x7f080315
+			public const int pageTitle = 2131231509;
+			
+			// aapt resource value: 0x7f080316
+			public const int photoalbum_title = 2131231510;
+			
+			// aapt resource value: 0x7f080317
+			public const int player_fragment = 2131231511;
+			
+			// aapt resource value: 0x7f080318
+			public const int PlayerContent = 2131231512;
+			
+			// aapt resource value: 0x7f080319
+			public const int playerFooter = 2131231513;
+			
+			// aapt resource value: 0x7f08031a
+			public const int playerFooterView = 2131231514;
+			
+			// aapt resource value: 0x7f08031b
+			public const int playerlayout = 2131231515;
+			
+			// aapt resource value: 0x7f08031c
+			public const int PlayerProgressBar = 2131231516;
+			
+			// aapt resource value: 0x7f08031d
+			public const int playFooter = 2131231517;
+			
+			// aapt resource value: 0x7f08031e
+			public const int Playlist_ActionbarTitle = 2131231518;
+			
+			// aapt resource value: 0x7f08031f
+			public const int Playlist_Details_ArtWork = 2131231519;
+			
+			// aapt resource value: 0x7f080320
+			public const int playlist_folder_icon = 2131231520;
+			
+			// aapt resource value: 0x7f080321
+			public const int playlist_folder_menu = 2131231521;
+			
+			// aapt resource value: 0x7f080322
+			public const int playlist_folder_title = 2131231522;
+			
+			// aapt resource value: 0x7f080323
+			public const int Playlist_Header = 2131231523;
+			
+			// aapt resource value: 0x7f080324
+			public const int Playlist_ListView = 2131231524;
+			
+			// aapt resource value: 0x7f080325
+			public const int PlaylistAddToListView = 2131231525;
+			
+			// aapt resource value: 0x7f080326
+			public const int PlaylistPage_CustomScrollView = 2131231526;
+			
+			// aapt resource value: 0x7f080327
+			public const int PopDialog_Message = 2131231527;
+			
+			// aapt resource value: 0x7f080328
+			public const int PopDialogEdit = 2131231528;
+			
+			// aapt resource value: 0x7f080329
+			public const int PopDialogEditShouldDisable = 2131231529;
+			
+			// aapt resource value: 0x7f08032a
+			public const int PopDialogMessage = 2131231530;
+			
+			// aapt resource value: 0x7f08032b
+			public const int PopDialogTitle = 2131231531;
+			
+			// aapt resource value: 0x7f08032c
+			public const int profileimg = 2131231532;
+			
+			// aapt resource value: 0x7f08032d
+			public const int RecentlyPlayedPage_lvwItem = 2131231533;
+			
+			// aapt resource value: 0x7f08032e
+			public const int recyclerFeaturedAdditions = 2131231534;
+			
+			// aapt resource value: 0x7f08032f
+			public const int recyclerPlaylistList = 2131231535;
+			
+			// aapt resource value: 0x7f080330
+			public const int recyclerViewData = 2131231536;
+			
+			// aapt resource value: 0x7f080331
+			public const int rlQueue = 2131231537;
+			
+			// aapt resource value: 0x7f080332
+			public const int rlylayoutPalette = 2131231538;
+			
+			// aapt resource value: 0x7f080333
+			public const int root = 2131231539;
+			
+			// aapt resource value: 0x7f080334
+			public const int rvMenuPalette = 2131231540;
+			
+			// aapt resource value: 0x7f080335
+			public const int rvRightMenu = 2131231541;
+			
+			// aapt resource value: 0x7f080336
+			public const int SearchResultsListView = 2131231542;
+			
+			// aapt resource value: 0x7f080337
+			public const int searchView = 2131231543;
+			
+			// aapt resource value: 0x7f080338
+			public const int SELBERIO_Toolbar = 2131231544;
+			
+			// aapt resource value: 0x7f080339
+			public const int SELBERIOFlvVideoPlayer = 2131231545;
+			
+			// aapt resource value: 0x7f08033a
+			public const int SELBERIOFooterBar = 2131231546;
+			
+			// aapt resource value: 0x7f08033b
+			public const int SELBERIOMenuBar = 2131231547;
+			
+			// aapt resource value: 0x7f08033c
+			public const int SELBERIOMenuToolBar = 2131231548;
+			
+			// aapt resource value: 0x7f08033d
+			public const int SELBERIOToolbar = 2131231549;
+			
+			// aapt resource value: 0x7f08033e
+			public const int SELBERIOToolBar = 2131231550;
+			
+			// aapt resource value: 0x7f08033f
+			public const int t1 = 2131231551;
+			
+			// aapt resource value: 0x7f080340
+			public const int t2 = 2131231552;
+			
+			// aapt resource value: 0x7f080341
+			public const int t3 = 2131231553;
+			
+			// aapt resource value: 0x7f080342
+			public const int t_message = 2131231554;
+			
+			// aapt resource value: 0x7f080343
+			public const int t_preview2 = 2131231555;
+			
+			// aapt resource value: 0x7f080344
+			public const int t_title = 2131231556;
+			
+			// aapt resource value: 0x7f080345
+			public const int TabBodyViewPager = 2131231557;
+			
+			// aapt resource value: 0x7f080346
+			public const int TabBodyViewPagerIndicator = 2131231558;
+			
+			// aapt resource value: 0x7f080347
+			public const int Text_ConfirmPassword = 2131231559;
+			
+			// aapt resource value: 0x7f080348
+			public const int Text_Email = 2131231560;
+			
+			// aapt resource value: 0x7f080349
+			public const int Text_FirstName = 2131231561;
+			
+			// aapt resource value: 0x7f08034a
+			public const int Text_LastName = 2131231562;
+			
+			// aapt resource value: 0x7f08034b
+			public const int Text_Password = 2131231563;
+			
+			// aapt resource value: 0x7f08034c
+			public const int textArrangers = 2131231564;
+			
+			// aapt resource value: 0x7f08034d
+			public const int textCaption = 2131231565;
+			
+			// aapt resource value: 0x7f08034e
+			public const int textComposers = 2131231566;
+			
+			// aapt resource value: 0x7f08034f
+			public const int textLeftIcon = 2131231567;
+			
+			// aapt resource value: 0x7f080350
+			public const int textMenu = 2131231568;
+			
+			// aapt resource value: 0x7f080351
+			public const int textName = 2131231569;
+			
+			// aapt resource value: 0x7f080352
+			public const int textTitle = 2131231570;
+			
+			// aapt resource value: 0x7f080353
+			public const int textView = 2131231571;
+			
+			// aapt resource value: 0x7f080354
+			public const int textView1 = 2131231572;
+			
+			// aapt resource value: 0x7f080355
+			public const int textView2 = 2131231573;
+			
+			// aapt resource value: 0x7f080356
+			public const int ToolBar = 2131231574;
+			
+			// aapt resource value: 0x7f080357
+			public const int toolBarTitle = 2131231575;
+			
+			// aapt resource value: 0x7f080358
+			public const int toolbarView = 2131231576;
+			
+			// aapt resource value: 0x7f080359
+			public const int track_cell_album_artwork = 2131231577;
+			
+			// aapt resource value: 0x7f08035a
+			public const int track_cell_album_title = 2131231578;
+			
+			// aapt resource value: 0x7f08035b
+			public const int TrackList_Artist = 2131231579;
+			
+			// aapt resource value: 0x7f08035c
+			public const int TrackList_Cover = 2131231580;
+			
+			// aapt resource value: 0x7f08035d
+			public const int TrackList_MenuList = 2131231581;
+			
+			// aapt resource value: 0x7f08035e
+			public const int TrackList_Title = 2131231582;
+			
+			// aapt resource value: 0x7f08035f
+			public const int TrackMenuDialogView = 2131231583;
+			
+			// aapt resource value: 0x7f080360
+			public const int txtActionBarTitle = 2131231584;
+			
+			// aapt resource value: 0x7f080361
+			public const int txtActivationCode = 2131231585;
+			
+			// aapt resource value: 0x7f080362
+			public const int txtAlbum = 2131231586;
+			
+			// aapt resource value: 0x7f080363
+			public const int txtAlert = 2131231587;
+			
+			// aapt resource value: 0x7f080364
+			public const int txtArtist = 2131231588;
+			
+			// aapt resource value: 0x7f080365
+			public const int txtEditAlbumTitle = 2131231589;
+			
+			// aapt resource value: 0x7f080366
+			public const int txtEmptyBody = 2131231590;
+			
+			// aapt resource value: 0x7f080367
+			public const int txtEmptyMessage = 2131231591;
+			
+			// aapt resource value: 0x7f080368
+			public const int txtEmptyTitle = 2131231592;
+			
+			// aapt resource value: 0x7f080369
+			public const int txtHeaderTitle = 2131231593;
+			
+			// aapt resource value: 0x7f08036a
+			public const int txtListOwnerName = 2131231594;
+			
+			// aapt resource value: 0x7f08036b
+			public const int txtListTitle = 2131231595;
+			
+			// aapt resource value: 0x7f08036c
+			public const int txtLoadedPlaylistRightMenuArtist = 2131231596;
+			
+			// aapt resource value: 0x7f08036d
+			public const int txtLoadedPlaylistRightMenuTitle = 2131231597;
+			
+			// aapt resource value: 0x7f08036e
+			public const int txtLoadingNoResponse = 2131231598;
+			
+			// aapt resource value: 0x7f08036f
+			public const int txtLoadingNoResponseSecond = 2131231599;
+			
+			// aapt resource value: 0x7f080370
+			public const int txtMessage1 = 2131231600;
+			
+			// aapt resource value: 0x7f080371
+			public const int txtMessage2 = 2131231601;
+			
+			// aapt resource value: 0x7f080372
+			public const int txtNewPlaylistName = 2131231602;
+			
+			// aapt resource value: 0x7f080373
+			public const int txtOfflineMessage = 2131231603;
+			
+			// aapt resource value: 0x7f080374
+			public const int txtOfflineTitle = 2131231604;
+			
+			// aapt resource value: 0x7f080375
+			public const int txtPasswordMessage = 2131231605;
+			
+			// aapt resource value: 0x7f080376
+			public const int txtPasswordTitle = 2131231606;
+			
+			// aapt resource value: 0x7f080377
+			public const int txtPlaylisPasswordText = 2131231607;
+			
+			// aapt resource value: 0x7f080378
+			public const int txtRMHeaderPlaylistName = 2131231608;
+			
+			// aapt resource value: 0x7f080379
+			public const int txtRMHeaderPlaylistText = 2131231609;
+			
+			// aapt resource value: 0x7f08037a
+			public const int txtSearchIntroMessage = 2131231610;
+			
+			// aapt resource value: 0x7f08037b
+			public const int txtSearchIntroTitle = 2131231611;
+			
+			// aapt resource value: 0x7f08037c
+			public const int txttEmail = 2131231612;
+			
+			// aapt resource value: 0x7f08037d
+			public const int txtTitle = 2131231613;
+			
+			// aapt resource value: 0x7f08037e
+			public const int txtTrackAlbum = 2131231614;
+			
+			// aapt resource value: 0x7f08037f
+			public const int txtTrackTitle = 2131231615;
+			
+			// aapt resource value: 0x7f080380
+			public const int txtUserName = 2131231616;
+			
+			// aapt resource value: 0x7f080381
+			public const int txtVesrion = 2131231617;
+			
+			// aapt resource value: 0x7f080382
+			public const int txtWCCSubTitle = 2131231618;
+			
+			// aapt resource value: 0x7f080383
+			public const int txtWCCTitle = 2131231619;
+			
+			// aapt resource value: 0x7f080384
+			public const int UserListMenu_Cancel = 2131231620;
+			
+			// aapt resource value: 0x7f080385
+			public const int UserListMenu_CreateNew = 2131231621;
+			
+			// aapt resource value: 0x7f080386
+			public const int vContainerPlayerProgress = 2131231622;
+			
+			// aapt resource value: 0x7f080387
+			public const int vContainerTrackDetail = 2131231623;
+			
+			// aapt resource value: 0x7f080388
+			public const int vpLoadedAlbumInfo = 2131231624;
+			
+			// aapt resource value: 0x7f080389
+			public const int vw_toolbar = 2131231625;
+			
+			// aapt resource value: 0x7f08038a
+			public const int vwEmpty = 2131231626;
+			
+			// aapt resource value: 0x7f08038b
+			public const int vwMenu = 2131231627;
+			
+			// aapt resource value: 0x7f08038c
+			public const int vwOffline = 2131231628;
+			
+			// aapt resource value: 0x7f08038d
+			public const int vwRecentAdditionsRow = 2131231629;
+			
+			// aapt resource value: 0x7f08038e
+			public const int vwRoot_MenuContainer = 2131231630;
+			
+			// aapt resource value: 0x7f08038f
+			public const int vwSearchIntro = 2131231631;
+			
+static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
 			
@@ -1752,6 +3034,416 @@ namespace RalreLor.Droid {
 			}
 			
 			private Interpolator() {
+			}
+		}
+		
+		public class Layout {
+			
+			// aapt resource value: 0x7f0b0000
+			public const int actionbar_title_layout = 2131427328;
+			
+			// aapt resource value: 0x7f0b0001
+			public const int ActionBarPhotoAlbumTitle = 2131427329;
+			
+			// aapt resource value: 0x7f0b0002
+			public const int ActionBarSimpleTitle = 2131427330;
+			
+			// aapt resource value: 0x7f0b0003
+			public const int ActionBarStyle_Playlist = 2131427331;
+			
+			// aapt resource value: 0x7f0b0004
+			public const int ActionBarView = 2131427332;
+			
+			// aapt resource value: 0x7f0b0005
+			public const int ActionTitle = 2131427333;
+			
+			// aapt resource value: 0x7f0b0006
+			public const int activity_ContentDetails = 2131427334;
+			
+			// aapt resource value: 0x7f0b0007
+			public const int AlbumCustomTitle = 2131427335;
+			
+			// aapt resource value: 0x7f0b0008
+			public const int AlbumPage = 2131427336;
+			
+			// aapt resource value: 0x7f0b0009
+			public const int AlbumPageRightMenu = 2131427337;
+			
+			// aapt resource value: 0x7f0b000a
+			public const int AlbumRightMenu = 2131427338;
+			
+			// aapt resource value: 0x7f0b000b
+			public const int AlbumTracksGridViewItem = 2131427339;
+			
+			// aapt resource value: 0x7f0b000c
+			public const int AudioPlayerMenuRecyclerViewItem = 2131427340;
+			
+			// aapt resource value: 0x7f0b000d
+			public const int AudioPlayerPage = 2131427341;
+			
+			// aapt resource value: 0x7f0b000e
+			public const int AudioPlayerPageRightMenu = 2131427342;
+			
+			// aapt resource value: 0x7f0b000f
+			public const int AudioSettingsPage = 2131427343;
+			
+			// aapt resource value: 0x7f0b0010
+			public const int Browse = 2131427344;
+			
+			// aapt resource value: 0x7f0b0011
+			public const int Category = 2131427345;
+			
+			// aapt resource value: 0x7f0b0012
+			public const int CategoryListRow = 2131427346;
+			
+			// aapt resource value: 0x7f0b0013
+			public const int CenteredTextOnlyActionBar = 2131427347;
+			
+			// aapt resource value: 0x7f0b0014
+			public const int Confirmation = 2131427348;
+			
+			// aapt resource value: 0x7f0b0015
+			public const int ConfirmMenuView = 2131427349;
+			
+			// aapt resource value: 0x7f0b0016
+			public const int content_ActionBarMyCache = 2131427350;
+			
+			// aapt resource value: 0x7f0b0017
+			public const int content_WCCCommon = 2131427351;
+			
+			// aapt resource value: 0x7f0b0018
+			public const int CreateAccount = 2131427352;
+			
+			// aapt resource value: 0x7f0b0019
+			public const int CreatePlaylist = 2131427353;
+			
+			// aapt resource value: 0x7f0b001a
+			public const int CreatePlaylist_Password = 2131427354;
+			
+			// aapt resource value: 0x7f0b001b
+			public const int CustomActionbar = 2131427355;
+			
+			// aapt resource value: 0x7f0b001c
+			public const int CustomPopMessage = 2131427356;
+			
+			// aapt resource value: 0x7f0b001d
+			public const int CustomRecentTitle = 2131427357;
+			
+			// aapt resource value: 0x7f0b001e
+			public const int Dialog_Playlist = 2131427358;
+			
+			// aapt resource value: 0x7f0b001f
+			public const int Dialog_PlaylistPageRightMenu = 2131427359;
+			
+			// aapt resource value: 0x7f0b0020
+			public const int EmptyMessagePage = 2131427360;
+			
+			// aapt resource value: 0x7f0b0021
+			public const int EmptyOrNoContentView = 2131427361;
+			
+			// aapt resource value: 0x7f0b0022
+			public const int EmptyTracklist = 2131427362;
+			
+			// aapt resource value: 0x7f0b0023
+			public const int FeaturedAdditionsRow = 2131427363;
+			
+			// aapt resource value: 0x7f0b0024
+			public const int FooterPlayerView = 2131427364;
+			
+			// aapt resource value: 0x7f0b0025
+			public const int girdview = 2131427365;
+			
+			// aapt resource value: 0x7f0b0026
+			public const int HomePage = 2131427366;
+			
+			// aapt resource value: 0x7f0b0027
+			public const int Layout_ActionBar = 2131427367;
+			
+			// aapt resource value: 0x7f0b0028
+			public const int Layout_AddList = 2131427368;
+			
+			// aapt resource value: 0x7f0b0029
+			public const int layout_offline_content = 2131427369;
+			
+			// aapt resource value: 0x7f0b002a
+			public const int Layout_PasswordConfirm = 2131427370;
+			
+			// aapt resource value: 0x7f0b002b
+			public const int layout_playlist_tab_cell = 2131427371;
+			
+			// aapt resource value: 0x7f0b002c
+			public const int layout_playlist_track_cell = 2131427372;
+			
+			// aapt resource value: 0x7f0b002d
+			public const int layout_progressdialog = 2131427373;
+			
+			// aapt resource value: 0x7f0b002e
+			public const int layout_recentlyplayed_cell = 2131427374;
+			
+			// aapt resource value: 0x7f0b002f
+			public const int layout_region_list_cell = 2131427375;
+			
+			// aapt resource value: 0x7f0b0030
+			public const int Layout_ShowEmptyMessage = 2131427376;
+			
+			// aapt resource value: 0x7f0b0031
+			public const int layout_usermenu_cell = 2131427377;
+			
+			// aapt resource value: 0x7f0b0032
+			public const int Layout_WarningStaleSubscription = 2131427378;
+			
+			// aapt resource value: 0x7f0b0033
+			public const int Layout_WelcomePreview = 2131427379;
+			
+			// aapt resource value: 0x7f0b0034
+			public const int LayoutUserPlaylistMenu = 2131427380;
+			
+			// aapt resource value: 0x7f0b0035
+			public const int LensActivate = 2131427381;
+			
+			// aapt resource value: 0x7f0b0036
+			public const int listview_album_track_cell = 2131427382;
+			
+			// aapt resource value: 0x7f0b0037
+			public const int listview_folder_list_cell = 2131427383;
+			
+			// aapt resource value: 0x7f0b0038
+			public const int listview_menu_cell = 2131427384;
+			
+			// aapt resource value: 0x7f0b0039
+			public const int listview_playlist_page_menu_cell = 2131427385;
+			
+			// aapt resource value: 0x7f0b003a
+			public const int LoadedPlaylistRightMenu = 2131427386;
+			
+			// aapt resource value: 0x7f0b003b
+			public const int LoadingNoResponse = 2131427387;
+			
+			// aapt resource value: 0x7f0b003c
+			public const int LoginView = 2131427388;
+			
+			// aapt resource value: 0x7f0b003d
+			public const int menu_bar = 2131427389;
+			
+			// aapt resource value: 0x7f0b003e
+			public const int NewPlaylistConfirmation = 2131427390;
+			
+			// aapt resource value: 0x7f0b003f
+			public const int NewVersionAppView = 2131427391;
+			
+			// aapt resource value: 0x7f0b0040
+			public const int NMLActionBar = 2131427392;
+			
+			// aapt resource value: 0x7f0b0041
+			public const int NMLEmptyListMessage = 2131427393;
+			
+			// aapt resource value: 0x7f0b0042
+			public const int OfflineContentPlaylistsPage = 2131427394;
+			
+			// aapt resource value: 0x7f0b0043
+			public const int OfflineLayout = 2131427395;
+			
+			// aapt resource value: 0x7f0b0044
+			public const int OfflineMode = 2131427396;
+			
+			// aapt resource value: 0x7f0b0044
+			public const int offlinemode = 2131427396;
+			
+			// aapt resource value: 0x7f0b0045
+			public const int OfflinePlaylistDataPage = 2131427397;
+			
+			// aapt resource value: 0x7f0b0046
+			public const int OfflinePopup = 2131427398;
+			
+			// aapt resource value: 0x7f0b0047
+			public const int OthersPage = 2131427399;
+			
+			// aapt resource value: 0x7f0b0048
+			public const int Page_PlayListItems = 2131427400;
+			
+			// aapt resource value: 0x7f0b0049
+			public const int PlaylistDataPage = 2131427401;
+			
+			// aapt resource value: 0x7f0b004a
+			public const int PlaylistFoldersPage = 2131427402;
+			
+			// aapt resource value: 0x7f0b004b
+			public const int PlaylistPage = 2131427403;
+			
+			// aapt resource value: 0x7f0b004c
+			public const int PlaylistPageRightMenu = 2131427404;
+			
+			// aapt resource value: 0x7f0b004d
+			public const int PlaylistsPage = 2131427405;
+			
+			// aapt resource value: 0x7f0b004e
+			public const int popup_menu_cell = 2131427406;
+			
+			// aapt resource value: 0x7f0b004f
+			public const int PopupCreateFolder_v1 = 2131427407;
+			
+			// aapt resource value: 0x7f0b0050
+			public const int PopupOfflineMode = 2131427408;
+			
+			// aapt resource value: 0x7f0b0051
+			public const int PopupPasswordConfirm_v1 = 2131427409;
+			
+			// aapt resource value: 0x7f0b0052
+			public const int PromptNewPlaylist = 2131427410;
+			
+			// aapt resource value: 0x7f0b0053
+			public const int PromptPlaylistPassword = 2131427411;
+			
+			// aapt resource value: 0x7f0b0054
+			public const int RecentAdditionsPage = 2131427412;
+			
+			// aapt resource value: 0x7f0b0055
+			public const int RecentlyPlayedPage = 2131427413;
+			
+			// aapt resource value: 0x7f0b0056
+			public const int ResetPWD = 2131427414;
+			
+			// aapt resource value: 0x7f0b0057
+			public const int RightActionBarItem = 2131427415;
+			
+			// aapt resource value: 0x7f0b0058
+			public const int searchpage = 2131427416;
+			
+			// aapt resource value: 0x7f0b0059
+			public const int SELBERIOEmptyListView = 2131427417;
+			
+			// aapt resource value: 0x7f0b005a
+			public const int SELBERIOOfflineIndicator = 2131427418;
+			
+			// aapt resource value: 0x7f0b005b
+			public const int ShowListMenu = 2131427419;
+			
+			// aapt resource value: 0x7f0b005c
+			public const int StaticPage = 2131427420;
+			
+			// aapt resource value: 0x7f0b005d
+			public const int toolbar_custom = 2131427421;
+			
+			// aapt resource value: 0x7f0b005e
+			public const int ToolbarView = 2131427422;
+			
+			// aapt resource value: 0x7f0b005f
+			public const int ToolTitle = 2131427423;
+			
+			// aapt resource value: 0x7f0b0060
+			public const int UserListPage = 2131427424;
+			
+			// aapt resource value: 0x7f0b0061
+			public const int UserPlaylistMenu = 2131427425;
+			
+			// aapt resource value: 0x7f0b0062
+			public const int view_actiontitlebar = 2131427426;
+			
+			// aapt resource value: 0x7f0b0063
+			public const int ViewOffline = 2131427427;
+			
+			// aapt resource value: 0x7f0b0064
+			public const int vw_search = 2131427428;
+			
+			static Layout() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Layout() {
+			}
+		}
+		
+		public class Mipmap {
+			
+			// aapt resource value: 0x7f0c0000
+			public const int placeholder_selberio = 2131492864;
+			
+			static Mipmap() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Mipmap() {
+			}
+		}
+		
+		public class String {
+			
+			// aapt resource value: 0x7f0d0000
+			public const int ApplicationName = 2131558400;
+			
+			static String() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private String() {
+			}
+		}
+		
+		public class Style {
+			
+			// aapt resource value: 0x7f0e0000
+			public const int dialog_animation = 2131623936;
+			
+			// aapt resource value: 0x7f0e0001
+			public const int dialog_animation_right_to_left = 2131623937;
+			
+			// aapt resource value: 0x7f0e0002
+			public const int dialog_submenu_show_amination = 2131623938;
+			
+			// aapt resource value: 0x7f0e0003
+			public const int DialogAnimation = 2131623939;
+			
+			// aapt resource value: 0x7f0e0004
+			public const int DialogSlideAnimation = 2131623940;
+			
+			// aapt resource value: 0x7f0e0005
+			public const int Grow = 2131623941;
+			
+			// aapt resource value: 0x7f0e0006
+			public const int NMLTheme = 2131623942;
+			
+			// aapt resource value: 0x7f0e0007
+			public const int NMLTheme_AudioPlayer = 2131623943;
+			
+			// aapt resource value: 0x7f0e0008
+			public const int NMLTheme_Login = 2131623944;
+			
+			// aapt resource value: 0x7f0e0009
+			public const int RightMenu_animation = 2131623945;
+			
+			// aapt resource value: 0x7f0e000a
+			public const int SELBERIOTheme = 2131623946;
+			
+			// aapt resource value: 0x7f0e000b
+			public const int SELBERIOTheme_Login = 2131623947;
+			
+			// aapt resource value: 0x7f0e000c
+			public const int SELBERIOTheme_Transparent = 2131623948;
+			
+			// aapt resource value: 0x7f0e000d
+			public const int ThemeDeviceDefaultLightNoTitleBarFullScreen = 2131623949;
+			
+			// aapt resource value: 0x7f0e000e
+			public const int triggerActivityDialogAnim = 2131623950;
+			
+			static Style() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Style() {
+			}
+		}
+		
+		public class Xml {
+			
+			// aapt resource value: 0x7f0f0000
+			public const int fadein_slideup = 2131689472;
+			
+			static Xml() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Xml() {
 			}
 		}
 	}

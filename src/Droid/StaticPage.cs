@@ -15,11 +15,8 @@ using Android.Support.V7.App;
 using ActionBar = Android.Support.V7.App.ActionBar;
 using Java.Net;
 using Java.IO;
-using RalreLor.Responses;
-using RalreLor.Models;
 using Newtonsoft.Json;
 using RestSharp;
-using RalreLor.Services;
 using static Android.Provider.Settings;
 using Android.Support.V4.Content;
 using Android.Support.V4.Media;
@@ -151,10 +148,10 @@ namespace RalreLor.Droid
                 if (!ScreenUtility.isDeviceLocked(this))
                 {
                     //remove eventhladers
-                    App.Current.NMLWMediaService.MediaEnded -= HandleMediaEnded;
-                    App.Current.NMLWMediaService.MediaPrepared -= HandleMediaPrepared;
-                    App.Current.NMLWMediaService.ErrorCatched -= HandleErrorCatched;
-                    App.Current.NMLWMediaService.MediaPlayingState -= HandleMediaPlayingState;
+                    App.Current.QUATELORMediaService.MediaEnded -= HandleMediaEnded;
+                    App.Current.QUATELORMediaService.MediaPrepared -= HandleMediaPrepared;
+                    App.Current.QUATELORMediaService.ErrorCatched -= HandleErrorCatched;
+                    App.Current.QUATELORMediaService.MediaPlayingState -= HandleMediaPlayingState;
                     EventHanlderLoaded = false;
                 }
                 else
@@ -162,11 +159,11 @@ namespace RalreLor.Droid
                     //show notifier
                     if ((int)Android.OS.Build.VERSION.SdkInt <= 20)
                     {
-                        NMLWMediaCallbackEventCompat.BuildLockScreenNotification();
+                        QUATELORMediaCallbackEventCompat.BuildLockScreenNotification();
                     }
                     else
                     {
-                        NMLWMediaCallbackEvent.BuildLockScreenNotification();  
+                        QUATELORMediaCallbackEvent.BuildLockScreenNotification();  
                     }
                 }
             }
@@ -181,10 +178,10 @@ namespace RalreLor.Droid
                 if (!EventHanlderLoaded)
                 {
                     //add eventhandlers
-                    App.Current.NMLWMediaService.MediaEnded += HandleMediaEnded;
-                    App.Current.NMLWMediaService.MediaPrepared += HandleMediaPrepared;
-                    App.Current.NMLWMediaService.ErrorCatched += HandleErrorCatched;
-                    App.Current.NMLWMediaService.MediaPlayingState += HandleMediaPlayingState;
+                    App.Current.QUATELORMediaService.MediaEnded += HandleMediaEnded;
+                    App.Current.QUATELORMediaService.MediaPrepared += HandleMediaPrepared;
+                    App.Current.QUATELORMediaService.ErrorCatched += HandleErrorCatched;
+                    App.Current.QUATELORMediaService.MediaPlayingState += HandleMediaPlayingState;
                     EventHanlderLoaded = true;
                 }
 

@@ -6,7 +6,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.Support.V7.Widget;
-using BRASALIA.Droid;
 
 namespace RalreLor.Droid
 {
@@ -91,7 +90,7 @@ namespace RalreLor.Droid
         {
             ResourcesModel model = items[position];
             UserPlaylistMenuAdapterViewHolder vh = viewHolder as UserPlaylistMenuAdapterViewHolder;
-            vh.LeftIcon.Typeface = AndroidFonts.FontAwesome5(NMLFontWeight.Light);
+            vh.LeftIcon.Typeface = AndroidFonts.FontAwesome5(SELBERIOFontWeight.Light);
 
             // Secured folders get a different glyph from open folders.
             if (playlistlevel == "Folder")
@@ -115,7 +114,7 @@ namespace RalreLor.Droid
             }
 
             vh.MenuText.Text = model.Name;
-            vh.MenuText.Typeface = AndroidFonts.OpenSans(NMLFontWeight.SemiBold, NMLFontStyle.Normal);
+            vh.MenuText.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.SemiBold, SELBERIOFontStyle.Normal);
 
             // Stored so the click handler built in the holder can report this model.
             vh.ModelItem = model;

@@ -292,7 +292,7 @@ namespace RalreLor.Droid
 
         private void InitMenuToolBar()
         {
-            LinearLayout MenuToolBar = FindViewById<LinearLayout>(Resource.Id.SELBERIOMenuBar);
+            LinearLayout MenuToolBar = FindViewById<LinearLayout>(Resource.Id.NMLMenuBar);
             NMLMenuToolBar = new SELBERIOMenuBar(this, MenuToolBar);
             NMLMenuToolBar.InitMenuBar();
         }

@@ -2677,7 +2677,7 @@ namespace RalreLor.Droid {
 			public const int SELBERIOFooterBar = 2131231546;
 			
 			// aapt resource value: 0x7f08033b
-			public const int SELBERIOMenuBar = 2131231547;
+			public const int NMLMenuBar = 2131231547;
 			
 			// aapt resource value: 0x7f08033c
 			public const int SELBERIOMenuToolBar = 2131231548;

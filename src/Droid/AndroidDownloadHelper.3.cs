@@ -13,7 +13,6 @@ using System.IO;
 using Xamarin.Essentials;
 using RestSharp;
 using Newtonsoft.Json.Linq;
-using Android.Net.Wifi;
 
 namespace RalreLor.Droid
 {

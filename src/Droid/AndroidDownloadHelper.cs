@@ -11,7 +11,6 @@ using Android.Webkit;
 using Android.Widget;
 using System.Collections.Generic;
 using Square.Picasso;
-using Android.Provider;
 using Android.Runtime;
 using RalreLor;
 using System.Xml.Serialization;

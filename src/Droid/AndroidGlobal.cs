@@ -7,7 +7,6 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Media;
 using Android.OS;
-using Android.Provider;
 using Android.Widget;
 
 using Java.Lang;

@@ -28,7 +28,6 @@ using static Android.Support.V7.Widget.RecyclerView;
 using RestSharp;
 using Java.Net;
 using Newtonsoft.Json;
-using Android.Support.V4.Widget;
 using static Android.Support.Design.Widget.NavigationView;
 using Android.Media.Session;
 using Android.Net;

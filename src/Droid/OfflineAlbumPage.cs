@@ -26,7 +26,6 @@ using Square.Picasso;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 using ActionBar = Android.Support.V7.App.ActionBar;
 using AlertDialog = Android.App.AlertDialog;
-using Android.Preferences;
 using static Android.Webkit.WebSettings;
 
 namespace RalreLor.Droid

@@ -11,7 +11,6 @@ using Android.Support.V4.App;
 using Android.Support.V7.App;
 using Android.Support.V7.Widget;
 using Android.Support.V4;
-using static Android.Provider.UserDictionary;
 using Android.Graphics;
 using Square.Picasso;
 using Android.Util;

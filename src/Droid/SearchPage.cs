@@ -9,7 +9,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Support.V7.Widget;
 using Android.Support.V7.App;
-using Android.Support.V4.Widget;
 using Android.Graphics.Drawables;
 using Newtonsoft.Json;
 using RestSharp;

@@ -1,0 +1,47 @@
+// Stands in for the Android host (Android.Net, Android.Util of Mono.Android): not the real thing.
+using System;
+using Android.StandIn;
+
+namespace Android.Net
+{
+    public partial class Uri : Java.Lang.Object
+    {
+        readonly string text;
+        Uri(string s) { text = s; }
+        public static Uri Parse(string uriString) => new Uri(uriString);
+        public override string ToString() => text;
+    }
+
+    /// <summary>Answers from the host's online/offline switch (Device.Online).</summary>
+    public partial class ConnectivityManager : Java.Lang.Object
+    {
+        public NetworkInfo ActiveNetworkInfo => Device.Online ? new NetworkInfo() : null;
+    }
+    public partial class NetworkInfo : Java.Lang.Object
+    {
+        public bool IsConnected => Device.Online;
+    }
+}
+
+namespace Android.Util
+{
+    public static partial class Log
+    {
+        public static int Debug(string tag, string msg) { Console.Error.WriteLine("D/" + tag + ": " + msg); return 0; }
+    }
+    public partial class Pair : Java.Lang.Object
+    {
+        public Pair(Java.Lang.Object first, Java.Lang.Object second) { First = first; Second = second; }
+        public Java.Lang.Object First { get; }
+        public Java.Lang.Object Second { get; }
+    }
+    /// <summary>The host's screen, as Device describes it.</summary>
+    public partial class DisplayMetrics : Java.Lang.Object
+    {
+        public int WidthPixels => Device.ScreenWidth;
+        public int HeightPixels => Device.ScreenHeight;
+        public float Density => Device.Density;
+        public float ScaledDensity => Device.Density;
+    }
+    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
+}

@@ -13,7 +13,7 @@ namespace RalreLor.Tests
         public OfflineStoreTests()
         {
             string home = Path.Combine(Path.GetTempPath(), "ralrelor-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(home);
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", home);
         }
 

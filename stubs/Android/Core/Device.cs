@@ -43,7 +43,8 @@ namespace Android.StandIn
         public static void Boot(Assembly app, string resourcesDir, string dataDir, Type launcher = null, Intent launchIntent = null)
         {
             AppAssembly = app; ResourcesDir = resourcesDir; DataDir = dataDir;
-            System.IO.Directory.CreateDirectory(dataDir);
+            // The personal folder (HOME/Documents on this system) is the app's files folder, as on a device.
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dataDir, "Documents"));
             Environment.SetEnvironmentVariable("HOME", dataDir);
             StartLoop();
             Run(() =>

@@ -54,7 +54,7 @@ namespace RalreLor
         public static bool NormalHeader = true;
         public static bool SubscriptionAboutToExpireWarning;
         public static bool StudentStaleWarning;
-        public static bool ShowUpdateToNewVersion;
+        public static bool ShowUpdateToNewVersion = true;   // until the user answers the update prompt once
         public static bool HandlingOnError;
         public static bool LastPlaySong;
 

@@ -21,14 +21,17 @@ namespace RalreLor.Tests
         public readonly string Url;
         public string Screen { get; private set; }
 
-        public AppSession()
+        /// <summary>serverArgs go to the server replacement after its address, e.g. "--data FILE".</summary>
+        public AppSession(string serverArgs = "")
         {
             var l = new TcpListener(System.Net.IPAddress.Loopback, 0);
             l.Start();
             int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
             l.Stop();
             Url = "http://127.0.0.1:" + port;
-            server = Launch("ApiServer", "--urls " + Url);
+            server = Launch("ApiServer", "--urls " + Url + " " + serverArgs);
+            server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (ServerLog) ServerLog.AppendLine(e.Data); };
+            server.BeginOutputReadLine();
             using var http = new HttpClient();
             for (int i = 0; ; i++)
             {
@@ -54,6 +57,8 @@ namespace RalreLor.Tests
         }
 
         public readonly StringBuilder Errors = new StringBuilder();
+        /// <summary>What the server replacement printed: requests, and the mails it would send.</summary>
+        public readonly StringBuilder ServerLog = new StringBuilder();
         /// <summary>The line the host program prints after each screen.</summary>
         public const string EndOfScreen = "=== end of screen ===";
 
@@ -64,10 +69,11 @@ namespace RalreLor.Tests
             return d.FullName;
         }
 
-        /// <summary>Starts (or restarts) the host program over the same data folder and reads its first screen.</summary>
-        public string Start()
+        /// <summary>Starts (or restarts) the host program over the same data folder and reads its first screen; args are
+        /// the host's other options (--offline, or a link the app is opened with).</summary>
+        public string Start(string args = "")
         {
-            host = Launch("Host", "--data " + DataDir);
+            host = Launch("Host", "--data " + DataDir + " " + args);
             return Screen = ReadScreen();
         }
 

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using RalreLor;
+using RalreLor.Droid;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -41,6 +43,21 @@ namespace RalreLor.Tests
             OfflineHelper.UpdateRecentlyPlayed("ann", incomplete);
             Assert.Equal(2, (await OfflineHelper.GetRecentlyPlayed("ann")).Count);
             Assert.Empty(await OfflineHelper.GetRecentlyPlayed(""));
+        }
+
+        // Downloaded files (sparse here) are sized as the server's audio would be; a download must leave 50 MB free.
+        [Fact]
+        public async System.Threading.Tasks.Task FreeStorageCheckKeeps50MBFree()
+        {
+            string lib = OfflineHelper.GetLibraryPath();
+            TrackViewModel Sized(string name, long bytes)
+            {
+                using (var f = File.Create(Path.Combine(lib, name))) f.SetLength(bytes);
+                return new TrackViewModel { Audio = new BasicInfo { Resource = Path.Combine(lib, name) } };
+            }
+            Assert.True(await AndroidDownloadHelper.CheckFreeStorage(new List<TrackViewModel> { Sized("a", 5 << 20), Sized("b", 5 << 20) }));
+            long free = new DriveInfo(lib).AvailableFreeSpace;
+            Assert.False(await AndroidDownloadHelper.CheckFreeStorage(new List<TrackViewModel> { Sized("c", free - (20 << 20)) }));
         }
     }
 }

@@ -1236,7 +1236,7 @@ namespace RalreLor.Droid
                 if (Globals.isPlayListShuffle)
                 {
                     AndroidGlobal.OriginalPlayList = PlayingPlaylist;
-                    AndroidGlobal.CurrentPlayingList = PlayersUtility.GetShuffleList(Globals.iPlayNumber, AndroidGlobal.CurrentPlayingList);
+                    AndroidGlobal.CurrentPlayingList = PlayersUtility.GetShuffleList(selectedTrack.Seq - 1, AndroidGlobal.CurrentPlayingList);
                 }
 
                 string strPlayingList = JsonConvert.SerializeObject(AndroidGlobal.CurrentPlayingList);
@@ -1254,7 +1254,7 @@ namespace RalreLor.Droid
 
             // Store player globals - This will communicate to multiple activities which track is playing
             Globals.isAudioPlaying = true;
-            Globals.iPlayNumber = selectedTrack.Seq - 1;
+            Globals.iPlayNumber = Globals.isPlayListShuffle ? 0 : selectedTrack.Seq - 1;
 
             if (GoToPlayerPage)
             {

@@ -76,10 +76,10 @@ namespace RalreLor.Droid
                                 {
                                     foreach (tblPlaylistTrack track in tblT.Result)
                                     {
-                                        //Delete physical files
-                                        DeleteOfflinePhysicalData(Path.Combine(imagePath, track.TrackCoverHighRes));
-                                        DeleteOfflinePhysicalData(Path.Combine(imagePath, track.TrackCoverLowRes));
-                                        DeleteOfflinePhysicalData(Path.Combine(audioPath, track.AudioResource));
+                                        //Delete physical files, but not those a track that stays also names
+                                        foreach (var f in new[] { track.TrackCoverHighRes, track.TrackCoverLowRes, track.AudioResource })
+                                            if (db.Table<tblPlaylistTrack>().CountAsync(o => o.UserName == currentUserName && o.ExpirationDate >= DateTime.UtcNow && (o.AudioResource == f || o.TrackCoverHighRes == f || o.TrackCoverLowRes == f)).Result == 0)
+                                                DeleteOfflinePhysicalData(Path.Combine(f == track.AudioResource ? audioPath : imagePath, f));
 
                                         //Delete track contributors
                                         db.Table<tblPlaylistTrackContributor>().OrderByDescending(tc => tc.UpdatedDate).Where(tc => tc.UserName == currentUserName

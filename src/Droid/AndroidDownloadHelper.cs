@@ -557,6 +557,7 @@ namespace RalreLor.Droid
                 {
                     db.CreateTable<tblPlaylist>();
                     db.CreateTable<tblPlaylistTrack>();
+                    db.CreateTable<tblPlaylistTrackContributor>();
 
                     var tracksAboutToRemoved = db.Table<tblPlaylistTrack>()
                                                     .OrderBy(t => t.tblPlaylistTrackID)
@@ -566,6 +567,7 @@ namespace RalreLor.Droid
                     foreach (var item in tracksAboutToRemoved)
                     {
                         db.Delete<tblPlaylistTrack>(item.tblPlaylistTrackID);
+                        db.Table<tblPlaylistTrackContributor>().Delete(c => c.UserName == CurrentUserName && c.PlaylistID == item.PlaylistID && c.CatalogueID == item.AlbumCode && c.DiscNo == item.Disc && c.TrackNo == item.Track);
 
                         foreach (var f in new[] { item.AudioResource, item.TrackCoverHighRes, item.TrackCoverLowRes })
                         {

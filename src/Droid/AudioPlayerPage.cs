@@ -903,9 +903,9 @@ namespace RalreLor.Droid
                 AndroidGlobal.OriginalPlayList = AndroidGlobal.CurrentPlayingList;
                 Globals.isPlayListShuffle = true;
                 btnShuffle.SetTextColor(AndroidColors.SELBERIOColorLightBlue);
-                // The shuffle is built around the current index, so the playing track stays tied
-                // to iPlayNumber.
+                // The shuffled list starts with the playing track, so the play index becomes 0.
                 AndroidGlobal.CurrentPlayingList = PlayersUtility.GetShuffleList(Globals.iPlayNumber, AndroidGlobal.CurrentPlayingList);
+                Globals.iPlayNumber = 0;
             }
             btnShuffle.Selected = Globals.isPlayListShuffle;
             // Shuffle and loop states are saved as JSON so they are kept between sessions.

@@ -185,7 +185,7 @@ namespace RalreLor.Droid
                 else
                 {
                     Intent myIntent = new Intent(Application.Context, typeof(BrowsePage));
-                    myIntent.SetFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop);
+                    myIntent.SetFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop | ActivityFlags.NewTask);
                     NavigationUtility.ClearNavigationStack();
                     // Started from the application context rather than this activity.
                     Application.Context.StartActivity(myIntent);
@@ -194,7 +194,7 @@ namespace RalreLor.Droid
             else
             {
                 Intent myIntent = new Intent(Application.Context, typeof(BrowsePage));
-                myIntent.SetFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop);
+                myIntent.SetFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop | ActivityFlags.NewTask);
                 NavigationUtility.ClearNavigationStack();
                 Application.Context.StartActivity(myIntent);
             }

@@ -39,6 +39,7 @@ namespace RalreLor.Droid
 {
     public class TrackViewModel : TrackGroupList
     {
+        [JsonIgnore]
         public FooterPlayerView viewPlayerFooter
         {
             get

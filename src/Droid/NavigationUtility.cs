@@ -28,9 +28,9 @@ namespace RalreLor.Droid
         {
             if (AndroidGlobal.NavigationStack != null)
             {
-                // A top entry of "homepage" in any letter case is never popped, so the stack keeps
+                // A lone "homepage" entry in any letter case is never popped, so the stack keeps
                 // its root page.
-                if (AndroidGlobal.NavigationStack.Count > 0 && AndroidGlobal.NavigationStack.Peek().ToLower() != "homepage")
+                if (AndroidGlobal.NavigationStack.Count > 1 || (AndroidGlobal.NavigationStack.Count > 0 && AndroidGlobal.NavigationStack.Peek().ToLower() != "homepage"))
                 {
                     AndroidGlobal.NavigationStack.Pop();
                 }

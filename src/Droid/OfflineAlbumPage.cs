@@ -1231,11 +1231,9 @@ namespace RalreLor.Droid
 
                     if (Globals.isPlayListShuffle)
                     {
-                        // The unshuffled list is kept so the original order can be restored. The
-                        // shuffle is built around the current iPlayNumber, which still refers to
-                        // the previously playing index at this point.
+                        // The unshuffled list is kept so the original order can be restored.
                         AndroidGlobal.OriginalPlayList = PlayingPlaylist;
-                        AndroidGlobal.CurrentPlayingList = PlayersUtility.GetShuffleList(Globals.iPlayNumber, AndroidGlobal.CurrentPlayingList);
+                        AndroidGlobal.CurrentPlayingList = PlayersUtility.GetShuffleList(selectedTrack.Seq - 1, AndroidGlobal.CurrentPlayingList);
                     }
 
                     // The queue, groups and album are persisted so playback state survives the app
@@ -1255,7 +1253,7 @@ namespace RalreLor.Droid
 
                 Globals.isAudioPlaying = true;
                 // Seq is one-based and iPlayNumber is zero-based. Example: Seq 1 becomes index 0.
-                Globals.iPlayNumber = selectedTrack.Seq - 1;
+                Globals.iPlayNumber = Globals.isPlayListShuffle ? 0 : selectedTrack.Seq - 1;
 
                 if (GoToPlayerPage)
                 {

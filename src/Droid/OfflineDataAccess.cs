@@ -31,12 +31,13 @@ namespace RalreLor.Droid
             var expiry = now.AddDays(Globals.OfflineContentExpirationDays);
             var queue = new List<DownloadQueue>();
 
-            // Queues url to dir/name, where name is the last part of resource; the name is returned.
+            // Queues url to dir/name, where name is resource's path with "_" for "/", so files of
+            // different albums and playlists sharing dir stay apart; the name is returned.
             string Add(string dir, string resource, string url)
             {
                 if (string.IsNullOrEmpty(resource) || string.IsNullOrEmpty(url))
                     return null;
-                string name = resource.Substring(resource.LastIndexOf("/") + 1);
+                string name = new Uri(new Uri("http://localhost"), resource).AbsolutePath.Trim('/').Replace('/', '_');
                 string path = Path.Combine(dir, name);
                 if (!queue.Any(q => q.LocalPath == path))
                     queue.Add(new DownloadQueue { DownloadURL = url, LocalPath = path, QueueTitle = name });

@@ -1134,7 +1134,7 @@ namespace RalreLor.Droid
 					// The unshuffled order is kept in OriginalPlayList so it can be restored when
 					// shuffle is turned off.
 					AndroidGlobal.OriginalPlayList = LoadedPlaylistTracks;
-					AndroidGlobal.CurrentPlayingList = PlayersUtility.GetShuffleList(Globals.iPlayNumber, AndroidGlobal.CurrentPlayingList);
+					AndroidGlobal.CurrentPlayingList = PlayersUtility.GetShuffleList(selectedTrack.Seq - 1, AndroidGlobal.CurrentPlayingList);
 				}
 
 				string currentPlayingList = JsonConvert.SerializeObject(AndroidGlobal.CurrentPlayingList);
@@ -1153,7 +1153,7 @@ namespace RalreLor.Droid
 
             Globals.isAudioPlaying = true;
             // iPlayNumber is a 0-based index taken from the 1-based Seq; Seq 1 gives 0.
-            Globals.iPlayNumber = selectedTrack.Seq - 1;
+            Globals.iPlayNumber = Globals.isPlayListShuffle ? 0 : selectedTrack.Seq - 1;
             SelectPlayingTrack();
 
             if (GoToPlayerPage)

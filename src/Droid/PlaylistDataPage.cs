@@ -240,6 +240,9 @@ namespace RalreLor.Droid
                 EventHanlderLoaded = true;
             }
 
+            // The first resume comes before OnCreateOptionsMenu, which loads the playlist itself.
+            if (menuOptions == null) return;
+
             if (Globals.IsFreeUser)
             {
                 userRights = new UserRights();
@@ -1205,7 +1208,7 @@ namespace RalreLor.Droid
                 if (Globals.isPlayListShuffle)
                 {
                     AndroidGlobal.OriginalPlayList = LoadedPlaylistTracks;
-                    AndroidGlobal.CurrentPlayingList = PlayersUtility.GetShuffleList(Globals.iPlayNumber, AndroidGlobal.CurrentPlayingList);
+                    AndroidGlobal.CurrentPlayingList = PlayersUtility.GetShuffleList((int)(selectedTrack.Seq - 1), AndroidGlobal.CurrentPlayingList);
                 }
 
                 // Update Shared Preference
@@ -1222,7 +1225,7 @@ namespace RalreLor.Droid
             AndroidUserDefaultSetting.SetDefaultPath("isShowPlayingFooter", isShowPlayingFooter);
 
             Globals.isAudioPlaying = true;
-            Globals.iPlayNumber = (int)(selectedTrack.Seq - 1);
+            Globals.iPlayNumber = Globals.isPlayListShuffle ? 0 : (int)(selectedTrack.Seq - 1);
 
             if (GoToPlayerPage)
             {

@@ -185,6 +185,39 @@ namespace RalreLor.Droid {
 			// aapt resource value: 0x7f070027
 			public const int white_100 = 2131165223;
 			
+			// aapt resource value: 0x7f070028
+			public const int britishisles = 2131165224;
+			
+			// aapt resource value: 0x7f070029
+			public const int centraleurope = 2131165225;
+			
+			// aapt resource value: 0x7f07002a
+			public const int nordic = 2131165226;
+			
+			// aapt resource value: 0x7f07002b
+			public const int northamerica = 2131165227;
+			
+			// aapt resource value: 0x7f07002c
+			public const int latinamerica = 2131165228;
+			
+			// aapt resource value: 0x7f07002d
+			public const int eastasia = 2131165229;
+			
+			// aapt resource value: 0x7f07002e
+			public const int southasia = 2131165230;
+			
+			// aapt resource value: 0x7f07002f
+			public const int westafrica = 2131165231;
+			
+			// aapt resource value: 0x7f070030
+			public const int southernafrica = 2131165232;
+			
+			// aapt resource value: 0x7f070031
+			public const int australia = 2131165233;
+			
+			// aapt resource value: 0x7f070032
+			public const int pacificislands = 2131165234;
+			
 			static Drawable() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}

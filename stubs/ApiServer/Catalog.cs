@@ -93,7 +93,7 @@ public partial class Server
         {
             "about" => ("About " + D.Site.Name, $"<p>{H(D.Site.About)}</p><p>The library holds {D.Albums.Count} albums with {D.Albums.Sum(a => a.Works.Count)} works " +
                 $"and {D.Albums.Sum(a => a.Tracks.Count)} tracks from {D.Continents.Sum(c => c.Regions.Count)} regions on {D.Continents.Count} continents.</p>" +
-                $"<p>Contact: {H(D.Site.SupportEmail)}</p>"),
+                $"<p>Contact: <a href=\"mailto:{H(D.Site.SupportEmail)}\">{H(D.Site.SupportEmail)}</a></p>"),
             "faq" => ("Frequently asked questions", string.Concat(D.Site.Faq.Select(f => $"<h2>{H(f.Q)}</h2><p>{H(f.A)}</p>"))),
             "privacypolicy" => ("Privacy policy", Paras(D.Site.Privacy)),
             "termsconditions" => ("Terms of use", Paras(D.Site.Terms)),

@@ -166,7 +166,7 @@ public partial class Server
         // Signed calls.
         if (CheckHeader(req, out var s) is { } refused) return refused;
         if (Is(p, "/Auth/Extend") && Get) return s.User == null ? Reply.Error(401, "Unauthorized", "No user session") : SessionFor(s.User, s);
-        if (Is(p, "/Auth/Logout") && Get) { Sessions.Remove(s.Access); return Reply.Json(true); }
+        if (Is(p, "/Auth/Logout") && Get) { if (!s.Free) Sessions.Remove(s.Access); return Reply.Json(true); }   // the preview key is shared
         if (Is(p, "/Account/NMLUser/SD") && Post) return CreateUser(s, F("username"), F("password"), F("name"), F("email"));
         if (s.Inst != null && s.User == null) return Reply.Forbidden("A sign-up session may only create an account");
         if (Expired(s) is { } gone) return gone;

@@ -247,8 +247,9 @@ namespace Android.Content.Res
         /// <summary>The one Resources object of the app (screen metrics shared by all contexts).</summary>
         public static Resources System { get; } = new Resources();
         public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
-        /// <summary>Only the framework's status bar height is known (24dp).</summary>
-        public int GetIdentifier(string name, string defType, string defPackage) => name == "status_bar_height" && defPackage == "android" ? StatusBarHeightId : 0;
+        /// <summary>The framework's status bar height (24dp), or the app's Resource.KIND.NAME field; 0 when there is none.</summary>
+        public int GetIdentifier(string name, string defType, string defPackage) => defPackage == "android" ? (name == "status_bar_height" ? StatusBarHeightId : 0)
+            : Math.Max(0, Android.StandIn.Res.Value(defType == "attr" ? "Attribute" : char.ToUpperInvariant(defType[0]) + defType.Substring(1), name));
         const int StatusBarHeightId = 0x01050000;
         public int GetDimensionPixelSize(int id) => id == StatusBarHeightId ? (int)(24 * DisplayMetrics.Density) : 0;
 

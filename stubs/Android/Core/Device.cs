@@ -55,7 +55,7 @@ namespace Android.StandIn
                 launcher ??= app.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
                 if (launcher == null) return;
                 var intent = launchIntent ?? new Intent(Intent.ActionMain);
-                intent.SetClass(App, launcher);
+                intent.SetClass(App, launcher).AddFlags(ActivityFlags.NewTask);
                 App.StartActivity(intent);
             });
         }
@@ -89,14 +89,14 @@ namespace Android.StandIn
                 }
                 try { a(); }
                 catch (Exception e) { LastError = e; Console.Error.WriteLine("Unhandled on the UI thread: " + e); }
-                finally { Interlocked.Exchange(ref lastDone, Environment.TickCount64); Interlocked.Decrement(ref pending); }
+                finally { if (Counted(a)) { Interlocked.Exchange(ref lastDone, Environment.TickCount64); Interlocked.Decrement(ref pending); } }
             }
         }
 
         /// <summary>Queues work on the UI loop.</summary>
         public static void Post(Action a)
         {
-            Interlocked.Increment(ref pending);
+            if (!RepeatedTick(a)) Interlocked.Increment(ref pending);
             lock (queue) { queue.Enqueue(a); Monitor.Pulse(queue); }
         }
 
@@ -121,7 +121,7 @@ namespace Android.StandIn
             var end = Environment.TickCount64 + maxMs;
             while (Environment.TickCount64 < end)
             {
-                if (Volatile.Read(ref pending) == 0 && Environment.TickCount64 - Interlocked.Read(ref lastDone) >= quietMs) return true;
+                if (Volatile.Read(ref pending) == 0 && NetworkIdle && Environment.TickCount64 - Interlocked.Read(ref lastDone) >= quietMs) return true;
                 Thread.Sleep(20);
             }
             return false;
@@ -130,7 +130,7 @@ namespace Android.StandIn
         /// <summary>The back key: cancels the top dialog if it takes back, else calls OnBackPressed of the top activity.</summary>
         public static void Back() => Run(() =>
         {
-            var top = Overlays.LastOrDefault();
+            var top = Overlays.LastOrDefault(OnTop);
             if (top != null) { if (OverlayBack.TryGetValue(top, out var cancel)) cancel(); return; }
             CurrentActivity?.OnBackPressed();
         });

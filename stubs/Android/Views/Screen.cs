@@ -15,7 +15,7 @@ namespace Android.StandIn
     /// <summary>The screen as text, and the user's commands (tap, type, item, longtap, enter, menu, back, scroll, wait, offline, online, screen).</summary>
     public static partial class Screen
     {
-        public const string Help = "commands: tap ID|TEXT, type ID TEXT, enter ID, item ID N, longtap ID [N], menu ITEM, back, scroll ID, wait MS, offline, online, screen, quit";
+        public const string Help = "commands: tap ID [N]|TEXT, type ID TEXT, enter ID, item ID N, longtap ID [N], menu ITEM, back, scroll ID, wait MS, offline, online, screen, quit";
 
         /// <summary>The overlays (topmost first), then the current activity's visible views, one a line, indented by depth.</summary>
         public static string Describe() => Device.Run(() =>
@@ -24,9 +24,11 @@ namespace Android.StandIn
             for (int i = Device.Overlays.Count - 1; i >= 0; i--)
             {
                 var o = Device.Overlays[i];
+                if (!Device.OnTop(o)) continue;
                 sb.AppendLine(PopupWindow.Of(o) != null ? "== popup" : "== dialog");
                 Tree(sb, o, 1, null);
             }
+            Sent(sb);
             var a = Device.CurrentActivity;
             if (a == null) return sb.Append("(no activity)").AppendLine().ToString();
             sb.Append("== ").Append(a.GetType().Name);
@@ -38,11 +40,12 @@ namespace Android.StandIn
 
         static void Tree(StringBuilder sb, View v, int depth, int? index)
         {
-            if (v.Visibility != ViewStates.Visible) return;
+            if (v.Visibility != ViewStates.Visible || v.LayoutParameters is { Width: 0, Height: 0 }) return;
             sb.Append(' ', depth * 2);
             if (index != null) sb.Append('[').Append(index).Append("] ");
             sb.Append(Res.Name("Id", v.Id) ?? "-").Append(' ').Append(v.GetType().Name);
             if (!v.Enabled) sb.Append(" (disabled)");
+            if (index != null && v.BackgroundColor.A > 0) sb.Append(" bg #").Append(((int)v.BackgroundColor).ToString("X8"));
             string text = v.StandInText;
             if (!string.IsNullOrEmpty(text)) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
             sb.AppendLine();
@@ -63,6 +66,7 @@ namespace Android.StandIn
             if (parts.Length == 0) return Describe();
             string cmd = parts[0].ToLowerInvariant(), arg = parts.Length > 1 ? parts[1] : null, rest = parts.Length > 2 ? parts[2] : null;
             string error = null;
+            Device.Run(() => Device.SentIntents.Clear());
             try
             {
                 switch (cmd)
@@ -94,7 +98,7 @@ namespace Android.StandIn
 
         static string Act(string cmd, string arg, string rest, string all)
         {
-            var v = Find(arg);
+            var v = Find(arg, cmd == "tap" && int.TryParse(rest, out int nth) ? nth : 0);
             if (v == null && cmd == "tap") v = FindText(all);
             if (v == null) return "no view " + (cmd == "tap" ? all : arg);
             int n = 0;
@@ -155,16 +159,16 @@ namespace Android.StandIn
             return null;
         }
 
-        /// <summary>A view by id name: in the overlays (topmost first), then in the current activity.</summary>
-        public static View Find(string idName)
+        /// <summary>A view by id name (the nth shown one): in the overlays (topmost first), then in the current activity.</summary>
+        public static View Find(string idName, int nth = 0)
         {
             int id = int.TryParse(idName, out int k) ? k : Res.Value("Id", idName);
-            return id == -1 ? null : Search(v => v.Id == id && v.IsShown);
+            return id == -1 ? null : Search(v => v.Id == id && v.IsShown && nth-- == 0);
         }
         static View FindText(string text) => Search(v => v is TextView t && t.IsShown && string.Equals(t.Text?.Trim(), text, StringComparison.OrdinalIgnoreCase));
         static View Search(Predicate<View> match)
         {
-            for (int i = Device.Overlays.Count - 1; i >= 0; i--) { var v = Device.Overlays[i].Find(match); if (v != null) return v; }
+            for (int i = Device.Overlays.Count - 1; i >= 0; i--) { var v = Device.OnTop(Device.Overlays[i]) ? Device.Overlays[i].Find(match) : null; if (v != null) return v; }
             var a = Device.CurrentActivity;
             return a?.Window.DecorView.Find(match);
         }

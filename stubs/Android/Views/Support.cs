@@ -84,12 +84,12 @@ namespace Android.Support.V7.Widget
         }
         public string Query { get; private set; } = "";
         public string QueryHint { get; set; }
-        /// <summary>Sets the query (QueryTextChange) and, when <paramref name="submit"/>, submits it (QueryTextSubmit).</summary>
+        /// <summary>Sets the query (QueryTextChange) and, when <paramref name="submit"/>, submits it (QueryTextSubmit); a blank query is never submitted.</summary>
         public void SetQuery(string query, bool submit)
         {
             query ??= "";
             if (Query != query) { Query = query; QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(true, query)); }
-            if (submit) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(true, query));
+            if (submit && query.Trim().Length > 0) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(true, query));
         }
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;

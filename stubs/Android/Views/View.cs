@@ -51,7 +51,7 @@ namespace Android.Views
         public int Top { get; set; }
         public int Right => Left + Width;
         public int Bottom => Top + Height;
-        public bool IsShown => Visibility == ViewStates.Visible && (Parent is not View p || p.IsShown);
+        public bool IsShown => Visibility == ViewStates.Visible && LayoutParameters is not { Width: 0, Height: 0 } && (Parent is not View p || p.IsShown);
         public Java.Lang.Object WindowToken => this;
         public View RootView { get { View v = this; while (v.Parent is View p) v = p; return v; } }
         public Animations.Animation Animation { get; private set; }

@@ -15,6 +15,7 @@ namespace Android.StandIn
         /// <summary>True for work a timer posts again within 250 ms (a periodic tick, e.g. a progress display): it runs, but the loop still counts as idle.</summary>
         static bool RepeatedTick(Action a)
         {
+            if (Environment.GetEnvironmentVariable("J15DBG") != null) Console.Error.WriteLine(Environment.TickCount64 + " post " + a.Method.DeclaringType + "::" + a.Method.Name + " ui=" + IsUiThread);
             if (IsUiThread || !new StackTrace().GetFrames().Any(f => f.GetMethod()?.DeclaringType?.FullName == "System.Threading.TimerQueueTimer")) return false;
             long now = Environment.TickCount64;
             lock (lastTick)

@@ -136,7 +136,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void ShuffledAlbumPlaysTheTappedTrackAndUnshufflingResumesAlbumOrder()
+        public void ShuffledAlbumPlaysTheTappedTrackAndUnshufflingResumesAlbumOrderAfterAFooterPause()
         {
             using var app = LoggedIn("anna");
             app.Do("item recyclerFeaturedAdditions 0");     // Beethoven: 6 tracks of 5 to 13 s, rows 1-4 and 6-7
@@ -147,6 +147,8 @@ namespace RalreLor.Tests
             Assert.Contains("lblTitle TextView \"III. Allegro\"", app.Do("item LoadedAlbumTracksView 3"));
             Assert.Contains("lblTitle TextView \"II. Allegretto\"", app.Do("item LoadedAlbumTracksView 7"));
             Assert.Contains("lblTitle TextView \"II. Andante con moto\"", app.Do("item LoadedAlbumTracksView 2"));
+            app.Do("tap btnPlayPause");
+            app.Do("tap btnPlayPause");
             app.Do("tap rlQueue");
             app.Do("tap btnShuffle");
             Assert.Contains("LabelTrackTitle TextView \"III. Allegro\"", app.Do("tap btnNext"));

@@ -210,8 +210,9 @@ namespace RalreLor.Droid
                 {
                     App.Current.QUATELORMediaService.PausePlay();
                     Globals.isAudioPlaying = false;
-                    // iPlayNumber holds the zero-based position, so Seq is taken as one-based.
-                    Globals.iPlayNumber = CurrentTrack.Seq - 1;
+                    // iPlayNumber holds the zero-based position, so Seq is taken as one-based; a
+                    // shuffled list keeps its own index.
+                    if (!Globals.isPlayListShuffle) Globals.iPlayNumber = CurrentTrack.Seq - 1;
                     LPlayPauseButton.Selected = false;
                     LPlayPauseButton.Text = '\uf04b'.ToString();
                     LPlayPauseButton.SetPadding(SELBERIOUtility.ConvertDPToPixels(4), 0, 0, 0);
@@ -220,7 +221,7 @@ namespace RalreLor.Droid
                 {
                     App.Current.QUATELORMediaService.StartPlay();
                     Globals.isAudioPlaying = true;
-                    Globals.iPlayNumber = CurrentTrack.Seq - 1;
+                    if (!Globals.isPlayListShuffle) Globals.iPlayNumber = CurrentTrack.Seq - 1;
                     LPlayPauseButton.Selected = true;
                     LPlayPauseButton.Text = '\uf04c'.ToString(); //pause
                     LPlayPauseButton.SetPadding(0, 0, 0, 0);

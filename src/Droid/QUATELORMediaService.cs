@@ -67,6 +67,8 @@ namespace RalreLor.Droid
             if (Globals.iPlayNumber < 0 || Globals.iPlayNumber >= list.Count) Globals.iPlayNumber = 0;
             playContext = context ?? this;
             AndroidGlobal.CurrentPlayingTrack = list[Globals.iPlayNumber];
+            // Kept like the playing list, so the next start restores the track (MainActivity reads it).
+            AndroidUserDefaultSetting.SetDefaultPath("CurrentPlayingTrack", Newtonsoft.Json.JsonConvert.SerializeObject(AndroidGlobal.CurrentPlayingTrack));
             player.Reset();
             MediaPlayerState = PlaybackStateCode.None;
             string source = AndroidGlobal.CurrentPlayingTrack.UrlStream;

@@ -89,14 +89,15 @@ namespace Android.StandIn
                 }
                 try { a(); }
                 catch (Exception e) { LastError = e; Console.Error.WriteLine("Unhandled on the UI thread: " + e); }
-                finally { if (Counted(a)) { Interlocked.Exchange(ref lastDone, Environment.TickCount64); Interlocked.Decrement(ref pending); } }
+                finally { if (!IsTick(a)) Interlocked.Exchange(ref lastDone, Environment.TickCount64); Interlocked.Decrement(ref pending); }
             }
         }
 
         /// <summary>Queues work on the UI loop.</summary>
         public static void Post(Action a)
         {
-            if (!RepeatedTick(a)) Interlocked.Increment(ref pending);
+            NoteTick(a);
+            Interlocked.Increment(ref pending);
             lock (queue) { queue.Enqueue(a); Monitor.Pulse(queue); }
         }
 

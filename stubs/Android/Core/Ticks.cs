@@ -1,35 +1,33 @@
 // Stands in for the Android host: how the device's loop tells a periodic timer's ticks from work a user waits for, not the real thing.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Linq;
 using System.Reflection;
 
 namespace Android.StandIn
 {
     public static partial class Device
     {
-        static readonly Dictionary<MethodInfo, long> lastTick = new Dictionary<MethodInfo, long>();
-        static readonly List<Action> uncounted = new List<Action>();
+        static readonly Dictionary<MethodInfo, Queue<long>> recentPosts = new Dictionary<MethodInfo, Queue<long>>();
+        static readonly HashSet<Action> ticks = new HashSet<Action>(ReferenceEqualityComparer.Instance);
 
-        /// <summary>True for work a timer posts again within 250 ms (a periodic tick, e.g. a progress display): it runs, but the loop still counts as idle.</summary>
-        static bool RepeatedTick(Action a)
+        /// <summary>Work posted from another thread by the same code a third time within 300 ms is a periodic tick (e.g. a
+        /// progress display): it runs as any other, but does not keep the loop from counting as quiet.</summary>
+        static void NoteTick(Action a)
         {
-            if (Environment.GetEnvironmentVariable("J15DBG") != null) Console.Error.WriteLine(Environment.TickCount64 + " post " + a.Method.DeclaringType + "::" + a.Method.Name + " ui=" + IsUiThread);
-            if (IsUiThread || !new StackTrace().GetFrames().Any(f => f.GetMethod()?.DeclaringType?.FullName == "System.Threading.TimerQueueTimer")) return false;
+            if (IsUiThread) return;
             long now = Environment.TickCount64;
-            lock (lastTick)
+            lock (recentPosts)
             {
-                bool repeat = lastTick.TryGetValue(a.Method, out long t) && now - t < 250;
-                lastTick[a.Method] = now;
-                if (repeat) lock (uncounted) uncounted.Add(a);
-                return repeat;
+                if (!recentPosts.TryGetValue(a.Method, out var q)) recentPosts[a.Method] = q = new Queue<long>();
+                while (q.Count > 0 && now - q.Peek() > 300) q.Dequeue();
+                q.Enqueue(now);
+                if (q.Count > 2) lock (ticks) ticks.Add(a);
             }
         }
 
-        static bool Counted(Action a)
+        static bool IsTick(Action a)
         {
-            lock (uncounted) return !uncounted.Remove(a);
+            lock (ticks) return ticks.Remove(a);
         }
     }
 }

@@ -51,7 +51,7 @@ namespace RalreLor.Tests
         public void J3_NextStartLogsInBySavedCredential_AndOpensOffline()
         {
             using var app = new AppSession();
-            LogIn(app, "anna");
+            app.LogIn("anna");
             Assert.Contains("== OthersPage", app.Do("tap llOthersMenu"));
             app.Stop();
             Assert.Contains("name TextView \"Anna Berg\"", app.Start());
@@ -121,7 +121,7 @@ namespace RalreLor.Tests
             app.Stop();
             Assert.Contains("You have successfully activated", app.Start(link));
             app.Do("tap OK");
-            LogIn(app, "Gus.Park", "gus-pass");
+            app.LogIn("Gus.Park", "gus-pass");
             Assert.Contains("== HomePage", app.Screen);
         }
 
@@ -129,13 +129,13 @@ namespace RalreLor.Tests
         public void J8_LogOutStopsPlaybackAndForgetsTheCredential()
         {
             using var app = new AppSession();
-            LogIn(app, "anna");
+            app.LogIn("anna");
             app.Do("item recyclerFeaturedAdditions 0");
             app.Do("item LoadedAlbumTracksView 1");
             Assert.Contains("ivLPlayerAlbumCover", app.Do("tap llOthersMenu"));
             Assert.Contains("== MainActivity", app.Do("tap btnLogout"));
             Assert.Contains("GET /Auth/Logout -> 200", app.ServerLog.ToString());
-            LogIn(app, "anna");
+            app.LogIn("anna");
             Assert.DoesNotContain("ivLPlayerAlbumCover", app.Do("tap llOthersMenu"));
             app.Do("tap btnLogout");
             app.Stop();
@@ -146,17 +146,17 @@ namespace RalreLor.Tests
         public void J9_SubscriptionAndStudentWarnings_ExpiredRefused()
         {
             using var app = new AppSession();
-            LogIn(app, "ben");
+            app.LogIn("ben");
             Assert.Contains("Your subscription expires in 10 days.", app.Screen);
             app.Do("tap OK");
             app.Do("tap llOthersMenu");
             app.Do("tap btnLogout");
-            LogIn(app, "dora");
+            app.LogIn("dora");
             Assert.Contains("t1 TextView \"Confirm Your Student Access\"", app.Screen);
             app.Do("tap OK");
             app.Do("tap llOthersMenu");
             app.Do("tap btnLogout");
-            LogIn(app, "carl");
+            app.LogIn("carl");
             Assert.Contains(Messages.API_Login_SubscriptionExpired, app.Screen);
             Assert.Contains("== MainActivity", app.Screen);
         }
@@ -175,13 +175,13 @@ namespace RalreLor.Tests
             foreach (var (user, pass, msg) in new[] { ("anna", "wrong", Messages.API_Login_Unauthorized),
                 ("emil", "emil-pass", Messages.API_StudentLogin_Stale), ("finn", "finn-pass", Messages.API_Login_Forbidden) })
             {
-                LogIn(app, user, pass);
+                app.LogIn(user, pass);
                 Assert.Contains(msg, app.Screen);
                 Assert.Contains("txtUserName EditText\n", app.Screen.Replace("\r", ""));
                 app.Do("tap OK");
             }
             app.Do("offline");
-            LogIn(app, "anna");
+            app.LogIn("anna");
             Assert.Contains(Messages.Gen_Failure, app.Screen);
         }
 
@@ -263,13 +263,6 @@ namespace RalreLor.Tests
             Assert.InRange(long.Parse(q["Expires"]) - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 86390, 86400);
             Assert.Equal(q["Signature"], AndroidAPISigningHelper.GenerateSignature(url, "SK"));
             Assert.Equal(q["Signature"], Hmac("SK", "GET\n\n\n" + q["Expires"] + "\n/Stream/FNV1001/1/1"));
-        }
-
-        static void LogIn(AppSession app, string user, string password = null)
-        {
-            app.Do("type txtUserName " + user);
-            app.Do("type txtPassword " + (password ?? user + "-pass"));
-            app.Do("tap btnLogin");
         }
 
         static void FillAccount(AppSession app, string first, string last, string password)

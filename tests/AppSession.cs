@@ -85,6 +85,14 @@ namespace RalreLor.Tests
             return sb.ToString();
         }
 
+        /// <summary>Logs in on the login screen (the data file's passwords are NAME-pass) and returns the screen after it.</summary>
+        public string LogIn(string user, string password = null)
+        {
+            Do("type txtUserName " + user);
+            Do("type txtPassword " + (password ?? user + "-pass"));
+            return Do("tap btnLogin");
+        }
+
         /// <summary>Sends one host command and returns the screen printed after it.</summary>
         public string Do(string command)
         {

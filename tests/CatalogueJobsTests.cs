@@ -9,9 +9,7 @@ namespace RalreLor.Tests
         static AppSession LoggedIn(string user = "anna")
         {
             var app = new AppSession();
-            app.Do("type txtUserName " + user);
-            app.Do("type txtPassword " + user + "-pass");
-            Assert.Contains("== HomePage", app.Do("tap btnLogin"));
+            Assert.Contains("== HomePage", app.LogIn(user));
             return app;
         }
 
@@ -165,9 +163,7 @@ namespace RalreLor.Tests
             app.Do("item LoadedAlbumTracksView 1");
             app.Do("tap llOthersMenu");
             app.Do("tap btnLogout");
-            app.Do("type txtUserName ida");
-            app.Do("type txtPassword ida-pass");
-            app.Do("tap btnLogin");
+            app.LogIn("ida");
             app.Do("tap llPlayListMenu");
             Assert.Contains("\"Nothing Played Yet\"", app.Do("item list_view 2"));
         }

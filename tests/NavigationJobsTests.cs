@@ -8,9 +8,7 @@ namespace RalreLor.Tests
         static AppSession LoggedIn()
         {
             var app = new AppSession();
-            app.Do("type txtUserName anna");
-            app.Do("type txtPassword anna-pass");
-            Assert.Contains("== HomePage", app.Do("tap btnLogin"));
+            Assert.Contains("== HomePage", app.LogIn("anna"));
             return app;
         }
 
@@ -133,9 +131,7 @@ namespace RalreLor.Tests
             using var app = LoggedIn();
             app.Do("tap llOthersMenu");
             Assert.Contains("== MainActivity", app.Do("tap btnLogout"));
-            app.Do("type txtUserName anna");
-            app.Do("type txtPassword anna-pass");
-            var s = app.Do("tap btnLogin");
+            var s = app.LogIn("anna");
             Assert.Contains("== HomePage", s);
             Assert.Contains(Active("Home"), s);
         }

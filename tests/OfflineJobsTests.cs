@@ -10,13 +10,6 @@ namespace RalreLor.Tests
     /// <summary>J22-J26: downloads, the offline pages and the start-up clean-up, run through the host program.</summary>
     public class OfflineJobsTests
     {
-        static void LogIn(AppSession app)
-        {
-            app.Do("type txtUserName anna");
-            app.Do("type txtPassword anna-pass");
-            app.Do("tap btnLogin");
-        }
-
         // Beethoven (FNV1001, six tracks) from Home, downloaded whole through the album page's menu.
         static string DownloadAlbum(AppSession app)
         {
@@ -58,7 +51,7 @@ namespace RalreLor.Tests
         public void J22_DownloadsAnAlbumAndATrack_AndTellsWhatIsAlreadyThere()
         {
             using var app = new AppSession();
-            LogIn(app);
+            app.LogIn("anna");
             Assert.Contains("\"Download Successful\"", DownloadAlbum(app));
             Assert.Equal(new[] { "1", "2", "3", "4", "5", "6", "FNV1001.gif", "FNV1001.jpg" }, Files(app, "Album"));
             using (var db = Db(app)) Assert.Equal(6, db.Table<tblTrack>().Count(t => t.UserName == "anna" && t.CatalogueID == "FNV1001"));
@@ -79,7 +72,7 @@ namespace RalreLor.Tests
         public void J23_DownloadsAPlaylist()
         {
             using var app = new AppSession();
-            LogIn(app);
+            app.LogIn("anna");
             Assert.Contains("\"Download Successful\"", DownloadPlaylist(app));
             Assert.Equal(new[] { "Stream_320_FNV1001_1_1", "Stream_320_FNV1001_1_3", "Stream_320_FNV1023_1_3" }, Files(app, "Playlist").Where(f => f.StartsWith("Stream")));
             app.Do("tap OK");
@@ -92,7 +85,7 @@ namespace RalreLor.Tests
         public void J24_OfflineAlbumIsListedOpenedPlayedAndDeleted()
         {
             using var app = new AppSession();
-            LogIn(app);
+            app.LogIn("anna");
             DownloadAlbum(app);
             app.Stop();
             app.Start("--offline");
@@ -114,7 +107,7 @@ namespace RalreLor.Tests
         public void J25_OfflinePlaylistIsListedOpenedPlayedAndDeleted()
         {
             using var app = new AppSession();
-            LogIn(app);
+            app.LogIn("anna");
             DownloadPlaylist(app);
             app.Stop();
             app.Start("--offline");
@@ -137,7 +130,7 @@ namespace RalreLor.Tests
         public void J26_NextStartUploadsOfflinePlaysAndRemovesExpiredContent()
         {
             using var app = new AppSession();
-            LogIn(app);
+            app.LogIn("anna");
             DownloadAlbum(app);
             app.Stop();
             app.Start("--offline");
@@ -163,7 +156,7 @@ namespace RalreLor.Tests
         public void ExpiredPlaylistTracksGoButThePlaylistStaysUntilItExpires()
         {
             using var app = new AppSession();
-            LogIn(app);
+            app.LogIn("anna");
             DownloadPlaylist(app);
             app.Stop();
             using (var db = Db(app)) db.Execute("UPDATE tblPlaylistTrack SET ExpirationDate = ? WHERE AlbumCode = ? AND Track = ?", DateTime.UtcNow.AddMinutes(-1), "FNV1001", 1);
@@ -180,7 +173,7 @@ namespace RalreLor.Tests
         public void OfflinePlaysWaitThroughAnOfflineStartAndAreSentOnce()
         {
             using var app = new AppSession();
-            LogIn(app);
+            app.LogIn("anna");
             DownloadAlbum(app);
             app.Stop();
             app.Start("--offline");
@@ -201,7 +194,7 @@ namespace RalreLor.Tests
         public void DownloadWithoutNetworkIsRefusedAndStoresNothing()
         {
             using var app = new AppSession();
-            LogIn(app);
+            app.LogIn("anna");
             app.Do("item recyclerFeaturedAdditions 2");
             app.Do("offline");
             app.Do("menu 1");

@@ -16,9 +16,7 @@ namespace RalreLor.Tests
         static AppSession LoggedIn(string user)
         {
             var app = new AppSession();
-            app.Do("type txtUserName " + user);
-            app.Do("type txtPassword " + user + "-pass");
-            app.Do("tap btnLogin");
+            app.LogIn(user);
             return app;
         }
 

@@ -8,9 +8,7 @@ namespace RalreLor.Tests
         static AppSession LogIn(string user = "anna")
         {
             var app = new AppSession();
-            app.Do("type txtUserName " + user);
-            app.Do("type txtPassword " + user + "-pass");
-            app.Do("tap btnLogin");
+            app.LogIn(user);
             return app;
         }
 

@@ -187,7 +187,8 @@ namespace Android.StandIn
             a.State = 3; a.DoResume();
             Fragments(a, f => f.DoResume());
             Device.App?.Notify(c => c.OnActivityResumed(a));
-            a.OnWindowFocusChanged(true);
+            // The window gets focus once drawn, after the work posted while resuming (fragment commits) has run.
+            Device.Post(() => { if (a.State == 3) a.OnWindowFocusChanged(true); });
         }
         static void Fragments(Activity a, Action<Android.Support.V4.App.Fragment> f)
         {

@@ -64,12 +64,13 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J13_SearchShowsAPageOfResultsAndTheNextOnScroll()
+        public void J13_SearchAsksHintsWhileTypingShowsAPageOfResultsAndTheNextOnScroll()
         {
             using var app = LoggedIn();
             var intro = app.Do("tap llSearchMenu");
             Assert.Contains("txtSearchIntroTitle TextView \"Search the Library\"", intro);
             app.Do("type searchView a");
+            lock (app.ServerLog) Assert.Contains("/nml3search/hint?query=a&type=catalogue -> 200", app.ServerLog.ToString());
             Assert.Equal(20, Rows(app.Do("enter searchView")));
             Assert.DoesNotContain("vwSearchIntro", app.Screen);
             Assert.Equal(24, Rows(app.Do("scroll SearchResultsListView")));

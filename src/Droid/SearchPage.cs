@@ -380,6 +380,7 @@ namespace RalreLor.Droid
 
         private void VwSearch_QueryTextChange(object sender, Android.Support.V7.Widget.SearchView.QueryTextChangeEventArgs e)
         {
+            ShowSearchHints(e.NewText);
         }
 
         private async void ShowSearchHints(string keyword)

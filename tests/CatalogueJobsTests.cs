@@ -86,11 +86,15 @@ namespace RalreLor.Tests
         public void J14_RecentlyPlayedNewestFirst_OpensAndPlays_ThenCleared()
         {
             using var app = LoggedIn();
+            app.Do("tap llPlayListMenu");
+            Assert.Contains("\"Nothing Played Yet\"", app.Do("item list_view 2"));
+            app.Do("tap llHomeMenu");
             app.Do("item recyclerFeaturedAdditions 1");
             app.Do("item LoadedAlbumTracksView 1");
             app.Do("item LoadedAlbumTracksView 2");
-            app.Do("tap llPlayListMenu");
-            var played = app.Do("item list_view 2");
+            app.Do("back");
+            var played = app.Do("back");
+            Assert.DoesNotContain("Nothing Played Yet", played);
             Assert.Contains("NMLActionBar_Title TextView \"Recently Played\"", played);
             Assert.Matches("(?s)\\[0\\] .*\"No. 2 in E flat major\".*\\[1\\] .*\"No. 1 in B flat minor\"", played);
             var album = app.Do("item RecentlyPlayedPage_lvwItem 1");

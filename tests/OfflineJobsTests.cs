@@ -132,6 +132,8 @@ namespace RalreLor.Tests
             using var app = new AppSession();
             app.LogIn("anna");
             DownloadAlbum(app);
+            app.Do("tap OK");
+            DownloadPlaylist(app);
             app.Stop();
             app.Start("--offline");
             OpenOffline(app, 0);
@@ -150,6 +152,17 @@ namespace RalreLor.Tests
             Assert.Contains("\"No Offline Albums\"", OpenOffline(app, 0, 3));
             Assert.Empty(Files(app, "Album"));
             using (var db = Db(app)) Assert.Equal(0, db.Table<OfflineLogs>().Count(l => !l.Uploaded));
+            // expired playlists go at a login with the form too
+            app.Do("tap llOthersMenu");
+            app.Do("tap btnLogout");
+            using (var db = Db(app))
+            {
+                db.Execute("UPDATE tblPlaylist SET ExpirationDate = ?", DateTime.UtcNow.AddMinutes(-1));
+                db.Execute("UPDATE tblPlaylistTrack SET ExpirationDate = ?", DateTime.UtcNow.AddMinutes(-1));
+            }
+            app.LogIn("anna");
+            Assert.Contains("\"No Offline Playlists\"", OpenOffline(app, 1, 3));
+            Assert.Empty(Files(app, "Playlist"));
         }
 
         [Fact]

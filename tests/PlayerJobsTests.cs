@@ -73,6 +73,12 @@ namespace RalreLor.Tests
             Assert.Contains("== AlbumPage", album);
             Assert.Contains("CenteredTextOnlyActionBarText TextView \"Elgar: Enigma Variations\"", album);
             Assert.Contains("[3] - LinearLayout bg #", album);
+            // the next start plays the kept track
+            app.Stop();
+            lock (app.ServerLog) app.ServerLog.Clear();
+            app.Start();
+            app.Do("tap btnPlayPause");
+            Assert.NotNull(ServerLine(app, "GET /Stream/320/FNV1005/1/3?"));
         }
 
         [Fact]

@@ -1230,6 +1230,7 @@ namespace RalreLor.Droid
                 AndroidGlobal.CurrentPlayingList = PlayingPlaylist;
                 AndroidGlobal.CurrentTrackGroup = Trackgroups;
                 AndroidGlobal.CurrentAlbumInfo = LoadedAlbum;
+                AndroidGlobal.CurrentAlbumInfo.Source = Globals.LastActiveMenu;
 
                 //NOTE: this currently always updates the playlist when the NMLW app (regardless of previous setting) loads a new album/bio/story.
                 //      NMLW of course doesn't have the play list option on.

@@ -44,11 +44,10 @@ namespace RalreLor.Droid
         /// Removes playlist tracks whose own expiry has passed, and removes a playlist only once
         /// the playlist itself has expired.
         /// </summary>
-        static async void DeleteExpiredPlaylists()
+        static async void DeleteExpiredPlaylists(string currentUserName)
         {
             try
             {
-                string currentUserName = AndroidUserDefaultSetting.GetUserName();
                 string libraryPath = OfflineHelper.GetLibraryPath();
                 string imagePath = OfflineHelper.GetImagePath(currentUserName, libraryPath, "Playlist");
                 string audioPath = OfflineHelper.GetAudioPath(currentUserName, libraryPath, "Playlist");

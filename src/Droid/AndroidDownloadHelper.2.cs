@@ -78,7 +78,8 @@ namespace RalreLor.Droid
             DownloadImageAysnc(highRes, System.IO.Path.Combine(imageDirectory, highResLocal));
             DownloadImageAysnc(lowRes, System.IO.Path.Combine(imageDirectory, lowResLocal));
 
-            // An existing album row is refreshed, so its expiry restarts from now like its tracks'.
+            // An existing album row keeps its UpdatedDate, so its expiry is recomputed from the
+            // first save rather than from now. Only a new row gets UpdatedDate set to UtcNow.
             if (tblA.Result != null && tblA.Result.tblAlbumID > 0) //EDIT TBL PLAYLIST HERE
             {
                 tblA.Result.ArtworkHighResResource = highResLocal;
@@ -87,8 +88,9 @@ namespace RalreLor.Droid
                 tblA.Result.Resource = selectedAlbum.Resource;
                 tblA.Result.Title = selectedAlbum.Title;
                 tblA.Result.UserName = CurrentUserName;
-                // Expiry is UpdatedDate plus Globals.OfflineContentExpirationDays.
-                tblA.Result.UpdatedDate = DateTime.UtcNow;
+                // Expiry is UpdatedDate plus Globals.OfflineContentExpirationDays. For example, if
+                // that setting is 30 and the row was first saved on day 0, it expires on day 30
+                // even when downloaded again on day 20.
                 tblA.Result.ExpirationDate = tblA.Result.UpdatedDate.AddDays(Globals.OfflineContentExpirationDays);
                 // This update and the inserts below are not awaited, so the rows may still be in
                 // flight while the file downloads run.
@@ -659,13 +661,13 @@ namespace RalreLor.Droid
         /// Both deleters are async void, so this try only catches errors thrown before their first
         /// await. Later errors are not caught here.
         /// </summary>
-        public static void DeleteAllExpiredOfflineContent()
+        public static void DeleteAllExpiredOfflineContent(string username)
         {
             try
             {
                 DeleteExpiredAlbums();
 
-                DeleteExpiredPlaylists();
+                DeleteExpiredPlaylists(username);
             }
             catch (Exception ex)
             {

@@ -409,5 +409,14 @@ namespace RalreLor.Droid {
             // callback never runs, this await never finishes.
             return await tcs.Task;
         }
+
+        /// <summary>
+        /// Fire-and-forget: the method returns before the file exists and does not report errors.
+        /// The WebClient is never disposed or awaited.
+        /// </summary>
+        public static void DownloadImageAysnc(string source, string destination) {
+            WebClient webClient = new WebClient();
+            webClient.DownloadFileAsync(new System.Uri(source), destination);
+        }
     }
 }

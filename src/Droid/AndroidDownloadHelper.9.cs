@@ -32,6 +32,12 @@ namespace RalreLor.Droid {
 
     public partial class AndroidDownloadHelper {
 
+        public enum OfflineDeleteResult {
+            OK = 200,
+            Error = 500,
+            UnknownError = 900
+        }
+
         public async Task<TrackListModel> GetOfflineAlbumAsync(string CatalogueID) {
             var tcs = new TaskCompletionSource<TrackListModel>();
 

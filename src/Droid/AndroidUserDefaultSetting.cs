@@ -40,14 +40,14 @@ namespace RalreLor.Droid
         {
             return SharedSettings.GetString("UserName", "");
         }
-        /// <summary>The playlist last opened for playing, as JSON, under the key the playlist pages write.</summary>
+        /// <summary>The playlist last played offline, as JSON.</summary>
         public static string GetLatestPlayedPlaylist()
         {
-            return GetUserDefault("LastSelectedPlaylist");
+            return GetUserDefault("LatestPlayedPlaylist");
         }
         public static void SetLatestPlayedPlaylist(string playlist)
         {
-            SetDefaultPath("LastSelectedPlaylist", playlist);
+            SetDefaultPath("LatestPlayedPlaylist", playlist);
         }
         public static void RemoveUserDefault(string keyName)
         {

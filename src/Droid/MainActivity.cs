@@ -812,7 +812,7 @@ namespace RalreLor.Droid
                             //Check for offline streaming usage for un uploaded files
                             AndroidDownloadHelper.UploadOfflineStreamingLogs(username);
                             //Check and delete expired content
-                            AndroidDownloadHelper.DeleteAllExpiredOfflineContent();
+                            AndroidDownloadHelper.DeleteAllExpiredOfflineContent(username);
                             //Calculating Remaining days before expiration
                             TimeSpan ts = sessionModel.SubscriptionExpiration.Subtract(DateTime.UtcNow);
                             AndroidGlobal.RemainingDaysBeforeExpiration = ts.Days;
@@ -1312,6 +1312,9 @@ namespace RalreLor.Droid
             {
                 AndroidGlobal.CurrentPlayingList = JsonConvert
                     .DeserializeObject<List<TrackViewModel>>(CurrentPlayingListStore);
+                // The service plays CurrentPlayingList[iPlayNumber], so the kept track's place in the list goes with it.
+                if (AndroidGlobal.CurrentPlayingTrack != null)
+                    Globals.iPlayNumber = Math.Max(0, AndroidGlobal.CurrentPlayingList.FindIndex(t => t.Seq == AndroidGlobal.CurrentPlayingTrack.Seq));
             }
 
             //Getting Current Track Queue

@@ -1228,6 +1228,7 @@ namespace RalreLor.Droid
                     AndroidGlobal.CurrentPlayingList = PlayingPlaylist;
                     AndroidGlobal.CurrentTrackGroup = Trackgroups;
                     AndroidGlobal.CurrentAlbumInfo = LoadedAlbum;
+                    AndroidGlobal.CurrentAlbumInfo.Source = Globals.LastActiveMenu;
 
                     if (Globals.isPlayListShuffle)
                     {

@@ -53,8 +53,10 @@ namespace RalreLor.Droid
                 var p = db.Table<tblPlaylist>().Where(r => r.UserName == user && r.Id == playlist.Id).FirstOrDefault() ?? new tblPlaylist { UserName = user, Id = playlist.Id };
                 p.Title = playlist.Title;
                 p.Resource = playlist.Resource;
-                p.UpdatedDate = now;
-                p.ExpirationDate = expiry;
+                // As with an album, an existing playlist row keeps its first save, so its expiry counts from it; its
+                // track rows below are refreshed.
+                if (p.tblPlaylistID == 0) p.UpdatedDate = now;
+                p.ExpirationDate = p.UpdatedDate.AddDays(Globals.OfflineContentExpirationDays);
                 p.ArtworkHighResResource = Add(images, playlist.Artwork?.Resource, playlist.Artwork == null ? null : AndroidAPI.GetSignedStreamingUrl(playlist.Artwork.Resource));
                 p.ArtworkLowResResource = Add(images, playlist.ArtworkLowRes?.Resource, playlist.ArtworkLowRes == null ? null : AndroidAPI.GetSignedStreamingUrl(playlist.ArtworkLowRes.Resource));
                 if (p.tblPlaylistID > 0) db.Update(p); else db.Insert(p);

@@ -2637,6 +2637,7 @@ namespace RalreLor.Droid
                 imvOfflineModeView.SetImageDrawable(iconFont);
 
                 contentViewOfflineModeView.FindViewById<Button>(Resource.Id.OfflineMode_Retry).LayoutParameters = new LinearLayout.LayoutParams(0, 0);
+                contentViewOfflineModeView.FindViewById<Button>(Resource.Id.btnCloseBox).LayoutParameters = new LinearLayout.LayoutParams(0, 0);
 
                 vwOffline.ShowAtLocation(activity_view, GravityFlags.Center, 0, 0);
             }
@@ -2729,6 +2730,7 @@ namespace RalreLor.Droid
                 }
 
                 btnSearch.Text = "SEARCH LIBRARY";
+                contentViewOfflineModeView.FindViewById<Button>(Resource.Id.btnCloseBox).LayoutParameters = new LinearLayout.LayoutParams(0, 0);
                 btnSearch.LayoutParameters.Width = androidArtWorkSize;
 
                 int iNButtonHeight = btnSearch.LayoutParameters.Height;

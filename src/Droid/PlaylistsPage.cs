@@ -712,6 +712,7 @@ namespace RalreLor.Droid
                 // Zero-size layout parameters hide the close button, so the notice can only go
                 // away through HideOfflineMode.
                 closeButton.LayoutParameters = new LinearLayout.LayoutParams(0, 0);
+                inflatedView.FindViewById<Button>(Resource.Id.OfflineMode_Retry).LayoutParameters = new LinearLayout.LayoutParams(0, 0);
 
                 vwOffline.ShowAtLocation(_linearlayout, GravityFlags.Center, 0, 0);
 
@@ -784,6 +785,7 @@ namespace RalreLor.Droid
 
                 var closeButton = inflatedView.FindViewById<Button>(Resource.Id.btnCloseBox);
                 closeButton.LayoutParameters = new LinearLayout.LayoutParams(0, 0);
+                inflatedView.FindViewById<Button>(Resource.Id.OfflineMode_Retry).LayoutParameters = new LinearLayout.LayoutParams(0, 0);
 
 
                 vwEmpty.ShowAtLocation(_linearlayout, GravityFlags.Center, 0, 0);

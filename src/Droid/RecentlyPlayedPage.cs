@@ -500,7 +500,8 @@ namespace RalreLor.Droid
         {
             try
             {
-                
+                // A popup left by an earlier call (menu creation and OnResume both load) goes first.
+                HideEmptyList();
                 // Needs the list already laid out. A width or height of zero gives a negative
                 // size, which the catch handles.
                 var Height = lvwRecentlyPlayed.Height - SELBERIOUtility.ConvertDPToPixels(30);

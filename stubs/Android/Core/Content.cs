@@ -283,7 +283,8 @@ namespace Android
 {
     public partial class Resource
     {
-        public partial class Id { public const int Home = 16908332; }
+        public partial class Id { public const int Home = 16908332, Text1 = 16908308; }
+        public partial class Layout { public const int SimpleListItem1 = 17367043; }
         public partial class Attribute { public const int ActionBarSize = 16843499, StateEnabled = 16842910; }
     }
 }

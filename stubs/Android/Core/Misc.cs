@@ -1,5 +1,6 @@
-// Stands in for the Android host (Android.Net, Android.Util of Mono.Android): not the real thing.
+// Stands in for the Android host (Android.Net, Android.Database, Android.Util of Mono.Android): not the real thing.
 using System;
+using System.Collections.Generic;
 using Android.StandIn;
 
 namespace Android.Net
@@ -20,6 +21,18 @@ namespace Android.Net
     public partial class NetworkInfo : Java.Lang.Object
     {
         public bool IsConnected => Device.Online;
+    }
+}
+
+namespace Android.Database
+{
+    /// <summary>Rows of values in memory under named columns.</summary>
+    public partial class MatrixCursor : Java.Lang.Object
+    {
+        internal readonly string[] columns;
+        internal readonly List<Java.Lang.Object[]> rows = new List<Java.Lang.Object[]>();
+        public MatrixCursor(string[] columnNames) { columns = columnNames; }
+        public void AddRow(Java.Lang.Object[] columnValues) => rows.Add(columnValues);
     }
 }
 

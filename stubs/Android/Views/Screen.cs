@@ -112,7 +112,7 @@ namespace Android.StandIn
                         if (x.HasClickHandler) { x.PerformClick(); return null; }
                     return "nothing answers a tap on " + arg;
                 case "type":
-                    if (v is SearchView sv) sv.SetQuery(rest ?? "", false);
+                    if (v is SearchView sv) { sv.RequestFocus(); sv.SetQuery(rest ?? "", false); }
                     else if (v is TextView tv) { tv.RequestFocus(); tv.Text = rest ?? ""; }
                     else if (v is SeekBar sb) sb.SetProgress(int.Parse(rest ?? "0"), true);
                     else return arg + " takes no text";
@@ -124,6 +124,7 @@ namespace Android.StandIn
                 case "longtap":
                     bool longTap = cmd == "longtap";
                     if (longTap && rest == null) return v.PerformLongClick() ? null : "nothing answers a long tap on " + arg;
+                    if (v is SearchView q && q.suggestions.IsShown) v = q.suggestions;
                     if (v is AdapterView av)
                     {
                         if (n < 0 || n >= av.Count) return "no item " + n;

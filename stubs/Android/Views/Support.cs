@@ -1,4 +1,4 @@
-// Stands in for the Android host (support-library widgets: RecyclerView, Toolbar, SearchView, ViewPager, TabLayout...): plain state, no rendering.
+// Stands in for the Android host (support-library widgets: RecyclerView, Toolbar, SearchView, ViewPager, TabLayout, SimpleCursorAdapter...): plain state, no rendering.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -81,6 +81,8 @@ namespace Android.Support.V7.Widget
             plate.AddView(Part(new EditText(context), "search_src_text"));
             plate.AddView(Part(new ImageView(context), "search_close_btn"));
             AddView(Part(new LinearLayout(context), "submit_area"));
+            AddView(suggestions = new SuggestionList(context));
+            suggestions.ItemClick += (s, e) => SuggestionClick?.Invoke(this, new SuggestionClickEventArgs(true, e.Position));
         }
         public string Query { get; private set; } = "";
         public string QueryHint { get; set; }
@@ -96,6 +98,34 @@ namespace Android.Support.V7.Widget
         public class QueryTextChangeEventArgs : EventArgs { public QueryTextChangeEventArgs(bool handled, string newText) { Handled = handled; NewText = newText; } public bool Handled { get; set; } public string NewText { get; } }
         public class QueryTextSubmitEventArgs : EventArgs { public QueryTextSubmitEventArgs(bool handled, string query) { Handled = handled; NewText = query; } public bool Handled { get; set; } public string NewText { get; } }
         public override string StandInText => string.IsNullOrEmpty(Query) ? "(" + QueryHint + ")" : Query;
+        /// <summary>The suggestion rows (the drop-down under the field): shown while the field has focus and has a row.</summary>
+        internal readonly ListView suggestions;
+        sealed class SuggestionList : ListView
+        {
+            public SuggestionList(Context context) : base(context) { }
+            public override ViewStates Visibility { get => focused == Parent && Count > 0 ? ViewStates.Visible : ViewStates.Gone; set { } }
+        }
+        public Android.Support.V4.Widget.SimpleCursorAdapter SuggestionsAdapter { set => suggestions.Adapter = value; }
+        public event EventHandler<SuggestionClickEventArgs> SuggestionClick;
+        public class SuggestionClickEventArgs : EventArgs { public SuggestionClickEventArgs(bool handled, int position) { Handled = handled; Position = position; } public bool Handled { get; set; } public int Position { get; } }
+    }
+}
+
+namespace Android.Support.V4.Widget
+{
+    /// <summary>One row per cursor row: a TextView (as Android's simple_list_item_1) under the first "to" id, showing the first "from" column.</summary>
+    public partial class SimpleCursorAdapter : BaseAdapter
+    {
+        readonly Context context;
+        readonly Android.Database.MatrixCursor cursor;
+        readonly string[] from;
+        readonly int[] to;
+        public SimpleCursorAdapter(Context context, int layout, Android.Database.MatrixCursor c, string[] from, int[] to, int flags) { this.context = context; cursor = c; this.from = from; this.to = to; }
+        public override int Count => cursor.rows.Count;
+        public override Java.Lang.Object GetItem(int position) => null;
+        public override long GetItemId(int position) => position;
+        public override Android.Views.View GetView(int position, Android.Views.View convertView, ViewGroup parent) =>
+            new TextView(context) { Id = to[0], Text = cursor.rows[position][Array.IndexOf(cursor.columns, from[0])]?.ToString() };
     }
 }
 

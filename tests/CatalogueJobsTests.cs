@@ -75,6 +75,10 @@ namespace RalreLor.Tests
             Assert.DoesNotContain("vwSearchIntro", app.Screen);
             Assert.Equal(24, Rows(app.Do("scroll SearchResultsListView")));
             Assert.Equal(24, Rows(app.Do("scroll SearchResultsListView")));
+            Assert.Contains("[1] - TextView \"Frederic Chopin\"", app.Do("type searchView chop"));
+            var hinted = app.Do("item searchView 1");
+            Assert.Contains("searchView SearchView \"Frederic Chopin\"", hinted);
+            Assert.Equal(1, Rows(hinted));
             app.Do("type searchView nocturnes");
             var one = app.Do("enter searchView");
             Assert.Equal(1, Rows(one));

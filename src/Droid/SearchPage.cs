@@ -62,6 +62,7 @@ namespace RalreLor.Droid
         private bool IsFromLoad = false;
 
         private Android.Support.V7.Widget.SearchView vwSearch;
+        private List<string> SearchHints;
         private RelativeLayout vwRoot;
 
         private FooterPlayerView viewFooter;
@@ -300,6 +301,7 @@ namespace RalreLor.Droid
             vwSearch.QueryHint = "Search";
             vwSearch.QueryTextChange += VwSearch_QueryTextChange;
             vwSearch.QueryTextSubmit += VwSearch_QueryTextSubmit;
+            vwSearch.SuggestionClick += VwSearch_SuggestionClick;
             vwSearch.ClearFocus();
 
             var vwSearchPlate = vwSearch.FindViewById<View>(Resource.Id.search_plate);
@@ -398,7 +400,15 @@ namespace RalreLor.Droid
                     {
                         if (response.Content != null)
                         {
-                            List<string> result = JsonConvert.DeserializeObject<List<string>>(response.Content);
+                            SearchHints = JsonConvert.DeserializeObject<List<string>>(response.Content);
+
+                            // The suggestions list under the search box shows one row per hint.
+                            var cursor = new Android.Database.MatrixCursor(new string[] { "_id", "hint" });
+                            for (int i = 0; i < SearchHints.Count; i++)
+                            {
+                                cursor.AddRow(new Java.Lang.Object[] { i.ToString(), SearchHints[i] });
+                            }
+                            vwSearch.SuggestionsAdapter = new Android.Support.V4.Widget.SimpleCursorAdapter(this, Android.Resource.Layout.SimpleListItem1, cursor, new string[] { "hint" }, new int[] { Android.Resource.Id.Text1 }, 0);
                         }
                     }
 
@@ -406,6 +416,12 @@ namespace RalreLor.Droid
 
 
             }
+        }
+
+        private void VwSearch_SuggestionClick(object sender, Android.Support.V7.Widget.SearchView.SuggestionClickEventArgs e)
+        {
+            // A tapped hint is put in the box and searched for, as a submitted query is.
+            vwSearch.SetQuery(SearchHints[e.Position], true);
         }
 
         private void VwSearch_QueryTextSubmit(object sender, Android.Support.V7.Widget.SearchView.QueryTextSubmitEventArgs e)

@@ -2,13 +2,14 @@
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Http.Features;
 
 var builder = WebApplication.CreateBuilder(args);
 if (string.IsNullOrEmpty(builder.Configuration["urls"])) builder.WebHost.UseUrls("http://127.0.0.1:5080");
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
-var server = new Server(Data.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "data.json")));
+var server = new Server(Data.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "data.json")), builder.Configuration["state"]);
 var app = builder.Build();
 app.Run(async ctx =>
 {
@@ -16,7 +17,7 @@ app.Run(async ctx =>
     var form = req.HasFormContentType ? await req.ReadFormAsync() : null;
     var body = form == null ? await new StreamReader(req.Body).ReadToEndAsync() : "";
     Reply r;
-    try { lock (server) r = server.Handle(ctx, form, body); }
+    try { lock (server) { r = server.Handle(ctx, form, body); server.Save(); } }
     catch (Exception e) { r = Reply.Error(500, "UnknownError", e.Message); }
     Console.WriteLine($"{req.Method} {req.Path}{req.QueryString} -> {r.Status}");
     ctx.Response.StatusCode = r.Status;
@@ -40,17 +41,33 @@ public record Reply(int Status, string Type = null, byte[] Body = null, string R
 }
 
 public class Session { public string Access, Secret; public User User; public Institution Inst; public bool Free; }
+// What the server changes (--state FILE keeps it between runs; without it, memory only). data.json stays as shipped.
+public class State { public List<User> Users; public List<Folder> Folders; public List<Session> Sessions; public byte[] LinkKey; }
 
 public partial class Server
 {
     readonly Data D;
     readonly Dictionary<string, Session> Sessions = new();
-    readonly byte[] LinkKey = RandomNumberGenerator.GetBytes(20);   // signs activation links of this run
+    readonly byte[] LinkKey = RandomNumberGenerator.GetBytes(20);   // signs activation links, kept in the state file
+    readonly string StateFile; string saved;
+    static readonly JsonSerializerOptions StateOpt = new() { IncludeFields = true, ReferenceHandler = ReferenceHandler.Preserve };
 
-    public Server(Data d)
+    public Server(Data d, string stateFile)
     {
-        D = d;
+        D = d; StateFile = stateFile;
         Sessions[d.Preview.AccessKey] = new Session { Access = d.Preview.AccessKey, Secret = d.Preview.SecretKey, Free = true };
+        if (StateFile == null || !File.Exists(StateFile)) return;
+        var st = JsonSerializer.Deserialize<State>(saved = File.ReadAllText(StateFile), StateOpt);
+        D.Users = st.Users; D.Folders = st.Folders; LinkKey = st.LinkKey;
+        foreach (var s in st.Sessions) { s.Inst = D.Institutions.FirstOrDefault(i => i.Code == s.Inst?.Code); Sessions[s.Access] = s; }
+    }
+
+    // After each request: writes the state file when something changed.
+    public void Save()
+    {
+        if (StateFile == null) return;
+        var json = JsonSerializer.Serialize(new State { Users = D.Users, Folders = D.Folders, Sessions = Sessions.Values.ToList(), LinkKey = LinkKey }, StateOpt);
+        if (json != saved) File.WriteAllText(StateFile, saved = json);
     }
 
     public static string Sign(string text, byte[] key) => Convert.ToBase64String(HMACSHA1.HashData(key, Encoding.UTF8.GetBytes(text)));

@@ -40,7 +40,6 @@ namespace Android.App
             Device.Post(() => Lifecycle.Remove(this));
         }
         public void RunOnUiThread(Action action) { if (Device.IsUiThread) action(); else Device.Post(action); }
-        public void InvalidateOptionsMenu() => Device.Post(() => { if (State >= 0) Lifecycle.BuildMenu(this); });
         public void OverridePendingTransition(int enterAnim, int exitAnim) { }
 
         internal void DoCreate(Bundle b) => OnCreate(b);
@@ -81,9 +80,7 @@ namespace Android.App
 
     public abstract partial class Service
     {
-        internal bool Created;
         public Service() { }
-        public Application Application => Device.App;
         public virtual void OnCreate() { }
         public virtual void OnDestroy() { }
         public abstract IBinder OnBind(Intent intent);
@@ -110,41 +107,20 @@ namespace Android.App
         public bool MainLauncher { get; set; }
         public string Label { get; set; }
         public string Theme { get; set; }
-        public string Icon { get; set; }
-        public string Name { get; set; }
         public bool NoHistory { get; set; }
         public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
     }
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly)]
-    public sealed partial class ApplicationAttribute : Attribute
-    {
-        public string Label { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
-    }
+    public sealed partial class ApplicationAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed partial class ServiceAttribute : Attribute
-    {
-        public string Name { get; set; }
-        public bool Exported { get; set; }
-    }
+    public sealed partial class ServiceAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed partial class IntentFilterAttribute : Attribute
     {
-        public IntentFilterAttribute(string[] actions) { Actions = actions; }
-        public string[] Actions { get; }
+        public IntentFilterAttribute(string[] actions) { }
         public string[] Categories { get; set; }
         public string DataScheme { get; set; }
         public string DataHost { get; set; }
-        public string DataPathPrefix { get; set; }
-    }
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed partial class MetaDataAttribute : Attribute
-    {
-        public MetaDataAttribute(string name) { Name = name; }
-        public string Name { get; }
-        public string Value { get; set; }
-        public string Resource { get; set; }
     }
 }
 

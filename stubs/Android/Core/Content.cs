@@ -25,7 +25,6 @@ namespace Android.Content
         public virtual Java.IO.File CacheDir => Dir("cache");
         static Java.IO.File Dir(string name) { var d = Path.Combine(Device.DataDir, name); Directory.CreateDirectory(d); return new Java.IO.File(d); }
 
-        public string GetString(int resId) => Android.StandIn.Res.String(Android.StandIn.Res.Name("String", resId));
         public Android.Graphics.Drawables.Drawable GetDrawable(int id) => Resources.GetDrawable(id);
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => PrefsStore.Get(name);
         public virtual Stream OpenFileInput(string name)
@@ -59,7 +58,7 @@ namespace Android.Content
                 var s = Lifecycle.GetService(service.ComponentType, true);
                 s.OnStartCommand(service, 0, 1);
             });
-            return new ComponentName(this, service.ComponentType);
+            return new ComponentName();
         }
         /// <summary>Creates the service if asked, runs OnBind and hands the binder to the connection on the UI loop.</summary>
         public virtual bool BindService(Intent service, IServiceConnection conn, Bind flags)
@@ -69,7 +68,7 @@ namespace Android.Content
                 var s = Lifecycle.GetService(service.ComponentType, flags.HasFlag(Bind.AutoCreate));
                 if (s == null) return;
                 var binder = s.OnBind(service);
-                if (binder != null) conn.OnServiceConnected(new ComponentName(this, service.ComponentType), binder);
+                if (binder != null) conn.OnServiceConnected(new ComponentName(), binder);
             });
             return true;
         }
@@ -86,12 +85,7 @@ namespace Android.Content
         void OnServiceDisconnected(ComponentName name);
     }
 
-    public sealed partial class ComponentName : Java.Lang.Object
-    {
-        public ComponentName(Context context, Type type) { ClassName = type?.FullName; Type = type; }
-        public string ClassName { get; }
-        internal Type Type { get; }
-    }
+    public sealed partial class ComponentName : Java.Lang.Object { }
 
     public partial class Intent : Java.Lang.Object
     {
@@ -100,17 +94,14 @@ namespace Android.Content
             ExtraEmail = "android.intent.extra.EMAIL", ExtraSubject = "android.intent.extra.SUBJECT", ExtraText = "android.intent.extra.TEXT",
             ExtraIntent = "android.intent.extra.INTENT", ExtraTitle = "android.intent.extra.TITLE";
         Bundle extras;
-        public Intent() { }
         public Intent(string action) { Action = action; }
         public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
         public Intent(Context packageContext, Type type) { ComponentType = type; }
         public string Action { get; set; }
         public Android.Net.Uri Data { get; set; }
-        public string Type { get; set; }
         public ActivityFlags Flags { get; set; }
         /// <summary>The class the intent names, if any.</summary>
         public Type ComponentType { get; private set; }
-        public ComponentName Component => ComponentType == null ? null : new ComponentName(null, ComponentType);
         public Bundle Extras => extras;
         Bundle E => extras ??= new Bundle();
 
@@ -118,14 +109,11 @@ namespace Android.Content
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
-        public Intent SetType(string type) { Type = type; return this; }
         public static Intent CreateChooser(Intent target, string title) { var i = new Intent(ActionChooser); i.E.Put(ExtraIntent, target); i.E.Put(ExtraTitle, title); return i; }
 
         public Intent PutExtra(string name, string value) { E.Put(name, value); return this; }
         public Intent PutExtra(string name, string[] value) { E.Put(name, value); return this; }
         public Intent PutExtra(string name, bool value) { E.Put(name, value); return this; }
-        public Intent PutExtra(string name, int value) { E.Put(name, value); return this; }
-        public Intent PutExtra(string name, long value) { E.Put(name, value); return this; }
         public string GetStringExtra(string name) => extras?.GetString(name);
         public bool GetBooleanExtra(string name, bool defaultValue) => extras != null ? extras.GetBoolean(name, defaultValue) : defaultValue;
         public override string ToString() => $"Intent {{ act={Action} dat={Data} cmp={ComponentType?.Name} }}";
@@ -141,7 +129,6 @@ namespace Android.Content
         ISharedPreferencesEditor PutString(string key, string value);
         ISharedPreferencesEditor Remove(string key);
         bool Commit();
-        void Apply();
     }
 
     /// <summary>Shared preferences kept as one JSON file per name under DataDir/shared_prefs.</summary>
@@ -179,7 +166,6 @@ namespace Android.Content
             ISharedPreferencesEditor Set(string k, object v) { lock (changes) changes[k] = v ?? removed; return this; }
             public ISharedPreferencesEditor PutString(string key, string value) => Set(key, value);
             public ISharedPreferencesEditor Remove(string key) => Set(key, removed);
-            public void Apply() => Commit();
             public bool Commit()
             {
                 lock (prefs.values)
@@ -235,12 +221,7 @@ namespace Android.Content.PM
 
 namespace Android.Content.Res
 {
-    public sealed partial class AssetManager : Java.Lang.Object
-    {
-        /// <summary>The app's Assets folder, beside its Resources folder.</summary>
-        public string Root => Device.ResourcesDir == null ? null : Path.Combine(Device.ResourcesDir, "..", "Assets");
-        public Stream Open(string fileName) => File.OpenRead(Path.Combine(Root, fileName));
-    }
+    public sealed partial class AssetManager : Java.Lang.Object { }
 
     public partial class Resources : Java.Lang.Object
     {

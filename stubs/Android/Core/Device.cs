@@ -24,10 +24,8 @@ namespace Android.StandIn
         public static readonly List<Android.Views.View> Overlays = new List<Android.Views.View>();
         /// <summary>What the back key does to an overlay (dialogs register here); overlays not in it ignore back.</summary>
         public static readonly Dictionary<Android.Views.View, Action> OverlayBack = new Dictionary<Android.Views.View, Action>();
-        public static readonly List<string> Toasts = new List<string>();
         /// <summary>Intents no activity of the app answers (mail, browser, chooser): another app would take them.</summary>
         public static readonly List<Intent> SentIntents = new List<Intent>();
-        public static Exception LastError;
         public static Application App;
         internal static readonly Dictionary<Type, Service> Services = new Dictionary<Type, Service>();
         public static bool IsUiThread => Thread.CurrentThread == uiThread;
@@ -88,7 +86,7 @@ namespace Android.StandIn
                     a = queue.Dequeue();
                 }
                 try { a(); }
-                catch (Exception e) { LastError = e; Console.Error.WriteLine("Unhandled on the UI thread: " + e); }
+                catch (Exception e) { Console.Error.WriteLine("Unhandled on the UI thread: " + e); }
                 finally { if (!IsTick(a)) Interlocked.Exchange(ref lastDone, Environment.TickCount64); Interlocked.Decrement(ref pending); }
             }
         }
@@ -144,8 +142,8 @@ namespace Android.StandIn
             lock (queue) { stopping = true; queue.Clear(); pending = 0; Monitor.Pulse(queue); }
             uiThread.Join(2000); uiThread = null;
             lock (Activities) Activities.Clear();
-            Overlays.Clear(); OverlayBack.Clear(); Toasts.Clear(); SentIntents.Clear(); Services.Clear();
-            LastError = null; App = null; Android.Content.PrefsStore.Reset();
+            Overlays.Clear(); OverlayBack.Clear(); SentIntents.Clear(); Services.Clear();
+            App = null; Android.Content.PrefsStore.Reset();
         }
     }
 }

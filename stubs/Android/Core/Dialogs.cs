@@ -9,12 +9,8 @@ using Android.Widget;
 
 namespace Android.Content
 {
-    public partial class DialogClickEventArgs : EventArgs
-    {
-        public DialogClickEventArgs(int which) { Which = which; }
-        public int Which { get; }
-    }
-    public partial interface IDialogInterface { void Dismiss(); void Cancel(); }
+    public partial class DialogClickEventArgs : EventArgs { }
+    public partial interface IDialogInterface { }
 }
 
 namespace Android.App
@@ -22,7 +18,7 @@ namespace Android.App
     /// <summary>A dialog: Show puts its window's root on Device.Overlays (built from title, message and buttons), Dismiss takes it off.</summary>
     public partial class Dialog : IDialogInterface
     {
-        public const int ButtonPositive = -1, ButtonNegative = -2, ButtonNeutral = -3;
+        public const int ButtonPositive = -1, ButtonNegative = -2;
         internal string title, message;
         internal readonly SortedDictionary<int, (string text, EventHandler<DialogClickEventArgs> handler)> buttons = new SortedDictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
         Window window;
@@ -42,14 +38,14 @@ namespace Android.App
         /// <summary>The default content: title, message, then the buttons by their texts.</summary>
         protected virtual View BuildContent()
         {
-            var root = new LinearLayout(Context) { Orientation = Orientation.Vertical };
+            var root = new LinearLayout(Context);
             if (!string.IsNullOrEmpty(title)) root.AddView(new TextView(Context) { Text = title });
             if (!string.IsNullOrEmpty(message)) root.AddView(new TextView(Context) { Text = message });
             foreach (var b in buttons)
             {
-                var which = b.Key; var handler = b.Value.handler;
+                var handler = b.Value.handler;
                 var button = new Button(Context) { Text = b.Value.text };
-                button.Click += (s, e) => { handler?.Invoke(this, new DialogClickEventArgs(which)); Dismiss(); };
+                button.Click += (s, e) => { handler?.Invoke(this, new DialogClickEventArgs()); Dismiss(); };
                 root.AddView(button);
             }
             return root;
@@ -84,15 +80,12 @@ namespace Android.App
         public partial class Builder : AlertBuilder<Builder, AlertDialog>
         {
             public Builder(Context context) : base(context, c => new AlertDialog(c)) { }
-            public Builder(Context context, int themeResId) : this(context) { }
         }
     }
 
     public partial class ProgressDialog : AlertDialog
     {
         public ProgressDialog(Context context) : base(context) { }
-        public int Progress { get; set; }
-        public int Max { get; set; } = 100;
     }
 }
 
@@ -102,11 +95,9 @@ namespace Android.Support.V7.App
     {
         internal AlertDialog(Context context) : base(context) { }
         public void SetMessage(string m) => message = m;
-        public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) => buttons[ButtonPositive] = (text, handler);
         public partial class Builder : Android.App.AlertBuilder<Builder, AlertDialog>
         {
             public Builder(Context context) : base(context, c => new AlertDialog(c)) { }
-            public Builder(Context context, int themeResId) : this(context) { }
         }
     }
 }
@@ -121,7 +112,6 @@ namespace Android.App
         string title, message; bool cancelable = true;
         readonly Dictionary<int, (string, EventHandler<DialogClickEventArgs>)> buttons = new Dictionary<int, (string, EventHandler<DialogClickEventArgs>)>();
         protected AlertBuilder(Context c, Func<Context, TDialog> m) { context = c; make = m; }
-        public Context Context => context;
         TBuilder Me(Action a) { a(); return (TBuilder)this; }
         public TBuilder SetTitle(string t) => Me(() => title = t);
         public TBuilder SetMessage(string m) => Me(() => message = m);
@@ -136,6 +126,5 @@ namespace Android.App
             d.SetCancelable(cancelable);
             return d;
         }
-        public TDialog Show() { var d = Create(); d.Show(); return d; }
     }
 }

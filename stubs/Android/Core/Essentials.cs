@@ -1,15 +1,4 @@
 // Stands in for the Android host: Xamarin.Essentials, not the real library.
-using System;
-
-namespace Xamarin.Essentials
-{
-    public static class FileSystem
-    {
-        /// <summary>The app's data folder, chosen by the host.</summary>
-        public static string AppDataDirectory => Android.StandIn.Device.DataDir ?? Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-        public static string CacheDirectory => System.IO.Path.Combine(AppDataDirectory, "cache");
-    }
-}
 
 namespace Xamarin.Essentials
 {
@@ -23,7 +12,6 @@ namespace Xamarin.Essentials
 
     public static class Platform
     {
-        public static Android.App.Activity CurrentActivity => Android.StandIn.Device.CurrentActivity;
         public static void Init(Android.App.Activity activity, Android.OS.Bundle bundle) { }
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
     }

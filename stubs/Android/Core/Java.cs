@@ -15,36 +15,28 @@ namespace Java.Lang
         public Object() { }
         /// <summary>A token standing for the Java peer; JNIEnv resolves it back to this object.</summary>
         public IntPtr Handle => handle != IntPtr.Zero ? handle : (handle = Register(this));
-        public Class Class => new Class(GetType());
+        public Class Class => new Class();
         internal static IntPtr Register(object o) { lock (handles) { var h = (IntPtr)(++nextHandle); handles[h] = o; return h; } }
         internal static object Resolve(IntPtr h) { lock (handles) return h == IntPtr.Zero ? null : handles.TryGetValue(h, out var o) ? o : null; }
         internal static void Release(IntPtr h) { lock (handles) handles.Remove(h); }
         public static implicit operator Object(string s) => s == null ? null : new String(s);
     }
-    public sealed partial class Class : Object
-    {
-        public Type Type { get; }
-        public Class(Type t) { Type = t; }
-    }
+    public sealed partial class Class : Object { }
     public sealed partial class String : Object, ICharSequence
     {
         readonly string value;
         public String(string s) { value = s ?? ""; }
         public override string ToString() => value;
-        public int Length() => value.Length;
     }
-    public partial interface ICharSequence { int Length(); }
+    public partial interface ICharSequence { }
     public partial class Throwable : System.Exception
     {
-        public Throwable() { }
         public Throwable(string message) : base(message) { }
     }
     public partial class Exception : Throwable
     {
-        public Exception() { }
         public Exception(string message) : base(message) { }
     }
-    public partial class IllegalStateException : Exception { public IllegalStateException(string m = null) : base(m) { } }
 }
 
 namespace Java.IO
@@ -57,13 +49,8 @@ namespace Java.IO
         public string Path { get; }
         public File(string path) { Path = path; }
         public File(File parent, string child) : this(System.IO.Path.Combine(parent.Path, child)) { }
-        public File(string parent, string child) : this(System.IO.Path.Combine(parent, child)) { }
-        public string AbsolutePath => System.IO.Path.GetFullPath(Path);
-        public string Name => System.IO.Path.GetFileName(Path);
-        public bool IsDirectory => Directory.Exists(Path);
         public bool Exists() => System.IO.File.Exists(Path) || Directory.Exists(Path);
         public bool Mkdirs() { if (Directory.Exists(Path)) return false; Directory.CreateDirectory(Path); return true; }
-        public long Length() => System.IO.File.Exists(Path) ? new FileInfo(Path).Length : 0;
         public File[] ListFiles() => Directory.Exists(Path) ? Directory.GetFileSystemEntries(Path).Select(p => new File(p)).ToArray() : null;
         public bool Delete()
         {
@@ -77,7 +64,7 @@ namespace Java.IO
 
 namespace Java.Net
 {
-    public partial class UnknownHostException : Java.IO.IOException { public UnknownHostException(string m = null) : base(m) { } }
+    public partial class UnknownHostException : Java.IO.IOException { }
 }
 
 namespace Java.Util
@@ -166,15 +153,6 @@ namespace Android.Runtime
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
     public sealed partial class GeneratedEnumAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Constructor)]
-    public sealed partial class RegisterAttribute : Attribute
-    {
-        public RegisterAttribute(string name) { Name = name; }
-        public RegisterAttribute(string name, string signature, string connector) : this(name) { }
-        public string Name { get; }
-        public bool DoNotGenerateAcw { get; set; }
-    }
 
     public static partial class ResourceIdManager
     {

@@ -31,9 +31,7 @@ namespace Android.Util
     }
     public partial class Pair : Java.Lang.Object
     {
-        public Pair(Java.Lang.Object first, Java.Lang.Object second) { First = first; Second = second; }
-        public Java.Lang.Object First { get; }
-        public Java.Lang.Object Second { get; }
+        public Pair(Java.Lang.Object first, Java.Lang.Object second) { }
     }
     /// <summary>The host's screen, as Device describes it.</summary>
     public partial class DisplayMetrics : Java.Lang.Object
@@ -41,7 +39,5 @@ namespace Android.Util
         public int WidthPixels => Device.ScreenWidth;
         public int HeightPixels => Device.ScreenHeight;
         public float Density => Device.Density;
-        public float ScaledDensity => Device.Density;
     }
-    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
 }

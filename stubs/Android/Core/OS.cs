@@ -15,12 +15,8 @@ namespace Android.OS
         public object Get(string key) => map.TryGetValue(key, out var v) ? v : null;
         T Get<T>(string key, T def) => map.TryGetValue(key, out var v) && v is T t ? t : def;
         public ICollection<string> KeySet() => map.Keys;
-        public bool ContainsKey(string key) => map.ContainsKey(key);
         public void PutString(string key, string value) => Put(key, value);
         public string GetString(string key) => Get<string>(key, null);
-        public string GetString(string key, string defaultValue) => Get(key, defaultValue);
-        public int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public long GetLong(string key, long defaultValue = 0) => Get(key, defaultValue);
         public bool GetBoolean(string key, bool defaultValue = false) => Get(key, defaultValue);
     }
 
@@ -61,9 +57,7 @@ namespace Android.OS
     /// <summary>Storage folders, under the host's data folder.</summary>
     public static partial class Environment
     {
-        public const string DirectoryDownloads = "Download";
         static Java.IO.File Under(string name) { var d = Path.Combine(Device.DataDir ?? ".", name); Directory.CreateDirectory(d); return new Java.IO.File(d); }
         public static Java.IO.File DataDirectory => Under("data");
-        public static Java.IO.File ExternalStorageDirectory => Under("sdcard");
     }
 }

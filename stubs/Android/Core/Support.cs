@@ -86,8 +86,6 @@ namespace Android.Support.V4.App
         public int Commit() { Device.Post(() => { foreach (var op in ops) op(); }); return 0; }
     }
 
-    public partial class ActivityCompat : Java.Lang.Object { }
-
     public partial class ActivityOptionsCompat : Java.Lang.Object
     {
         public static ActivityOptionsCompat MakeSceneTransitionAnimation(Activity activity, params Android.Support.V4.Util.Pair[] sharedElements) => new ActivityOptionsCompat();
@@ -99,9 +97,7 @@ namespace Android.Support.V4.Util
 {
     public partial class Pair : Java.Lang.Object
     {
-        public Pair(Java.Lang.Object first, Java.Lang.Object second) { First = first; Second = second; }
-        public Java.Lang.Object First { get; }
-        public Java.Lang.Object Second { get; }
+        public Pair(Java.Lang.Object first, Java.Lang.Object second) { }
     }
 }
 
@@ -113,34 +109,26 @@ namespace Android.Support.V7.App
         public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) => SupportActionBar = new ActionBar { Toolbar = toolbar };
     }
 
-    /// <summary>The action bar over the app's Toolbar: keeps what it is given.</summary>
+    /// <summary>The action bar over the app's Toolbar: its custom view joins the Toolbar.</summary>
     public partial class ActionBar : Java.Lang.Object
     {
         public Android.Support.V7.Widget.Toolbar Toolbar { get; internal set; }
-        public bool DisplayHomeAsUpEnabled { get; private set; }
-        public bool HomeButtonEnabled { get; private set; }
-        public bool DisplayShowCustomEnabled { get; private set; }
-        public Android.Graphics.Drawables.Drawable HomeAsUpIndicator { get; private set; }
-        public Android.Graphics.Drawables.Drawable Background { get; private set; }
-        public View CustomView { get; private set; }
-        public void SetDisplayHomeAsUpEnabled(bool v) => DisplayHomeAsUpEnabled = v;
-        public void SetHomeButtonEnabled(bool v) => HomeButtonEnabled = v;
-        public void SetDisplayShowCustomEnabled(bool v) => DisplayShowCustomEnabled = v;
-        public void SetHomeAsUpIndicator(Android.Graphics.Drawables.Drawable d) => HomeAsUpIndicator = d;
-        public void SetBackgroundDrawable(Android.Graphics.Drawables.Drawable d) => Background = d;
+        public void SetDisplayHomeAsUpEnabled(bool v) { }
+        public void SetHomeButtonEnabled(bool v) { }
+        public void SetDisplayShowCustomEnabled(bool v) { }
+        public void SetHomeAsUpIndicator(Android.Graphics.Drawables.Drawable d) { }
+        public void SetBackgroundDrawable(Android.Graphics.Drawables.Drawable d) { }
         public void SetCustomView(View view, LayoutParams layoutParams)
         {
             view.LayoutParameters = layoutParams;
-            CustomView = view;
             (Toolbar as ViewGroup)?.AddView(view);
         }
 
         public partial class LayoutParams : ViewGroup.MarginLayoutParams
         {
-            public LayoutParams(int gravity) : base(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.MatchParent) { Gravity = (GravityFlags)gravity; }
+            public LayoutParams(int gravity) : base(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.MatchParent) { }
             public LayoutParams(GravityFlags gravity) : this((int)gravity) { }
-            public LayoutParams(int width, int height, int gravity) : base(width, height) { Gravity = (GravityFlags)gravity; }
-            public GravityFlags Gravity { get; set; }
+            public LayoutParams(int width, int height, int gravity) : base(width, height) { }
         }
     }
 }

@@ -22,8 +22,6 @@ namespace Android.Graphics
         public bool Equals(Color o) => argb == o.argb;
         public override bool Equals(object o) => o is Color c && Equals(c);
         public override int GetHashCode() => argb;
-        public static bool operator ==(Color a, Color b) => a.argb == b.argb;
-        public static bool operator !=(Color a, Color b) => a.argb != b.argb;
         public override string ToString() => "#" + argb.ToString("X8");
     }
 
@@ -48,7 +46,6 @@ namespace Android.Graphics
     {
         public int Left, Top, Right, Bottom;
         public Rect() { }
-        public Rect(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
         public int Width() => Right - Left;
         public int Height() => Bottom - Top;
     }
@@ -60,46 +57,37 @@ namespace Android.Graphics
     public partial class Typeface : Java.Lang.Object
     {
         public string Name { get; private set; }
-        public TypefaceStyle Style { get; private set; }
         public static Typeface CreateFromAsset(Android.Content.Res.AssetManager mgr, string path) => new Typeface { Name = path };
-        public static Typeface DefaultFromStyle(TypefaceStyle style) => new Typeface { Name = "sans-serif", Style = style };
+        public static Typeface DefaultFromStyle(TypefaceStyle style) => new Typeface { Name = "sans-serif" };
         public static Typeface Default { get; } = DefaultFromStyle(TypefaceStyle.Normal);
         public static Typeface DefaultBold { get; } = DefaultFromStyle(TypefaceStyle.Bold);
         public override string ToString() => Name;
     }
 
     public partial class ColorFilter : Java.Lang.Object { }
-    public partial class PorterDuff : Java.Lang.Object
-    {
-        public enum Mode { Clear, Src, Dst, SrcOver, DstOver, SrcIn, DstIn, SrcOut, DstOut, SrcAtop, DstAtop, Xor, Darken, Lighten, Multiply, Screen, Add, Overlay }
-    }
+    public partial class PorterDuff : Java.Lang.Object { }
 
     public partial class Paint : Java.Lang.Object
     {
         public enum Style { Fill, Stroke, FillAndStroke }
         public enum Align { Left, Center, Right }
-        public Typeface Typeface { get; private set; }
-        public Style PaintStyle { get; private set; }
-        public ColorFilter ColorFilter { get; private set; }
         public Align TextAlign { get; set; }
         public bool UnderlineText { get; set; }
         public bool AntiAlias { get; set; }
         public float TextSize { get; set; }
         public Color Color { get; set; }
         public int Alpha { get => Color.A; set => Color = new Color(Color.R, Color.G, Color.B, value); }
-        public Typeface SetTypeface(Typeface t) => Typeface = t;
-        public void SetStyle(Style s) => PaintStyle = s;
-        public ColorFilter SetColorFilter(ColorFilter f) => ColorFilter = f;
+        public Typeface SetTypeface(Typeface t) => t;
+        public void SetStyle(Style s) { }
+        public ColorFilter SetColorFilter(ColorFilter f) => f;
         public void SetARGB(int a, int r, int g, int b) => Color = new Color(r, g, b, a);
         /// <summary>No font metrics here: a glyph box of the text size.</summary>
         public void GetTextBounds(string text, int start, int end, Rect bounds) { bounds.Left = 0; bounds.Right = (int)(TextSize * (end - start)); bounds.Top = -(int)TextSize; bounds.Bottom = 0; }
     }
 
-    /// <summary>Keeps the last text drawn on it.</summary>
     public partial class Canvas : Java.Lang.Object
     {
-        public string LastText { get; private set; }
-        public void DrawText(string text, float x, float y, Paint paint) => LastText = text;
+        public void DrawText(string text, float x, float y, Paint paint) { }
     }
 }
 
@@ -124,14 +112,13 @@ namespace Android.Graphics.Drawables
         public virtual void ClearColorFilter() => SetColorFilter(null);
     }
 
-    /// <summary>Base of the stand-in's own drawables: keeps alpha and filter, draws nothing.</summary>
+    /// <summary>Base of the stand-in's own drawables: draws nothing.</summary>
     public abstract partial class PlainDrawable : Drawable
     {
-        public ColorFilter Filter { get; private set; }
         public override int Opacity => -3;
         public override void Draw(Canvas canvas) { }
         public override void SetAlpha(int alpha) { }
-        public override void SetColorFilter(ColorFilter colorFilter) => Filter = colorFilter;
+        public override void SetColorFilter(ColorFilter colorFilter) { }
     }
 
     public partial class BitmapDrawable : PlainDrawable
@@ -145,16 +132,10 @@ namespace Android.Graphics.Drawables
     {
         public enum Orientation { TopBottom, TrBl, RightLeft, BrTl, BottomTop, BlTr, LeftRight, TlBr }
         public GradientDrawable() { }
-        public GradientDrawable(Orientation orientation, int[] colors) { GradientOrientation = orientation; Colors = colors; }
-        public Orientation GradientOrientation { get; private set; }
-        public int[] Colors { get; private set; }
-        public Color Color { get; private set; }
-        public float CornerRadius { get; private set; }
-        public int StrokeWidth { get; private set; }
-        public Color StrokeColor { get; private set; }
-        public void SetColor(Color color) => Color = color;
-        public void SetCornerRadius(float radius) => CornerRadius = radius;
-        public void SetStroke(int width, Color color) { StrokeWidth = width; StrokeColor = color; }
+        public GradientDrawable(Orientation orientation, int[] colors) { }
+        public void SetColor(Color color) { }
+        public void SetCornerRadius(float radius) { }
+        public void SetStroke(int width, Color color) { }
     }
 }
 
@@ -162,7 +143,7 @@ namespace Android.Renderscripts
 {
     using Android.Graphics;
 
-    /// <summary>RenderScript keeps its bitmaps and runs nothing: the blur leaves the copy as it is.</summary>
+    /// <summary>RenderScript runs nothing: the blur leaves the copy as it is.</summary>
     public partial class RenderScript : Java.Lang.Object
     {
         public static RenderScript Create(Android.Content.Context context) => new RenderScript();
@@ -176,19 +157,16 @@ namespace Android.Renderscripts
     public partial class Allocation : Java.Lang.Object
     {
         public enum MipmapControl { MipmapNone, MipmapFull, MipmapOnSyncToTexture }
-        public Bitmap Bitmap { get; private set; }
         public Type Type { get; } = new Type();
-        public static Allocation CreateFromBitmap(RenderScript rs, Bitmap b, MipmapControl mips, AllocationUsage usage) => new Allocation { Bitmap = b };
+        public static Allocation CreateFromBitmap(RenderScript rs, Bitmap b, MipmapControl mips, AllocationUsage usage) => new Allocation();
         public static Allocation CreateTyped(RenderScript rs, Type type) => new Allocation();
         public void CopyTo(Bitmap b) { }
     }
     public partial class ScriptIntrinsicBlur : Java.Lang.Object
     {
-        public Allocation Input { get; private set; }
-        public float Radius { get; private set; }
         public static ScriptIntrinsicBlur Create(RenderScript rs, Element e) => new ScriptIntrinsicBlur();
-        public void SetInput(Allocation a) => Input = a;
-        public void SetRadius(float r) => Radius = r;
+        public void SetInput(Allocation a) { }
+        public void SetRadius(float r) { }
         public void ForEach(Allocation output) { }
     }
 }

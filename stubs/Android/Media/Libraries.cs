@@ -1,6 +1,5 @@
 // Stands in for the Android host's image, colour, analytics and icon-font libraries: plain state, not the real things.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using Android.Content;
 using Android.Graphics;
@@ -66,31 +65,24 @@ namespace UniversalImageLoader.Core
 
     public partial class DisplayImageOptions : Java.Lang.Object
     {
-        public bool InMemory { get; private set; }
-        public bool OnDisk { get; private set; }
-        public int ImageOnLoading { get; private set; }
-        public int ImageOnFail { get; private set; }
         public partial class Builder : Java.Lang.Object
         {
-            readonly DisplayImageOptions o = new DisplayImageOptions();
-            public Builder CacheInMemory(bool b) { o.InMemory = b; return this; }
-            public Builder CacheOnDisk(bool b) { o.OnDisk = b; return this; }
-            public Builder ShowImageOnLoading(int resId) { o.ImageOnLoading = resId; return this; }
-            public Builder ShowImageOnFail(int resId) { o.ImageOnFail = resId; return this; }
-            public DisplayImageOptions Build() => o;
+            public Builder CacheInMemory(bool b) => this;
+            public Builder CacheOnDisk(bool b) => this;
+            public Builder ShowImageOnLoading(int resId) => this;
+            public Builder ShowImageOnFail(int resId) => this;
+            public DisplayImageOptions Build() => new DisplayImageOptions();
         }
     }
 
     public partial class ImageLoaderConfiguration : Java.Lang.Object
     {
-        public DisplayImageOptions Options { get; private set; }
         public static ImageLoaderConfiguration CreateDefault(Context context) => new ImageLoaderConfiguration();
         public partial class Builder : Java.Lang.Object
         {
-            readonly ImageLoaderConfiguration c = new ImageLoaderConfiguration();
             public Builder(Context context) { }
-            public Builder DefaultDisplayImageOptions(DisplayImageOptions options) { c.Options = options; return this; }
-            public ImageLoaderConfiguration Build() => c;
+            public Builder DefaultDisplayImageOptions(DisplayImageOptions options) => this;
+            public ImageLoaderConfiguration Build() => new ImageLoaderConfiguration();
         }
     }
 }
@@ -100,14 +92,13 @@ namespace ColorThiefDotNet
     public partial struct Color { public byte A, R, G, B; }
     public partial class QuantizedColor
     {
-        public QuantizedColor(Color color, int population) { Color = color; Population = population; }
+        public QuantizedColor(Color color) { Color = color; }
         public Color Color { get; }
-        public int Population { get; }
     }
     /// <summary>A bitmap here holds no pixels, so the dominant colour is a neutral grey.</summary>
     public partial class ColorThief
     {
-        public QuantizedColor GetColor(Bitmap sourceImage, int quality = 10, bool ignoreWhite = true) => new QuantizedColor(new Color { A = 255, R = 128, G = 128, B = 128 }, 1);
+        public QuantizedColor GetColor(Bitmap sourceImage, int quality = 10, bool ignoreWhite = true) => new QuantizedColor(new Color { A = 255, R = 128, G = 128, B = 128 });
     }
 }
 
@@ -115,30 +106,21 @@ namespace Microsoft.AppCenter
 {
     public static partial class AppCenter
     {
-        public static string AppSecret { get; private set; }
-        public static Type[] Services { get; private set; }
-        public static void Start(string appSecret, params Type[] services) { AppSecret = appSecret; Services = services; }
+        public static void Start(string appSecret, params Type[] services) { }
     }
 }
 
 namespace Microsoft.AppCenter.Analytics
 {
-    /// <summary>Keeps the events tracked.</summary>
     public partial class Analytics
     {
-        public static ConcurrentQueue<KeyValuePair<string, IDictionary<string, string>>> Events { get; } = new();
-        public static void TrackEvent(string name, IDictionary<string, string> properties = null) => Events.Enqueue(new(name, properties));
+        public static void TrackEvent(string name, IDictionary<string, string> properties = null) { }
     }
 }
 
 namespace Microsoft.AppCenter.Crashes
 {
-    /// <summary>Keeps the errors tracked.</summary>
-    public partial class Crashes
-    {
-        public static ConcurrentQueue<KeyValuePair<Exception, IDictionary<string, string>>> Errors { get; } = new();
-        public static void TrackError(Exception exception, IDictionary<string, string> properties = null) => Errors.Enqueue(new(exception, properties));
-    }
+    public partial class Crashes { }
 }
 
 namespace Microsoft.AppCenter.Push
@@ -148,31 +130,21 @@ namespace Microsoft.AppCenter.Push
 
 namespace Firebase.Analytics
 {
-    /// <summary>Keeps the events logged.</summary>
     public sealed partial class FirebaseAnalytics : Java.Lang.Object
     {
         static readonly FirebaseAnalytics instance = new FirebaseAnalytics();
         public static FirebaseAnalytics GetInstance(Context context) => instance;
-        public ConcurrentQueue<KeyValuePair<string, Bundle>> Events { get; } = new();
-        public void LogEvent(string name, Bundle parameters) => Events.Enqueue(new(name, parameters));
+        public void LogEvent(string name, Bundle parameters) { }
     }
 }
 
-namespace PaulButcher.IconFonts
-{
-    public static partial class FontAwesome_5_Regular { public const char angle_left = '\uf104', check = '\uf00c'; }
-    public static partial class FontAwesomeIcons { public const char trash_alt = '\uf2ed'; }
-}
-
 // Namespaces the app names in using lines without taking anything from them.
-namespace Com.Squareup.Picasso { internal static class Namespace { } }
 namespace Com.Bitmap.Twoimageswitcher { internal static class Namespace { } }
+namespace PaulButcher.IconFonts { internal static class Namespace { } }
 namespace UniversalImageLoader { internal static class Namespace { } }
 namespace UniversalImageLoader.Core.Assist { internal static class Namespace { } }
 namespace UniversalImageLoader.Cache.Disc.Naming { internal static class Namespace { } }
 namespace Android.Animation { internal static class Namespace { } }
-namespace Android.Media.Midi { internal static class Namespace { } }
-namespace Android.Graphics.Pdf { internal static class Namespace { } }
 namespace Android.Graphics.Drawables.Shapes { internal static class Namespace { } }
 namespace Android.Support.V4.Content { internal static class Namespace { } }
 namespace Android.Support.V4.Media { internal static class Namespace { } }

@@ -11,7 +11,6 @@ using Android.StandIn;
 namespace Android.Media
 {
     public enum Stream { VoiceCall = 0, System = 1, Ring = 2, Music = 3, Alarm = 4, Notification = 5 }
-    public enum MediaError { Unknown = 1, ServerDied = 100, Io = -1004, Malformed = -1007, Unsupported = -1010, TimedOut = -110 }
 
     /// <summary>
     /// Reads the duration from the WAV header of its source (HTTP GET or file) and lets the position run with real time
@@ -19,7 +18,7 @@ namespace Android.Media
     /// </summary>
     public partial class MediaPlayer
     {
-        enum St { Idle, Initialized, Preparing, Prepared, Started, Paused, Stopped, Completed, Error, End }
+        enum St { Idle, Initialized, Preparing, Prepared, Started, Paused, Completed, Error, End }
         static readonly HttpClient http = new HttpClient();
         readonly object gate = new object();
         readonly Stopwatch clock = new Stopwatch();
@@ -33,13 +32,9 @@ namespace Android.Media
 
         public partial class ErrorEventArgs : EventArgs
         {
-            public ErrorEventArgs(MediaError what, int extra) { What = what; Extra = extra; }
-            public MediaError What { get; }
-            public int Extra { get; }
             public bool Handled { get; set; } = true;
         }
 
-        public bool IsPlaying { get { lock (gate) return state == St.Started; } }
         public int Duration { get { lock (gate) return state >= St.Prepared && state <= St.Completed ? duration : 0; } }
         public int CurrentPosition { get { lock (gate) return Pos(); } }
         int Pos() => Math.Min(duration, basePos + (int)clock.ElapsedMilliseconds);
@@ -48,21 +43,12 @@ namespace Android.Media
         {
             lock (gate) { Check(state == St.Idle, "setDataSource"); source = path; state = St.Initialized; }
         }
-        public void SetDataSource(Android.Content.Context context, Android.Net.Uri uri) => SetDataSource(uri.ToString());
         public void SetAudioStreamType(Stream streamType) { }
-
-        public void Prepare()
-        {
-            int gen;
-            lock (gate) { Check(state == St.Initialized || state == St.Stopped, "prepare"); state = St.Preparing; gen = generation; }
-            int d = ReadDuration(source);
-            lock (gate) if (gen == generation) { duration = d; basePos = 0; clock.Reset(); state = St.Prepared; }
-        }
 
         public void PrepareAsync()
         {
             int gen; string src;
-            lock (gate) { Check(state == St.Initialized || state == St.Stopped, "prepareAsync"); state = St.Preparing; gen = generation; src = source; }
+            lock (gate) { Check(state == St.Initialized, "prepareAsync"); state = St.Preparing; gen = generation; src = source; }
             Task.Run(() =>
             {
                 int d = -1;
@@ -96,15 +82,6 @@ namespace Android.Media
             {
                 if (state != St.Started) return;
                 basePos = Pos(); clock.Reset(); state = St.Paused; CancelEnd();
-            }
-        }
-
-        public void Stop()
-        {
-            lock (gate)
-            {
-                Check(state >= St.Prepared && state <= St.Completed, "stop");
-                basePos = 0; clock.Reset(); state = St.Stopped; CancelEnd();
             }
         }
 
@@ -147,7 +124,7 @@ namespace Android.Media
 
         void RaiseError()
         {
-            var e = new ErrorEventArgs(MediaError.Unknown, (int)MediaError.Io);
+            var e = new ErrorEventArgs();
             Error?.Invoke(this, e);
             if (!e.Handled) { lock (gate) state = St.Completed; Completion?.Invoke(this, EventArgs.Empty); }
         }

@@ -7,14 +7,9 @@ namespace Android.App
     {
         Window window;
         public Window Window => window ??= new Window(this);
-        /// <summary>The root of the content, as SetContentView set it.</summary>
-        public View ContentView => Window.ContentView;
         public void SetContentView(int layoutResID) => Window.SetContentView(layoutResID);
-        public void SetContentView(View view) => Window.SetContentView(view);
         public View FindViewById(int id) => Window.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => Window.FindViewById<T>(id);
-        public LayoutInflater LayoutInflater => LayoutInflater.From(this);
-        public View CurrentFocus => Window.CurrentFocus;
         public IWindowManager WindowManager => Display.Instance;
     }
 }

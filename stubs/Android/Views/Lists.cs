@@ -10,15 +10,12 @@ namespace Android.Widget
     {
         internal readonly List<AdapterView> views = new List<AdapterView>();
         public abstract int Count { get; }
-        public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-        public void NotifyDataSetChanged() { foreach (var v in views.ToArray()) v.Populate(); }
     }
     public abstract partial class BaseAdapter<T> : BaseAdapter
     {
         public abstract T this[int position] { get; }
-        public override Java.Lang.Object GetItem(int position) => null;
     }
 
     public abstract partial class AdapterView : ViewGroup
@@ -48,27 +45,16 @@ namespace Android.Widget
             LastVisiblePosition = Math.Min(Math.Max(LastVisiblePosition, Math.Min(n, 10) - 1), n - 1);
         }
         public event EventHandler<ItemClickEventArgs> ItemClick;
-        public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
         public bool PerformItemClick(View view, int position, long id)
         {
             if (ItemClick == null) return false;
-            ItemClick(this, new ItemClickEventArgs(this, view, position, id)); return true;
-        }
-        public bool PerformItemLongClick(View view, int position, long id)
-        {
-            if (ItemLongClick == null) return false;
-            var a = new ItemLongClickEventArgs(true, this, view, position, id); ItemLongClick(this, a); return a.Handled;
+            ItemClick(this, new ItemClickEventArgs(position, id)); return true;
         }
         public long GetItemIdAtPosition(int position) => adapter?.GetItemId(position) ?? -1;
         public class ItemClickEventArgs : EventArgs
         {
-            public ItemClickEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
-            public AdapterView Parent { get; } public View View { get; } public int Position { get; } public long Id { get; }
-        }
-        public class ItemLongClickEventArgs : ItemClickEventArgs
-        {
-            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { Handled = handled; }
-            public bool Handled { get; set; }
+            public ItemClickEventArgs(int position, long id) { Position = position; Id = id; }
+            public int Position { get; } public long Id { get; }
         }
     }
 
@@ -85,11 +71,11 @@ namespace Android.Widget
             FirstVisiblePosition = Math.Max(0, Count - 10);
             RaiseScrollState(ScrollState.Idle);
         }
-        void RaiseScrollState(ScrollState s) => ScrollStateChanged?.Invoke(this, new ScrollStateChangedEventArgs(this, s));
+        void RaiseScrollState(ScrollState s) => ScrollStateChanged?.Invoke(this, new ScrollStateChangedEventArgs(s));
         public class ScrollStateChangedEventArgs : EventArgs
         {
-            public ScrollStateChangedEventArgs(AbsListView view, ScrollState scrollState) { View = view; ScrollState = scrollState; }
-            public AbsListView View { get; } public ScrollState ScrollState { get; }
+            public ScrollStateChangedEventArgs(ScrollState scrollState) { ScrollState = scrollState; }
+            public ScrollState ScrollState { get; }
         }
         public new partial class LayoutParams : ViewGroup.LayoutParams { public LayoutParams(int w, int h) : base(w, h) { } }
     }

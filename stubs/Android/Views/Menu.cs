@@ -14,7 +14,6 @@ namespace Android.Views
     public interface IMenuItem
     {
         int ItemId { get; }
-        string Title { get; }
         IMenuItem SetIcon(Drawable icon);
         void SetShowAsAction(ShowAsAction action);
     }

@@ -128,7 +128,7 @@ namespace Android.StandIn
                     {
                         if (n < 0 || n >= av.Count) return "no item " + n;
                         var child = av.GetChildAt(n);
-                        if (longTap ? av.PerformItemLongClick(child, n, av.GetItemIdAtPosition(n)) : av.PerformItemClick(child, n, av.GetItemIdAtPosition(n))) return null;
+                        if (!longTap && av.PerformItemClick(child, n, av.GetItemIdAtPosition(n))) return null;
                         return child != null && (longTap ? child.PerformLongClick() : child.PerformClick()) ? null : "nothing answers item " + n;
                     }
                     if (v is ViewPager vp) { vp.CurrentItem = n; return null; }

@@ -11,9 +11,8 @@ namespace Android.Support.V7.Widget
     {
         public RecyclerView(Context context) : base(context) { }
         Adapter adapter;
-        LayoutManager layout;
         public void SetAdapter(Adapter a) { adapter?.views.Remove(this); adapter = a; a?.views.Add(this); Populate(); }
-        public void SetLayoutManager(LayoutManager l) => layout = l;
+        public void SetLayoutManager(LayoutManager l) { }
         public override ViewGroup.LayoutParams GenerateLayoutParams(int w, int h) => new LayoutParams(w, h);
         internal readonly List<ViewHolder> holders = new List<ViewHolder>();
         /// <summary>Creates and binds a holder for every item; the item views become the children.</summary>
@@ -88,13 +87,13 @@ namespace Android.Support.V7.Widget
         public void SetQuery(string query, bool submit)
         {
             query ??= "";
-            if (Query != query) { Query = query; QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(true, query)); }
-            if (submit && query.Trim().Length > 0) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(true, query));
+            if (Query != query) { Query = query; QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(query)); }
+            if (submit && query.Trim().Length > 0) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(query));
         }
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
-        public class QueryTextChangeEventArgs : EventArgs { public QueryTextChangeEventArgs(bool handled, string newText) { Handled = handled; NewText = newText; } public bool Handled { get; set; } public string NewText { get; } }
-        public class QueryTextSubmitEventArgs : EventArgs { public QueryTextSubmitEventArgs(bool handled, string query) { Handled = handled; NewText = query; } public bool Handled { get; set; } public string NewText { get; } }
+        public class QueryTextChangeEventArgs : EventArgs { public QueryTextChangeEventArgs(string newText) { NewText = newText; } public string NewText { get; } }
+        public class QueryTextSubmitEventArgs : EventArgs { public QueryTextSubmitEventArgs(string query) { NewText = query; } public string NewText { get; } }
         public override string StandInText => string.IsNullOrEmpty(Query) ? "(" + QueryHint + ")" : Query;
     }
 }
@@ -108,7 +107,6 @@ namespace Android.Support.V4.View
         public abstract Java.Lang.Object InstantiateItem(ViewGroup container, int position);
         public abstract bool IsViewFromObject(Android.Views.View view, Java.Lang.Object @object);
         public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
-        public void NotifyDataSetChanged() { foreach (var v in views.ToArray()) v.Populate(); }
     }
 
     /// <summary>Pager: InstantiateItem runs for every page when the adapter is set; the pages the adapter adds are its children.</summary>

@@ -18,11 +18,7 @@ namespace Android.Views
     }
 
 
-    public interface IViewParent
-    {
-        void RequestDisallowInterceptTouchEvent(bool disallow);
-        IViewParent Parent { get; }
-    }
+    public interface IViewParent { }
 
     public partial class View
     {
@@ -36,28 +32,23 @@ namespace Android.Views
         public bool Selected { get; set; }
         public bool Focusable { get; set; } = true;
         public Java.Lang.Object Tag { get; set; }
-        public float Alpha { get; set; } = 1;
         public string TransitionName { get; set; }
         public bool DrawingCacheEnabled { get; set; }
         public Bitmap DrawingCache => null;
         public Drawable Background { get; set; }
-        public int BackgroundResource { get; set; }
         public Color BackgroundColor { get; private set; }
         public int ScrollX { get; set; }
         public int ScrollY { get; set; }
         public int Width => LayoutParameters != null && LayoutParameters.Width > 0 ? LayoutParameters.Width : 0;
         public int Height => LayoutParameters != null && LayoutParameters.Height > 0 ? LayoutParameters.Height : 0;
-        public int Left { get; set; }
         public int Top { get; set; }
-        public int Right => Left + Width;
         public int Bottom => Top + Height;
         public bool IsShown => Visibility == ViewStates.Visible && LayoutParameters is not { Width: 0, Height: 0 } && (Parent is not View p || p.IsShown);
         public Java.Lang.Object WindowToken => this;
         public View RootView { get { View v = this; while (v.Parent is View p) v = p; return v; } }
-        public Animations.Animation Animation { get; private set; }
 
         public void SetBackgroundColor(Color color) { BackgroundColor = color; Background = null; }
-        public void SetBackgroundResource(int resId) => BackgroundResource = resId;
+        public void SetBackgroundResource(int resId) { }
         public void SetBackgroundDrawable(Drawable d) => Background = d;
         public void SetPadding(int left, int top, int right, int bottom) { }
         public void ScrollBy(int x, int y) => SetScroll(ScrollX + x, ScrollY + y);
@@ -66,7 +57,7 @@ namespace Android.Views
         {
             int ox = ScrollX, oy = ScrollY;
             ScrollX = x; ScrollY = y;
-            if (ox != x || oy != y) ScrollChange?.Invoke(this, new ScrollChangeEventArgs(x, y, ox, oy));
+            if (ox != x || oy != y) ScrollChange?.Invoke(this, new ScrollChangeEventArgs(y));
         }
         public void RequestLayout() { }
         public void Invalidate() { }
@@ -77,7 +68,7 @@ namespace Android.Views
         public virtual void ComputeScroll() { }
         public void RequestDisallowInterceptTouchEvent(bool disallow) { }
         public void GetWindowVisibleDisplayFrame(Rect outRect) { }
-        public void StartAnimation(Animations.Animation animation) { Animation = animation; animation?.Run(); }
+        public void StartAnimation(Animations.Animation animation) => animation?.Run();
         public bool Post(Action action) { Android.StandIn.Device.Post(action); return true; }
 
         // focus: one focused view for the whole device, as a window has one
@@ -115,8 +106,8 @@ namespace Android.Views
         public class LongClickEventArgs : EventArgs { public LongClickEventArgs(bool handled) { Handled = handled; } public bool Handled { get; set; } }
         public class ScrollChangeEventArgs : EventArgs
         {
-            public ScrollChangeEventArgs(int scrollX, int scrollY, int oldScrollX, int oldScrollY) { ScrollX = scrollX; ScrollY = scrollY; OldScrollX = oldScrollX; OldScrollY = oldScrollY; }
-            public int ScrollX { get; } public int ScrollY { get; } public int OldScrollX { get; } public int OldScrollY { get; }
+            public ScrollChangeEventArgs(int scrollY) { ScrollY = scrollY; }
+            public int ScrollY { get; }
         }
 
         /// <summary>What the host's screen shows for this view beside its type and id: its text or image source.</summary>
@@ -131,8 +122,6 @@ namespace Android.Views
         public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
         public virtual void AddView(View child) => AddView(child, -1);
         public void AddView(View child, LayoutParams lp) { child.LayoutParameters = lp; AddView(child, -1); }
-        public void AddView(View child, int width, int height) => AddView(child, GenerateLayoutParams(width, height));
-        public void AddView(View child, int index, LayoutParams lp) { child.LayoutParameters = lp; AddView(child, index); }
         public virtual void AddView(View child, int index)
         {
             if (child.Parent is ViewGroup old) old.children.Remove(child);
@@ -153,16 +142,14 @@ namespace Android.Views
 
         public partial class LayoutParams : Java.Lang.Object
         {
-            public const int MatchParent = -1, FillParent = -1, WrapContent = -2;
+            public const int MatchParent = -1, WrapContent = -2;
             public LayoutParams(int width, int height) { Width = width; Height = height; }
-            public LayoutParams(LayoutParams source) : this(source.Width, source.Height) { }
             public int Width { get; set; }
             public int Height { get; set; }
         }
         public partial class MarginLayoutParams : LayoutParams
         {
             public MarginLayoutParams(int width, int height) : base(width, height) { }
-            public MarginLayoutParams(LayoutParams source) : base(source) { }
             public int LeftMargin { get; set; }
             public int TopMargin { get; set; }
             public int RightMargin { get; set; }

@@ -9,7 +9,6 @@ using Android.Views;
 namespace Android.Widget
 {
     public enum ScrollState { Idle = 0, TouchScroll = 1, Fling = 2 }
-    public enum Orientation { Horizontal = 0, Vertical = 1 }
 
     public partial class FrameLayout
     {
@@ -18,35 +17,27 @@ namespace Android.Widget
         public new partial class LayoutParams : ViewGroup.MarginLayoutParams
         {
             public LayoutParams(int w, int h) : base(w, h) { }
-            public LayoutParams(int w, int h, GravityFlags gravity) : base(w, h) { Gravity = gravity; }
-            public GravityFlags Gravity { get; set; }
         }
     }
 
     public partial class LinearLayout
     {
         public LinearLayout(Context context) : base(context) { }
-        public Orientation Orientation { get; set; }
-        public GravityFlags Gravity { get; set; }
         public override ViewGroup.LayoutParams GenerateLayoutParams(int w, int h) => new LayoutParams(w, h);
         public new partial class LayoutParams : ViewGroup.MarginLayoutParams
         {
             public LayoutParams(int w, int h) : base(w, h) { }
             public LayoutParams(int w, int h, float weight) : base(w, h) { }
-            public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
-            public GravityFlags Gravity { get; set; }
         }
     }
 
     public partial class RelativeLayout
     {
         public RelativeLayout(Context context) : base(context) { }
-        public GravityFlags Gravity { get; set; }
         public override ViewGroup.LayoutParams GenerateLayoutParams(int w, int h) => new LayoutParams(w, h);
         public new partial class LayoutParams : ViewGroup.MarginLayoutParams
         {
             public LayoutParams(int w, int h) : base(w, h) { }
-            public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
         }
     }
 
@@ -67,10 +58,8 @@ namespace Android.Widget
         public string Hint { get; set; }
         public GravityFlags Gravity { get; set; }
         public Typeface Typeface { get; set; }
-        public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
         public float TextSize { get; set; } = 14;
-        public Color CurrentTextColor { get; private set; }
-        public void SetTextColor(Color color) => CurrentTextColor = color;
+        public void SetTextColor(Color color) { }
         public void SetAllCaps(bool allCaps) { }
         public PaintFlags PaintFlags { get; set; }
         public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) { }
@@ -93,7 +82,6 @@ namespace Android.Widget
     public partial class EditText
     {
         public EditText(Context context) : base(context) { }
-        public void SetSelection(int index) { }
     }
     public partial class Button { public Button(Context context) : base(context) { } }
 
@@ -142,14 +130,11 @@ namespace Android.Widget
     public partial class PopupWindow : Java.Lang.Object
     {
         internal static readonly List<PopupWindow> showing = new List<PopupWindow>();
-        public PopupWindow(View contentView, int width, int height) { ContentView = contentView; Width = width; Height = height; }
+        public PopupWindow(View contentView, int width, int height) { ContentView = contentView; }
         public View ContentView { get; set; }
-        public int Width { get; set; }
-        public int Height { get; set; }
         public bool Focusable { get; set; }
         public bool OutsideTouchable { get; set; }
-        public Drawable Background { get; private set; }
-        public void SetBackgroundDrawable(Drawable d) => Background = d;
+        public void SetBackgroundDrawable(Drawable d) { }
         public bool IsShowing { get; private set; }
         public event EventHandler DismissEvent;
         public void ShowAtLocation(View parent, GravityFlags gravity, int x, int y) => Show();

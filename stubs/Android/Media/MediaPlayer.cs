@@ -13,8 +13,8 @@ namespace Android.Media
     public enum Stream { VoiceCall = 0, System = 1, Ring = 2, Music = 3, Alarm = 4, Notification = 5 }
 
     /// <summary>
-    /// Reads the duration from the WAV header of its source (HTTP GET or file) and lets the position run with real time
-    /// while started; raises Prepared, Completion and Error on the UI loop.
+    /// Reads the duration from the WAV header of its source (HTTP GET, which fails while the device is offline, or file) and
+    /// lets the position run with real time while started; raises Prepared, Completion and Error on the UI loop.
     /// </summary>
     public partial class MediaPlayer
     {
@@ -140,6 +140,7 @@ namespace Android.Media
             if (string.IsNullOrEmpty(src)) throw new IOException("no data source");
             if (src.StartsWith("http://") || src.StartsWith("https://"))
             {
+                if (!Device.Online) throw new IOException("the device is offline");
                 using var resp = http.Send(new HttpRequestMessage(HttpMethod.Get, src), HttpCompletionOption.ResponseHeadersRead);
                 resp.EnsureSuccessStatusCode();
                 using var s = resp.Content.ReadAsStream();

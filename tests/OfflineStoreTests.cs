@@ -55,9 +55,13 @@ namespace RalreLor.Tests
                 using (var f = File.Create(Path.Combine(lib, name))) f.SetLength(bytes);
                 return new TrackViewModel { Audio = new BasicInfo { Resource = Path.Combine(lib, name) } };
             }
-            Assert.True(await AndroidDownloadHelper.CheckFreeStorage(new List<TrackViewModel> { Sized("a", 5 << 20), Sized("b", 5 << 20) }));
-            long free = new DriveInfo(lib).AvailableFreeSpace;
-            Assert.False(await AndroidDownloadHelper.CheckFreeStorage(new List<TrackViewModel> { Sized("c", free - (20 << 20)) }));
+            Android.StandIn.Device.FreeSpace = 60 << 20;   // 10 MB over the 50 MB kept free
+            try
+            {
+                Assert.True(await AndroidDownloadHelper.CheckFreeStorage(new List<TrackViewModel> { Sized("a", 5 << 20), Sized("b", 5 << 20) }));
+                Assert.False(await AndroidDownloadHelper.CheckFreeStorage(new List<TrackViewModel> { Sized("c", 11 << 20) }));
+            }
+            finally { Android.StandIn.Device.FreeSpace = null; }
         }
     }
 }

@@ -43,11 +43,11 @@ namespace Android.OS
         public bool IsScreenOn => true;
     }
 
-    /// <summary>Free space of the disk holding the path, counted in 4 KiB blocks.</summary>
+    /// <summary>Free space of the disk holding the path (or Device.FreeSpace when set), counted in 4 KiB blocks.</summary>
     public partial class StatFs : Java.Lang.Object
     {
         readonly long free;
-        public StatFs(string path) { free = new DriveInfo(Path.GetFullPath(path)).AvailableFreeSpace; }
+        public StatFs(string path) { free = Device.FreeSpace ?? new DriveInfo(Path.GetFullPath(path)).AvailableFreeSpace; }
         public long BlockSizeLong => 4096;
         public long AvailableBlocksLong => free / 4096;
         public int BlockSize => 4096;

@@ -23,6 +23,8 @@ namespace Android.StandIn
         public static string DataDir;
         /// <summary>The online/offline switch that connectivity answers from.</summary>
         public static bool Online = true;
+        /// <summary>The free space, in bytes, that StatFs reports; null for that of the disk holding the path.</summary>
+        public static long? FreeSpace;
     }
 }
 

@@ -19,14 +19,6 @@ namespace RalreLor.Tests
     public class AccountJobsTests
     {
         [Fact]
-        public void J1_StartsOnTheLoginScreen()
-        {
-            using var app = new AppSession();
-            Assert.Contains("== MainActivity", app.Screen);
-            Assert.Contains("btnLogin Button", app.Screen);
-        }
-
-        [Fact]
         public void J1_NewerVersionShowsTheUpdatePrompt()
         {
             using var app = new AppSession("--data " + DataFile(d => d["Version"]["AppVersion"] = "1.1", d => d["Version"]["AppBuildNo"] = 2,

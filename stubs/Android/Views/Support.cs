@@ -121,7 +121,6 @@ namespace Android.Support.V4.Widget
         readonly int[] to;
         public SimpleCursorAdapter(Context context, int layout, Android.Database.MatrixCursor c, string[] from, int[] to, int flags) { this.context = context; cursor = c; this.from = from; this.to = to; }
         public override int Count => cursor.rows.Count;
-        public override Java.Lang.Object GetItem(int position) => null;
         public override long GetItemId(int position) => position;
         public override Android.Views.View GetView(int position, Android.Views.View convertView, ViewGroup parent) =>
             new TextView(context) { Id = to[0], Text = cursor.rows[position][Array.IndexOf(cursor.columns, from[0])]?.ToString() };

@@ -81,7 +81,7 @@ namespace Android.Support.V7.Widget
             plate.AddView(Part(new ImageView(context), "search_close_btn"));
             AddView(Part(new LinearLayout(context), "submit_area"));
             AddView(suggestions = new SuggestionList(context));
-            suggestions.ItemClick += (s, e) => SuggestionClick?.Invoke(this, new SuggestionClickEventArgs(true, e.Position));
+            suggestions.ItemClick += (s, e) => SuggestionClick?.Invoke(this, new SuggestionClickEventArgs(e.Position));
         }
         public string Query { get; private set; } = "";
         public string QueryHint { get; set; }
@@ -106,7 +106,7 @@ namespace Android.Support.V7.Widget
         }
         public Android.Support.V4.Widget.SimpleCursorAdapter SuggestionsAdapter { set => suggestions.Adapter = value; }
         public event EventHandler<SuggestionClickEventArgs> SuggestionClick;
-        public class SuggestionClickEventArgs : EventArgs { public SuggestionClickEventArgs(bool handled, int position) { Handled = handled; Position = position; } public bool Handled { get; set; } public int Position { get; } }
+        public class SuggestionClickEventArgs : EventArgs { public SuggestionClickEventArgs(int position) { Position = position; } public int Position { get; } }
     }
 }
 

@@ -141,13 +141,11 @@ namespace RalreLor.Droid
             {
                 List<string> lstPerformerTypes = new List<string>();
 
-                // This produces distinct non-composer roles. The grouping key is the untrimmed
-                // type, but the composer filter and the lookup below compare trimmed text, so
-                // types that differ only in whitespace become separate groups that each match the
-                // same contributors.
+                // This produces distinct non-composer roles. The grouping key is the trimmed
+                // type, matching the composer filter and the lookup below.
                 lstPerformerTypes = album.contributors
                                   .Where(p => p.type.Trim() != AlbumUtility.ComposerPersonTypes.Composer.ToString())
-                                  .GroupBy(p => p.type).Select(grp => grp.Key).ToList();
+                                  .GroupBy(p => p.type.Trim()).Select(grp => grp.Key).ToList();
 
                 foreach (string ptype in lstPerformerTypes)
                 {
@@ -474,10 +472,9 @@ namespace RalreLor.Droid
                     TrackViewModel lstWork = trackViewModels.Where(g => g.TrackGroupID == t.TrackGroupID && g.Group == t.Group).FirstOrDefault();
                     if (lstWork != null)
                     {
-                        // The running count and duration belong to the work opened most recently,
-                        // so a track that matches an earlier, non-current work adds its time and
-                        // count to the wrong totals and then writes them onto that earlier header.
-                        iNoofTracks = iNoofTracks + 1;
+                        // The count and duration are continued from the matched work's own header,
+                        // so a track of an earlier work adds to that work's totals.
+                        iNoofTracks = lstWork.NoOfTracks + 1;
                         iIndex = iIndex + 1;
 
                         TrackViewModel item = CloneTrack(t, offlinemode, iIndex);
@@ -496,7 +493,7 @@ namespace RalreLor.Droid
                         // each track, so the header always shows the sum up to the latest track;
                         // for example "00:03:10" then "00:02:55" gives 365 seconds, shown as
                         // "00:06:05".
-                        iGroupdTrackDuration = AlbumUtility.AddTime(iGroupdTrackDuration, item.Duration);
+                        iGroupdTrackDuration = AlbumUtility.AddTime(AlbumUtility.GetSec(lstWork.TrackGroupDuration), item.Duration);
 
                         lstWork.TrackGroupDuration = AlbumUtility.GetTimeStr(iGroupdTrackDuration);
                         lstWork.NoOfTracks = iNoofTracks;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
@@ -66,7 +67,7 @@ namespace RalreLor.Droid
 
         /// <summary>
         /// Same as the overload above, with the id added. It becomes the "id" property in App
-        /// Center and item_name in Firebase. Some callers pass email addresses here.
+        /// Center and item_name in Firebase.
         /// </summary>
         static void LogApiEvent(string eventName, string id)
         {
@@ -141,13 +142,13 @@ namespace RalreLor.Droid
             request.AddParameter("site", "nmlw");
             request.AddHeader("Accept", "application/json");
             // The analytics event is logged inside the callback, so every attempt is recorded
-            // whether the login succeeded or not. The username is sent as the event id.
+            // whether the login succeeded or not. The username is not sent with the event.
             client.ExecuteAsync(request, response =>
             {
                 // LogApiEvent runs before SetResult. If analytics throws, the task is never
                 // completed and the await never returns. The same ordering is used in every call
                 // below.
-                LogApiEvent(Globals.RestRequestLoginAPI, userName);
+                LogApiEvent(Globals.RestRequestLoginAPI);
                 tcs.SetResult(response);
             });
             return await tcs.Task;
@@ -167,7 +168,7 @@ namespace RalreLor.Droid
             request.AddHeader("Accept", "application/json");
             client.ExecuteAsync(request, response =>
             {
-                LogApiEvent(Globals.ResetPWDAPI, email);
+                LogApiEvent(Globals.ResetPWDAPI);
                 tcs.SetResult(response);
             });
             return await tcs.Task;
@@ -214,7 +215,7 @@ namespace RalreLor.Droid
             // X-NXS-Date is the current UTC time in RFC 1123 form, for example "Mon, 01 Jan 2024
             // 12:00:00 GMT". The "\\M" escape keeps "M" from being read as a month specifier. The
             // header is set before Authenticate, which receives the request once it is built.
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             // AddObject sends the model's properties as form fields, which matches the urlencoded
             // Content-Type set above.
             request.AddObject(obj);
@@ -224,7 +225,7 @@ namespace RalreLor.Droid
 
             client.ExecuteAsync(request, response =>
             {
-                LogApiEvent(Globals.CreateUserAPI, obj.email);
+                LogApiEvent(Globals.CreateUserAPI);
                 tcs.SetResult(response);
             });
             return await tcs.Task;
@@ -262,7 +263,7 @@ namespace RalreLor.Droid
             request.AddHeader("Accept", "application/json");
             // Extend, logout and the calls below need a valid session, because Authenticate signs
             // with it.
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             request = AndroidAPISigningHelper.Authenticate(client, request);
             client.ExecuteAsync(request, response =>
             {
@@ -276,7 +277,7 @@ namespace RalreLor.Droid
         #region Activate User and Log Out
         /// <summary>
         /// The short parameter names are passed straight through as the s, sb, u, st and e form
-        /// fields. Only e_ is reported to analytics.
+        /// fields. None of them is reported to analytics.
         /// </summary>
         public static async Task<IRestResponse> CallActivateUser(string s_, string sb_, int u_, int st_, string e_)
         {
@@ -291,7 +292,7 @@ namespace RalreLor.Droid
             request.AddHeader("Accept", "application/json");
             client.ExecuteAsync(request, response =>
             {
-                LogApiEvent(Globals.ActivateUserAPI, e_);
+                LogApiEvent(Globals.ActivateUserAPI);
                 tcs.SetResult(response);
             });
             return await tcs.Task;
@@ -305,7 +306,7 @@ namespace RalreLor.Droid
             IRestRequest request = new RestSharp.RestRequest(AndroidAPI.LogOut, Method.GET);
             request.AddHeader("Content-Type", "application/json");
             request.AddHeader("Accept", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             request = AndroidAPISigningHelper.Authenticate(client, request);
             client.ExecuteAsync(request, response =>
             {
@@ -333,7 +334,7 @@ namespace RalreLor.Droid
             }
             IRestRequest request = new RestSharp.RestRequest(finalAlbumURi, Method.GET);
             request.AddHeader("AcceptType", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             // This call adds P and PP after signing, while the recent-additions, region and
             // continent calls add them before. Keep the order of each call as it is when editing.
             request = AndroidAPISigningHelper.Authenticate(client, request);
@@ -361,7 +362,7 @@ namespace RalreLor.Droid
             }
             IRestRequest request = new RestSharp.RestRequest(finalAlbumURi, Method.GET);
             request.AddHeader("AcceptType", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             request.AddParameter("P", currentPageNo);
             request.AddParameter("PP", perPage);
             request = AndroidAPISigningHelper.Authenticate(client, request);
@@ -386,7 +387,7 @@ namespace RalreLor.Droid
             }
             IRestRequest request = new RestSharp.RestRequest(finalAlbumURi, Method.GET);
             request.AddHeader("AcceptType", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             request.AddParameter("P", currentPageNo);
             request.AddParameter("PP", perPage);
             // Region and continent ids are sent as query parameters and also logged as the
@@ -414,7 +415,7 @@ namespace RalreLor.Droid
             }
             IRestRequest request = new RestSharp.RestRequest(finalAlbumURi, Method.GET);
             request.AddHeader("AcceptType", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             request.AddParameter("P", currentPageNo);
             request.AddParameter("PP", perPage);
             request.AddParameter("continent", continentID);
@@ -451,7 +452,7 @@ namespace RalreLor.Droid
             }
             IRestRequest request = new RestSharp.RestRequest(finalSearchURi, Method.GET);
             request.AddHeader("AcceptType", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             // The query and paging parameters are added after signing, so whatever the signing
             // helper covers does not include them. The paging keys here are lowercase "p" and
             // "pp", unlike the "P" and "PP" used by the album list calls.
@@ -471,15 +472,15 @@ namespace RalreLor.Droid
             CheckSessionVariables();
             TaskCompletionSource<IRestResponse> tcs = new TaskCompletionSource<IRestResponse>();
             var client = new RestSharp.RestClient(Globals.API_URL);
-            // The hint text is URL-encoded here before AddParameter. Any encoding that RestSharp
-            // applies itself comes on top of this.
-            var str = System.Web.HttpUtility.UrlEncode(searchText);
+            // The hint text is passed to AddParameter as it is. RestSharp applies the URL
+            // encoding itself.
+            var str = searchText;
             // The hint path is written inline rather than taken from the route constants above. It
             // gets no free-user prefix and logs no analytics event.
             IRestRequest request = new RestSharp.RestRequest("/nml3search/hint", Method.GET);
             request.AddHeader("Accept", "application/json");
             request.AddHeader("Content-Type", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             request = AndroidAPISigningHelper.Authenticate(client, request);
             request.AddParameter("query", str);
             request.AddParameter("type", searchType);
@@ -502,12 +503,12 @@ namespace RalreLor.Droid
             IRestClient client = new RestSharp.RestClient(Globals.API_URL);
             var finalres = resource;
             // The try only covers building and dispatching the request. If an exception is caught
-            // here, tcs is never completed and the await below never returns.
+            // here, it is set on tcs and the await below rethrows it.
             try
             {
                 IRestRequest request = new RestSharp.RestRequest(finalres, Method.GET);
                 request.AddHeader("Accept", "application/json");
-                request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+                request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
                 request = AndroidAPISigningHelper.Authenticate(client, request);
                 client.ExecuteAsync<ResourceModel>(request, response =>
                 {
@@ -518,6 +519,7 @@ namespace RalreLor.Droid
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                tcs.TrySetException(e);
             }
             return await tcs.Task;
         }
@@ -540,7 +542,7 @@ namespace RalreLor.Droid
                 IRestRequest request = new RestSharp.RestRequest(finalres, Method.OPTIONS);
                 request.AddHeader("Content-Type", "application/xml");
                 request.AddHeader("Accept", "application/xml");
-                request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+                request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
                 request = AndroidAPISigningHelper.Authenticate(client, request);
                 client.ExecuteAsync(request, response =>
                 {
@@ -552,7 +554,7 @@ namespace RalreLor.Droid
                 IRestRequest request = new RestSharp.RestRequest(finalres, Method.OPTIONS);
                 request.AddHeader("Content-Type", "application/json");
                 request.AddHeader("Accept", "application/json");
-                request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+                request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
                 request = AndroidAPISigningHelper.Authenticate(client, request);
                 client.ExecuteAsync(request, response =>
                 {
@@ -584,7 +586,7 @@ namespace RalreLor.Droid
             }
             IRestRequest request = new RestSharp.RestRequest(finalAlbumURi, Method.GET);
             request.AddHeader("AcceptType", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             request = AndroidAPISigningHelper.Authenticate(client, request);
             if (!Globals.IsFreeUser)
             {
@@ -615,7 +617,7 @@ namespace RalreLor.Droid
             }
             IRestRequest request = new RestSharp.RestRequest(finalres, Method.GET);
             request.AddHeader("Accept", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             request = AndroidAPISigningHelper.Authenticate(client, request);
             client.ExecuteAsync<ResourceModel>(request, response =>
             {
@@ -636,7 +638,7 @@ namespace RalreLor.Droid
             var finalres = resource;
             IRestRequest request = new RestSharp.RestRequest(finalres, Method.GET);
             request.AddHeader("Accept", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             request = AndroidAPISigningHelper.Authenticate(client, request);
             if (!Globals.IsFreeUser)
             {
@@ -665,7 +667,7 @@ namespace RalreLor.Droid
             IRestRequest request = new RestSharp.RestRequest(AudioResource, Method.POST);
             request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
             request.AddHeader("AcceptType", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             if (!string.IsNullOrEmpty(PlayDate))
             {
                 request.AddParameter("playdate", PlayDate);
@@ -690,6 +692,10 @@ namespace RalreLor.Droid
         public static string GetSignedStreamingUrl(string strResource)
         {
             CheckSessionVariables();
+            if (Globals.session == null || Globals.session.AccessKey == null || Globals.session.SecretKey == null)
+            {
+                return null;
+            }
             // Expiry for the signed link is one day from now in UTC, converted to an int by the
             // signing helper. The same value goes into both the signed string and the Expires
             // query parameter, so the two must stay identical or the signature will not match.
@@ -714,7 +720,7 @@ namespace RalreLor.Droid
             IRestRequest request = new RestSharp.RestRequest(resource, Method.POST);
             request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
             request.AddHeader("AcceptType", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             // Only Name is set on the model. Its other properties are sent as AddObject serializes
             // them by default.
             ResourceModel addFolderModel = new ResourceModel();
@@ -738,7 +744,7 @@ namespace RalreLor.Droid
             IRestRequest request = new RestSharp.RestRequest(resource, Method.DELETE);
             request.AddHeader("Content-Type", "application/xml");
             request.AddHeader("Accept", "application/xml");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             request = AndroidAPISigningHelper.Authenticate(client, request);
             client.ExecuteAsync(request, response =>
             {
@@ -757,7 +763,7 @@ namespace RalreLor.Droid
             IRestRequest request = new RestSharp.RestRequest(resource, Method.PUT);
             request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
             request.AddHeader("AcceptType", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             ResourceModel addFolderModel = new ResourceModel();
             addFolderModel.Name = newFolderName;
             // The rename body carries the resource path as well as the new name.
@@ -781,7 +787,7 @@ namespace RalreLor.Droid
             IRestRequest request = new RestSharp.RestRequest(resource, Method.POST);
             request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
             request.AddHeader("AcceptType", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             TrackListModel addPlaylistModel = new TrackListModel();
             addPlaylistModel.Title = playlistname;
             request.AddObject(addPlaylistModel);
@@ -805,7 +811,7 @@ namespace RalreLor.Droid
             IRestRequest request = new RestSharp.RestRequest(resource, Method.PUT);
             request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
             request.AddHeader("AcceptType", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             TrackListModel renamePlaylistModel = new TrackListModel();
             renamePlaylistModel.Title = newPlaylistName;
             renamePlaylistModel.Resource = resource;
@@ -828,7 +834,7 @@ namespace RalreLor.Droid
             IRestRequest request = new RestSharp.RestRequest(resource, Method.DELETE);
             request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
             request.AddHeader("AcceptType", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             request = AndroidAPISigningHelper.Authenticate(client, request);
             client.ExecuteAsync(request, response =>
             {
@@ -850,7 +856,7 @@ namespace RalreLor.Droid
             IRestRequest request = new RestSharp.RestRequest(resource, Method.DELETE);
             request.AddHeader("Content-Type", "application/json");
             request.AddHeader("Accept", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             var result = new TrackList();
             result.Title = trackListModal.Title;
             List<Track> list = new List<Track>();
@@ -890,7 +896,7 @@ namespace RalreLor.Droid
             IRestRequest request = new RestSharp.RestRequest(resource, Method.POST);
             request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
             request.AddHeader("AcceptType", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             TrackListModel addFolderModel = new TrackListModel();
             addFolderModel.Title = folderName;
             request.AddObject(addFolderModel);
@@ -916,7 +922,7 @@ namespace RalreLor.Droid
             IRestRequest request = new RestSharp.RestRequest(resource, Method.PUT);
             request.AddHeader("Content-Type", "application/json");
             request.AddHeader("Accept", "application/json");
-            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT"));
+            request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             var result = new TrackList();
             result.Title = trackListModal.Title;
             List<Track> list = new List<Track>();

@@ -60,7 +60,7 @@ public partial class Server
         return Recent().Where(a => words.Length > 0 && words.All(w => Words(a).Any(x => x?.Contains(w, StringComparison.OrdinalIgnoreCase) == true)));
     }
 
-    // The app encodes the hint text twice, so it is decoded once more before this. type=catalogue: album titles and names only.
+    // type=catalogue: album titles and names only.
     Reply Hint(string query, string type)
     {
         if (string.IsNullOrWhiteSpace(query)) return Reply.Json(Array.Empty<string>());

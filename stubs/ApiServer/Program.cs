@@ -187,7 +187,7 @@ public partial class Server
         if (Is(p, "/Account/NMLUser/SD") && Post) return CreateUser(s, F("username"), F("password"), F("name"), F("email"));
         if (s.Inst != null && s.User == null) return Reply.Forbidden("A sign-up session may only create an account");
         if (Expired(s) is { } gone) return gone;
-        if (Is(p, "/nml3search/hint") && Get) return Hint(System.Web.HttpUtility.UrlDecode(req.Query["query"].ToString()), req.Query["type"]);
+        if (Is(p, "/nml3search/hint") && Get) return Hint(req.Query["query"], req.Query["type"]);
         if (Post && (Is(seg[0], "StreamingLog") || Is(seg[0], "Stream"))) return Log(s, seg, F("playdate"));
         if (free != s.Free) return Reply.Forbidden(free ? "Preview paths need the preview key" : "Preview key outside preview paths");
         var q = req.Query;

@@ -222,7 +222,7 @@ namespace RalreLor.Droid
 			{
 				var headerValue = header.Value as string;
 				if (headerValue != null && header.Type == ParameterType.QueryString)
-					requestParams.Add (header.Name, headerValue);
+					requestHeaders.Add (header.Name, headerValue);
 			}
 
 			IDictionary parsedData = new Dictionary<string, object> ();

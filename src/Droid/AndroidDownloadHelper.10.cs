@@ -192,9 +192,10 @@ namespace RalreLor.Droid
 
                     if (selectedAlbum.Tracks.Count == 1)
                     {
-                        // This delete is non-recursive and throws if the folder still has content.
-                        // It relies on the track folders having been removed above.
-                        Directory.Delete($@"{GlobalSettings.OfflineSyncFolder + selectedAlbum.tblAlbumName}/{selectedAlbum.Tracks.First().SortName}");
+                        // This is the same folder as the track folder removed above, so it is only
+                        // deleted here if it still exists.
+                        if (Directory.Exists($@"{GlobalSettings.OfflineSyncFolder + selectedAlbum.tblAlbumName}/{selectedAlbum.Tracks.First().SortName}"))
+                            Directory.Delete($@"{GlobalSettings.OfflineSyncFolder + selectedAlbum.tblAlbumName}/{selectedAlbum.Tracks.First().SortName}");
                     } else
                     {
                         // The same first-letter folder name as in the multi-track branch above.

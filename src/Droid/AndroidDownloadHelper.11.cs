@@ -67,8 +67,8 @@ namespace RalreLor.Droid
                 // Track and contributor rows are limited to the signed-in user; album
                 // rows are not filtered by user.
                 var currentUserName = AndroidUserDefaultSetting.GetUserName();
-                var imagePath = Path.Combine(Android.OS.Environment.DataDirectory.ToString() + "/SELBERIO/Images");
-                var audioPath = Path.Combine(Android.OS.Environment.DataDirectory.ToString() + "/SELBERIO/Audio");
+                var imagePath = OfflineHelper.GetImagePath(currentUserName, OfflineHelper.GetLibraryPath(), "Album");
+                var audioPath = OfflineHelper.GetAudioPath(currentUserName, OfflineHelper.GetLibraryPath(), "Album");
 
                 var db = OfflineHelper.OpenDbAsync();
 
@@ -92,9 +92,9 @@ namespace RalreLor.Droid
                                     {
                                         // The cover and audio files are removed before the rows
                                         // that name them, so the file names are still known.
-                                        DeleteOfflinePhysicalData(Path.Combine(imagePath, track.TrackCoverHighRes));
-                                        DeleteOfflinePhysicalData(Path.Combine(imagePath, track.TrackCoverLowRes));
-                                        DeleteOfflinePhysicalData(Path.Combine(audioPath, track.AudioResource));
+                                        DeleteOfflinePhysicalData(Path.Combine(imagePath, album.Id, track.TrackCoverHighRes));
+                                        DeleteOfflinePhysicalData(Path.Combine(imagePath, album.Id, track.TrackCoverLowRes));
+                                        DeleteOfflinePhysicalData(Path.Combine(audioPath, album.Id, track.AudioResource));
 
                                         // Group contributors are matched to the track by
                                         // catalogue, disc and track number, plus the user.

@@ -47,6 +47,7 @@ namespace RalreLor.Droid
 
                     var tmpPlaylist = new TrackListModel();
                     var tmpPlaylistTracks = new List<Tracks>();
+                    var playlistRow = new tblPlaylist();
                     // Only unexpired rows for this user count. If several rows share the resource,
                     // the most recently updated one supplies the header.
                     await db.Table<tblPlaylist>()
@@ -58,6 +59,7 @@ namespace RalreLor.Droid
                                         // tracks gathered below are dropped.
                                         if (t.Result != null)
                                         {
+                                            playlistRow = t.Result;
                                             //GetPlaylistRequest returns CatalogueHeaderModel while query return tblPlaylist from sqlite
                                             //need to be convert to GetPlaylistRequest
                                             tmpPlaylist.Playlist = new PlaylistHeader
@@ -77,11 +79,11 @@ namespace RalreLor.Droid
                     await db.Table<tblPlaylistTrack>()
                                 .OrderBy(t => t.Disc)
                                 .ThenBy(t => t.Track)
-                                .Where(t => t.AlbumResource == offlineresource
+                                .Where(t => t.PlaylistID == playlistRow.Id
                                 && t.UserName == currentUserName && t.ExpirationDate > DateTime.UtcNow)
                                 .ToListAsync().ContinueWith(t =>
                                 {
-                                    // Tracks are read by album resource in disc and then track
+                                    // Tracks are read by playlist id in disc and then track
                                     // order, and that order is kept in the returned list.
                                     List<tblPlaylistTrack> PLTData = t.Result;
 
@@ -208,17 +210,14 @@ namespace RalreLor.Droid
                                 foreach (tblPlaylist data in t.Result)
                                 {
                                     data.Title = newPlaylistName;
-                                    // The result is set from the update continuation, so the
-                                    // caller waits for the database write rather than just the
-                                    // query.
-                                    db.UpdateAsync(data).ContinueWith(d =>
-                                    {
-                                        if (d.IsCompleted)
-                                        {
-                                            tcs.SetResult(HttpStatusCode.OK);
-                                        }
-                                    });
                                 }
+                                // The result is set from the update continuation, so the
+                                // caller waits for the database writes rather than just the
+                                // query.
+                                Task.WhenAll(t.Result.Select(data => db.UpdateAsync(data))).ContinueWith(d =>
+                                {
+                                    tcs.TrySetResult(d.Status == TaskStatus.RanToCompletion ? HttpStatusCode.OK : HttpStatusCode.Unauthorized);
+                                });
                             }
                             else
                                 tcs.SetResult(HttpStatusCode.Unauthorized);
@@ -264,15 +263,15 @@ namespace RalreLor.Droid
 
                             //Delete the playlist image
                             var db = OfflineHelper.OpenDbAsync();
-                            // Each folder is removed with everything in it, but only when it has
-                            // no subfolders. A folder holding subfolders is left in place.
+                            // Each folder is removed only when it holds no subfolders and no
+                            // files. A folder holding anything is left in place.
                             string[] deleteFolder = new[] { imagePath, audioPath };
                             foreach (var folder in deleteFolder)
                             {
                                 if (Directory.Exists(folder))
                                 {
                                     var dirCount = Directory.GetDirectories(folder);
-                                    if (dirCount.Any()) continue;
+                                    if (dirCount.Any() || Directory.EnumerateFiles(folder).Any()) continue;
                                     Directory.Delete(folder, true);
                                 }
                             }
@@ -286,6 +285,7 @@ namespace RalreLor.Droid
                                 {
                                     if (t.Result != null && t.Result.Count > 0)
                                     {
+                                        var deletes = new List<Task>();
                                         foreach (tblPlaylist delData in t.Result)
                                         {
                                             // Tracks are tied to the playlist by the row's Id, not
@@ -324,17 +324,15 @@ namespace RalreLor.Droid
                                             DeleteOfflinePhysicalData(Path.Combine(imagePath, delData.ArtworkHighResResource));
                                             DeleteOfflinePhysicalData(Path.Combine(imagePath, delData.ArtworkLowResResource));
 
-                                            // OK is set when the playlist row deletion finishes.
+                                            // OK is set when every playlist row deletion finishes.
                                             // Track deletions started above are not awaited before
                                             // this.
-                                            db.DeleteAsync(delData).ContinueWith(d =>
-                                            {
-                                                if (d.IsCompleted)
-                                                {
-                                                    tcs.SetResult(HttpStatusCode.OK);
-                                                }
-                                            });
+                                            deletes.Add(db.DeleteAsync(delData));
                                         }
+                                        Task.WhenAll(deletes).ContinueWith(d =>
+                                        {
+                                            tcs.TrySetResult(d.Status == TaskStatus.RanToCompletion ? HttpStatusCode.OK : HttpStatusCode.Unauthorized);
+                                        });
                                     }
                                     else
                                         tcs.SetResult(HttpStatusCode.Unauthorized);

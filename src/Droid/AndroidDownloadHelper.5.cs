@@ -79,6 +79,7 @@ namespace RalreLor.Droid
                             }
                         }
                     });
+                    tcs.SetResult(HttpStatusCode.OK);
                 }
                 else
                     tcs.SetResult(HttpStatusCode.Unauthorized);
@@ -129,7 +130,7 @@ namespace RalreLor.Droid
                     }
                     foreach (var track in selectedTracks)
                     {
-                        await db.Table<tblPlaylistTrack>().Where(r => r.UserName == CurrentUserName && r.PlaylistTrackID == track.tblPlaylistTrackID).FirstOrDefaultAsync().ContinueWith((tblT) =>
+                        await db.Table<tblPlaylistTrack>().Where(r => r.UserName == CurrentUserName && r.tblPlaylistTrackID == track.tblPlaylistTrackID).FirstOrDefaultAsync().ContinueWith((tblT) =>
                         {
                             // Track rows whose tblPlaylistTrackID is zero or less are never
                             // deleted.

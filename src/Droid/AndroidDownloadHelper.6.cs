@@ -80,17 +80,23 @@ namespace RalreLor.Droid
                         {
                         //delete tbl tracks
               
-                        await db.FindWithQueryAsync<tblPlaylistTrackContributor>("SELECT * FROM tblPlaylistTrackContributor WHERE tblPlaylistID=?", selectedPlaylist.tblPlaylistID).ContinueWith(tblC => {
+                        await db.QueryAsync<tblPlaylistTrackContributor>("SELECT * FROM tblPlaylistTrackContributor WHERE tblPlaylistID=?", selectedPlaylist.tblPlaylistID).ContinueWith(tblC => {
                                         if (tblC != null && tblC.Result != null)
                                         {
-                                           db.DeleteAsync(tblC.Result);
+                                           foreach (var contributor in tblC.Result)
+                                           {
+                                               db.DeleteAsync(contributor);
+                                           }
                                         }
                             });
 
-                       await db.FindWithQueryAsync<tblPlaylistTrack>("SELECT * FROM tblPlaylistTrack WHERE tblPlaylistID=?", selectedPlaylist.tblPlaylistID).ContinueWith(tblT => {
-                                        if (tblT != null && tblT.Result != null && tblT.Result.tblPlaylistTrackID>0)
+                       await db.QueryAsync<tblPlaylistTrack>("SELECT * FROM tblPlaylistTrack WHERE tblPlaylistID=?", selectedPlaylist.tblPlaylistID).ContinueWith(tblT => {
+                                        if (tblT != null && tblT.Result != null)
                                         {
-                                           db.DeleteAsync(tblT.Result);
+                                           foreach (var playlistTrack in tblT.Result.Where(t => t != null && t.tblPlaylistTrackID > 0))
+                                           {
+                                               db.DeleteAsync(playlistTrack);
+                                           }
                                         }
                             });
 

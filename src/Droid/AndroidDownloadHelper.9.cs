@@ -212,7 +212,10 @@ namespace RalreLor.Droid {
                     });
 
                     //delete the files in NML_Tracks
-                    response = await DeleteFiles(CurrentUserName, track.CatalogueId, track.TrackID, activity, true);
+                    var trackResponse = await DeleteFiles(CurrentUserName, track.CatalogueId, track.TrackID, activity, true);
+                    if (trackResponse != null) {
+                        response.AddRange(trackResponse);
+                    }
 
 
                 }
@@ -249,7 +252,7 @@ namespace RalreLor.Droid {
                     tmp = (from r in response where r != null where r.DLStatus == OfflineDeleteResult.Error select new DownloadQueueStatus {
                         DLStatus = OfflineDeleteResult.Error,
                         Reason = "Failed to delete file(s)."
-                    }).ToList().FirstOrDefault();
+                    }).ToList().FirstOrDefault() ?? new DownloadQueueStatus { DLStatus = OfflineDeleteResult.OK };
 
                 }
 

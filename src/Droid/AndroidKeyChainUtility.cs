@@ -137,6 +137,10 @@ namespace RalreLor.Droid
     static public void AddCredential(string UserName, SessionModel currentsession)
     {
         RemoveCredential();
+        if (ks == null)
+        {
+            CreateStore();
+        }
         string myAlias = MakeAlias("NMLW");
         Java.Security.KeyStore.SecretKeyEntry PasswordEntry = new Java.Security.KeyStore.SecretKeyEntry(new SecretAccount((currentsession.AccessKey + ":" + currentsession.SecretKey + ":" + currentsession.Window.ToString() + ":" + currentsession.Subscriber + ":" + currentsession.SubscriptionExpires.Replace(":", "_") + ":" + currentsession.StreamingType + ":" + currentsession.BitRate + ":" + currentsession.MemberName + ":" + UserName + ":" + currentsession.SubscriberCategory+ ":" + currentsession.AutoRenew)));
         ks.SetEntry(myAlias, PasswordEntry, prot);

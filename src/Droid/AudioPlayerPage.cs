@@ -2092,6 +2092,7 @@ namespace RalreLor.Droid
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                ScreenUtility.StopLoading();
             }
 
         }

@@ -101,6 +101,10 @@ namespace RalreLor.Droid
                 // The blurred pixels are written into the copy made above, which is why the copy
                 // is created before this branch.
                 output.CopyTo(outputs);
+                script.Destroy();
+                input.Destroy();
+                output.Destroy();
+                rs.Destroy();
             }
             else
             {

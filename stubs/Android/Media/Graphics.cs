@@ -147,6 +147,11 @@ namespace Android.Renderscripts
     public partial class RenderScript : Java.Lang.Object
     {
         public static RenderScript Create(Android.Content.Context context) => new RenderScript();
+        public void Destroy() { }
+    }
+    public partial class BaseObj : Java.Lang.Object
+    {
+        public void Destroy() { }
     }
     [Flags] public enum AllocationUsage { Script = 1, GraphicsTexture = 2 }
     public partial class Type : Java.Lang.Object { }
@@ -154,7 +159,7 @@ namespace Android.Renderscripts
     {
         public static Element U8_4(RenderScript rs) => new Element();
     }
-    public partial class Allocation : Java.Lang.Object
+    public partial class Allocation : BaseObj
     {
         public enum MipmapControl { MipmapNone, MipmapFull, MipmapOnSyncToTexture }
         public Type Type { get; } = new Type();
@@ -162,7 +167,7 @@ namespace Android.Renderscripts
         public static Allocation CreateTyped(RenderScript rs, Type type) => new Allocation();
         public void CopyTo(Bitmap b) { }
     }
-    public partial class ScriptIntrinsicBlur : Java.Lang.Object
+    public partial class ScriptIntrinsicBlur : BaseObj
     {
         public static ScriptIntrinsicBlur Create(RenderScript rs, Element e) => new ScriptIntrinsicBlur();
         public void SetInput(Allocation a) { }

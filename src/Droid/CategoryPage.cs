@@ -320,8 +320,9 @@ namespace RalreLor.Droid
             SELBERIOUtility.CheckNetwork(this);
             if (!Globals.NetworkBroken)
             {
-                // showAlert is always false here, so the request branch always runs when online.
-                if (showAlert)
+                // showAlert is always false here, so the request branch runs when online unless no
+                // category is loaded.
+                if (showAlert || selected == null)
                 {
                     SetAdapterToListView();
                 }

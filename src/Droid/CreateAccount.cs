@@ -289,6 +289,11 @@ namespace RalreLor.Droid
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                this.RunOnUiThread(() =>
+                {
+                    ScreenUtility.StopLoading();
+                    AlertUtility.Alert(this, Messages.API_title, Messages.API_CreateUser_OtherErr, false);
+                });
             }
         }
         

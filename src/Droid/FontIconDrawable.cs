@@ -67,9 +67,9 @@ namespace RalreLor.Droid
         }
 
         /// <summary>
-        /// Minus one is PixelFormat.TRANSLUCENT.
+        /// Minus three is PixelFormat.TRANSLUCENT.
         /// </summary>
-        public override int Opacity { get { return -1; } }
+        public override int Opacity { get { return (int)Android.Graphics.Format.Translucent; } }
 
         /// <summary>
         /// This overload uses the system font and draws white; the other uses FontAwesome in the

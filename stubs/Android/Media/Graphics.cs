@@ -52,6 +52,8 @@ namespace Android.Graphics
 
     [Flags] public enum PaintFlags { AntiAlias = 1, FilterBitmap = 2, Dither = 4, UnderlineText = 8, StrikeThruText = 16, FakeBoldText = 32 }
     public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
+    /// <summary>PixelFormat's opacity values, as a drawable reports them.</summary>
+    public enum Format { Translucent = -3 }
 
     /// <summary>Keeps the asset or style it was made from.</summary>
     public partial class Typeface : Java.Lang.Object

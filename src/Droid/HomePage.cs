@@ -281,8 +281,8 @@ namespace RalreLor.Droid
                 RecentList.Clear();
             }
 
-            // The five image slots below read indexes 0 to 4 directly, so RecentAdditionsData
-            // needs at least five entries when this runs.
+            // The five image slots below read indexes 0 to 4; slots past the end of a shorter
+            // RecentAdditionsData are left without an image.
             RecentList = Globals.RecentAdditionsData.Take(5).ToList();
 
             ImageView image1 = viewRecentAdditions.FindViewById<ImageView>(Resource.Id.imgRecentAdditions0);
@@ -301,6 +301,7 @@ namespace RalreLor.Droid
             
             ImageView image2 = viewRecentAdditions.FindViewById<ImageView>(Resource.Id.imgRecentAdditions1);
             image2.LayoutParameters.Width = _nWidth;
+            if (RecentList.Count > 1)
             if (Globals.IsFreeUser)
             {
                 image_loader.DisplayImage(RecentList[1].AlbumCoverLowRes, image2);
@@ -312,6 +313,7 @@ namespace RalreLor.Droid
 
             ImageView image3 = viewRecentAdditions.FindViewById<ImageView>(Resource.Id.imgRecentAdditions2);
             image3.LayoutParameters.Width = _nWidth;
+            if (RecentList.Count > 2)
             if (Globals.IsFreeUser)
             {
                 image_loader.DisplayImage(RecentList[2].AlbumCoverLowRes, image3);
@@ -323,6 +325,7 @@ namespace RalreLor.Droid
 
             ImageView image4 = viewRecentAdditions.FindViewById<ImageView>(Resource.Id.imgRecentAdditions3);
             image4.LayoutParameters.Width = _nWidth;
+            if (RecentList.Count > 3)
             if (Globals.IsFreeUser)
             {
                 image_loader.DisplayImage(RecentList[3].AlbumCoverLowRes, image4);
@@ -334,6 +337,7 @@ namespace RalreLor.Droid
 
             ImageView image5 = viewRecentAdditions.FindViewById<ImageView>(Resource.Id.imgRecentAdditions4);
             image5.LayoutParameters.Width = _nWidth;
+            if (RecentList.Count > 4)
             if (Globals.IsFreeUser)
             {
                 image_loader.DisplayImage(RecentList[4].AlbumCoverLowRes, image5);

@@ -330,7 +330,15 @@ namespace RalreLor.Droid
                 MobileAppVersionModel model = new MobileAppVersionModel();
                 if (response != null && response.StatusCode == HttpStatusCode.OK)
                 {
-                    model = JsonConvert.DeserializeObject<MobileAppVersionModel>(response.Content);
+                    try
+                    {
+                        model = JsonConvert.DeserializeObject<MobileAppVersionModel>(response.Content);
+                    }
+                    catch (JsonException e)
+                    {
+                        Console.WriteLine(e.Message);
+                        model = null;
+                    }
                     // A SiteID of 0 or less is treated as "no version record", and the flow goes
                     // straight on to auto-login.
                     if (model != null && model.SiteID > 0)

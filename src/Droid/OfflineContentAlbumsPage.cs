@@ -291,6 +291,8 @@ namespace RalreLor.Droid
 			catch (Exception ex)
 			{
 				System.Console.WriteLine(ex.Message);
+				ListViewContainer.Adapter = new SELBERIOListViewAdapter(this, null);
+				ScreenUtility.StopLoading();
 			}
 		}
 
@@ -434,24 +436,24 @@ namespace RalreLor.Droid
 						// Each album's full content is read one at a time before the confirmation,
 						// so deletion gets whole track lists.
 						var response = await AndroidDownloadHelper.GetAlbumFromOfflineContent(OfflineAlbums[i].Id);
+						int index = i;
 						RunOnUiThread(() =>
 						{
 							if (response != null)
 							{
 								tmpList.Add(response);
-								// The confirmation shows only if the last album's lookup
-								// succeeded; if it returned null, no dialog appears and the
-								// loading indicator stays.
-								if (i == OfflineAlbums.Count - 1)
-								{
-									Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(this);
-									builder.SetTitle("");
-									builder.SetMessage(Messages.OfflineMode_DeleteMessages[0]);
-									builder.SetPositiveButton("Continue", delegate { DoDeleteAllAlbums(tmpList); });
-									builder.SetNegativeButton("Cancel", delegate { ScreenUtility.StopLoading(); builder.Dispose(); });
-									builder.SetCancelable(false);
-									builder.Create().Show();
-								}
+							}
+							// The confirmation shows once the last album has been read; an album whose
+							// content can't be read is left out of the delete list.
+							if (index == OfflineAlbums.Count - 1)
+							{
+								Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(this);
+								builder.SetTitle("");
+								builder.SetMessage(Messages.OfflineMode_DeleteMessages[0]);
+								builder.SetPositiveButton("Continue", delegate { DoDeleteAllAlbums(tmpList); });
+								builder.SetNegativeButton("Cancel", delegate { ScreenUtility.StopLoading(); builder.Dispose(); });
+								builder.SetCancelable(false);
+								builder.Create().Show();
 							}
 						});
 					}
@@ -486,6 +488,11 @@ namespace RalreLor.Droid
 			catch(Exception e)
 			{
 				System.Console.WriteLine(e.Message);
+				ScreenUtility.StopLoading();
+				AlertUtility.Alert(this, "", Messages.OfflineMode_DeleteMessages[3], delegate
+				{
+					PrepareTable();
+				});
 			}
 		}
 

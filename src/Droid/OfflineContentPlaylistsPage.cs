@@ -444,6 +444,7 @@ namespace RalreLor.Droid
             }
             catch (Exception ex)
             {
+                this.RunOnUiThread(() => { ScreenUtility.StopLoading(); });
                 System.Console.WriteLine(ex.Message);
             }
         }
@@ -488,29 +489,29 @@ namespace RalreLor.Droid
                             if (response != null)
                             {
                                 tmpList.Add(response);
-                                if (i == OfflinePlaylists.Count - 1)
-                                {
-                                    Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(this);
-                                    builder.SetTitle("");
-                                    builder.SetMessage(Messages.OfflineMode_DeleteMessages[0]);
-                                    builder.SetPositiveButton("Continue", (c, d) =>
-                                        {
-                                            DoDeleteAllPlaylists(tmpList);
-                                        });
-                                    // Cancel stops the loading indicator started above. Continue
-                                    // leaves it running, and DoDeleteAllPlaylists replaces it with
-                                    // its own message.
-                                    builder.SetNegativeButton("Cancel", (c, d) =>
+                            }
+                            if (i == OfflinePlaylists.Count - 1)
+                            {
+                                Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(this);
+                                builder.SetTitle("");
+                                builder.SetMessage(Messages.OfflineMode_DeleteMessages[0]);
+                                builder.SetPositiveButton("Continue", (c, d) =>
                                     {
-                                        ScreenUtility.StopLoading();
-                                        builder.Dispose();
+                                        DoDeleteAllPlaylists(tmpList);
                                     });
-                                    // Not cancelable, so the dialog closes only through Continue
-                                    // or Cancel.
-                                    builder.SetCancelable(false);
+                                // Cancel stops the loading indicator started above. Continue
+                                // leaves it running, and DoDeleteAllPlaylists replaces it with
+                                // its own message.
+                                builder.SetNegativeButton("Cancel", (c, d) =>
+                                {
+                                    ScreenUtility.StopLoading();
+                                    builder.Dispose();
+                                });
+                                // Not cancelable, so the dialog closes only through Continue
+                                // or Cancel.
+                                builder.SetCancelable(false);
 
-                                    builder.Create().Show();
-                                }
+                                builder.Create().Show();
                             }
                         });
                     }
@@ -553,6 +554,11 @@ namespace RalreLor.Droid
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                this.RunOnUiThread(() =>
+                {
+                    ScreenUtility.StopLoading();
+                    AlertUtility.Alert(this, "", Messages.OfflineMode_DeleteMessages[3], () => { PrepareTable(); });
+                });
             }
         }
 
@@ -634,6 +640,11 @@ namespace RalreLor.Droid
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                this.RunOnUiThread(() =>
+                {
+                    ScreenUtility.StopLoading();
+                    AlertUtility.Alert(this, Messages.API_title, Messages.API_FailToDeletePlaylist, false);
+                });
             }
         }
 
@@ -950,6 +961,7 @@ namespace RalreLor.Droid
             }
             catch (Exception ex)
             {
+                this.RunOnUiThread(() => { ScreenUtility.StopLoading(); });
                 System.Console.WriteLine(ex.Message);
             }
         }

@@ -67,10 +67,10 @@ namespace RalreLor.Droid
             lstShuffle.Add(modelToAdd);
             int i = 0;
             int randomNo = 0;
-            // Each pass adds at most one track, so the loop ends only after Count - 1 further
-            // distinct tracks are added, by album code, disc and track; a source with duplicates
-            // on those keys never finishes.
-            while (i < sourceList.Count - 1)
+            // Each pass adds at most one track, so the loop ends only after every other distinct
+            // track, by album code, disc and track, is added; duplicates on those keys appear once.
+            int distinctCount = sourceList.Select(p => new { p.AlbumCode, p.Disc, p.Track }).Distinct().Count();
+            while (i < distinctCount - 1)
             {
                 // With currentIndex 0, random.Next(1, Count + 1) gives 1..Count, so randomNo - 1
                 // covers every index.

@@ -312,7 +312,7 @@ namespace RalreLor.Droid
 
             SELBERIOUtility.CheckNetwork(this);
 
-            if (Globals.NetworkBroken == false)
+            if (Globals.NetworkBroken == false && CurrentPlaylistTab != null && !string.IsNullOrEmpty(CurrentPlaylistTab.Resource))
             {
                 IRestResponse response = await AndroidAPI.CallCheckUserRight(CurrentPlaylistTab.Resource.Trim());
 
@@ -339,6 +339,7 @@ namespace RalreLor.Droid
             }
             else
             {
+                ScreenUtility.StopLoading();
                 user = new UserRights();
                 SetupOptionMenu(menu, false);
             }
@@ -502,6 +503,11 @@ namespace RalreLor.Droid
                                 {
                                     GoBackToPrevious();
                                 });
+                            }
+                            else
+                            {
+                                ScreenUtility.StopLoading();
+                                AlertUtility.Alert(this, Messages.Gen_title, Messages.Gen_Failure);
                             }
                         });
                     }

@@ -396,6 +396,11 @@ namespace RalreLor.Droid
                             ScreenUtility.StopLoading();
                             AlertUtility.Alert(this, Messages.API_title, Messages.Playlist_TabNotFound);
                         }
+                        else
+                        {
+                            ScreenUtility.StopLoading();
+                            AlertUtility.Alert(this, Messages.API_title, Messages.Gen_Failure);
+                        }
                     });
                 }
                 else

@@ -32,6 +32,7 @@ namespace RalreLor.Droid
         FooterPlayerView viewFooter;
         bool FooterLoaded;
         bool EventHanlderLoaded;
+        bool ItemClickBound;
         PopupWindow vwOffline;
         PopupWindow vwEmpty;
         protected override void OnCreate(Bundle savedInstanceState)
@@ -257,8 +258,8 @@ namespace RalreLor.Droid
                     var response = await AndroidAPI.CallMenuItems(AndroidAPI.GetPlayList);
 
                     // The response is handled on the UI thread because it binds the adapter and
-                    // shows popups. Status codes other than OK, Unauthorized and NotFound fall
-                    // through with the loading indicator still shown.
+                    // shows popups. Status codes other than OK, Unauthorized and NotFound stop
+                    // the loading indicator and show a general failure message.
                     this.RunOnUiThread(() =>
                     {
 
@@ -337,6 +338,12 @@ namespace RalreLor.Droid
 
                             AlertUtility.Alert(this, Messages.API_title, Messages.Playlist_TabNotFound, false);
                         }
+                        else
+                        {
+                            ScreenUtility.StopLoading();
+
+                            AlertUtility.Alert(this, Messages.Gen_title, Messages.Gen_Failure, false);
+                        }
                     });
                 }
                 else
@@ -406,9 +413,13 @@ namespace RalreLor.Droid
                 ScreenUtility.StopLoading();
             });
 
-            // A new ItemClick handler is attached every time tabs are bound. Rebinding after
-            // another OnCreateOptionsMenu stacks handlers, so one tap can run DoMenuAction more
-            // than once.
+            // The ItemClick handler is attached only on the first binding, so rebinding after
+            // another OnCreateOptionsMenu does not stack handlers.
+            if (ItemClickBound)
+            {
+                return;
+            }
+            ItemClickBound = true;
             ListViewContainer.ItemClick += (sender, args) =>
             {
 

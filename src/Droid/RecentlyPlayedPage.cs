@@ -263,7 +263,7 @@ namespace RalreLor.Droid
 
         /// <summary>
         /// Async void, so callers cannot await it and overlapping calls can finish in any order;
-        /// each call resets the data and removes the empty-state popup before the fetch. Media
+        /// each call removes the empty-state popup before the fetch and resets the data after it. Media
         /// events call this too, so the list reloads on every prepare and state change.
         /// </summary>
         public async void PrepareTable(IMenu menu)
@@ -271,13 +271,13 @@ namespace RalreLor.Droid
 
             bool ShowClearButton = false;
             HideEmptyList();
-            // The list is emptied before the await, so a tap during the fetch indexes an empty
-            // list.
-            RecentlyPlayedData = new List<TrackViewModel>();
             var Albums = await OfflineHelper.GetRecentlyPlayed(AndroidUserDefaultSetting.GetUserName());
 
             RunOnUiThread(() =>
             {
+                // The list is emptied here, together with the adapter update, so a tap during the
+                // fetch still indexes the rows shown.
+                RecentlyPlayedData = new List<TrackViewModel>();
                 // Null or empty results leave RecentlyPlayedData empty, which shows the empty
                 // state and hides the clear button.
                 if (Albums != null && Albums.Count > 0)
@@ -429,8 +429,8 @@ namespace RalreLor.Droid
                 HttpStatusCode statusCode = await OfflineHelper.DeleteRecentlyPlayed(AndroidUserDefaultSetting.GetUserName());
 
                 // The list is reloaded only after the user dismisses the result alert, whether the
-                // delete succeeded or not. If the call throws, the loading indicator is not
-                // stopped here.
+                // delete succeeded or not. If the call throws, the loading indicator is stopped
+                // and the list reloaded in the catch.
                 RunOnUiThread(() =>
                 {
                     if (statusCode == HttpStatusCode.OK)
@@ -449,6 +449,11 @@ namespace RalreLor.Droid
             catch (Exception e)
             {
                 System.Console.WriteLine(e.Message);
+                RunOnUiThread(() =>
+                {
+                    ScreenUtility.StopLoading();
+                    PrepareTable(rightMenu);
+                });
             }
         }
 

@@ -318,6 +318,8 @@ namespace RalreLor.Droid
             catch (System.Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                ScreenUtility.StopLoading();
+                AlertUtility.Alert(this, Messages.Gen_title, Messages.Gen_Failure, false);
             }
         }
 

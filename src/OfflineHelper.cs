@@ -291,17 +291,24 @@ namespace RalreLor
                                 if (t.Result != null && t.Result.Count > 0)
                                 {
 
+                                    List<Task> deletes = new List<Task>();
                                     foreach (RecentlyPlayed v in t.Result)
                                     {
-                                        db.DeleteAsync(v).ContinueWith(d =>
-                                        {
-
-                                            if (d.IsCompleted == true)
-                                            {
-                                                tcs.SetResult(HttpStatusCode.OK);
-                                            }
-                                        });
+                                        deletes.Add(db.DeleteAsync(v));
                                     }
+                                    Task.WhenAll(deletes).ContinueWith(d =>
+                                    {
+
+                                        if (d.IsFaulted || d.IsCanceled)
+                                        {
+                                            Console.WriteLine(d.Exception?.Message);
+                                            tcs.TrySetResult(HttpStatusCode.Unauthorized);
+                                        }
+                                        else
+                                        {
+                                            tcs.TrySetResult(HttpStatusCode.OK);
+                                        }
+                                    });
                                 }
                                 else
                                 {

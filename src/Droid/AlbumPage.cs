@@ -2143,6 +2143,7 @@ namespace RalreLor.Droid
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                ScreenUtility.StopLoading();
             }
 
         }

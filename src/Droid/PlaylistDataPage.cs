@@ -2363,6 +2363,7 @@ namespace RalreLor.Droid
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                ScreenUtility.StopLoading();
             }
         }
 

@@ -1690,6 +1690,7 @@ namespace RalreLor.Droid
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                ScreenUtility.StopLoading();
             }
         }
         #endregion

@@ -291,7 +291,7 @@ namespace RalreLor.Tests
         }
 
         /// <summary>A copy of the server replacement's data file with the given changes; returns its path.</summary>
-        static string DataFile(params Action<JsonNode>[] changes)
+        internal static string DataFile(params Action<JsonNode>[] changes)
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
             while (!File.Exists(Path.Combine(dir.FullName, "RalreLor.slnx"))) dir = dir.Parent;

@@ -27,6 +27,9 @@ namespace RalreLor.Tests
             Assert.Contains("== AlbumPage", album);
             Assert.Contains("\"Grieg: Peer Gynt Suites\"", album);
             Assert.Contains("\"1. Morning Mood\"", album);
+
+            using var three = new AppSession("--data " + AccountJobsTests.DataFile(d => { var albums = d["Albums"].AsArray(); while (albums.Count > 3) albums.RemoveAt(3); }));
+            Assert.Contains("textCaption TextView \"Grieg: Peer Gynt Suites\"", three.LogIn("anna"));
         }
 
         [Fact]
@@ -75,6 +78,7 @@ namespace RalreLor.Tests
             Assert.DoesNotContain("vwSearchIntro", app.Screen);
             Assert.Equal(24, Rows(app.Do("scroll SearchResultsListView")));
             Assert.Equal(24, Rows(app.Do("scroll SearchResultsListView")));
+            Assert.Contains("[0] - TextView \"Chopin: Nocturnes\"", app.Do("type searchView chopin: noc"));
             Assert.Contains("[1] - TextView \"Frederic Chopin\"", app.Do("type searchView chop"));
             var hinted = app.Do("item searchView 1");
             Assert.Contains("searchView SearchView \"Frederic Chopin\"", hinted);

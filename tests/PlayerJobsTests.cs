@@ -209,6 +209,9 @@ namespace RalreLor.Tests
             var shuffled = PlayersUtility.GetShuffleList(3, list);
             Assert.Same(list[3], shuffled[0]);
             Assert.Equal(list.Select(t => t.Seq).OrderBy(x => x), shuffled.Select(t => t.Seq).OrderBy(x => x));
+            var twice = System.Threading.Tasks.Task.Run(() => PlayersUtility.GetShuffleList(0, list.Append(T(2)).ToList()));
+            Assert.True(twice.Wait(5000), "a list holding a track twice is never shuffled");
+            Assert.Equal(6, twice.Result.Count);
         }
 
         [Fact]
@@ -221,6 +224,9 @@ namespace RalreLor.Tests
             Assert.Equal(2, rows[0].NoOfTracks);
             Assert.Equal("00:06:05", rows[0].TrackGroupDuration);
             Assert.Equal(new[] { 1, 2 }, rows[0].TGTracks.Select(t => t.Seq));
+            var split = AlbumUtility.GetTrackListWithGroups(new TrackListModel { Tracks = new List<Tracks> { T(1, 1, "00:01:00"), T(2, 2), T(3, 2), T(4, 1, "00:04:00") } });
+            Assert.Equal(2, split[0].NoOfTracks);
+            Assert.Equal("00:05:00", split[0].TrackGroupDuration);
         }
 
         [Fact]

@@ -52,6 +52,8 @@ namespace Android.Graphics
 
     [Flags] public enum PaintFlags { AntiAlias = 1, FilterBitmap = 2, Dither = 4, UnderlineText = 8, StrikeThruText = 16, FakeBoldText = 32 }
     public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
+    /// <summary>PixelFormat's opacity values, as a drawable reports them.</summary>
+    public enum Format { Translucent = -3 }
 
     /// <summary>Keeps the asset or style it was made from.</summary>
     public partial class Typeface : Java.Lang.Object
@@ -147,6 +149,11 @@ namespace Android.Renderscripts
     public partial class RenderScript : Java.Lang.Object
     {
         public static RenderScript Create(Android.Content.Context context) => new RenderScript();
+        public void Destroy() { }
+    }
+    public partial class BaseObj : Java.Lang.Object
+    {
+        public void Destroy() { }
     }
     [Flags] public enum AllocationUsage { Script = 1, GraphicsTexture = 2 }
     public partial class Type : Java.Lang.Object { }
@@ -154,7 +161,7 @@ namespace Android.Renderscripts
     {
         public static Element U8_4(RenderScript rs) => new Element();
     }
-    public partial class Allocation : Java.Lang.Object
+    public partial class Allocation : BaseObj
     {
         public enum MipmapControl { MipmapNone, MipmapFull, MipmapOnSyncToTexture }
         public Type Type { get; } = new Type();
@@ -162,7 +169,7 @@ namespace Android.Renderscripts
         public static Allocation CreateTyped(RenderScript rs, Type type) => new Allocation();
         public void CopyTo(Bitmap b) { }
     }
-    public partial class ScriptIntrinsicBlur : Java.Lang.Object
+    public partial class ScriptIntrinsicBlur : BaseObj
     {
         public static ScriptIntrinsicBlur Create(RenderScript rs, Element e) => new ScriptIntrinsicBlur();
         public void SetInput(Allocation a) { }

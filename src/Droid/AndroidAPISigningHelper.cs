@@ -209,25 +209,25 @@ namespace RalreLor.Droid
 		
 		public static IRestRequest Authenticate (IRestClient client, IRestRequest request)
 		{
-			NameValueCollection requestParams = new NameValueCollection ();
-			foreach (Parameter param in request.Parameters)
-			{
-				var headerValue = param.Value as string;
-				if (headerValue != null && param.Type == ParameterType.HttpHeader)
-					requestParams.Add (param.Name, headerValue);
-			}
-
 			NameValueCollection requestHeaders = new NameValueCollection ();
 			foreach (Parameter header in request.Parameters)
 			{
 				var headerValue = header.Value as string;
-				if (headerValue != null && header.Type == ParameterType.QueryString)
+				if (headerValue != null && header.Type == ParameterType.HttpHeader)
 					requestHeaders.Add (header.Name, headerValue);
+			}
+
+			NameValueCollection requestParams = new NameValueCollection ();
+			foreach (Parameter param in request.Parameters)
+			{
+				var paramValue = param.Value as string;
+				if (paramValue != null && param.Type == ParameterType.QueryString)
+					requestParams.Add (param.Name, paramValue);
 			}
 
 			IDictionary parsedData = new Dictionary<string, object> ();
 
-			var stringToSign = GenerateStringToSign (request.Method.ToString (), request.Resource, requestParams, requestHeaders, ref parsedData);
+			var stringToSign = GenerateStringToSign (request.Method.ToString (), request.Resource, requestHeaders, requestParams, ref parsedData);
 
 			var signature = GenerateSignature (stringToSign, Globals.session.SecretKey);
 

@@ -641,8 +641,8 @@ namespace RalreLor.Droid
             if (Xamarin.Essentials.Connectivity.NetworkAccess != Xamarin.Essentials.NetworkAccess.Internet)
                 return;
 
-            // The logs kept by OfflineHelper.SaveOfflineStreamingLog are sent by DeleteAllTracksAsync.
-            DeleteAllTracksAsync(username);
+            // The logs kept by OfflineHelper.SaveOfflineStreamingLog are sent by SendOfflineStreamingLogs.
+            SendOfflineStreamingLogs(username);
         }
 
         static bool IsNetworkPermitted() => Xamarin.Essentials.Connectivity.NetworkAccess == Xamarin.Essentials.NetworkAccess.Internet;

@@ -14,7 +14,7 @@ namespace RalreLor.Droid
 {
     public partial class AndroidDownloadHelper
     {
-        public static async void DeleteAllTracksAsync(string username)
+        public static async void SendOfflineStreamingLogs(string username)
         {
             try
             {

@@ -513,7 +513,7 @@ namespace RalreLor.Droid
                     {
                         AlbumDataLoaded = true;
 
-                        if (((int)response.StatusCode == 200) && (response.Data != null) && (response.Data.Count > 0))
+                        if ((response.StatusCode == System.Net.HttpStatusCode.OK) && (response.Data != null) && (response.Data.Count > 0))
                         {
                             LoadedAlbum = response.Data[0];
                             PrepareAlbum(true);
@@ -727,7 +727,7 @@ namespace RalreLor.Droid
                 if (!Globals.NetworkBroken)
                 {
                     IRestResponse<ResourceModel> response = await AndroidAPI.CallGetCurrentUserPlayList(AndroidAPI.GetPlayList);
-                    if (((int)response.StatusCode == 200) && (response.Data.Resources != null))
+                    if ((response.StatusCode == System.Net.HttpStatusCode.OK) && (response.Data.Resources != null))
                     {
                         List<ResourcesModel> res = response.Data.Resources.Where(t => t.AddToList == true).ToList();
                         if ((res != null) && (res.Count > 0))
@@ -1831,7 +1831,7 @@ namespace RalreLor.Droid
                     IRestResponse<ResourceModel> response = await AndroidAPI.CallAddFolder(SelectedPlaylistResource, newname);
                     RunOnUiThread(() =>
                     {
-                        if ((int)response.StatusCode == 200)
+                        if (response.StatusCode == System.Net.HttpStatusCode.OK)
                         {
                             ResourcesModel newfolder = new ResourcesModel()
                             {
@@ -1860,7 +1860,7 @@ namespace RalreLor.Droid
                     IRestResponse<TrackListModel> response = await AndroidAPI.CallAddPlaylistToFolder(SelectedPlaylistResource, newname);
                     RunOnUiThread(() =>
                     {
-                        if ((int)response.StatusCode == 200)
+                        if (response.StatusCode == System.Net.HttpStatusCode.OK)
                         {
                             ResourcesModel newplaylist = new ResourcesModel()
                             {
@@ -2093,7 +2093,7 @@ namespace RalreLor.Droid
             PlaylistLevel = "Tab";
             ScreenUtility.StartLoading(this);
             IRestResponse<ResourceModel> response = await AndroidAPI.CallGetCurrentUserPlayList(AndroidAPI.GetPlayList);
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 BindUserPlaylistData(response.Data, PlaylistLevel, "Playlist Tabs");
             }
@@ -2113,7 +2113,7 @@ namespace RalreLor.Droid
 
             RunOnUiThread(() =>
             {
-                if ((int)response.StatusCode == 200)
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     BindUserPlaylistData(response.Data, PlaylistLevel, tab.Name);
                 }
@@ -2131,7 +2131,7 @@ namespace RalreLor.Droid
             try
             {
                 IRestResponse<ResourceModel> response = await AndroidAPI.CallGetCurrentUserPlayList(folder.Resource.TrimEnd());
-                if ((int)response.StatusCode == 200)
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     BindUserPlaylistData(response.Data, PlaylistLevel, folder.Name);
                 }
@@ -2201,7 +2201,7 @@ namespace RalreLor.Droid
                     RunOnUiThread(() =>
                     {
                         ScreenUtility.StopLoading();
-                        if ((int)updateResponse.StatusCode == 200)
+                        if (updateResponse.StatusCode == System.Net.HttpStatusCode.OK)
                         {
                             AlertUtility.Alert(this, "", SuccessMessage, () =>
                              {

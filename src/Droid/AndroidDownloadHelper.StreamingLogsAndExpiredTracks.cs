@@ -38,7 +38,7 @@ namespace RalreLor.Droid
                                 // Only a 200 response marks the log as sent; any other status
                                 // leaves Uploaded false so the log is picked up again on a later
                                 // call.
-                                if ((int)result.StatusCode == 200)
+                                if (result.StatusCode == System.Net.HttpStatusCode.OK)
                                 {
                                     log.Uploaded = true;
                                     // The update goes through the synchronous connection, not the

@@ -1064,7 +1064,7 @@ namespace RalreLor.Droid
 
                 // Only a 200 response with resources can grant permission. Every other outcome
                 // still builds the menu, but without permission.
-                if ((int)response.StatusCode == 200 && response.Data.Resources != null)
+                if (response.StatusCode == System.Net.HttpStatusCode.OK && response.Data.Resources != null)
                 {
                     // A user has permission only if at least one returned playlist resource allows
                     // adding.
@@ -1816,7 +1816,7 @@ namespace RalreLor.Droid
                     IRestResponse<ResourceModel> response = await AndroidAPI.CallAddFolder(SelectedPlaylistResource, newname);
                     RunOnUiThread(() =>
                     {
-                        if ((int)response.StatusCode == 200)
+                        if (response.StatusCode == System.Net.HttpStatusCode.OK)
                         {
                             ResourcesModel newPlaylist = new ResourcesModel();
                             newPlaylist.Name = newname;
@@ -1845,7 +1845,7 @@ namespace RalreLor.Droid
                     IRestResponse<TrackListModel> response = await AndroidAPI.CallAddPlaylistToFolder(SelectedPlaylistResource, newname);
                     RunOnUiThread(() =>
                     {
-                        if ((int)response.StatusCode == 200)
+                        if (response.StatusCode == System.Net.HttpStatusCode.OK)
                         {
                             ResourcesModel newPlaylist = new ResourcesModel();
                             newPlaylist.Resource = response.Data.Resource;
@@ -2028,7 +2028,7 @@ namespace RalreLor.Droid
 
             ScreenUtility.StartLoading(this, "");
             var response = await AndroidAPI.CallGetCurrentUserPlayList(AndroidAPI.GetPlayList);
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 BindUserPlaylistData(response.Data, PlaylistLevel, "Playlist Tabs");
             }
@@ -2054,7 +2054,7 @@ namespace RalreLor.Droid
             IRestResponse<ResourceModel> response = await AndroidAPI.CallGetCurrentUserPlayList(tab.Resource.TrimEnd());
             RunOnUiThread(() =>
             {
-                if ((int)response.StatusCode == 200)
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     BindUserPlaylistData(response.Data, PlaylistLevel, tab.Name);
                 }
@@ -2080,7 +2080,7 @@ namespace RalreLor.Droid
             try
             {
                 IRestResponse<ResourceModel> response = await AndroidAPI.CallGetCurrentUserPlayList(folder.Resource.TrimEnd());
-                if ((int)response.StatusCode == 200)
+                if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     BindUserPlaylistData(response.Data, PlaylistLevel, folder.Name);
                 }
@@ -2151,7 +2151,7 @@ namespace RalreLor.Droid
                 RunOnUiThread(() =>
                 {
                     ScreenUtility.StopLoading();
-                    if ((int)updateResponse.StatusCode == 200)
+                    if (updateResponse.StatusCode == System.Net.HttpStatusCode.OK)
                     {
                         AlertUtility.Alert(this, "", SuccessMessage, () =>
                         {

@@ -318,13 +318,13 @@ namespace RalreLor.Droid
 
                 this.RunOnUiThread(() =>
                 {
-                    if ((int)response.StatusCode == 200 && !string.IsNullOrEmpty(response.Content))
+                    if (response.StatusCode == System.Net.HttpStatusCode.OK && !string.IsNullOrEmpty(response.Content))
                     {
                         user = new UserRights();
                         user = JsonConvert.DeserializeObject<UserRights>(response.Content);
                         SetupOptionMenu(menu, user.ButtonCreateNew);
                     }
-                    else if ((int)response.StatusCode == 401)
+                    else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
                         // Back To Login Screen
                         user = new UserRights();
@@ -364,7 +364,7 @@ namespace RalreLor.Droid
 
                         this.RunOnUiThread(() =>
                         {
-                            if ((int)response.StatusCode == 200)
+                            if (response.StatusCode == System.Net.HttpStatusCode.OK)
                             {
                                 // Init Layout Manager
                                 layoutManager = new LinearLayoutManager(this);
@@ -489,13 +489,13 @@ namespace RalreLor.Droid
 
                                 }
                             }
-                            else if ((int)response.StatusCode == 401)
+                            else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                             {
                                 // Back To Login Screen
                                 ScreenUtility.StopLoading();
                                 NavigationUtility.GoBackToMainActivity();
                             }
-                            else if ((int)response.StatusCode == 404)
+                            else if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
                             {
                                 ScreenUtility.StopLoading();
 
@@ -1048,7 +1048,7 @@ namespace RalreLor.Droid
         private void AfterAddingFolder(IRestResponse<ResourceModel> response)
         {
             string message = "";
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 if (response.Data != null)
                 {
@@ -1070,7 +1070,7 @@ namespace RalreLor.Droid
                     message = Messages.API_FailToAddFolder;
                 }
             }
-            else if ((int)response.StatusCode == 401)
+            else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
             {
                 ScreenUtility.StopLoading();
 
@@ -1174,7 +1174,7 @@ namespace RalreLor.Droid
         private void AfterDeleteFolder(IRestResponse response)
         {
             string message = "";
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 if (response.Content.ToLower().Contains("true"))
                 {
@@ -1344,7 +1344,7 @@ namespace RalreLor.Droid
         private void AfterRenameFolder(IRestResponse<ResourceModel> response)
         {
             string message = "";
-            if ((int)response.StatusCode == 200)
+            if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 // Reload Data
                 LoadPlaylistFolderData();

@@ -262,7 +262,7 @@ namespace RalreLor.Droid
                     {
                         // A non-200 status, a null body or an empty list only stops the spinner.
                         // The grid keeps whatever it showed before, and no offline notice appears.
-                        if ((int)response.StatusCode == 200 && response.Data != null && response.Data.Count > 0)
+                        if (response.StatusCode == System.Net.HttpStatusCode.OK && response.Data != null && response.Data.Count > 0)
                         {
                             RegionList = new List<ContinentRegionModel>();
                             // The list was just created, so this test is false whenever it runs

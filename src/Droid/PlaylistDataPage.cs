@@ -450,7 +450,7 @@ namespace RalreLor.Droid
                             AndroidAPI.MyPlayList = AndroidAPI.StudentPlayList;
                         }
 
-                        if ((HttpStatusCode)response.StatusCode == HttpStatusCode.OK)
+                        if (response.StatusCode == HttpStatusCode.OK)
                         {
                             userRights = new UserRights();
                             userRights = JsonConvert.DeserializeObject<UserRights>(response.Content);
@@ -461,7 +461,7 @@ namespace RalreLor.Droid
 
                             LoadPlaylist();
                         }
-                        else if ((HttpStatusCode)response.StatusCode == HttpStatusCode.Unauthorized)
+                        else if (response.StatusCode == HttpStatusCode.Unauthorized)
                         {
                             userRights = new UserRights();
 
@@ -557,7 +557,7 @@ namespace RalreLor.Droid
                     this.RunOnUiThread(() =>
                     {
 
-                        if ((HttpStatusCode)response.StatusCode == HttpStatusCode.OK)
+                        if (response.StatusCode == HttpStatusCode.OK)
                         {
                             if (LoadedPlaylistTracksView != null)
                             {
@@ -592,7 +592,7 @@ namespace RalreLor.Droid
                                 ScreenUtility.StopLoading();
                             }
                         }
-                        else if ((HttpStatusCode)response.StatusCode == HttpStatusCode.Unauthorized)
+                        else if (response.StatusCode == HttpStatusCode.Unauthorized)
                         {
                             ScreenUtility.StopLoading();
                             NavigationUtility.BackToLogin();
@@ -1509,7 +1509,7 @@ namespace RalreLor.Droid
 
             ScreenUtility.StopLoading();
 
-            if ((HttpStatusCode)response.StatusCode == HttpStatusCode.OK)
+            if (response.StatusCode == HttpStatusCode.OK)
             {
                 // {"Success":true}
                 if (response.Content.ToLower().Contains("true"))
@@ -1643,7 +1643,7 @@ namespace RalreLor.Droid
         {
             string Message = "";
 
-            if ((HttpStatusCode)response.StatusCode == HttpStatusCode.OK)
+            if (response.StatusCode == HttpStatusCode.OK)
             {
                 PlaylistDataLoaded = false;
                 LoadPlaylist();
@@ -2017,7 +2017,7 @@ namespace RalreLor.Droid
 
                     this.RunOnUiThread(() =>
                     {
-                        if ((HttpStatusCode)response.StatusCode == HttpStatusCode.OK)
+                        if (response.StatusCode == HttpStatusCode.OK)
                         {
                             ResourcesModel addedFolder = new ResourcesModel
                             {
@@ -2049,7 +2049,7 @@ namespace RalreLor.Droid
 
                     this.RunOnUiThread(() =>
                     {
-                        if ((HttpStatusCode)response.StatusCode == HttpStatusCode.OK)
+                        if (response.StatusCode == HttpStatusCode.OK)
                         {
                             ResourcesModel addedPlaylist = new ResourcesModel
                             {
@@ -2308,7 +2308,7 @@ namespace RalreLor.Droid
 
             var response = await AndroidAPI.CallGetCurrentUserPlayList(AndroidAPI.GetPlayList);
 
-            if ((HttpStatusCode)response.StatusCode == HttpStatusCode.OK)
+            if (response.StatusCode == HttpStatusCode.OK)
             {
                 this.BindUserPlaylistData(response.Data, PlaylistLevel, "Playlist Tabs");
             }
@@ -2330,7 +2330,7 @@ namespace RalreLor.Droid
 
             this.RunOnUiThread(() =>
             {
-                if ((HttpStatusCode)response.StatusCode == HttpStatusCode.OK)
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     this.BindUserPlaylistData(response.Data, PlaylistLevel, tab.Name);
                 }
@@ -2351,7 +2351,7 @@ namespace RalreLor.Droid
             try
             {
                 var response = await AndroidAPI.CallGetCurrentUserPlayList(folder.Resource.TrimEnd());
-                if ((HttpStatusCode)response.StatusCode == HttpStatusCode.OK)
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     BindUserPlaylistData(response.Data, PlaylistLevel, folder.Name);
                 }
@@ -2416,7 +2416,7 @@ namespace RalreLor.Droid
                 {
                     ScreenUtility.StopLoading();
 
-                    if ((HttpStatusCode)AddToAlbumResponse.StatusCode == HttpStatusCode.OK)
+                    if (AddToAlbumResponse.StatusCode == HttpStatusCode.OK)
                     {
                         AlertUtility.Alert(this, "", SuccessMessage, () =>
                         {
@@ -2504,7 +2504,7 @@ namespace RalreLor.Droid
             {
                 var isDeleted = await AndroidAPI.CallDeletePlaylistTrack(ToBeDeleted.Resource, ToBeDeleted);
 
-                if ((HttpStatusCode)isDeleted.StatusCode == HttpStatusCode.OK)
+                if (isDeleted.StatusCode == HttpStatusCode.OK)
                 {
                     UpdateAfterDelete(ActionToPlaylistTrack, ToBeDeleted.Tracks[0], LoadedPlaylist);
 

@@ -55,12 +55,12 @@ namespace RalreLor.Droid
 			if (position == 0)
 			{
 				ImageView iView = (ImageView)pagelist[position];
-                return iView as ImageView;
+                return iView;
 			}
 			else
 			{
 				WebView wView = (WebView)pagelist[position];
-                return wView as WebView;
+                return wView;
 			}
         }
 

@@ -15,11 +15,11 @@ using Xunit;
 
 namespace RalreLor.Tests
 {
-    /// <summary>J1-J9: start, login and the account pages, run through the host program against the server replacement.</summary>
+    /// <summary>Start, login and the account pages, run through the host program against the server replacement.</summary>
     public class AccountJobsTests
     {
         [Fact]
-        public void J1_NewerVersionShowsTheUpdatePrompt()
+        public void NewerVersionShowsTheUpdatePrompt()
         {
             using var app = new AppSession("--data " + DataFile(d => d["Version"]["AppVersion"] = "1.1", d => d["Version"]["AppBuildNo"] = 2,
                 d => d["Version"]["BroadCastVersion"] = true));
@@ -29,7 +29,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J2_LogsInAndLandsOnHome()
+        public void LogsInAndLandsOnHome()
         {
             using var app = new AppSession();
             app.Do("type txtUserName anna");
@@ -40,7 +40,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J3_NextStartLogsInBySavedCredential_AndOpensOffline()
+        public void NextStartLogsInBySavedCredential_AndOpensOffline()
         {
             using var app = new AppSession();
             app.LogIn("anna");
@@ -55,7 +55,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J4_PreviewWithoutAnAccount()
+        public void PreviewWithoutAnAccount()
         {
             using var app = new AppSession();
             Assert.Contains("t_title TextView \"Welcome to the Preview\"", app.Do("tap btnPreview"));
@@ -70,7 +70,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J5_ForgottenPassword()
+        public void ForgottenPassword()
         {
             using var app = new AppSession();
             app.Do("tap btnForgot");
@@ -84,7 +84,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J6_SignUpFromAnInstitutionsNetwork()
+        public void SignUpFromAnInstitutionsNetwork()
         {
             using var app = new AppSession("--data " + DataFile(d => d["Institutions"][0]["Ips"].AsArray().Add("127.0.0.1")));
             Assert.Contains("Label_University TextView \"Northfield University\"", app.Do("tap btnSignup"));
@@ -98,7 +98,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J7_ActivationCodeThenActivationLink()
+        public void ActivationCodeThenActivationLink()
         {
             using var app = new AppSession();
             Assert.Contains("== CodeActivation", app.Do("tap btnSignup"));
@@ -118,7 +118,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J8_LogOutStopsPlaybackAndForgetsTheCredential()
+        public void LogOutStopsPlaybackAndForgetsTheCredential()
         {
             using var app = new AppSession();
             app.LogIn("anna");
@@ -135,7 +135,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J9_SubscriptionAndStudentWarnings_ExpiredRefused()
+        public void SubscriptionAndStudentWarnings_ExpiredRefused()
         {
             using var app = new AppSession();
             app.LogIn("ben");

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace RalreLor.Tests
 {
-    /// <summary>J10-J14: home, browse, recent additions, search and recently played, run through the host program against the server replacement.</summary>
+    /// <summary>Home, browse, recent additions, search and recently played, run through the host program against the server replacement.</summary>
     public class CatalogueJobsTests
     {
         static AppSession LoggedIn(string user = "anna")
@@ -16,7 +16,7 @@ namespace RalreLor.Tests
         static int Rows(string screen) => Regex.Matches(screen, @"^\s+\[\d+\] ", RegexOptions.Multiline).Count;
 
         [Fact]
-        public void J10_HomeShowsRecentAndFeaturedAdditions_TileOpensItsAlbum()
+        public void HomeShowsRecentAndFeaturedAdditions_TileOpensItsAlbum()
         {
             using var app = LoggedIn();
             Assert.Contains("imgRecentAdditions4 ImageView \"" + app.Url + "/images/low/FNV1005.gif\"", app.Screen);
@@ -33,7 +33,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J11_BrowseContinentsRegionsCataloguesToAnAlbum()
+        public void BrowseContinentsRegionsCataloguesToAnAlbum()
         {
             using var app = LoggedIn();
             var browse = app.Do("tap llBrowseMenu");
@@ -54,7 +54,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J12_RecentAdditionsListsEveryAdditionNewestFirst()
+        public void RecentAdditionsListsEveryAdditionNewestFirst()
         {
             using var app = LoggedIn();
             var recent = app.Do("tap vwRecentAdditionsRow");
@@ -67,7 +67,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J13_SearchAsksHintsWhileTypingShowsAPageOfResultsAndTheNextOnScroll()
+        public void SearchAsksHintsWhileTypingShowsAPageOfResultsAndTheNextOnScroll()
         {
             using var app = LoggedIn();
             var intro = app.Do("tap llSearchMenu");
@@ -91,7 +91,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J14_RecentlyPlayedNewestFirst_OpensAndPlays_ThenCleared()
+        public void RecentlyPlayedNewestFirst_OpensAndPlays_ThenCleared()
         {
             using var app = LoggedIn();
             app.Do("tap llPlayListMenu");

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace RalreLor.Tests
 {
-    /// <summary>J27-J28: the Others page's static pages and contact, the bottom menu bar, the back stack and the last page restored.</summary>
+    /// <summary>The Others page's static pages and contact, the bottom menu bar, the back stack and the last page restored.</summary>
     public class NavigationJobsTests
     {
         static AppSession LoggedIn()
@@ -15,7 +15,7 @@ namespace RalreLor.Tests
         static string Active(string menu) => "img" + menu + " ImageView \"@drawable/MenuIcon" + menu + "S\"";
 
         [Fact]
-        public void J27_StaticPagesLoadFromTheServerAndContactOpensAnEmail()
+        public void StaticPagesLoadFromTheServerAndContactOpensAnEmail()
         {
             using var app = LoggedIn();
             Assert.Contains("name TextView \"Anna Berg\"", app.Do("tap llOthersMenu"));
@@ -36,7 +36,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J28_MenuBarMarksThePageBackWalksTheStackAndTheLastPageComesBack()
+        public void MenuBarMarksThePageBackWalksTheStackAndTheLastPageComesBack()
         {
             using var app = LoggedIn();
             Assert.Contains(Active("Home"), app.Screen);

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace RalreLor.Tests
 {
-    /// <summary>J22-J26: downloads, the offline pages and the start-up clean-up, run through the host program.</summary>
+    /// <summary>Downloads, the offline pages and the start-up clean-up, run through the host program.</summary>
     public class OfflineJobsTests
     {
         // Beethoven (FNV1001, six tracks) from Home, downloaded whole through the album page's menu.
@@ -48,7 +48,7 @@ namespace RalreLor.Tests
         static SQLiteConnection Db(AppSession app) => new SQLiteConnection(Path.Combine(app.DataDir, "Documents", "Data", "quatelor.db3"));
 
         [Fact]
-        public void J22_DownloadsAnAlbumAndATrack_AndTellsWhatIsAlreadyThere()
+        public void DownloadsAnAlbumAndATrack_AndTellsWhatIsAlreadyThere()
         {
             using var app = new AppSession();
             app.LogIn("anna");
@@ -69,7 +69,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J23_DownloadsAPlaylist()
+        public void DownloadsAPlaylist()
         {
             using var app = new AppSession();
             app.LogIn("anna");
@@ -82,7 +82,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J24_OfflineAlbumIsListedOpenedPlayedAndDeleted()
+        public void OfflineAlbumIsListedOpenedPlayedAndDeleted()
         {
             using var app = new AppSession();
             app.LogIn("anna");
@@ -104,7 +104,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J25_OfflinePlaylistIsListedOpenedPlayedAndDeleted()
+        public void OfflinePlaylistIsListedOpenedPlayedAndDeleted()
         {
             using var app = new AppSession();
             app.LogIn("anna");
@@ -127,7 +127,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J26_NextStartUploadsOfflinePlaysAndRemovesExpiredContent()
+        public void NextStartUploadsOfflinePlaysAndRemovesExpiredContent()
         {
             using var app = new AppSession();
             app.LogIn("anna");

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace RalreLor.Tests
 {
-    /// <summary>J15-J18: album page, full player, streaming logs and audio settings, through the host program against the
+    /// <summary>Album page, full player, streaming logs and audio settings, through the host program against the
     /// server replacement (its audio lasts 1 s per minute of a track), then the rules they rest on.</summary>
     public class PlayerJobsTests
     {
@@ -37,7 +37,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J15_AlbumPageShowsWorksAndPlaysATrackInTheFooter()
+        public void AlbumPageShowsWorksAndPlaysATrackInTheFooter()
         {
             using var app = LoggedIn("anna");
             var album = Elgar(app);
@@ -55,7 +55,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J16_FullPlayerPausesSeeksSkipsAdvancesAndViewsTheAlbum()
+        public void FullPlayerPausesSeeksSkipsAdvancesAndViewsTheAlbum()
         {
             using var app = LoggedIn("anna");
             Elgar(app);
@@ -82,7 +82,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J17_PlaysAreLoggedOnlineAndOfflineOnesAreUploadedAtTheNextStart()
+        public void PlaysAreLoggedOnlineAndOfflineOnesAreUploadedAtTheNextStart()
         {
             using var app = LoggedIn("anna");
             Elgar(app);
@@ -106,7 +106,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J18_ChosenBitRateIsKeptAndUsedInStreamUrls()
+        public void ChosenBitRateIsKeptAndUsedInStreamUrls()
         {
             using var app = LoggedIn("anna");
             app.Do("tap llOthersMenu");

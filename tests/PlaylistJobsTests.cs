@@ -2,7 +2,7 @@ using Xunit;
 
 namespace RalreLor.Tests
 {
-    /// <summary>J19-J21: playlist tabs, folders, playlists and their tracks, run through the host program against the server replacement.</summary>
+    /// <summary>Playlist tabs, folders, playlists and their tracks, run through the host program against the server replacement.</summary>
     public class PlaylistJobsTests
     {
         static AppSession LogIn(string user = "anna")
@@ -22,7 +22,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J19_OpensTabsFoldersPlaylistsAndPlaysAPlaylist()
+        public void OpensTabsFoldersPlaylistsAndPlaysAPlaylist()
         {
             using var app = LogIn();
             var tabs = app.Do("tap llPlayListMenu");
@@ -41,7 +41,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J20_CreatesRenamesAndDeletesAFolder()
+        public void CreatesRenamesAndDeletesAFolder()
         {
             using var app = OpenTab(0);
             app.Do("menu 1");
@@ -59,7 +59,7 @@ namespace RalreLor.Tests
         }
 
         [Fact]
-        public void J21_AddsAnAlbumTrackToANewPlaylistAndRemovesIt()
+        public void AddsAnAlbumTrackToANewPlaylistAndRemovesIt()
         {
             using var app = LogIn();
             app.Do("tap imgRecentAdditions0");

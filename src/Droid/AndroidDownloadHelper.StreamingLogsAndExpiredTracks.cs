@@ -67,8 +67,6 @@ namespace RalreLor.Droid
                 // Track and contributor rows are limited to the signed-in user; album
                 // rows are not filtered by user.
                 var currentUserName = AndroidUserDefaultSetting.GetUserName();
-                var imagePath = OfflineHelper.GetImagePath(currentUserName, OfflineHelper.GetLibraryPath(), "Album");
-                var audioPath = OfflineHelper.GetAudioPath(currentUserName, OfflineHelper.GetLibraryPath(), "Album");
 
                 var db = OfflineHelper.OpenDbAsync();
 
@@ -92,9 +90,9 @@ namespace RalreLor.Droid
                                     {
                                         // The cover and audio files are removed before the rows
                                         // that name them, so the file names are still known.
-                                        DeleteOfflinePhysicalData(Path.Combine(imagePath, album.Id, track.TrackCoverHighRes));
-                                        DeleteOfflinePhysicalData(Path.Combine(imagePath, album.Id, track.TrackCoverLowRes));
-                                        DeleteOfflinePhysicalData(Path.Combine(audioPath, album.Id, track.AudioResource));
+                                        DeleteOfflinePhysicalData(Path.Combine(AlbumDir(false, currentUserName, album.Id), track.TrackCoverHighRes));
+                                        DeleteOfflinePhysicalData(Path.Combine(AlbumDir(false, currentUserName, album.Id), track.TrackCoverLowRes));
+                                        DeleteOfflinePhysicalData(Path.Combine(AlbumDir(true, currentUserName, album.Id), track.AudioResource));
 
                                         // Group contributors are matched to the track by
                                         // catalogue, disc and track number, plus the user.

@@ -472,9 +472,6 @@ namespace RalreLor.Droid
             CheckSessionVariables();
             TaskCompletionSource<IRestResponse> tcs = new TaskCompletionSource<IRestResponse>();
             var client = new RestSharp.RestClient(Globals.API_URL);
-            // The hint text is passed to AddParameter as it is. RestSharp applies the URL
-            // encoding itself.
-            var str = searchText;
             // The hint path is written inline rather than taken from the route constants above. It
             // gets no free-user prefix and logs no analytics event.
             IRestRequest request = new RestSharp.RestRequest("/nml3search/hint", Method.GET);
@@ -482,7 +479,8 @@ namespace RalreLor.Droid
             request.AddHeader("Content-Type", "application/json");
             request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             request = AndroidAPISigningHelper.Authenticate(client, request);
-            request.AddParameter("query", str);
+            // The hint text is passed as it is; RestSharp applies the URL encoding itself.
+            request.AddParameter("query", searchText);
             request.AddParameter("type", searchType);
             client.ExecuteAsync(request, response =>
             {

@@ -78,20 +78,19 @@ namespace RalreLor.Droid
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            int layoutID = Resource.Layout.popup_menu_cell;
-            var itemView = LayoutInflater.From(parent.Context).Inflate(layoutID, parent, false);
+            var itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.popup_menu_cell, parent, false);
 
             return new AlbumPageRightMenuAdapterViewHolder(itemView, OnClick, OnLongClick);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)
         {
-            var customerArticlesItem = menus[position];
+            var menuItem = menus[position];
             AlbumPageRightMenuAdapterViewHolder _viewHolder = viewHolder as AlbumPageRightMenuAdapterViewHolder;
             // Rename and Delete glyphs come from the FontAwesome light face. All other glyphs use
             // the regular face of the other font, so the icon char must exist in that font. A null
             // MenuName throws here.
-            if (customerArticlesItem.MenuName.ToLower().Contains("rename") || customerArticlesItem.MenuName.ToLower().Contains("delete"))
+            if (menuItem.MenuName.ToLower().Contains("rename") || menuItem.MenuName.ToLower().Contains("delete"))
             {
                 _viewHolder.LeftIcon.Typeface = AndroidFonts.FontAwesome5(SELBERIOFontWeight.Light);
             }
@@ -99,11 +98,11 @@ namespace RalreLor.Droid
             {
                 _viewHolder.LeftIcon.Typeface = AndroidFonts.AppleFont(SELBERIOFontWeight.Regular);
             }
-            _viewHolder.LeftIcon.Text = customerArticlesItem.MenuIcon.ToString();
-            _viewHolder.MenuText.Text = customerArticlesItem.MenuName;
+            _viewHolder.LeftIcon.Text = menuItem.MenuIcon.ToString();
+            _viewHolder.MenuText.Text = menuItem.MenuName;
             _viewHolder.MenuText.Typeface = AndroidFonts.OpenSans(SELBERIOFontWeight.SemiBold, SELBERIOFontStyle.Normal);
             // Must be set so the click handlers pass the current item.
-            _viewHolder.MenuModelItem = customerArticlesItem;
+            _viewHolder.MenuModelItem = menuItem;
 
         }
 

@@ -67,11 +67,9 @@ namespace RalreLor.Droid
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            int _Layout = Resource.Layout.AudioPlayerMenuRecyclerViewItem;
-            View itemView = LayoutInflater.From(parent.Context).Inflate(_Layout, parent, false);
+            View itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.AudioPlayerMenuRecyclerViewItem, parent, false);
 
-            var vh = new AudioPlayerPageRightMenuAdapterViewHolder(itemView, OnClick, OnLongClick);
-            return vh;
+            return new AudioPlayerPageRightMenuAdapterViewHolder(itemView, OnClick, OnLongClick);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)

@@ -65,8 +65,7 @@ namespace RalreLor.Droid
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            int _Layout = Resource.Layout.CategoryListRow;
-            View itemView = LayoutInflater.From(parent.Context).Inflate(_Layout, parent, false);
+            View itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.CategoryListRow, parent, false);
             // Square two-column tiles. The width is the screen width minus 30dp of total
             // horizontal margin (10+5+5+10), halved. For example, with a 1080px screen at 3x
             // density: (1080 - 90) / 2 = 495px.
@@ -74,8 +73,7 @@ namespace RalreLor.Droid
             itemView.LayoutParameters.Height = WidthHeight;
             itemView.LayoutParameters.Width = WidthHeight;
 
-            var vh = new CategoryListAdapterViewHolder(itemView, OnClick, OnLongClick);
-            return vh;
+            return new CategoryListAdapterViewHolder(itemView, OnClick, OnLongClick);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)

@@ -65,8 +65,7 @@ namespace RalreLor.Droid
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            int _Layout = Resource.Layout.FeaturedAdditionsRow;
-            View itemView = LayoutInflater.From(parent.Context).Inflate(_Layout, parent, false);
+            View itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.FeaturedAdditionsRow, parent, false);
 
             int margin = SELBERIOUtility.ConvertDPToPixels(5);
             int margin2 = SELBERIOUtility.ConvertDPToPixels(8);
@@ -79,8 +78,7 @@ namespace RalreLor.Droid
             itemView.LayoutParameters.Height = WidthHeight + SELBERIOUtility.ConvertDPToPixels(35);
             itemView.LayoutParameters.Width = WidthHeight;
 
-            var vh = new FeaturedAdditionsAdapterViewHolder(itemView, OnClick, OnLongClick);
-            return vh;
+            return new FeaturedAdditionsAdapterViewHolder(itemView, OnClick, OnLongClick);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)

@@ -76,10 +76,8 @@ namespace RalreLor.Droid
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            int resId = Resource.Layout.listview_folder_list_cell;
-            View itemView = LayoutInflater.From(parent.Context).Inflate(resId, parent, false);
-            var vh = new PlaylistItemsListAdapterViewHolder(itemView, OnClick, OnLongClick, OnMenuClick);
-            return vh;
+            View itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.listview_folder_list_cell, parent, false);
+            return new PlaylistItemsListAdapterViewHolder(itemView, OnClick, OnLongClick, OnMenuClick);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)

@@ -70,10 +70,8 @@ namespace RalreLor.Droid
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            int resId = Resource.Layout.listview_playlist_page_menu_cell;
-            View itemView = LayoutInflater.From(parent.Context).Inflate(resId, parent, false);
-            var vh = new PlaylistPageRightMenuAdapterViewHolder(itemView, OnClick, OnLongClick);
-            return vh;
+            View itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.listview_playlist_page_menu_cell, parent, false);
+            return new PlaylistPageRightMenuAdapterViewHolder(itemView, OnClick, OnLongClick);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)

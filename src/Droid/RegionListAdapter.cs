@@ -72,13 +72,12 @@ namespace RalreLor.Droid
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            int layoutID = Resource.Layout.layout_region_list_cell;
-            View itemView = LayoutInflater.From(parent.Context).Inflate(layoutID, parent, false);
+            View itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.layout_region_list_cell, parent, false);
 
-            int nDefaultMargin = Application.Context.Resources.DisplayMetrics.WidthPixels;
+            int nScreenWidth = Application.Context.Resources.DisplayMetrics.WidthPixels;
             // Two square cells per row: screen width minus 30 dp of margins (10 + 5 + 5 + 10),
             // halved. For example, 1080 px at 3x density gives (1080 - 90) / 2 = 495 px.
-            int nCellSize = (nDefaultMargin - SELBERIOUtility.ConvertDPToPixels(10 + 20)) / 2;
+            int nCellSize = (nScreenWidth - SELBERIOUtility.ConvertDPToPixels(10 + 20)) / 2;
             itemView.LayoutParameters.Height = nCellSize;
             itemView.LayoutParameters.Width = nCellSize;
 

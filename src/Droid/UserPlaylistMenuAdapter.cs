@@ -78,9 +78,7 @@ namespace RalreLor.Droid
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
 
-            int layoutID = Resource.Layout.layout_usermenu_cell;
-
-            View itemView = LayoutInflater.From(parent.Context).Inflate(layoutID, parent, false);
+            View itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.layout_usermenu_cell, parent, false);
 
             return new UserPlaylistMenuAdapterViewHolder(itemView, OnClick);
         }

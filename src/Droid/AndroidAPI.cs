@@ -499,12 +499,11 @@ namespace RalreLor.Droid
             CheckSessionVariables();
             TaskCompletionSource<IRestResponse<ResourceModel>> tcs = new TaskCompletionSource<IRestResponse<ResourceModel>>();
             IRestClient client = new RestSharp.RestClient(Globals.API_URL);
-            var finalres = resource;
             // The try only covers building and dispatching the request. If an exception is caught
             // here, it is set on tcs and the await below rethrows it.
             try
             {
-                IRestRequest request = new RestSharp.RestRequest(finalres, Method.GET);
+                IRestRequest request = new RestSharp.RestRequest(resource, Method.GET);
                 request.AddHeader("Accept", "application/json");
                 request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
                 request = AndroidAPISigningHelper.Authenticate(client, request);
@@ -633,8 +632,7 @@ namespace RalreLor.Droid
             string audioBitRate = PlayersUtility.GetAudioBitRate();
             TaskCompletionSource<IRestResponse> tcs = new TaskCompletionSource<IRestResponse>();
             IRestClient client = new RestSharp.RestClient(Globals.API_URL);
-            var finalres = resource;
-            IRestRequest request = new RestSharp.RestRequest(finalres, Method.GET);
+            IRestRequest request = new RestSharp.RestRequest(resource, Method.GET);
             request.AddHeader("Accept", "application/json");
             request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
             request = AndroidAPISigningHelper.Authenticate(client, request);
@@ -676,8 +674,7 @@ namespace RalreLor.Droid
             client.ExecuteAsync(request, response =>
             {
                 LogApiEvent(Globals.CreateStreamingLogAPI, AudioResource);
-                var results = response;
-                tcs.SetResult(results);
+                tcs.SetResult(response);
             });
             return await tcs.Task;
         }
@@ -697,17 +694,17 @@ namespace RalreLor.Droid
             // Expiry for the signed link is one day from now in UTC, converted to an int by the
             // signing helper. The same value goes into both the signed string and the Expires
             // query parameter, so the two must stay identical or the signature will not match.
-            int NTPTime = AndroidAPISigningHelper.ToInt(DateTime.UtcNow.AddDays(1));
+            int expires = AndroidAPISigningHelper.ToInt(DateTime.UtcNow.AddDays(1));
             // The string to sign is the method, two empty lines, the expiry and the resource path,
             // joined by newlines. For example, "GET\n\n\n1700000000\n/track/1" signed with the
             // session secret key. The path must be exactly the one appended to the URL below.
-            var signature = AndroidAPISigningHelper.GenerateSignature(string.Format("{0}\n\n\n{1}\n{2}", "GET", NTPTime.ToString(), strResource), Globals.session.SecretKey);
+            var signature = AndroidAPISigningHelper.GenerateSignature(string.Format("{0}\n\n\n{1}\n{2}", "GET", expires.ToString(), strResource), Globals.session.SecretKey);
             // The signature is URL-encoded because it is placed in a query string. The access key
             // and expiry are inserted as they are.
-            var mp3 = string.Format("?NXSAccessKeyID={0}&Expires={1}&Signature={2}", Globals.session.AccessKey, NTPTime.ToString(), System.Web.HttpUtility.UrlEncode(signature));
+            var signedQuery = string.Format("?NXSAccessKeyID={0}&Expires={1}&Signature={2}", Globals.session.AccessKey, expires.ToString(), System.Web.HttpUtility.UrlEncode(signature));
             // The result is API_URL + resource + query. strResource is expected to start with "/"
             // and to carry no query of its own, because "?" is always added here.
-            return Globals.API_URL + strResource + mp3;
+            return Globals.API_URL + strResource + signedQuery;
         }
 
         public static async Task<IRestResponse<ResourceModel>> CallAddFolder(string resource, string folderName)
@@ -728,8 +725,7 @@ namespace RalreLor.Droid
             client.ExecuteAsync<ResourceModel>(request, response =>
             {
                 LogApiEvent(Globals.AddFolderAPI, folderName);
-                IRestResponse<ResourceModel> results = response;
-                tcs.SetResult(results);
+                tcs.SetResult(response);
             });
             return await tcs.Task;
         }
@@ -747,8 +743,7 @@ namespace RalreLor.Droid
             client.ExecuteAsync(request, response =>
             {
                 LogApiEvent(Globals.DeleteFolderAPI, resource);
-                IRestResponse results = response;
-                tcs.SetResult(results);
+                tcs.SetResult(response);
             });
             return await tcs.Task;
         }
@@ -762,17 +757,16 @@ namespace RalreLor.Droid
             request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
             request.AddHeader("AcceptType", "application/json");
             request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
-            ResourceModel addFolderModel = new ResourceModel();
-            addFolderModel.Name = newFolderName;
+            ResourceModel renameFolderModel = new ResourceModel();
+            renameFolderModel.Name = newFolderName;
             // The rename body carries the resource path as well as the new name.
-            addFolderModel.Resource = resource;
-            request.AddObject(addFolderModel);
+            renameFolderModel.Resource = resource;
+            request.AddObject(renameFolderModel);
             request = AndroidAPISigningHelper.Authenticate(client, request);
             client.ExecuteAsync<ResourceModel>(request, response =>
             {
                 LogApiEvent(Globals.RenameFolderAPI, newFolderName);
-                IRestResponse<ResourceModel> results = response;
-                tcs.SetResult(results);
+                tcs.SetResult(response);
             });
             return await tcs.Task;
         }
@@ -795,8 +789,7 @@ namespace RalreLor.Droid
                 // Adding a playlist is reported under AddFolderAPI, the same event name as
                 // creating a folder.
                 LogApiEvent(Globals.AddFolderAPI, playlistname);
-                IRestResponse<ResourceModel> results = response;
-                tcs.SetResult(results);
+                tcs.SetResult(response);
             });
             return await tcs.Task;
         }
@@ -818,8 +811,7 @@ namespace RalreLor.Droid
             client.ExecuteAsync<ResourceModel>(request, response =>
             {
                 LogApiEvent(Globals.RenamePlayerListAPI, newPlaylistName);
-                IRestResponse<ResourceModel> results = response;
-                tcs.SetResult(results);
+                tcs.SetResult(response);
             });
             return await tcs.Task;
         }
@@ -837,8 +829,7 @@ namespace RalreLor.Droid
             client.ExecuteAsync(request, response =>
             {
                 LogApiEvent(Globals.DeletePlayerListAPI, resource);
-                IRestResponse results = response;
-                tcs.SetResult(results);
+                tcs.SetResult(response);
             });
             return await tcs.Task;
         }
@@ -855,8 +846,8 @@ namespace RalreLor.Droid
             request.AddHeader("Content-Type", "application/json");
             request.AddHeader("Accept", "application/json");
             request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
-            var result = new TrackList();
-            result.Title = trackListModal.Title;
+            var body = new TrackList();
+            body.Title = trackListModal.Title;
             List<Track> list = new List<Track>();
             // Each track is mapped to the wire shape using the lowercase fields title, albumcode,
             // disc and track. A null Tracks list throws here, before any request is sent.
@@ -868,16 +859,15 @@ namespace RalreLor.Droid
                         disc = t.Disc,
                         track = t.Track
                     }).ToList();
-            result.Tracks = list;
+            body.Tracks = list;
             // RequestFormat must be Json before AddBody so that the body is serialized as JSON.
             request.RequestFormat = DataFormat.Json;
-            request.AddBody(result);
+            request.AddBody(body);
             request = AndroidAPISigningHelper.Authenticate(client, request);
             client.ExecuteAsync(request, response =>
             {
                 LogApiEvent(Globals.UpdatePlayListAPI, resource);
-                IRestResponse results = response;
-                tcs.SetResult(results);
+                tcs.SetResult(response);
             });
             return await tcs.Task;
         }
@@ -886,7 +876,7 @@ namespace RalreLor.Droid
         /// This is the same form POST as CallAddPlaylistToFolder_ForMenu, but the response is
         /// parsed as TrackListModel instead of ResourceModel.
         /// </summary>
-        public static async Task<IRestResponse<TrackListModel>> CallAddPlaylistToFolder(string resource, string folderName)
+        public static async Task<IRestResponse<TrackListModel>> CallAddPlaylistToFolder(string resource, string playlistName)
         {
             CheckSessionVariables();
             TaskCompletionSource<IRestResponse<TrackListModel>> tcs = new TaskCompletionSource<IRestResponse<TrackListModel>>();
@@ -895,15 +885,14 @@ namespace RalreLor.Droid
             request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
             request.AddHeader("AcceptType", "application/json");
             request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
-            TrackListModel addFolderModel = new TrackListModel();
-            addFolderModel.Title = folderName;
-            request.AddObject(addFolderModel);
+            TrackListModel addPlaylistModel = new TrackListModel();
+            addPlaylistModel.Title = playlistName;
+            request.AddObject(addPlaylistModel);
             request = AndroidAPISigningHelper.Authenticate(client, request);
             client.ExecuteAsync<TrackListModel>(request, response =>
             {
-                LogApiEvent(Globals.AddFolderAPI, folderName);
-                IRestResponse<TrackListModel> results = response;
-                tcs.SetResult(results);
+                LogApiEvent(Globals.AddFolderAPI, playlistName);
+                tcs.SetResult(response);
             });
             return await tcs.Task;
         }
@@ -921,8 +910,8 @@ namespace RalreLor.Droid
             request.AddHeader("Content-Type", "application/json");
             request.AddHeader("Accept", "application/json");
             request.AddHeader("X-NXS-Date", DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss G\\MT", CultureInfo.InvariantCulture));
-            var result = new TrackList();
-            result.Title = trackListModal.Title;
+            var body = new TrackList();
+            body.Title = trackListModal.Title;
             List<Track> list = new List<Track>();
             list = (from t in trackListModal.Tracks
                     select new Track
@@ -932,15 +921,14 @@ namespace RalreLor.Droid
                         disc = t.Disc,
                         track = t.Track
                     }).ToList();
-            result.Tracks = list;
+            body.Tracks = list;
             request.RequestFormat = DataFormat.Json;
-            request.AddBody(result);
+            request.AddBody(body);
             request = AndroidAPISigningHelper.Authenticate(client, request);
             client.ExecuteAsync(request, response =>
             {
                 LogApiEvent(Globals.UpdatePlayListAPI, resource);
-                IRestResponse results = response;
-                tcs.SetResult(results);
+                tcs.SetResult(response);
             });
             return await tcs.Task;
         }

@@ -181,12 +181,12 @@ namespace RalreLor.Droid
         /// This lists work-level contributors other than composers, arrangers and lyricists, joined
         /// by " • ". It will throw on a contributor with a null type because of the Trim call.
         /// </summary>
-        public static string GetWorkPerformers(Tracks album)
+        public static string GetWorkPerformers(Tracks track)
         {
             string perf = "";
-            if (album != null && album.TrackGroupContributors != null )
+            if (track != null && track.TrackGroupContributors != null )
             {
-                foreach (var cont in album.TrackGroupContributors)
+                foreach (var cont in track.TrackGroupContributors)
                 {
                     if (cont.type.Trim() != ComposerPersonTypes.Composer.ToString()
                         && cont.type.Trim() != ComposerPersonTypes.Arranger.ToString()
@@ -200,12 +200,12 @@ namespace RalreLor.Droid
 
             return perf;
         }
-        public static string GetWorkPerformers(TrackViewModel album)
+        public static string GetWorkPerformers(TrackViewModel track)
         {
             string perf = "";
-            if (album != null && album.TrackGroupContributors != null)
+            if (track != null && track.TrackGroupContributors != null)
             {
-                foreach (var cont in album.TrackGroupContributors)
+                foreach (var cont in track.TrackGroupContributors)
                 {
                     if (cont.type.Trim() != ComposerPersonTypes.Composer.ToString()
                         && cont.type.Trim() != ComposerPersonTypes.Arranger.ToString()
@@ -224,12 +224,12 @@ namespace RalreLor.Droid
         /// This is the same filter as GetWorkPerformers, but applied to the track's own
         /// contributors instead of the work's.
         /// </summary>
-        public static string GetTrackPerformers(Tracks album)
+        public static string GetTrackPerformers(Tracks track)
         {
             string perf = "";
-            if (album != null && album.contributors != null)
+            if (track != null && track.contributors != null)
             {
-                foreach (var cont in album.contributors)
+                foreach (var cont in track.contributors)
                 {
                     if (cont.type.Trim() != ComposerPersonTypes.Composer.ToString()
                         && cont.type.Trim() != ComposerPersonTypes.Arranger.ToString()
@@ -243,12 +243,12 @@ namespace RalreLor.Droid
 
             return perf;
         }
-        public static string GetTrackPerformers(TrackViewModel album)
+        public static string GetTrackPerformers(TrackViewModel track)
         {
             string perf = "";
-            if (album != null && album.contributors != null)
+            if (track != null && track.contributors != null)
             {
-                foreach (var cont in album.contributors)
+                foreach (var cont in track.contributors)
                 {
                     if (cont.type.Trim() != ComposerPersonTypes.Composer.ToString()
                         && cont.type.Trim() != ComposerPersonTypes.Arranger.ToString()
@@ -300,7 +300,7 @@ namespace RalreLor.Droid
             return composer;
         }
 
-        public static string GetWorkComposers(Tracks album, ComposerPersonTypes pt = ComposerPersonTypes.Composer)
+        public static string GetWorkComposers(Tracks track, ComposerPersonTypes pt = ComposerPersonTypes.Composer)
         {
             string composer = "";
             string ctype = "";
@@ -309,9 +309,9 @@ namespace RalreLor.Droid
             if (pt == AlbumUtility.ComposerPersonTypes.Author) ctype = AlbumUtility.ComposerPersonTypes.Author.ToString();
             if (pt == AlbumUtility.ComposerPersonTypes.Lyricist) ctype = AlbumUtility.ComposerPersonTypes.Lyricist.ToString();
 
-            if (album != null && album.TrackGroupContributors != null)
+            if (track != null && track.TrackGroupContributors != null)
             {
-                foreach (var cont in album.TrackGroupContributors)
+                foreach (var cont in track.TrackGroupContributors)
                 {
                     if (cont.type.Trim().Equals(ctype))
                         composer = composer + cont.name + " • ";
@@ -323,7 +323,7 @@ namespace RalreLor.Droid
 
             return composer;
         }
-        public static string GetTrackComposers(Tracks album, ComposerPersonTypes pt = ComposerPersonTypes.Composer)
+        public static string GetTrackComposers(Tracks track, ComposerPersonTypes pt = ComposerPersonTypes.Composer)
         {
             string composer = "";
             string ctype = "";
@@ -332,9 +332,9 @@ namespace RalreLor.Droid
             if (pt == AlbumUtility.ComposerPersonTypes.Author) ctype = AlbumUtility.ComposerPersonTypes.Author.ToString();
             if (pt == AlbumUtility.ComposerPersonTypes.Lyricist) ctype = AlbumUtility.ComposerPersonTypes.Lyricist.ToString();
 
-            if (album != null && album.contributors != null)
+            if (track != null && track.contributors != null)
             {
-                foreach (var cont in album.contributors)
+                foreach (var cont in track.contributors)
                 {
                     if (cont.type.Trim().Equals(ctype))
                         composer = composer + cont.name + " • ";
@@ -641,8 +641,7 @@ namespace RalreLor.Droid
 
         public static int AddTime(int OldSec, string ToAddTimeStr)
         {
-            int NewSec = OldSec + GetSec(ToAddTimeStr);
-            return NewSec;
+            return OldSec + GetSec(ToAddTimeStr);
         }
         /// <summary>
         /// This expects the fixed "hh:mm:ss" layout with two-digit fields at positions 0, 3 and 6;

@@ -175,7 +175,7 @@ namespace RalreLor.Droid
             linearLayout.Click += delegate
             {
                 //Hide Keyboard
-                imm.HideSoftInputFromWindow(linearLayout.WindowToken, 0);
+                imm.HideSoftInputFromWindow(linearLayout.WindowToken, HideSoftInputFlags.None);
             };
         }
         #endregion

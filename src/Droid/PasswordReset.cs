@@ -113,7 +113,7 @@ namespace RalreLor.Droid
             // Tapping the background hides the soft keyboard.
             linearLayout.Click += (object sender, EventArgs e) =>
             {
-                imm.HideSoftInputFromWindow(linearLayout.WindowToken, 0);
+                imm.HideSoftInputFromWindow(linearLayout.WindowToken, HideSoftInputFlags.None);
             };
         }
 
@@ -176,13 +176,13 @@ namespace RalreLor.Droid
                 Console.WriteLine(ex.Message);
             }
         }
-		void AfterCall(RestSharp.IRestResponse statuscode)
+		void AfterCall(RestSharp.IRestResponse response)
 		{
             // A null response or any status other than 200 counts as failure and shows the API
             // alert. This page stays open either way.
-            if (statuscode != null && statuscode.StatusCode == System.Net.HttpStatusCode.OK)
+            if (response != null && response.StatusCode == System.Net.HttpStatusCode.OK)
 			{
-				Console.WriteLine(statuscode.StatusCode);
+				Console.WriteLine(response.StatusCode);
 
                 ScreenUtility.StopLoading();
                 Intent intent = new Intent(this, typeof(ConfirmationPage));

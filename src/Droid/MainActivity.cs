@@ -68,10 +68,9 @@ namespace RalreLor.Droid
 
 
             //Setup MediaPlayer Service
-            QUATELORMusicApplication nmlwMusicApplication = Application as QUATELORMusicApplication;
             // The application object is published on App.Current before BindSELBERIOService, which is
             // reached through that property.
-            App.Current.QUATELORMusicApplication = nmlwMusicApplication;
+            App.Current.QUATELORMusicApplication = Application as QUATELORMusicApplication;
             App.Current.QUATELORMusicApplication.BindSELBERIOService();
 
             //Get Values passed from LaunchScreen
@@ -92,8 +91,7 @@ namespace RalreLor.Droid
 
             // The application reference is set again here because OnStart can run without
             // OnCreate, for example after OnRestart.
-            QUATELORMusicApplication nmlwMusicApplication = Application as QUATELORMusicApplication;
-            App.Current.QUATELORMusicApplication = nmlwMusicApplication;
+            App.Current.QUATELORMusicApplication = Application as QUATELORMusicApplication;
 
             //Setup Device Constants for API Calls
             OSUtility.SetupDeviceConstants();
@@ -255,7 +253,7 @@ namespace RalreLor.Droid
             MainLinearLayoutLogin.Click += delegate
             {
                 // Tapping anywhere on the background closes the soft keyboard.
-                imm.HideSoftInputFromWindow(MainLinearLayoutLogin.WindowToken, 0);
+                imm.HideSoftInputFromWindow(MainLinearLayoutLogin.WindowToken, HideSoftInputFlags.None);
             };
         }
         //Check New Version
@@ -1003,7 +1001,7 @@ namespace RalreLor.Droid
                     // After the prefix is removed, the query must have five '&'-separated parts in
                     // the order s, sb, u, st, e. Example: "s=abc&sb=xyz&u=12&st=3&e=..." gives
                     // "abc", "xyz", 12, 3 and the e value.
-                    string ActivationCode = AndroidGlobal.ActivationCode.ToString().Replace("ralrelor://activation?", "");
+                    string ActivationCode = AndroidGlobal.ActivationCode.Replace("ralrelor://activation?", "");
                     if (!string.IsNullOrEmpty(ActivationCode))
                     {
                         string[] arr = new string[5];

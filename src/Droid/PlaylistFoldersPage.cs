@@ -92,7 +92,7 @@ namespace RalreLor.Droid
             }
             else if (item.ItemId == 1 && user != null && user.ButtonCreateNew)
             {
-                ShowPlaylistItemsPageRightMenu();
+                ShowCreateFolderPopup();
             }
 
             return base.OnOptionsItemSelected(item);
@@ -373,8 +373,7 @@ namespace RalreLor.Droid
                                 ResourceModel results = JsonConvert.DeserializeObject<ResourceModel>(response.Content);
                                 if (results != null && results.Resources != null && results.Resources.Count > 0)
                                 {
-                                    List<ResourcesModel> superheroes = new List<ResourcesModel>();
-                                    superheroes = results.Resources;
+                                    List<ResourcesModel> folderResources = results.Resources;
 
                                     // Check is FreeUser
                                     if (Globals.IsFreeUser)
@@ -383,7 +382,7 @@ namespace RalreLor.Droid
 
                                         // Free User.
                                         FolderList = new List<PlaylistViewModel>();
-                                        FolderList = superheroes.Select(t => new PlaylistViewModel()
+                                        FolderList = folderResources.Select(t => new PlaylistViewModel()
                                         {
                                             CanModify = false,
                                             Name = t.Name,
@@ -413,7 +412,7 @@ namespace RalreLor.Droid
 
                                         if (user != null && user.MenuRename == true)
                                         {
-                                            FolderList = superheroes.Select(t => new PlaylistViewModel()
+                                            FolderList = folderResources.Select(t => new PlaylistViewModel()
                                             {
                                                 CanModify = t.MenuRename || t.MenuDelete,
                                                 Name = t.Name,
@@ -432,7 +431,7 @@ namespace RalreLor.Droid
                                         }
                                         else
                                         {
-                                            FolderList = superheroes.Select(t => new PlaylistViewModel()
+                                            FolderList = folderResources.Select(t => new PlaylistViewModel()
                                             {
                                                 CanModify = t.MenuRename || t.MenuDelete,
                                                 Name = t.Name,
@@ -460,14 +459,12 @@ namespace RalreLor.Droid
                                         {
                                             adapter.ItemClick += (object sender, PlaylistFolderItemListAdapterClickEventArgs args) =>
                                             {
-                                                PlaylistViewModel selectedFolder = args.ItemModel;
-                                                GetListUnderFolder(selectedFolder);
+                                                GetListUnderFolder(args.ItemModel);
                                             };
 
                                             adapter.MenuClick += (object sender, PlaylistFolderItemListAdapterClickEventArgs args) =>
                                             {
-                                                PlaylistViewModel selectedFolder = args.ItemModel;
-                                                ShowFolderListMenu(selectedFolder);
+                                                ShowFolderListMenu(args.ItemModel);
                                             };
 
                                             ScreenUtility.StopLoading();
@@ -549,7 +546,7 @@ namespace RalreLor.Droid
             }
         }
 
-        private void ShowPlaylistItemsPageRightMenu()
+        private void ShowCreateFolderPopup()
         {
             try
             {
@@ -601,8 +598,8 @@ namespace RalreLor.Droid
                     }
                 };
 
-                Button btnGotoPlayDevice = popUpView.FindViewById<Button>(Resource.Id.btnConfirm);
-                btnGotoPlayDevice.Click += (object sender, EventArgs args) =>
+                Button btnConfirm = popUpView.FindViewById<Button>(Resource.Id.btnConfirm);
+                btnConfirm.Click += (object sender, EventArgs args) =>
                 {
                     pop.Dismiss();
                     if (txtNewPlaylistName.Text == string.Empty)
@@ -706,12 +703,12 @@ namespace RalreLor.Droid
             }
 
             // Set Icons
-            FontIconDrawable cdIcon = new FontIconDrawable(Android.App.Application.Context, '\uF07B'.ToString(), AndroidColors.SELBERIOColorWhite, 100);
+            FontIconDrawable folderIcon = new FontIconDrawable(Android.App.Application.Context, '\uF07B'.ToString(), AndroidColors.SELBERIOColorWhite, 100);
 
             // Album Image
             ImageView ivAlbumSelectedImage = window.FindViewById<ImageView>(Resource.Id.ivAlbumSelectedImage);
             ivAlbumSelectedImage.LayoutParameters.Height = actualWidth;
-            ivAlbumSelectedImage.SetImageDrawable(cdIcon);
+            ivAlbumSelectedImage.SetImageDrawable(folderIcon);
 
             // Action List
             RecyclerView recyclerViewList = window.FindViewById<RecyclerView>(Resource.Id.recyclerViewData);
@@ -789,10 +786,10 @@ namespace RalreLor.Droid
                 txtMessage.Gravity = Android.Views.GravityFlags.Center;
 
                 // Input
-                EditText txtNewPlaylistName = popUpView.FindViewById<EditText>(Resource.Id.txtPassword);
-                txtNewPlaylistName.Hint = Messages.Prom_Password_Playlist;
-                txtNewPlaylistName.RequestFocus();
-                txtNewPlaylistName.EditorAction += (object sender, TextView.EditorActionEventArgs args) =>
+                EditText txtPassword = popUpView.FindViewById<EditText>(Resource.Id.txtPassword);
+                txtPassword.Hint = Messages.Prom_Password_Playlist;
+                txtPassword.RequestFocus();
+                txtPassword.EditorAction += (object sender, TextView.EditorActionEventArgs args) =>
                 {
                     args.Handled = false;
                     if (args.ActionId == Android.Views.InputMethods.ImeAction.Done)
@@ -802,7 +799,7 @@ namespace RalreLor.Droid
                         pop.Dismiss();
                         pop.Dispose();
 
-                        if (folderItem.PlaylistPassword == txtNewPlaylistName.Text)
+                        if (folderItem.PlaylistPassword == txtPassword.Text)
                         {
                             action();
                         }
@@ -814,14 +811,14 @@ namespace RalreLor.Droid
                     }
                 };
 
-                Button btnAddTo = popUpView.FindViewById<Button>(Resource.Id.btnPasswordConfirm);
-                btnAddTo.Text = "Confirm";
-                btnAddTo.Click += (object sender, EventArgs args) =>
+                Button btnPasswordConfirm = popUpView.FindViewById<Button>(Resource.Id.btnPasswordConfirm);
+                btnPasswordConfirm.Text = "Confirm";
+                btnPasswordConfirm.Click += (object sender, EventArgs args) =>
                 {
                     pop.Dismiss();
                     pop.Dispose();
 
-                    if (folderItem.PlaylistPassword == txtNewPlaylistName.Text)
+                    if (folderItem.PlaylistPassword == txtPassword.Text)
                     {
                         action();
                     }
@@ -912,7 +909,7 @@ namespace RalreLor.Droid
                     Focusable = false,
                     OutsideTouchable = false
                 };
-                vwOffline.SetBackgroundDrawable((Drawable)null);
+                vwOffline.SetBackgroundDrawable(null);
 
                 // Title
                 TextView txtTitle = popUpView.FindViewById<TextView>(Resource.Id.txtOfflineTitle);
@@ -932,12 +929,12 @@ namespace RalreLor.Droid
                 }
 
                 // Set Icons
-                FontIconDrawable noPlayList = new FontIconDrawable(Android.App.Application.Context, '\uF1EB'.ToString(), AndroidColors.DisabledMenu, 80, SELBERIOFontWeight.Bold);
+                FontIconDrawable offlineIcon = new FontIconDrawable(Android.App.Application.Context, '\uF1EB'.ToString(), AndroidColors.DisabledMenu, 80, SELBERIOFontWeight.Bold);
 
                 // Album Image
                 ImageView ivAlbumSelectedImage = popUpView.FindViewById<ImageView>(Resource.Id.ivAlbumSelectedImage);
                 ivAlbumSelectedImage.LayoutParameters.Height = imageWidth;
-                ivAlbumSelectedImage.SetImageDrawable(noPlayList);
+                ivAlbumSelectedImage.SetImageDrawable(offlineIcon);
 
                 Button btnPlayAllMedia = popUpView.FindViewById<Button>(Resource.Id.btnPlayAllMedia);
                 btnPlayAllMedia.LayoutParameters = new LinearLayout.LayoutParams(0, 0);
@@ -980,7 +977,7 @@ namespace RalreLor.Droid
                     Focusable = false,
                     OutsideTouchable = false
                 };
-                vwEmpty.SetBackgroundDrawable((Drawable)null);
+                vwEmpty.SetBackgroundDrawable(null);
 
                 // Title
                 TextView txtTitle = popUpView.FindViewById<TextView>(Resource.Id.txtOfflineTitle);
@@ -1279,8 +1276,8 @@ namespace RalreLor.Droid
                     }
                 };
 
-                Button btnGotoPlayDevice = popUpView.FindViewById<Button>(Resource.Id.btnConfirm);
-                btnGotoPlayDevice.Click += (object sender, EventArgs args) =>
+                Button btnConfirm = popUpView.FindViewById<Button>(Resource.Id.btnConfirm);
+                btnConfirm.Click += (object sender, EventArgs args) =>
                 {
                     pop.Dismiss();
                     if (txtNewPlaylistName.Text == string.Empty)

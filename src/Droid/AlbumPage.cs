@@ -484,8 +484,8 @@ namespace RalreLor.Droid
 
                 LoadedAlbumInfoSubViews = new List<View>()
                                         {
-                                        LoadedAlbumCover as View,
-                                        LoadedAlbumMeta as View
+                                        LoadedAlbumCover,
+                                        LoadedAlbumMeta
                                         };
             }
             catch (Exception ex)
@@ -961,7 +961,7 @@ namespace RalreLor.Droid
                             {
                                 RunOnUiThread(() =>
                                 {
-                                    View oView = (View)LoadedAlbumTracksView.GetChildAt(iIndex);
+                                    View oView = LoadedAlbumTracksView.GetChildAt(iIndex);
                                     if (oView != null)
                                     {
                                         oView.SetBackgroundColor(Color.Transparent);
@@ -982,7 +982,7 @@ namespace RalreLor.Droid
                         {
                             RunOnUiThread(() =>
                             {
-                                View oView = (View)LoadedAlbumTracksView.GetChildAt(rowIndex);
+                                View oView = LoadedAlbumTracksView.GetChildAt(rowIndex);
                                 if (oView != null)
                                 {
                                     itemTempScroll = oView.Bottom;
@@ -1316,9 +1316,7 @@ namespace RalreLor.Droid
                 builder.SetMessage(Messages.OfflineMode_DownloadMessages[0]).SetPositiveButton("Continue", (c, d) =>
                 {
                     ScreenUtility.StartLoading(this, "Preparing Album ...");
-                    List<TrackViewModel> selectedTracks =  PlayingPlaylist;
-                    TrackListModel selectedAlbum = LoadedAlbum;
-                    StartDownload(selectedTracks, selectedAlbum);
+                    StartDownload(PlayingPlaylist, LoadedAlbum);
 
                 }).SetNegativeButton("Cancel", (c, d) =>
                 {
@@ -1374,8 +1372,7 @@ namespace RalreLor.Droid
                         selectedTracks.Add(selectedTrack);
                     }
 
-                    TrackListModel selectedAlbum = LoadedAlbum;
-                    StartDownload(selectedTracks, selectedAlbum);
+                    StartDownload(selectedTracks, LoadedAlbum);
 
 
 
@@ -1437,8 +1434,7 @@ namespace RalreLor.Droid
             bool allowDownload;
             try
             {
-                bool storageresult = await AndroidDownloadHelper.CheckFreeStorage(selectedTracks);
-                allowDownload = storageresult;
+                allowDownload = await AndroidDownloadHelper.CheckFreeStorage(selectedTracks);
                 RunOnUiThread(() =>
                 {
                     StartDownloadAlbum(allowDownload, selectedAlbum, selectedTracks);
@@ -1941,16 +1937,16 @@ namespace RalreLor.Droid
                 txtMessage.Text = Messages.Prom_Password_Playlist_Message;
                 txtMessage.Gravity = GravityFlags.Center;
 
-                EditText txtNewPlaylistName = PasswordPopView.FindViewById<EditText>(Resource.Id.PopDialogEdit);
-                txtNewPlaylistName.Hint = Messages.Prom_Password_Playlist;
-                txtNewPlaylistName.RequestFocus();
-                txtNewPlaylistName.EditorAction += (sender, args) => {
+                EditText txtPassword = PasswordPopView.FindViewById<EditText>(Resource.Id.PopDialogEdit);
+                txtPassword.Hint = Messages.Prom_Password_Playlist;
+                txtPassword.RequestFocus();
+                txtPassword.EditorAction += (sender, args) => {
                     args.Handled = false;
                     if (args.ActionId == Android.Views.InputMethods.ImeAction.Done)
                     {
                         args.Handled = true;
                         PasswordPopupWindow.Dismiss();
-                        if (folderItem.PlaylistPassword == txtNewPlaylistName.Text)
+                        if (folderItem.PlaylistPassword == txtPassword.Text)
                         {
                             action();
                         }
@@ -1963,10 +1959,10 @@ namespace RalreLor.Droid
                 };
 
                 Button ActionButton = PasswordPopView.FindViewById<Button>(Resource.Id.ActionButton);
-                ((TextView)ActionButton).Text = "Confirm";
+                ActionButton.Text = "Confirm";
                 ActionButton.Click += (sender, args) => {
                     PasswordPopupWindow.Dismiss();
-                    if (folderItem.PlaylistPassword == txtNewPlaylistName.Text)
+                    if (folderItem.PlaylistPassword == txtPassword.Text)
                     {
                         action();
                     }
@@ -1976,17 +1972,17 @@ namespace RalreLor.Droid
                     }
                 };
                 Button EndButton = PasswordPopView.FindViewById<Button>(Resource.Id.EndButton);
-                ((TextView)EndButton).Text = "Cancel";
+                EndButton.Text = "Cancel";
                 EndButton.Click += (sender, args) => {
                     imm.HideSoftInputFromWindow(PasswordPopupWindow.ContentView.WindowToken, HideSoftInputFlags.None);
-                    txtNewPlaylistName.ClearFocus();
+                    txtPassword.ClearFocus();
                     PasswordPopupWindow.Dismiss();
                 };
                 //This will catch the case where it's cancelled by a tap outside of its confines.
                 PasswordPopupWindow.DismissEvent += (c, d) =>
                 {
                     imm.HideSoftInputFromWindow(PasswordPopupWindow.ContentView.WindowToken, HideSoftInputFlags.None);
-                    txtNewPlaylistName.ClearFocus();
+                    txtPassword.ClearFocus();
                 };
 
                 PasswordPopupWindow.ShowAtLocation(UserPlaylistMenuView.CurrentFocus, GravityFlags.Center, 0, -SELBERIOUtility.ConvertDPToPixels(20));

@@ -73,7 +73,7 @@ namespace RalreLor.Droid
             }
             else if (item.ItemId == 1)
             {
-                ShowPlaylistItemsPageRightMenu();
+                ShowClearHistoryConfirm();
             }
 
             return base.OnOptionsItemSelected(item);
@@ -193,9 +193,9 @@ namespace RalreLor.Droid
             // Overrides the 48 passed to the constructor so the icon draws smaller in the toolbar.
             icon.size = 40;
 
-            IMenuItem MDSForgetMDSDevice = menu.Add(0, 1, 0, "");
-            MDSForgetMDSDevice.SetIcon(icon);
-            MDSForgetMDSDevice.SetShowAsAction(ShowAsAction.Always);
+            IMenuItem clearMenuItem = menu.Add(0, 1, 0, "");
+            clearMenuItem.SetIcon(icon);
+            clearMenuItem.SetShowAsAction(ShowAsAction.Always);
         }
 
         void InitMenuToolBar()
@@ -271,7 +271,7 @@ namespace RalreLor.Droid
 
             bool ShowClearButton = false;
             HideEmptyList();
-            var Albums = await OfflineHelper.GetRecentlyPlayed(AndroidUserDefaultSetting.GetUserName());
+            var recentlyPlayed = await OfflineHelper.GetRecentlyPlayed(AndroidUserDefaultSetting.GetUserName());
 
             RunOnUiThread(() =>
             {
@@ -280,12 +280,12 @@ namespace RalreLor.Droid
                 RecentlyPlayedData = new List<TrackViewModel>();
                 // Null or empty results leave RecentlyPlayedData empty, which shows the empty
                 // state and hides the clear button.
-                if (Albums != null && Albums.Count > 0)
+                if (recentlyPlayed != null && recentlyPlayed.Count > 0)
                 {
                     // Each history entry becomes a single-track view model, with NoOfTracks set to
                     // 1 and the track-group fields blanked. The PlayerType fields carry where the
                     // track was played from, which GoToView uses.
-                    RecentlyPlayedData = Albums.Select(r => new TrackViewModel
+                    RecentlyPlayedData = recentlyPlayed.Select(r => new TrackViewModel
                     {
                         Album = new BasicInfo(),
                         AlbumCode = r.CatalogueID,
@@ -370,7 +370,7 @@ namespace RalreLor.Droid
             }
         }
 
-        void ShowPlaylistItemsPageRightMenu()
+        void ShowClearHistoryConfirm()
         {
             try
             {
@@ -590,9 +590,9 @@ namespace RalreLor.Droid
 
                             if (!ScreenUtility.isDeviceLocked(this))
                             {
-                                var activity = this.SupportFragmentManager.BeginTransaction();
-                                activity.Add(Resource.Id.playerFooter, viewFooter);
-                                activity.Commit();
+                                var transaction = this.SupportFragmentManager.BeginTransaction();
+                                transaction.Add(Resource.Id.playerFooter, viewFooter);
+                                transaction.Commit();
                             }
                         }
                         else
@@ -601,9 +601,9 @@ namespace RalreLor.Droid
 
                             if (!ScreenUtility.isDeviceLocked(this))
                             {
-                                var activity = this.SupportFragmentManager.BeginTransaction();
-                                activity.Replace(Resource.Id.playerFooter, viewFooter);
-                                activity.Commit();
+                                var transaction = this.SupportFragmentManager.BeginTransaction();
+                                transaction.Replace(Resource.Id.playerFooter, viewFooter);
+                                transaction.Commit();
                             }
                         }
 

@@ -183,7 +183,7 @@ namespace RalreLor.Droid
 
         private void InitMenuToolBar()
         {
-            LinearLayout MenuToolBar = (LinearLayout)FindViewById<LinearLayout>(Resource.Id.mainMenuActionBar);
+            LinearLayout MenuToolBar = FindViewById<LinearLayout>(Resource.Id.mainMenuActionBar);
             SELBERIOMenuToolBar = new SELBERIOMenuBar(this, MenuToolBar);
             SELBERIOMenuToolBar.InitMenuBar();
 
@@ -234,7 +234,7 @@ namespace RalreLor.Droid
 
         private void SetupControls()
         {
-            ListViewContainer = (ListView)FindViewById<ListView>(Resource.Id.list_view);
+            ListViewContainer = FindViewById<ListView>(Resource.Id.list_view);
 
         }
 
@@ -466,16 +466,13 @@ namespace RalreLor.Droid
                         if (model != null && model.Resources != null && model.Resources.Count > 0)
                         {
 
-                            var Folders = new System.Collections.Generic.List<ResourcesModel>();
-
-                            Folders = model.Resources;
+                            var Folders = model.Resources;
 
                             // For a paying user this branch is skipped, so an OK response with
                             // folders opens nothing.
                             if (Globals.IsFreeUser)
                             {
-                                var FreeResource = new List<ResourcesModel>();
-                                FreeResource = Folders;
+                                var FreeResource = Folders;
 
                                 Intent go = new Intent(this, typeof(PlaylistItemsPage));
                                 // Only the first folder of the response is passed on. The
@@ -613,8 +610,8 @@ namespace RalreLor.Droid
 
                     if (selectedMenu.MenuName == "Recently Played")
                     {
-                        Intent goOffline = new Intent(this, typeof(RecentlyPlayedPage));
-                        this.StartActivity(goOffline);
+                        Intent goRecentlyPlayed = new Intent(this, typeof(RecentlyPlayedPage));
+                        this.StartActivity(goRecentlyPlayed);
 
                     }
                     else
@@ -644,8 +641,8 @@ namespace RalreLor.Droid
                 }
                 else if ((selectedMenu.MenuName == "Recently Played"))
                 {
-                    Intent goOffline = new Intent(this, typeof(RecentlyPlayedPage));
-                    this.StartActivity(goOffline);
+                    Intent goRecentlyPlayed = new Intent(this, typeof(RecentlyPlayedPage));
+                    this.StartActivity(goRecentlyPlayed);
                 }
                 else if ((selectedMenu.MenuName == "Offline Content"))
                 {
@@ -712,11 +709,11 @@ namespace RalreLor.Droid
                 int iSize = ScreenUtility.ScreenWidth - SELBERIOUtility.ConvertDPToPixels(60);
                 if (iSize > SELBERIOUtility.ConvertDPToPixels(120)) { iSize = SELBERIOUtility.ConvertDPToPixels(120); }
 
-                FontIconDrawable opencc = new FontIconDrawable(Android.App.Application.Context, '\uF1EB'.ToString(), AndroidColors.DisabledMenu, 80, SELBERIOFontWeight.Bold);
+                FontIconDrawable offlineIcon = new FontIconDrawable(Android.App.Application.Context, '\uF1EB'.ToString(), AndroidColors.DisabledMenu, 80, SELBERIOFontWeight.Bold);
 
                 var iconOffline = inflatedView.FindViewById<ImageView>(Resource.Id.IV_Offline);
                 iconOffline.LayoutParameters.Height = iSize;
-                iconOffline.SetImageDrawable(opencc);
+                iconOffline.SetImageDrawable(offlineIcon);
 
 
                 var closeButton = inflatedView.FindViewById<Button>(Resource.Id.btnCloseBox);

@@ -327,8 +327,7 @@ namespace RalreLor.Droid
                             ResourceModel restore = JsonConvert.DeserializeObject<ResourceModel>(response.Content);
                             if (restore != null && restore.Resources != null && restore.Resources.Count > 0)
                             {
-                                List<ResourcesModel> ItemsToLoad = new List<ResourcesModel>();
-                                ItemsToLoad = restore.Resources;
+                                List<ResourcesModel> ItemsToLoad = restore.Resources;
 
                                 ItemList = new List<PlaylistViewModel>();
                                 ItemList = ItemsToLoad.Select(t => new PlaylistViewModel()
@@ -356,15 +355,13 @@ namespace RalreLor.Droid
                                 {
                                     adapter.ItemClick += (sender, args) =>
                                     {
-                                        PlaylistViewModel args2 = args.ItemModel;
-                                        GoToPlaylistDataPage(args2);
+                                        GoToPlaylistDataPage(args.ItemModel);
                                     };
                                     if (!Globals.IsFreeUser)
                                     {
                                         adapter.MenuClick += (sender, args) =>
                                         {
-                                            PlaylistViewModel args2 = args.ItemModel;
-                                            ShowItemListMenu(args2);
+                                            ShowItemListMenu(args.ItemModel);
                                         };
                                     }
 
@@ -804,9 +801,8 @@ namespace RalreLor.Droid
                     {
                         List<TrackViewModel> selectedTracks = AlbumUtility.GetPlaylistList(loadedPlaylist, false).OrderBy(t => t.Seq)
                                                                             .ToList<TrackViewModel>();
-                        var selectedPlaylist = loadedPlaylist;
                         //Start Download the content
-                        StartDownload(selectedTracks, selectedPlaylist);
+                        StartDownload(selectedTracks, loadedPlaylist);
                     }
                     else
                     {
@@ -1238,9 +1234,9 @@ namespace RalreLor.Droid
             });
 
             UserListCancel = dialogWindow.FindViewById<Button>(Resource.Id.btnCancel);
-            var btnCancel = UserListCancel.LayoutParameters.Height;
+            var btnCancelHeight = UserListCancel.LayoutParameters.Height;
             GradientDrawable btnCancelBg = new GradientDrawable();
-            btnCancelBg = BitmapUtility.GetRoundedCorners(this, btnCancel, AndroidColors.SELBERIOColorWhite);
+            btnCancelBg = BitmapUtility.GetRoundedCorners(this, btnCancelHeight, AndroidColors.SELBERIOColorWhite);
             if ((int)Android.OS.Build.VERSION.SdkInt >= 16)
                 UserListCancel.Background = btnCancelBg;
             else
@@ -1407,7 +1403,7 @@ namespace RalreLor.Droid
                     {
                         if (response.StatusCode == System.Net.HttpStatusCode.OK)
                         {
-                            ResourcesModel folderItem = new ResourcesModel()
+                            ResourcesModel playlistItem = new ResourcesModel()
                             {
                                 Resource = response.Data.Resource,
                                 Name = newname,
@@ -1421,7 +1417,7 @@ namespace RalreLor.Droid
                                 Secure = true
                             };
 
-                            playlistResources.Add(folderItem);
+                            playlistResources.Add(playlistItem);
                             ResourceModel items = new ResourceModel();
                             items.Resources = playlistResources;
 

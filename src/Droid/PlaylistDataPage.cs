@@ -360,8 +360,7 @@ namespace RalreLor.Droid
                 ScreenUtility.StartLoading(this, "");
                 RunOnUiThread(() =>
                 {
-                    TrackViewModel rowSelected = LoadedPlaylistTracks[args.Position];
-                    PlaySelectedTrack(rowSelected);
+                    PlaySelectedTrack(LoadedPlaylistTracks[args.Position]);
                 });
             };
 
@@ -1208,7 +1207,7 @@ namespace RalreLor.Droid
                 if (Globals.isPlayListShuffle)
                 {
                     AndroidGlobal.OriginalPlayList = LoadedPlaylistTracks;
-                    AndroidGlobal.CurrentPlayingList = PlayersUtility.GetShuffleList((int)(selectedTrack.Seq - 1), AndroidGlobal.CurrentPlayingList);
+                    AndroidGlobal.CurrentPlayingList = PlayersUtility.GetShuffleList(selectedTrack.Seq - 1, AndroidGlobal.CurrentPlayingList);
                 }
 
                 // Update Shared Preference
@@ -1225,7 +1224,7 @@ namespace RalreLor.Droid
             AndroidUserDefaultSetting.SetDefaultPath("isShowPlayingFooter", isShowPlayingFooter);
 
             Globals.isAudioPlaying = true;
-            Globals.iPlayNumber = Globals.isPlayListShuffle ? 0 : (int)(selectedTrack.Seq - 1);
+            Globals.iPlayNumber = Globals.isPlayListShuffle ? 0 : selectedTrack.Seq - 1;
 
             if (GoToPlayerPage)
             {
@@ -1310,8 +1309,7 @@ namespace RalreLor.Droid
                     ScreenUtility.StartLoading(this, "Preparing Playlist ...");
 
                     var selectedTracks            = AlbumUtility.GetPlaylistList(LoadedPlaylist, false).OrderBy(t => t.Seq).ToList();
-                    TrackListModel selectedPlaylist = LoadedPlaylist;
-                    this.StartDownload(selectedTracks, selectedPlaylist);
+                    this.StartDownload(selectedTracks, LoadedPlaylist);
                 });
                 builder.SetNegativeButton("Cancel", (c, d) =>
                 {
@@ -1340,8 +1338,7 @@ namespace RalreLor.Droid
                     var selectedTracks = new List<TrackViewModel>();
                     selectedTracks.Add(selectedTrack);
 
-                    TrackListModel selectedPlaylist = LoadedPlaylist;
-                    this.StartDownload(selectedTracks, selectedPlaylist);
+                    this.StartDownload(selectedTracks, LoadedPlaylist);
                 });
                 builder.SetNegativeButton("Cancel", (c, d) =>
                 {
@@ -1399,9 +1396,7 @@ namespace RalreLor.Droid
         {
             try
             {
-                var reply = await AndroidDownloadHelper.CheckFreeStorage(selectedTracks);
-
-                var allowDownload = reply;
+                var allowDownload = await AndroidDownloadHelper.CheckFreeStorage(selectedTracks);
 
                 this.RunOnUiThread(() =>
                 {
@@ -1870,20 +1865,20 @@ namespace RalreLor.Droid
         {
             string dialogTitle = "";
             bool showDialog = false;
-            bool enablePassword = false;
+            bool isFolder = false;
 
             // Only option showing is create folder for 'PlaylistTab'
             if (PlaylistLevel == "Folder")
             {
                 dialogTitle = Messages.Prom_New_Folder;
                 showDialog = true;
-                enablePassword = true;
+                isFolder = true;
             }
             else if (PlaylistLevel == "Playlist")
             {
                 dialogTitle = Messages.Prom_New_Playlist;
                 showDialog = true;
-                enablePassword = false;
+                isFolder = false;
             }
             else
             {
@@ -1893,7 +1888,7 @@ namespace RalreLor.Droid
             if (showDialog)
             {
                 // Show Dialog
-                ShowCreateNewPlaylist(dialogTitle, enablePassword);
+                ShowCreateNewPlaylist(dialogTitle, isFolder);
             }
         }
 
@@ -2388,35 +2383,35 @@ namespace RalreLor.Droid
 
                 ScreenUtility.StartLoading(this, Message);
 
-                var addToAlbum = new TrackListModel
+                var playlist = new TrackListModel
                 {
                     Title = resources.Name,
                     Resource = resources.Resource,
                     Tracks = new List<Tracks>()
                 };
 
-                foreach (var album in TracksToBeAdded)
+                foreach (var track in TracksToBeAdded)
                 {
-                    if (!addToAlbum.Tracks.Exists(p => p.AlbumCode == album.AlbumCode && p.Disc == album.Disc && p.Track == album.Track))
+                    if (!playlist.Tracks.Exists(p => p.AlbumCode == track.AlbumCode && p.Disc == track.Disc && p.Track == track.Track))
                     {
-                        addToAlbum.Tracks.Add(album);
+                        playlist.Tracks.Add(track);
 
                         if (AndroidGlobal.CurrentAlbumInfo != null && AndroidGlobal.CurrentAlbumInfo.Resource.Trim() == resources.Resource.Trim() && AndroidGlobal.CurrentPlayingList != null) 
                         {
                             // Update the sequence
-                            album.Seq = AndroidGlobal.CurrentPlayingList.Count + 1;
-                            AndroidGlobal.CurrentPlayingList.Add(album);
+                            track.Seq = AndroidGlobal.CurrentPlayingList.Count + 1;
+                            AndroidGlobal.CurrentPlayingList.Add(track);
                         }
                     }
                 }
 
-                var AddToAlbumResponse = await AndroidAPI.CallUpdatePlaylist(resources.Resource.TrimEnd(), addToAlbum);
+                var updateResponse = await AndroidAPI.CallUpdatePlaylist(resources.Resource.TrimEnd(), playlist);
 
                 this.RunOnUiThread(() =>
                 {
                     ScreenUtility.StopLoading();
 
-                    if (AddToAlbumResponse.StatusCode == HttpStatusCode.OK)
+                    if (updateResponse.StatusCode == HttpStatusCode.OK)
                     {
                         AlertUtility.Alert(this, "", SuccessMessage, () =>
                         {
@@ -2502,9 +2497,9 @@ namespace RalreLor.Droid
 
             if (ToBeDeleted != null && ToBeDeleted.Tracks != null && ToBeDeleted.Tracks.Count > 0)
             {
-                var isDeleted = await AndroidAPI.CallDeletePlaylistTrack(ToBeDeleted.Resource, ToBeDeleted);
+                var response = await AndroidAPI.CallDeletePlaylistTrack(ToBeDeleted.Resource, ToBeDeleted);
 
-                if (isDeleted.StatusCode == HttpStatusCode.OK)
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     UpdateAfterDelete(ActionToPlaylistTrack, ToBeDeleted.Tracks[0], LoadedPlaylist);
 

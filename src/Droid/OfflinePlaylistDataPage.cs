@@ -260,14 +260,14 @@ namespace RalreLor.Droid
 			SupportActionBar.SetHomeButtonEnabled(true);
 			SupportActionBar.SetHomeAsUpIndicator(LeftMenuIcon);
 
-			View doneMenuView = LayoutInflater.From(this).Inflate(Resource.Layout.RightActionBarItem, null);
-			LoadedPlaylistTitle = doneMenuView.FindViewById<TextView>(Resource.Id.txtEditAlbumTitle);
+			View titleBarView = LayoutInflater.From(this).Inflate(Resource.Layout.RightActionBarItem, null);
+			LoadedPlaylistTitle = titleBarView.FindViewById<TextView>(Resource.Id.txtEditAlbumTitle);
 			LoadedPlaylistTitle.Text = "";
-			Android.Support.V7.App.ActionBar.LayoutParams playerLayout = new Android.Support.V7.App.ActionBar.LayoutParams((int)GravityFlags.Center);
-			playerLayout.Height = nActionBarHeight;
-			playerLayout.TopMargin = (((int)Android.OS.Build.VERSION.SdkInt <= 18) ? 0 : ScreenUtility.StatusBarHeight);
+			Android.Support.V7.App.ActionBar.LayoutParams titleBarLayout = new Android.Support.V7.App.ActionBar.LayoutParams((int)GravityFlags.Center);
+			titleBarLayout.Height = nActionBarHeight;
+			titleBarLayout.TopMargin = (((int)Android.OS.Build.VERSION.SdkInt <= 18) ? 0 : ScreenUtility.StatusBarHeight);
 			SupportActionBar.SetDisplayShowCustomEnabled(true);
-			SupportActionBar.SetCustomView(doneMenuView, playerLayout);
+			SupportActionBar.SetCustomView(titleBarView, titleBarLayout);
 		}
 
 		void SetupControls()
@@ -281,8 +281,7 @@ namespace RalreLor.Droid
 				ScreenUtility.StartLoading(this, "");
 				RunOnUiThread(() =>
 				{
-					var selectedItem = LoadedPlaylistTracks[args.Position];
-					PlaySelectedTrack(selectedItem);
+					PlaySelectedTrack(LoadedPlaylistTracks[args.Position]);
 				});
 			};
 
@@ -318,7 +317,7 @@ namespace RalreLor.Droid
             try
             {
                 // Calculate artwork preview size
-                int PreviewMaxLength = ((int)ScreenUtility.ScreenWidth) - (SELBERIOUtility.ConvertDPToPixels(40));
+                int PreviewMaxLength = ScreenUtility.ScreenWidth - (SELBERIOUtility.ConvertDPToPixels(40));
 				int PreviewMaxHeight = PreviewMaxLength;
 				int nSpace = SELBERIOUtility.ConvertDPToPixels(20);
 
@@ -336,8 +335,8 @@ namespace RalreLor.Droid
 				// The header holds the square cover, capped at 400dp tall, plus the status bar,
 				// the action bar and a 20dp gap. The cover's own height subtracts those again.
 				PreviewMaxHeight = PreviewMaxHeight + ScreenUtility.StatusBarHeight + nActionBarHeight + nSpace;
-				PlaylistHeaderView.LayoutParameters.Width = (int)ScreenUtility.ScreenWidth;
-				PlaylistHeaderView.LayoutParameters.Height = (int)PreviewMaxHeight;
+				PlaylistHeaderView.LayoutParameters.Width = ScreenUtility.ScreenWidth;
+				PlaylistHeaderView.LayoutParameters.Height = PreviewMaxHeight;
 
 				LinearLayout.LayoutParams lpLoadedPlaylistCover = new LinearLayout.LayoutParams(PreviewMaxLength,
 					PreviewMaxHeight - (ScreenUtility.StatusBarHeight + nActionBarHeight + nSpace));
@@ -706,9 +705,9 @@ namespace RalreLor.Droid
 		{
 			try
 			{
-				// Screen size
-				int location_y = ScrollViewContainer.Height - SELBERIOUtility.ConvertDPToPixels(30);
-				int location_x = ScrollViewContainer.Width - SELBERIOUtility.ConvertDPToPixels(30);
+				// Popup size: the scroll view's size less a 30dp margin
+				int popupHeight = ScrollViewContainer.Height - SELBERIOUtility.ConvertDPToPixels(30);
+				int popupWidth = ScrollViewContainer.Width - SELBERIOUtility.ConvertDPToPixels(30);
 
 				if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
 				{
@@ -730,7 +729,7 @@ namespace RalreLor.Droid
 				View contentView = LayoutInflater.From(this).Inflate(Resource.Layout.EmptyOrNoContentView, null);
 
 				// Create our popup window
-				PopupWindow popup = new PopupWindow(contentView, location_x, location_y);
+				PopupWindow popup = new PopupWindow(contentView, popupWidth, popupHeight);
 
 				popup.Focusable = false;
 				popup.SetBackgroundDrawable(null);
@@ -872,9 +871,9 @@ namespace RalreLor.Droid
                     playerPic = "drawable://" + Resource.Drawable.selberio_blank_album;
                 }
 
-                var sizeChanger = window.FindViewById<ImageView>(Resource.Id.imgLogo);
-                sizeChanger.LayoutParameters.Height = iImageSelect;
-                sizeChanger.SetImageBitmap(BitmapFactory.DecodeFile(playerPic));
+                var coverImage = window.FindViewById<ImageView>(Resource.Id.imgLogo);
+                coverImage.LayoutParameters.Height = iImageSelect;
+                coverImage.SetImageBitmap(BitmapFactory.DecodeFile(playerPic));
 
                 RecyclerView PlaylistPageRightMenuView = window.FindViewById<RecyclerView>(Resource.Id.LoadedPlaylistRightMenuListView);
                 var layoutManagerLoadedPlaylist = new LinearLayoutManager(this);
@@ -946,7 +945,7 @@ namespace RalreLor.Droid
                 iImageSelect = SELBERIOUtility.ConvertDPToPixels(200);
             }
 
-            var sizeChanger = window.FindViewById<ImageView>(Resource.Id.imgLogo);
+            var coverImage = window.FindViewById<ImageView>(Resource.Id.imgLogo);
             string playerPic = "";
             if (!string.IsNullOrEmpty(itemSelected.TrackCoverOfflineHiRes))
             {
@@ -963,8 +962,8 @@ namespace RalreLor.Droid
             {
                 playerPic = "drawable://" + Resource.Drawable.selberio_blank_album;
             }
-            sizeChanger.LayoutParameters.Height = iImageSelect;
-            sizeChanger.SetImageBitmap(BitmapFactory.DecodeFile(playerPic));
+            coverImage.LayoutParameters.Height = iImageSelect;
+            coverImage.SetImageBitmap(BitmapFactory.DecodeFile(playerPic));
 
             RecyclerView PlaylistPageRightMenuView = window.FindViewById<RecyclerView>(Resource.Id.LoadedPlaylistRightMenuListView);
             var layoutManagerLoadedPlaylist = new LinearLayoutManager(this);

@@ -237,7 +237,7 @@ namespace RalreLor.Droid
             var settingIcon = visible ? new FontIconDrawable(Android.App.Application.Context, '\uF39B'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular) : new FontIconDrawable(Android.App.Application.Context, " ", AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             if (ScreenUtility.ScreenDensity > 0)
             {
-                settingIcon.size = (int)(24 * (int)ScreenUtility.ScreenDensity);
+                settingIcon.size = 24 * (int)ScreenUtility.ScreenDensity;
             }
             else
             {
@@ -291,7 +291,7 @@ namespace RalreLor.Droid
             var backIcon = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             if (ScreenUtility.ScreenDensity > 0)
             {
-                backIcon.size = (int)(24 * (int)ScreenUtility.ScreenDensity);
+                backIcon.size = 24 * (int)ScreenUtility.ScreenDensity;
             }
             else
             {
@@ -1249,8 +1249,7 @@ namespace RalreLor.Droid
                 }
 
                 Globals.isShowPlayingFooter = true;
-                var isShowPlayingFooterStr = JsonConvert.SerializeObject(Globals.isShowPlayingFooter);
-                AndroidUserDefaultSetting.SetDefaultPath("isShowPlayingFooter", isShowPlayingFooterStr);
+                AndroidUserDefaultSetting.SetDefaultPath("isShowPlayingFooter", JsonConvert.SerializeObject(Globals.isShowPlayingFooter));
 
                 Globals.isAudioPlaying = true;
                 // Seq is one-based and iPlayNumber is zero-based. Example: Seq 1 becomes index 0.

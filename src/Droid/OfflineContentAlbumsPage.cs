@@ -203,18 +203,18 @@ namespace RalreLor.Droid
 
 		private void InitActionBar()
 		{
-			FontIconDrawable faBars = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
+			FontIconDrawable backIcon = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
 			if (ScreenUtility.ScreenDensity > 0)
 			{
-				faBars.size = 24 * (int)ScreenUtility.ScreenDensity;
+				backIcon.size = 24 * (int)ScreenUtility.ScreenDensity;
 			}
-			else { faBars.size = 48; }
+			else { backIcon.size = 48; }
 
 			SELBERIOToolBar = FindViewById<Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbarView);
 			SetSupportActionBar(SELBERIOToolBar);
 			SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 			SupportActionBar.SetHomeButtonEnabled(true);
-			SupportActionBar.SetHomeAsUpIndicator(faBars);
+			SupportActionBar.SetHomeAsUpIndicator(backIcon);
 			// show up the home button
 			// set up the actionbar with the layout
 			View view = LayoutInflater.From(this).Inflate(Resource.Layout.ToolbarView, null);

@@ -207,7 +207,7 @@ namespace RalreLor.Droid
             // becomes 24 * 2 = 48; any density of 0 or less falls back to 48.
             if (ScreenUtility.ScreenDensity > 0)
             {
-                draw.size = (int)(24 * (int)ScreenUtility.ScreenDensity);
+                draw.size = 24 * (int)ScreenUtility.ScreenDensity;
             }
             else
             {
@@ -294,7 +294,7 @@ namespace RalreLor.Droid
             FontIconDrawable draw = new FontIconDrawable(Android.App.Application.Context, '\uF053'.ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
             if (ScreenUtility.ScreenDensity > 0)
             {
-                draw.size = (int)(24 * (int)ScreenUtility.ScreenDensity);
+                draw.size = 24 * (int)ScreenUtility.ScreenDensity;
             }
             else
             {
@@ -319,9 +319,8 @@ namespace RalreLor.Droid
             var lp = new Android.Support.V7.App.ActionBar.LayoutParams((int)Android.Views.GravityFlags.Center);
             lp.LeftMargin = 0;
             lp.RightMargin = 0;
-            Android.Support.V7.App.ActionBar.LayoutParams layoutParams = lp;
             SupportActionBar.SetDisplayShowCustomEnabled(true);
-            SupportActionBar.SetCustomView(view, layoutParams);
+            SupportActionBar.SetCustomView(view, lp);
         }
 
         private void SetupControls()
@@ -482,13 +481,13 @@ namespace RalreLor.Droid
                     for (var i = 0; i < OfflinePlaylists.Count; i++)
                     {
                         // Playlists are loaded one at a time, in list order.
-                        TrackListModel response = await AndroidDownloadHelper.GetPlaylistFromOfflineContent(OfflinePlaylists[i].Resource);
+                        TrackListModel offlinePlaylist = await AndroidDownloadHelper.GetPlaylistFromOfflineContent(OfflinePlaylists[i].Resource);
 
                         this.RunOnUiThread(() =>
                         {
-                            if (response != null)
+                            if (offlinePlaylist != null)
                             {
-                                tmpList.Add(response);
+                                tmpList.Add(offlinePlaylist);
                             }
                             if (i == OfflinePlaylists.Count - 1)
                             {
@@ -679,15 +678,15 @@ namespace RalreLor.Droid
             {
                 // The popup is 30dp smaller than the list in each dimension. For a 1000px-high
                 // list at density 3, 30dp is 90px, giving 910px.
-                int screenHeight = (int)ListViewContainer.Height - SELBERIOUtility.ConvertDPToPixels(30);
-                int screenWidth = (int)ListViewContainer.Width - SELBERIOUtility.ConvertDPToPixels(30);
+                int popupHeight = ListViewContainer.Height - SELBERIOUtility.ConvertDPToPixels(30);
+                int popupWidth = ListViewContainer.Width - SELBERIOUtility.ConvertDPToPixels(30);
                 // Invisible rather than Gone keeps the list's measured size, so the next empty
                 // check reads the same dimensions.
                 ListViewContainer.Visibility = ViewStates.Invisible;
 
                 RelativeLayout rootLayout = FindViewById<RelativeLayout>(Resource.Id.OfflineContentPlaylistsPage);
                 View viewItem = LayoutInflater.From(this).Inflate(Resource.Layout.LoadingNoResponse, null);
-                vwEmpty = new PopupWindow(viewItem, screenWidth, screenHeight);
+                vwEmpty = new PopupWindow(viewItem, popupWidth, popupHeight);
                 // A non-focusable popup that ignores outside touches leaves the toolbar and footer
                 // usable underneath.
                 vwEmpty.Focusable = false;
@@ -859,14 +858,14 @@ namespace RalreLor.Droid
                         ScreenUtility.StartLoading(this, "Preparing Playlist ...");
                     });
 
-                    TrackListModel response = await AndroidDownloadHelper.GetPlaylistFromOfflineContent(itemSelected.Resource);
+                    TrackListModel offlinePlaylist = await AndroidDownloadHelper.GetPlaylistFromOfflineContent(itemSelected.Resource);
 
                     this.RunOnUiThread(() => {
-                        if (response != null)
+                        if (offlinePlaylist != null)
                         {
                             // Kept for DoDeletePlaylist, which runs later from the confirmation
                             // dialog.
-                            ActionToPlaylist = response;
+                            ActionToPlaylist = offlinePlaylist;
 
                             ScreenUtility.StopLoading();
                             Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(this);

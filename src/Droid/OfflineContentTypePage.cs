@@ -166,14 +166,14 @@ namespace RalreLor.Droid
 
         void InitActionBar()
         {
-            Drawable icon = new FontIconDrawable(Android.App.Application.Context, ((char)BaseIconFont.IconBack).ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
+            FontIconDrawable icon = new FontIconDrawable(Android.App.Application.Context, ((char)BaseIconFont.IconBack).ToString(), AndroidColors.SELBERIOColorWhite, 48, SELBERIOFontWeight.Regular);
 
             // The icon is 24 per density unit, for example 72 at density 3; a non-positive density
             // falls back to 48.
             if (ScreenUtility.ScreenDensity > 0)
-                ((FontIconDrawable)icon).size = 24 * (int)ScreenUtility.ScreenDensity;
+                icon.size = 24 * (int)ScreenUtility.ScreenDensity;
             else
-                ((FontIconDrawable)icon).size = 48;
+                icon.size = 48;
 
             SELBERIOToolBar = FindViewById<Android.Support.V7.Widget.Toolbar>(Resource.Id.appToolBar);
             SELBERIOToolBar.ContentInsetStartWithNavigation = 0;
@@ -296,13 +296,13 @@ namespace RalreLor.Droid
                 // the names given in PrepareTable exactly.
                 if (selectedMenu.MenuName == "Offline Playlists")
                 {
-                    var activity = new Android.Content.Intent(this, typeof(OfflineContentPlaylistsPage));
-                    this.StartActivity(activity);
+                    var intent = new Android.Content.Intent(this, typeof(OfflineContentPlaylistsPage));
+                    this.StartActivity(intent);
                 }
                 else if (selectedMenu.MenuName == "Offline Albums / Tracks")
                 {
-                    var activity = new Android.Content.Intent(this, typeof(OfflineContentAlbumsPage));
-                    this.StartActivity(activity);
+                    var intent = new Android.Content.Intent(this, typeof(OfflineContentAlbumsPage));
+                    this.StartActivity(intent);
                 }
             }
             catch (Exception ex)

@@ -73,7 +73,7 @@ namespace RalreLor.Droid
         {
             // The list itself is read here rather than the guarded indexer, so GetView expects a
             // non-null list holding this position.
-            var track = this.items[position];
+            var album = this.items[position];
             this.vwItem = convertView;
       
             // Always inflates a new cell, even when convertView is given, because the height,
@@ -96,44 +96,44 @@ namespace RalreLor.Droid
                 // parent.
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
                 {
-                    this.vwItem.LayoutParameters = new LinearLayout.LayoutParams(-1, SELBERIOListViewAdapter.nH120 + SELBERIOListViewAdapter.nH10 + SELBERIOListViewAdapter.nH5);
+                    this.vwItem.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, SELBERIOListViewAdapter.nH120 + SELBERIOListViewAdapter.nH10 + SELBERIOListViewAdapter.nH5);
                 }
                 else
                 {
-                    this.vwItem.LayoutParameters = new AbsListView.LayoutParams(-1, SELBERIOListViewAdapter.nH120 + SELBERIOListViewAdapter.nH10 + SELBERIOListViewAdapter.nH5);
+                    this.vwItem.LayoutParameters = new AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, SELBERIOListViewAdapter.nH120 + SELBERIOListViewAdapter.nH10 + SELBERIOListViewAdapter.nH5);
                 }
             }
             else if (position == this.items.Count - 1)
             {
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
                 {
-                    this.vwItem.LayoutParameters = new LinearLayout.LayoutParams(-1, SELBERIOListViewAdapter.nH120 + SELBERIOListViewAdapter.nH10 + SELBERIOListViewAdapter.nH5);
+                    this.vwItem.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, SELBERIOListViewAdapter.nH120 + SELBERIOListViewAdapter.nH10 + SELBERIOListViewAdapter.nH5);
                 }
                 else
                 {
-                    this.vwItem.LayoutParameters = new AbsListView.LayoutParams(-1, SELBERIOListViewAdapter.nH120 + SELBERIOListViewAdapter.nH10 + SELBERIOListViewAdapter.nH5);
+                    this.vwItem.LayoutParameters = new AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, SELBERIOListViewAdapter.nH120 + SELBERIOListViewAdapter.nH10 + SELBERIOListViewAdapter.nH5);
                 }
             }
             else
             {
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
                 {
-                    this.vwItem.LayoutParameters = new LinearLayout.LayoutParams(-1, SELBERIOListViewAdapter.nH120 + SELBERIOListViewAdapter.nH10);
+                    this.vwItem.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, SELBERIOListViewAdapter.nH120 + SELBERIOListViewAdapter.nH10);
                 }
                 else
                 {
-                    this.vwItem.LayoutParameters = new AbsListView.LayoutParams(-1, SELBERIOListViewAdapter.nH120 + SELBERIOListViewAdapter.nH10);
+                    this.vwItem.LayoutParameters = new AbsListView.LayoutParams(ViewGroup.LayoutParams.MatchParent, SELBERIOListViewAdapter.nH120 + SELBERIOListViewAdapter.nH10);
                 }
             }
             
-            this.vwHolder.AlbumTitle.Text = track.Title;
+            this.vwHolder.AlbumTitle.Text = album.Title;
             // -1 means match parent, so the title fills whatever space the artwork leaves.
-            this.vwHolder.AlbumTitle.LayoutParameters.Height = -1;
-            this.vwHolder.AlbumTitle.LayoutParameters.Width = -1;
+            this.vwHolder.AlbumTitle.LayoutParameters.Height = ViewGroup.LayoutParams.MatchParent;
+            this.vwHolder.AlbumTitle.LayoutParameters.Width = ViewGroup.LayoutParams.MatchParent;
 
             //load image on-the-fly
             Picasso.With(this.context)
-                           .Load(track.AlbumCoverLowRes)
+                           .Load(album.AlbumCoverLowRes)
                            .Placeholder(Resource.Drawable.album_artwork_placeholder)
                            .Into(this.vwHolder.AlbumArtwork);
 

@@ -1253,8 +1253,7 @@ namespace RalreLor.Droid
                 }
                 else
                 {
-                    var url = AndroidGlobal.CurrentPlayingTrack.TrackCoverHighRes;
-                    Picasso.With(this).Load(url).Placeholder(Resource.Drawable.cover_default).Into(menuCoverImage);
+                    Picasso.With(this).Load(AndroidGlobal.CurrentPlayingTrack.TrackCoverHighRes).Placeholder(Resource.Drawable.cover_default).Into(menuCoverImage);
                 }
 
 

@@ -19,7 +19,7 @@ namespace RalreLor.Droid
         {
             try
             {
-                ((Android.Views.ViewGroup)targetWebView).RequestDisallowInterceptTouchEvent(false);
+                targetWebView.RequestDisallowInterceptTouchEvent(false);
             }
             catch (Exception ex)
             {
@@ -111,7 +111,7 @@ namespace RalreLor.Droid
                     // The up fires a click only when no move came after the down.
                     if (v.GetType() == typeof(Android.Webkit.WebView) && v == targetWebView && e.Action == Android.Views.MotionEventActions.Up && this.DownEnterEvent == true)
                     {
-                        ((Android.Views.View)targetWebView).CallOnClick();
+                        targetWebView.CallOnClick();
                         this.DownEnterEvent = false;
                         parentScrollView.RequestDisallowInterceptTouchEvent(false);
                     }

@@ -441,20 +441,20 @@ namespace RalreLor.Droid
                 }
                 else
                 {
-                    var playerIntent = new Intent(Android.App.Application.Context, typeof(OthersPage));
-                    playerIntent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
+                    var othersIntent = new Intent(Android.App.Application.Context, typeof(OthersPage));
+                    othersIntent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
 
                     NavigationUtility.ClearNavigationStack();
-                    Android.App.Application.Context.StartActivity(playerIntent);
+                    Android.App.Application.Context.StartActivity(othersIntent);
                 }
             }
             else
             {
-                var playerIntent = new Intent(Android.App.Application.Context, typeof(OthersPage));
-                playerIntent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
+                var othersIntent = new Intent(Android.App.Application.Context, typeof(OthersPage));
+                othersIntent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
 
                 NavigationUtility.ClearNavigationStack();
-                Android.App.Application.Context.StartActivity(playerIntent);
+                Android.App.Application.Context.StartActivity(othersIntent);
             }
 
         }
@@ -517,7 +517,7 @@ namespace RalreLor.Droid
                 {
                     // Institution subscribers get a fixed message with no contact option, because
                     // their tier cannot be changed from here.
-                    if (!String.IsNullOrEmpty(AndroidGlobal.SubscriberCategory) && AndroidGlobal.SubscriberCategory.ToString() == "Institution")
+                    if (!String.IsNullOrEmpty(AndroidGlobal.SubscriberCategory) && AndroidGlobal.SubscriberCategory == "Institution")
                     {
                         AlertUtility.Alert(this, "", Messages.AudioSettings_AlertMessage[1], false);
                         return;

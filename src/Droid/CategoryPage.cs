@@ -299,8 +299,8 @@ namespace RalreLor.Droid
             // add onclick item event for the list
             lvwCategory.ItemClick += (sender, args) =>
             {
-                var CatalogueID = CatalogueList[args.Position];
-                GoToAlbumPage(CatalogueID.Id);
+                var album = CatalogueList[args.Position];
+                GoToAlbumPage(album.Id);
             };
         }
 
@@ -340,10 +340,10 @@ namespace RalreLor.Droid
                         {
                             var itemRow = new List<AlbumListModel>();
                             itemRow = response.Data;
-                            var track = new List<TrackListModel>();
+                            var albums = new List<TrackListModel>();
                             // Each album is mapped to a row model; UpdatedDate is shown as the
                             // release date.
-                            track = itemRow.Select(item => new TrackListModel
+                            albums = itemRow.Select(item => new TrackListModel
                             {
                                 Id = item.CatalogueID,
                                 Artwork = item.ArtWork,
@@ -354,7 +354,7 @@ namespace RalreLor.Droid
                                 ReleaseDate = item.UpdatedDate
                             }).ToList();
 
-                            CatalogueList = track;
+                            CatalogueList = albums;
 
                             SetAdapterToListView();
                         }

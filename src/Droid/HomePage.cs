@@ -563,8 +563,6 @@ namespace RalreLor.Droid
                             // still reaches SetRecentAdditions.
                             if (response.StatusCode == System.Net.HttpStatusCode.OK)
                             {
-                                List<AlbumListModel> _TotallistRecentAdditionsResult = new List<AlbumListModel>();
-
                                 List<AlbumListModel> listRecentAdditionsResult = response.Data;
 
                                 // Album entries are mapped to TrackListModel so both user types

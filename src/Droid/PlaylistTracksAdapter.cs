@@ -110,7 +110,7 @@ namespace RalreLor.Droid
             String composer = "";
             String group = "";
             String title = "";
-            String type = "";
+            String rowText = "";
 
             composer = AlbumUtility.GetTrackComposers(item, AlbumUtility.ComposerPersonTypes.Composer).Trim();
             // Trim is called directly on Group and Title, so both must be non-null.
@@ -122,15 +122,15 @@ namespace RalreLor.Droid
             // "Bach : Suite". Empty parts are skipped together with their separator.
             if (group.ToLower() == title.ToLower())
             {
-                type = (String.IsNullOrEmpty(composer) ? "" : composer + " : ") + (String.IsNullOrEmpty(group) ? "" : group);
+                rowText = (String.IsNullOrEmpty(composer) ? "" : composer + " : ") + (String.IsNullOrEmpty(group) ? "" : group);
             }
             else
             {
-                type = (String.IsNullOrEmpty(composer) ? "" : composer + " : ") + (String.IsNullOrEmpty(group) ? "" : group + " : ") +
+                rowText = (String.IsNullOrEmpty(composer) ? "" : composer + " : ") + (String.IsNullOrEmpty(group) ? "" : group + " : ") +
                        (String.IsNullOrEmpty(title) ? "" : title);
             }
 
-            vwHolder.TrackTitle.Text = type;
+            vwHolder.TrackTitle.Text = rowText;
             vwHolder.TrackMenu.Text = ((char)0xF39B).ToString();
             vwHolder.TrackItem = item;
 

@@ -305,8 +305,7 @@ namespace RalreLor.Droid
                             // a day; SetRecentAdditions still shows the empty notice for it.
                             if (response.StatusCode == System.Net.HttpStatusCode.OK && response.Data != null)
                             {
-                                var ListAlbum = new List<AlbumListModel>();
-                                ListAlbum = response.Data;
+                                var ListAlbum = response.Data;
 
                                 // Maps catalogue fields onto TrackListModel so both user types
                                 // share one cache and one adapter; CatalogueID becomes Id, which
@@ -370,11 +369,11 @@ namespace RalreLor.Droid
         private void GoToAlbumPage(string CatalogueID)
         {
 
-            var secondActivity = new Intent(this, typeof(AlbumPage));
+            var albumIntent = new Intent(this, typeof(AlbumPage));
             // The ID is sent JSON-serialized, so the album page has to deserialize the extra
             // rather than read it as a plain string.
-            secondActivity.PutExtra("CatalogueID", JsonConvert.SerializeObject(CatalogueID));
-            StartActivity(secondActivity);
+            albumIntent.PutExtra("CatalogueID", JsonConvert.SerializeObject(CatalogueID));
+            StartActivity(albumIntent);
         }
 
 

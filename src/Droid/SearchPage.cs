@@ -395,12 +395,11 @@ namespace RalreLor.Droid
 
                 RunOnUiThread(() =>
                 {
-                    IRestResponse response = keywordHintResponse;
-                    if (response.StatusCode == HttpStatusCode.OK)
+                    if (keywordHintResponse.StatusCode == HttpStatusCode.OK)
                     {
-                        if (response.Content != null)
+                        if (keywordHintResponse.Content != null)
                         {
-                            SearchHints = JsonConvert.DeserializeObject<List<string>>(response.Content);
+                            SearchHints = JsonConvert.DeserializeObject<List<string>>(keywordHintResponse.Content);
 
                             // The suggestions list under the search box shows one row per hint.
                             var cursor = new Android.Database.MatrixCursor(new string[] { "_id", "hint" });
@@ -599,13 +598,13 @@ namespace RalreLor.Droid
                 // Both values count items, so the list has reached its end when the last visible
                 // position equals Count - 1, e.g. 19 with 20 rows.
                 int LastItemPosition = ListViewContainer.LastVisiblePosition;
-                int LastPosition = ListViewContainer.Adapter.Count;
+                int ItemCount = ListViewContainer.Adapter.Count;
 
                 FirstPositionShown = ListViewContainer.FirstVisiblePosition;
 
                 if (!LastShown)
                 {
-                    if ((LastItemPosition) == LastPosition - 1)
+                    if ((LastItemPosition) == ItemCount - 1)
                     {
                         // The page counter is moved forward before the request. If the call fails,
                         // it is not moved back, and LastShown then blocks any more loads.

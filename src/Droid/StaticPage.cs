@@ -263,7 +263,7 @@ namespace RalreLor.Droid
             SupportActionBar.SetHomeButtonEnabled(true);
             SupportActionBar.SetHomeAsUpIndicator(icon);
 
-            View abView = (View)LayoutInflater.From(this).Inflate(Resource.Layout.ActionTitle, null);
+            View abView = LayoutInflater.From(this).Inflate(Resource.Layout.ActionTitle, null);
 
             ((TextView)abView.FindViewById(Resource.Id.action_bar_title)).Text = ContentTitle;
 
@@ -322,18 +322,18 @@ namespace RalreLor.Droid
 
                 ScrollViewContainer.Visibility = ViewStates.Invisible;
                 RelativeLayout vwAnchor = FindViewById<RelativeLayout>(Resource.Id.NMLRLHomeContainer);
-                View vwPlayerPopup = (View)LayoutInflater.From(this).Inflate(Resource.Layout.SELBERIOOfflineIndicator, null);
-                vwOffline = new PopupWindow(vwPlayerPopup, iWidth, iHeight);
+                View vwOfflinePopup = LayoutInflater.From(this).Inflate(Resource.Layout.SELBERIOOfflineIndicator, null);
+                vwOffline = new PopupWindow(vwOfflinePopup, iWidth, iHeight);
 
                 vwOffline.Focusable = false;
                 vwOffline.SetBackgroundDrawable(null);
                 vwOffline.OutsideTouchable = false;
 
-                TextView txtMesssages1 = vwPlayerPopup.FindViewById<TextView>(Resource.Id.NMLTVOMHeader);
+                TextView txtMesssages1 = vwOfflinePopup.FindViewById<TextView>(Resource.Id.NMLTVOMHeader);
                 txtMesssages1.Text = Messages.OfflineMode_Messages[0];
                 txtMesssages1.Gravity = GravityFlags.Center;
 
-                TextView txtMesssages2 = vwPlayerPopup.FindViewById<TextView>(Resource.Id.NMLTVOMContent);
+                TextView txtMesssages2 = vwOfflinePopup.FindViewById<TextView>(Resource.Id.NMLTVOMContent);
                 txtMesssages2.Text = Messages.OfflineMode_Messages[1];
                 txtMesssages2.Gravity = GravityFlags.Center;
 
@@ -348,11 +348,11 @@ namespace RalreLor.Droid
                 //Set the indicator image
                 FontIconDrawable icon = new FontIconDrawable(Android.App.Application.Context, '\uF1EB'.ToString(), AndroidColors.DisabledMenu, 80, SELBERIOFontWeight.Bold);
 
-                ImageView img = vwPlayerPopup.FindViewById<ImageView>(Resource.Id.NMLIMGOMLogo);
+                ImageView img = vwOfflinePopup.FindViewById<ImageView>(Resource.Id.NMLIMGOMLogo);
                 img.LayoutParameters.Height = iImageHeight;
                 img.SetImageDrawable(icon);
 
-                Button btn = vwPlayerPopup.FindViewById<Button>(Resource.Id.btnOfflineMode);
+                Button btn = vwOfflinePopup.FindViewById<Button>(Resource.Id.btnOfflineMode);
                 // A zero-by-zero layout hides the retry button while keeping it in the view tree.
                 LinearLayout.LayoutParams param = new LinearLayout.LayoutParams(0, 0);
                 btn.LayoutParameters = param;    //hide button

@@ -91,8 +91,7 @@ namespace RalreLor.Droid
                 tcs.TrySetResult(new List<TrackListModel>());
             }
 
-            var result = await tcs.Task;
-            return result;
+            return await tcs.Task;
         }
 
         /// <summary>
@@ -297,7 +296,7 @@ namespace RalreLor.Droid
                             tmpAlbum.Tracks = tmpAlbumTracks;
 
                             // SetResult is reached only when nothing set the source earlier, since
-                            // line 161 runs only when tmpAlbum stays null.
+                            // the album-not-found branch above runs only when tmpAlbum stays null.
                             tcs.SetResult(tmpAlbum);
                         }
                         else
@@ -330,8 +329,7 @@ namespace RalreLor.Droid
                 tcs.TrySetResult(new TrackListModel());
             }
 
-            var result = await tcs.Task;
-            return result;
+            return await tcs.Task;
         }
     }
 }

@@ -190,9 +190,9 @@ namespace RalreLor.Droid {
                 //delete all the tracks in the database related to this album.
                 foreach (var track in selectedTracks) {
                     //Delete Track Contributors if exists
-                    await db.Table<tblTrackContributors>().Where(ct => ct.TrackID == track.TrackID).FirstOrDefaultAsync().ContinueWith(tblGC => {
-                        if (tblGC != null && tblGC.Result != null) {
-                            db.DeleteAsync(tblGC.Result);
+                    await db.Table<tblTrackContributors>().Where(ct => ct.TrackID == track.TrackID).FirstOrDefaultAsync().ContinueWith(tblTC => {
+                        if (tblTC != null && tblTC.Result != null) {
+                            db.DeleteAsync(tblTC.Result);
                         }
                     });
 

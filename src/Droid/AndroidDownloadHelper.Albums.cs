@@ -684,17 +684,17 @@ namespace RalreLor.Droid
             await db.CreateTableAsync<tblTrackContributors>();
 
 
-            var savedPlaylists = db.Table<tblAlbum>().ToListAsync();
+            var savedAlbums = db.Table<tblAlbum>().ToListAsync();
 
             var now = DateTime.UtcNow;
 
             // Content that expires exactly now counts as expired, because Compare returns 0 for
             // equal times.
-            var expiredVideos = savedPlaylists.Result.Where(p => DateTime.Compare(p.ExpirationDate, now) <= 0).ToList();
+            var expiredAlbums = savedAlbums.Result.Where(p => DateTime.Compare(p.ExpirationDate, now) <= 0).ToList();
 
-            if (expiredVideos != null && expiredVideos.Count() > 0)
+            if (expiredAlbums != null && expiredAlbums.Count() > 0)
             {
-                foreach (var p in expiredVideos)
+                foreach (var p in expiredAlbums)
                 {
 
                     var plTracks = db.Table<tblTrack>().Where(t => t.CatalogueID.Equals(p.Id) && t.UserName.Equals(p.UserName)).ToListAsync();
@@ -706,10 +706,10 @@ namespace RalreLor.Droid
                         // These lists of file names are built but never read. The whole album
                         // folders are deleted below instead.
                         string imageFile = Path.Combine(AlbumDir(false, p.UserName, p.Id), t.TrackCoverLowRes);
-                        string videoFile = Path.Combine(AlbumDir(true, p.UserName, p.Id), t.AudioResource);
+                        string audioFile = Path.Combine(AlbumDir(true, p.UserName, p.Id), t.AudioResource);
 
                         files.Add(imageFile);
-                        files.Add(videoFile);
+                        files.Add(audioFile);
                     }
 
                     await Task.Factory.StartNew(() =>

@@ -141,19 +141,19 @@ namespace RalreLor.Droid {
             // UpdateAsync and InsertAsync inside it are started and not awaited, so the row write
             // and the files may still be pending when this method moves on.
             await albumTask.ContinueWith(tblA => {
-                string o = selectedAlbum.AlbumCoverHighRes;
-                string c = selectedAlbum.AlbumCoverLowRes;
-                string d = selectedAlbum.AlbumCoverHighRes.Substring(selectedAlbum.AlbumCoverHighRes.LastIndexOf("/") + 1);
-                string e = selectedAlbum.AlbumCoverLowRes.Substring(selectedAlbum.AlbumCoverLowRes.LastIndexOf("/") + 1);
-                DownloadImageAysnc(o, Path.Combine(imageDirectory, d));
-                DownloadImageAysnc(c, Path.Combine(imageDirectory, e));
+                string highResUrl = selectedAlbum.AlbumCoverHighRes;
+                string lowResUrl = selectedAlbum.AlbumCoverLowRes;
+                string highResLocal = selectedAlbum.AlbumCoverHighRes.Substring(selectedAlbum.AlbumCoverHighRes.LastIndexOf("/") + 1);
+                string lowResLocal = selectedAlbum.AlbumCoverLowRes.Substring(selectedAlbum.AlbumCoverLowRes.LastIndexOf("/") + 1);
+                DownloadImageAysnc(highResUrl, Path.Combine(imageDirectory, highResLocal));
+                DownloadImageAysnc(lowResUrl, Path.Combine(imageDirectory, lowResLocal));
 
                 // A row counts as existing only when it was found and has a positive tblAlbumID;
                 // otherwise a new row is inserted. The album is keyed by album Id plus user name,
                 // so each user keeps a separate copy.
                 if (tblA.Result != null && tblA.Result.tblAlbumID>0) {
-                    tblA.Result.ArtworkHighResResource = d;
-                    tblA.Result.ArtworkLowResResource = e;
+                    tblA.Result.ArtworkHighResResource = highResLocal;
+                    tblA.Result.ArtworkLowResResource = lowResLocal;
                     tblA.Result.Category = selectedAlbum.Category;
                     tblA.Result.Id = selectedAlbum.Id;
                     tblA.Result.label = selectedAlbum.label.Description;
@@ -169,8 +169,8 @@ namespace RalreLor.Droid {
                     db.db.UpdateAsync(tblA.Result);
                 } else {
                     tblAlbum tblAlbum = new tblAlbum() {
-                        ArtworkHighResResource = d,
-                        ArtworkLowResResource = e,
+                        ArtworkHighResResource = highResLocal,
+                        ArtworkLowResResource = lowResLocal,
                         Category = selectedAlbum.Category,
                         Id = selectedAlbum.Id,
                         label = selectedAlbum.label.Description,
@@ -229,19 +229,19 @@ namespace RalreLor.Droid {
                 // download happens later in one batch through DownloadQueueAsync, after every row
                 // has been handled.
                 await trackTask.ContinueWith(tblT => {
-                    string trkStr = track.TrackCoverHighRes;
+                    string imgHigh = track.TrackCoverHighRes;
                     string ThighRes = track.TrackCoverHighRes.Substring(track.TrackCoverHighRes.LastIndexOf("/") + 1);
-                    var tigFile = Path.Combine(imageDirectory, ThighRes);
+                    var imagePathHigh = Path.Combine(imageDirectory, ThighRes);
 
-                    string trkStr2 = track.TrackCoverLowRes;
+                    string imgLow = track.TrackCoverLowRes;
                     string TlowRes = track.TrackCoverLowRes.Substring(track.TrackCoverLowRes.LastIndexOf("/") + 1);
-                    var tigFile2 = Path.Combine(imageDirectory, TlowRes);
+                    var imagePathLow = Path.Combine(imageDirectory, TlowRes);
 
                     string dlUrl = track.UrlStream;
                     var locPath = Path.Combine(audioDirectory, fileName);
 
-                    DownloadImageAysnc(trkStr, tigFile);
-                    DownloadImageAysnc(trkStr2, tigFile2);
+                    DownloadImageAysnc(imgHigh, imagePathHigh);
+                    DownloadImageAysnc(imgLow, imagePathLow);
 
                     DownloadQueue dl = new DownloadQueue() {
                         DownloadURL = dlUrl,
@@ -376,12 +376,12 @@ namespace RalreLor.Droid {
             }
 
             DownloadHelper downloadHelper = new DownloadHelper();
-            DownloadQueueStatus tmp = null;
+            DownloadQueueStatus queueStatus = null;
 
-            // Any exception from the audio queue is swallowed here and leaves tmp null, which
+            // Any exception from the audio queue is swallowed here and leaves queueStatus null, which
             // later maps to UnknownError when a dialog is present.
             try {
-                tmp = await downloadHelper.DownloadQueueAsync(dlQueue, allowDownload, activity);
+                queueStatus = await downloadHelper.DownloadQueueAsync(dlQueue, allowDownload, activity);
             } catch (Exception ex) { }
 
             // When no dialog is held, the method returns here without looking at the queue status,
@@ -398,7 +398,7 @@ namespace RalreLor.Droid {
 
                 // OK only when the downloader returned a status and that status is Complete; a
                 // null status from the caught exception above falls through to UnknownError.
-                if (tmp != null && tmp.DLStatus == CloudDownloaderLibrary04.DownloadStatus.Complete) {
+                if (queueStatus != null && queueStatus.DLStatus == CloudDownloaderLibrary04.DownloadStatus.Complete) {
                     tcs.TrySetResult(QUATELORDownloadResult.OK);
                 } else {
                     tcs.TrySetResult(QUATELORDownloadResult.UnknownError);

@@ -40,11 +40,10 @@ namespace RalreLor.Droid
                 {
                     if (tblP != null && tblP.Result != null && tblP.Result.Count > 0)
                     {
-                        var pl = new List<PlaylistViewModel>();
                         // Artwork paths are built from the user's "Playlist" image folder and the
                         // stored resource names. Every saved playlist is given the add, rename and
                         // delete menu options.
-                        pl = tblP.Result.Select(p => new PlaylistViewModel()
+                        tcs.TrySetResult(tblP.Result.Select(p => new PlaylistViewModel()
                         {
                             ArtworkLowRes = Path.Combine(imagePath, p.ArtworkLowResResource),
                             MainArtwork = Path.Combine(imagePath, p.ArtworkHighResResource),
@@ -53,8 +52,7 @@ namespace RalreLor.Droid
                             MenuAddTo = true,
                             MenuRename = true,
                             MenuDelete = true
-                        }).ToList();
-                        tcs.TrySetResult(pl);
+                        }).ToList());
                     }
                     else
                         tcs.TrySetResult(new List<PlaylistViewModel>());
@@ -148,15 +146,15 @@ namespace RalreLor.Droid
                                 // Contributors are matched by playlist, disc, track number, album
                                 // code and user. Rows with an empty resource are skipped, and no
                                 // de-duplication is done.
-                                var _p = dbo.Table<tblPlaylistTrackContributor>().OrderByDescending(c => c.UpdatedDate)
+                                var contributorRows = dbo.Table<tblPlaylistTrackContributor>().OrderByDescending(c => c.UpdatedDate)
                                     .Where(c => c.PlaylistID == pt.PlaylistID
                                     && c.DiscNo == pt.Disc
                                     && c.TrackNo == pt.Track
                                     && c.CatalogueID == pt.AlbumCode
                                     && c.UserName == currentUserName).ToList();
-                                if (_p != null && _p.Count > 0)
+                                if (contributorRows != null && contributorRows.Count > 0)
                                 {
-                                    foreach (var c in _p)
+                                    foreach (var c in contributorRows)
                                     {
                                         if (!string.IsNullOrEmpty(c.resource))
                                         {

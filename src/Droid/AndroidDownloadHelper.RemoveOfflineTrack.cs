@@ -30,7 +30,7 @@ namespace RalreLor.Droid
 
                 // The playlist folder sits under the public Downloads directory, in a QUATELOR
                 // subfolder named after the playlist.
-                var mat = Path.Combine(Android.OS.Environment.ExternalStorageDirectory.Path, Android.OS.Environment.DirectoryDownloads, "QUATELOR", selectedPlaylist.tblPlaylistName);
+                var playlistFolder = Path.Combine(Android.OS.Environment.ExternalStorageDirectory.Path, Android.OS.Environment.DirectoryDownloads, "QUATELOR", selectedPlaylist.tblPlaylistName);
 
                 List<DownloadQueue> queuedItems = await db.QueryAsync<DownloadQueue>("SELECT * FROM DownloadQueue WHERE tblplaylistid=?", selectedPlaylist.tblPlaylistID);
 
@@ -54,9 +54,9 @@ namespace RalreLor.Droid
                     };
 
 
-                    DownloadQueueStatus tmp = new WCFServiceLocator().GetDownloadQueueStatus(pickaxeDLQueue);
+                    DownloadQueueStatus queueStatus = new WCFServiceLocator().GetDownloadQueueStatus(pickaxeDLQueue);
 
-                    if (tmp != null && tmp.DLStatus == Constants.DownloadAssetServerStatus.DeleteOK)
+                    if (queueStatus != null && queueStatus.DLStatus == Constants.DownloadAssetServerStatus.DeleteOK)
                     {
                         // A TaskCompletionSource keeps only its first result, so the first OK set
                         // here fixes the final result of any run that is not cut short below.
@@ -73,7 +73,7 @@ namespace RalreLor.Droid
                    
 
                     // The local playlist records are removed only when the playlist folder exists.
-                    if (Directory.Exists(mat))
+                    if (Directory.Exists(playlistFolder))
                     {
                       
                         try
@@ -110,7 +110,7 @@ namespace RalreLor.Droid
 
                             });
 
-                            System.IO.Directory.Delete(mat, true);
+                            System.IO.Directory.Delete(playlistFolder, true);
                         }
                         catch (Exception ex)
                         {

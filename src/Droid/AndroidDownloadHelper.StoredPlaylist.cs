@@ -270,8 +270,8 @@ namespace RalreLor.Droid
                             {
                                 if (Directory.Exists(folder))
                                 {
-                                    var dirCount = Directory.GetDirectories(folder);
-                                    if (dirCount.Any() || Directory.EnumerateFiles(folder).Any()) continue;
+                                    var subDirs = Directory.GetDirectories(folder);
+                                    if (subDirs.Any() || Directory.EnumerateFiles(folder).Any()) continue;
                                     Directory.Delete(folder, true);
                                 }
                             }

@@ -333,7 +333,7 @@ namespace RalreLor.Droid
 
                 using (var db = OfflineHelper.OpenDb())
                 {
-                    int ok = 0;
+                    int existingCount = 0;
 
                     // Creates the table if it is missing, so the queries below do not fail on a
                     // new database.
@@ -363,12 +363,12 @@ namespace RalreLor.Droid
 
                                 if (foundTrack != null && foundTrack.tblPlaylistTrackID > 0)
                                 {
-                                    ok++;
+                                    existingCount++;
                                 }
                             }
                         }
 
-                        if (ok > 0)
+                        if (existingCount > 0)
                         {
                             result.ContentExists = true;
 
@@ -376,10 +376,10 @@ namespace RalreLor.Droid
                             // several selected with one found, or a single selection.
                             if (tracks.Count > 1)
                             {
-                                if (ok > 1)
+                                if (existingCount > 1)
                                 {
                                     result.ReturnMessage = string.Format("{0} out of {1} tracks selected already exists in your Offline Content. Would you like to update these tracks?",
-                                        ok.ToString(),
+                                        existingCount.ToString(),
                                         tracks.Count.ToString()
                                     );
                                 }
@@ -441,7 +441,7 @@ namespace RalreLor.Droid
                                         {
                                             Id = (allowDownload == false ? "9999999" : "99999999"),
                                             Title = (allowDownload == false ? "Cached Playlist" : "Offline Playlist"),
-                                            Resource = "$" + Convert.ToString(selectedTracks[0].AlbumCode)
+                                            Resource = "$" + selectedTracks[0].AlbumCode
                                         };
                 }
                 else
@@ -651,7 +651,7 @@ namespace RalreLor.Droid
 
                 using (var db = OfflineHelper.OpenDb())
                 {
-                    int ok = 0;
+                    int existingCount = 0;
 
                     db.CreateTable<tblTrack>();
 
@@ -675,22 +675,22 @@ namespace RalreLor.Droid
 
                                 if (foundTrack != null && foundTrack.tblTrackID > 0)
                                 {
-                                    ok++;
+                                    existingCount++;
                                 }
                             }
                         }
 
                         // Zero matches give ContentExists false with an empty message.
-                        if (ok > 0)
+                        if (existingCount > 0)
                         {
                             result.ContentExists = true;
 
                             if (tracks.Count > 1)
                             {
-                                if (ok > 1)
+                                if (existingCount > 1)
                                 {
                                     result.ReturnMessage = string.Format("{0} out of {1} tracks selected already exists in your Offline Content. Would you like to update these tracks?",
-                                        ok.ToString(),
+                                        existingCount.ToString(),
                                         tracks.Count.ToString()
                                     );
                                 }

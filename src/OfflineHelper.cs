@@ -42,10 +42,7 @@ namespace RalreLor
         /// </summary>
         public static string GetLibraryPath()
         {
-            string m = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Resources);
-            string l = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-
-            return l;
+            return System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
         }
 
         /// <summary>
@@ -222,34 +219,34 @@ namespace RalreLor
                     else
                     {
                         //insert
-                        RecentlyPlayed tmp = new RecentlyPlayed();
-                        tmp.UserName = username;
-                        tmp.DatePlayed = DateTime.UtcNow;
-                        tmp.PlayerType = dataobj.PlayerType;
+                        RecentlyPlayed entry = new RecentlyPlayed();
+                        entry.UserName = username;
+                        entry.DatePlayed = DateTime.UtcNow;
+                        entry.PlayerType = dataobj.PlayerType;
                         // Audio must be set on the track. Any exception here, including a missing
                         // Audio, is caught and logged, and the play is not recorded.
-                        tmp.AudioResource = dataobj.Audio.Resource;
-                        tmp.CatalogueID = dataobj.AlbumCode;
-                        tmp.CatalogueName = dataobj.AlbumTitle;
-                        tmp.Timing = dataobj.Timing;
-                        tmp.DiscNo = dataobj.Disc;
-                        tmp.Duration = dataobj.Duration;
-                        tmp.Group = dataobj.Group;
-                        tmp.Seq = dataobj.Seq;
-                        tmp.TrackCoverHighRes = dataobj.TrackCoverHighRes;
-                        tmp.TrackCoverLowRes = dataobj.TrackCoverLowRes;
-                        tmp.TrackGroupID = dataobj.TrackGroupID;
-                        tmp.TrackID = dataobj.ID;
-                        tmp.TrackNo = dataobj.Track;
-                        tmp.TrackTitle = dataobj.Title;
-                        tmp.PlayerTypeSource = dataobj.PlayerTypeSource;
-                        tmp.PlayerTypeSourceTitle = dataobj.PlayerTypeSourceTitle;
+                        entry.AudioResource = dataobj.Audio.Resource;
+                        entry.CatalogueID = dataobj.AlbumCode;
+                        entry.CatalogueName = dataobj.AlbumTitle;
+                        entry.Timing = dataobj.Timing;
+                        entry.DiscNo = dataobj.Disc;
+                        entry.Duration = dataobj.Duration;
+                        entry.Group = dataobj.Group;
+                        entry.Seq = dataobj.Seq;
+                        entry.TrackCoverHighRes = dataobj.TrackCoverHighRes;
+                        entry.TrackCoverLowRes = dataobj.TrackCoverLowRes;
+                        entry.TrackGroupID = dataobj.TrackGroupID;
+                        entry.TrackID = dataobj.ID;
+                        entry.TrackNo = dataobj.Track;
+                        entry.TrackTitle = dataobj.Title;
+                        entry.PlayerTypeSource = dataobj.PlayerTypeSource;
+                        entry.PlayerTypeSourceTitle = dataobj.PlayerTypeSourceTitle;
                         // The offline cover paths are copied as stored on the track, so rows
                         // remember where downloaded covers were at play time.
-                        tmp.TrackCoverOfflineHighRes = dataobj.TrackCoverOfflineHiRes;
-                        tmp.TrackCoverOfflineLowRes = dataobj.TrackCoverOfflineLowRes;
+                        entry.TrackCoverOfflineHighRes = dataobj.TrackCoverOfflineHiRes;
+                        entry.TrackCoverOfflineLowRes = dataobj.TrackCoverOfflineLowRes;
 
-                        db.Insert(tmp);
+                        db.Insert(entry);
                     }
 
                     // This synchronous connection is opened per call and closed here after the

@@ -190,7 +190,7 @@ namespace RalreLor.Droid
             // for example 69 px at density 3.
             if (ScreenUtility.ScreenDensity > 0)
             {
-                roundedBitmapDrawable.CornerRadius = (float)(23 * ScreenUtility.ScreenDensity);
+                roundedBitmapDrawable.CornerRadius = 23 * ScreenUtility.ScreenDensity;
             }
             else
             {
@@ -285,7 +285,7 @@ namespace RalreLor.Droid
             RoundedBitmapDrawable roundedBitmapDrawable = RoundedBitmapDrawableFactory.Create(resources, bitmap);
             if (ScreenUtility.ScreenDensity > 0)
             {
-                roundedBitmapDrawable.CornerRadius = (float)(23 * ScreenUtility.ScreenDensity);
+                roundedBitmapDrawable.CornerRadius = 23 * ScreenUtility.ScreenDensity;
             }
             else
             {

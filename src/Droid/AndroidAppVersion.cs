@@ -9,17 +9,13 @@ namespace RalreLor.Droid
 		public static string GetVersion()
 		{
 			var context = Android.App.Application.Context;
-			string appVersion = context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionName;
-
-			return appVersion;
+			return context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionName;
 		}
 
 		public static int GetBuild()
 		{
 			var context = Android.App.Application.Context;
-			int appBuild = context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionCode;
-
-			return appBuild;
+			return context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionCode;
 
 		}
 		public static string GetAppFullVersion()

@@ -175,17 +175,17 @@ namespace RalreLor.Droid
     static void LoadEmptyKeyStore(char[] password)
     {
         if (id_load_Ljava_io_InputStream_arrayC == System.IntPtr.Zero)
-            id_load_Ljava_io_InputStream_arrayC = Android.Runtime.JNIEnv.GetMethodID(((Java.Lang.Object)(Java.Lang.Object)ks).Class.Handle, "load", "(Ljava/io/InputStream;[C)V");
-        IntPtr native_password = IntPtr.Zero;
-        var native_password1 = Android.Runtime.JNIEnv.NewArray(password);
-        Android.Runtime.JNIEnv.CallVoidMethod(((Java.Lang.Object)ks).Handle, id_load_Ljava_io_InputStream_arrayC, new Android.Runtime.JValue[] { new Android.Runtime.JValue(native_password), new Android.Runtime.JValue(native_password1) });
-        Android.Runtime.JNIEnv.DeleteLocalRef(native_password);
+            id_load_Ljava_io_InputStream_arrayC = Android.Runtime.JNIEnv.GetMethodID(ks.Class.Handle, "load", "(Ljava/io/InputStream;[C)V");
+        IntPtr native_stream = IntPtr.Zero;
+        var native_password = Android.Runtime.JNIEnv.NewArray(password);
+        Android.Runtime.JNIEnv.CallVoidMethod(ks.Handle, id_load_Ljava_io_InputStream_arrayC, new Android.Runtime.JValue[] { new Android.Runtime.JValue(native_stream), new Android.Runtime.JValue(native_password) });
+        Android.Runtime.JNIEnv.DeleteLocalRef(native_stream);
         if (password != null)
         {
             // The Java char array is copied back into the managed array, and then its local
             // reference is released.
-            Android.Runtime.JNIEnv.CopyArray(native_password1, password);
-            Android.Runtime.JNIEnv.DeleteLocalRef(native_password1);
+            Android.Runtime.JNIEnv.CopyArray(native_password, password);
+            Android.Runtime.JNIEnv.DeleteLocalRef(native_password);
         }
     }
 
@@ -195,9 +195,9 @@ namespace RalreLor.Droid
     class SecretAccount : Java.Lang.Object, Javax.Crypto.ISecretKey
     {
         byte[] bytes;
-        public SecretAccount(string password)
+        public SecretAccount(string sessionText)
         {
-            bytes = Encoding.UTF8.GetBytes(password);
+            bytes = Encoding.UTF8.GetBytes(sessionText);
         }
 
         public byte[] GetEncoded()

@@ -33,8 +33,7 @@ namespace RalreLor.Droid
         public static string GetUserDefault(string keyName)
         {
             // A missing key returns an empty string, never null.
-            string sValue = SharedSettings.GetString (keyName, "");
-            return sValue;
+            return SharedSettings.GetString (keyName, "");
         }
         public static string GetUserName()
         {

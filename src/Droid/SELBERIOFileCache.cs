@@ -24,8 +24,7 @@ namespace RalreLor.Droid
         {
             // The name is the URL's hash code, so two URLs with the same hash share one file, and
             // .NET string hashes need not be stable across runs.
-            Java.IO.File f = new Java.IO.File(cacheDir, url.GetHashCode().ToString());
-            return f;
+            return new Java.IO.File(cacheDir, url.GetHashCode().ToString());
         }
 
         public void Clear()

@@ -16,8 +16,7 @@ namespace RalreLor.Droid
         public static int ConvertDPToPixels(int pdValue)
         {
             var metrics = Android.App.Application.Context.Resources.DisplayMetrics;
-            int pixelValue = (int)Math.Round(pdValue * metrics.Density, MidpointRounding.AwayFromZero);
-            return pixelValue;
+            return (int)Math.Round(pdValue * metrics.Density, MidpointRounding.AwayFromZero);
         }
 
         /// <summary>

@@ -56,19 +56,19 @@ namespace RalreLor.Droid
         {
             try
             {
-                View inflator = Android.Views.LayoutInflater.From(context).Inflate(Resource.Layout.layout_progressdialog, null);
+                View loadingView = Android.Views.LayoutInflater.From(context).Inflate(Resource.Layout.layout_progressdialog, null);
                 if (!string.IsNullOrEmpty(message))
                 {
-                    TextView t_message1 = inflator.FindViewById<TextView>(Resource.Id.t_message);
+                    TextView t_message1 = loadingView.FindViewById<TextView>(Resource.Id.t_message);
                     // When the message is empty, the layout's own default text is kept.
                     t_message1.Text = message;
                 }
 
-                LinearLayout i = inflator.FindViewById<LinearLayout>(Resource.Id.l_loadingfullscreen);
+                LinearLayout fullscreenLayout = loadingView.FindViewById<LinearLayout>(Resource.Id.l_loadingfullscreen);
                 var d = new Dialog(context, Resource.Style.ThemeDeviceDefaultLightNoTitleBarFullScreen);
                 // Only the l_loadingfullscreen layout is used as the content, not the whole
                 // inflated root.
-                d.SetContentView(i);
+                d.SetContentView(fullscreenLayout);
                 d.SetCancelable(false);
                 return d;
             }

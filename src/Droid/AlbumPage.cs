@@ -128,13 +128,13 @@ namespace RalreLor.Droid
                 base.OnStart();
                 //Log page views
                 Globals.LastViewController = "AlbumPage";
-                AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("AlbumPage"));
-                AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.LastActiveMenu));
-                AndroidUserDefaultSetting.SetDefaultPath("LastCatalogueID", JsonConvert.SerializeObject(CatalogueID));
+                AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("AlbumPage"));
+                AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.LastActiveMenu));
+                AndroidUserDefaultSetting.SetUserDefault("LastCatalogueID", JsonConvert.SerializeObject(CatalogueID));
 
                 if ((AutoPlayTrack != null) && (!string.IsNullOrEmpty(AutoPlayTrack.AlbumCode)))
                 {
-                    AndroidUserDefaultSetting.SetDefaultPath("LastAutoPlayTrack", JsonConvert.SerializeObject(AutoPlayTrack));
+                    AndroidUserDefaultSetting.SetUserDefault("LastAutoPlayTrack", JsonConvert.SerializeObject(AutoPlayTrack));
                 }
                 
 
@@ -1244,14 +1244,14 @@ namespace RalreLor.Droid
                 string strTrackGroup = JsonConvert.SerializeObject(AndroidGlobal.CurrentTrackGroup);
                 string strAlbumInfo = JsonConvert.SerializeObject(AndroidGlobal.CurrentAlbumInfo);
 
-                AndroidUserDefaultSetting.SetDefaultPath("CurrentPlayingList", strPlayingList);
-                AndroidUserDefaultSetting.SetDefaultPath("CurrentTrackGroup", strTrackGroup);
-                AndroidUserDefaultSetting.SetDefaultPath("CurrentAlbumInfo", strAlbumInfo);
+                AndroidUserDefaultSetting.SetUserDefault("CurrentPlayingList", strPlayingList);
+                AndroidUserDefaultSetting.SetUserDefault("CurrentTrackGroup", strTrackGroup);
+                AndroidUserDefaultSetting.SetUserDefault("CurrentAlbumInfo", strAlbumInfo);
 
             }
             Globals.isShowPlayingFooter = true;
             string strShowFooter = JsonConvert.SerializeObject(Globals.isShowPlayingFooter);
-            AndroidUserDefaultSetting.SetDefaultPath("isShowPlayingFooter", strShowFooter);
+            AndroidUserDefaultSetting.SetUserDefault("isShowPlayingFooter", strShowFooter);
 
             // Store player globals - This will communicate to multiple activities which track is playing
             Globals.isAudioPlaying = true;

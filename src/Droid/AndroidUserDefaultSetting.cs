@@ -23,7 +23,7 @@ namespace RalreLor.Droid
             }
 		}
 
-		public static void SetDefaultPath(string keyName, string keyValue)
+		public static void SetUserDefault(string keyName, string keyValue)
         {
             ISharedPreferencesEditor editor = SharedSettings.Edit();
             editor.PutString(keyName, keyValue);
@@ -46,7 +46,7 @@ namespace RalreLor.Droid
         }
         public static void SetLatestPlayedPlaylist(string playlist)
         {
-            SetDefaultPath("LatestPlayedPlaylist", playlist);
+            SetUserDefault("LatestPlayedPlaylist", playlist);
         }
         public static void RemoveUserDefault(string keyName)
         {

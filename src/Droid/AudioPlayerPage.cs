@@ -108,7 +108,7 @@ namespace RalreLor.Droid
                 base.OnStart();
                 OverridePendingTransition(Resource.Animation.slide_in_from_right, Resource.Animation.slide_out_to_left);
                 Globals.LastViewController = "AudioPlayerPage";
-                AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("AudioPlayerPage"));
+                AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("AudioPlayerPage"));
                 SetAlbumInfo();
                 InitializePlayer();
             }
@@ -839,7 +839,7 @@ namespace RalreLor.Droid
             }
             btnRepeat.Selected = Globals.isPlayListLoop;
             // The saved value is the JSON of a bool; readers must deserialize it the same way.
-            AndroidUserDefaultSetting.SetDefaultPath("isPlayListLoop", JsonConvert.SerializeObject(Globals.isPlayListLoop));
+            AndroidUserDefaultSetting.SetUserDefault("isPlayListLoop", JsonConvert.SerializeObject(Globals.isPlayListLoop));
         }
 
         /// <summary>
@@ -909,7 +909,7 @@ namespace RalreLor.Droid
             }
             btnShuffle.Selected = Globals.isPlayListShuffle;
             // Shuffle and loop states are saved as JSON so they are kept between sessions.
-            AndroidUserDefaultSetting.SetDefaultPath("isPlayListShuffle", JsonConvert.SerializeObject(Globals.isPlayListShuffle));
+            AndroidUserDefaultSetting.SetUserDefault("isPlayListShuffle", JsonConvert.SerializeObject(Globals.isPlayListShuffle));
         }
 
         /// <summary>

@@ -132,8 +132,8 @@ namespace RalreLor.Droid
             Globals.LastViewController = "AudioSettingsPage";
 
             //= SAVE DEFAULTS =
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("AudioSettingsPage"));
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Others));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("AudioSettingsPage"));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Others));
 
             SELBERIOMenuToolBar.InitMenuBar();
             LayoutSubviews();            
@@ -555,7 +555,7 @@ namespace RalreLor.Droid
                     // The choice is stored in memory and in user defaults, and CurrentBitRate wins
                     // in GetCurrentBitRates, so it survives a restart.
                     AndroidGlobal.BitRate = bitrate;
-                    AndroidUserDefaultSetting.SetDefaultPath("CurrentBitRate", bitrate);
+                    AndroidUserDefaultSetting.SetUserDefault("CurrentBitRate", bitrate);
 
                     SelectedBitRate = bitrate;
                     this.PremiumOption.SelectedItem = SelectedBitRate == Messages.AudioSettings_MenuListValue[0] ? true : false;

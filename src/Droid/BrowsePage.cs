@@ -64,8 +64,8 @@ namespace RalreLor.Droid
             Globals.LastViewController = "BrowsePage";
             // The value is stored JSON-encoded, so readers must deserialize it rather than compare
             // the raw string.
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("BrowsePage"));
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Browse));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("BrowsePage"));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Browse));
 
             // The menu bar is re-initialised here as well as in OnCreate so its state follows the
             // last active menu set just above.

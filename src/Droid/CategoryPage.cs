@@ -64,11 +64,11 @@ namespace RalreLor.Droid
             // save location
             Globals.LastActiveMenu = Globals.MenuButton.Browse;
             Globals.LastViewController = "CategoryPage";
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("CategoryPage"));
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Browse));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("CategoryPage"));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Browse));
             // The loaded category is saved with the last screen, so this page can be rebuilt with
             // the same region later.
-            AndroidUserDefaultSetting.SetDefaultPath("LastLoadedCategory",JsonConvert.SerializeObject(LoadedCategory));
+            AndroidUserDefaultSetting.SetUserDefault("LastLoadedCategory",JsonConvert.SerializeObject(LoadedCategory));
             
             NMLMenuToolBar.InitMenuBar();
             InitFooter();

@@ -63,8 +63,8 @@ namespace RalreLor.Droid
 
             // The last page and menu are persisted as JSON so they can be restored when the app
             // starts again.
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject(Globals.LastViewController));
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.LastActiveMenu));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject(Globals.LastViewController));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.LastActiveMenu));
 
             NMLMenuToolBar.InitMenuBar();
             InitFooter();

@@ -689,7 +689,7 @@ namespace RalreLor.Droid
                     sessionModel.StreamingType = "WMA";
                     sessionModel.MemberName = "Preview NMLW";
                     sessionModel.SubscriberCategory = "PreviewNMLW";
-                    AndroidUserDefaultSetting.SetDefaultPath("UserName", "previewnmlw");
+                    AndroidUserDefaultSetting.SetUserDefault("UserName", "previewnmlw");
                     Globals.session = sessionModel;
                 }
                 else
@@ -705,7 +705,7 @@ namespace RalreLor.Droid
                     sessionModel.StreamingType = "WMA";
                     sessionModel.MemberName = "Preview NMLW";
                     sessionModel.SubscriberCategory = "PreviewNMLW";
-                    AndroidUserDefaultSetting.SetDefaultPath("UserName", "previewnmlw");
+                    AndroidUserDefaultSetting.SetUserDefault("UserName", "previewnmlw");
                     Globals.session = sessionModel;
                 }
 
@@ -893,16 +893,16 @@ namespace RalreLor.Droid
                                     }
                                 }
 
-                                AndroidUserDefaultSetting.SetDefaultPath("CurrentBitRate", BitRate);
+                                AndroidUserDefaultSetting.SetUserDefault("CurrentBitRate", BitRate);
                                 AndroidGlobal.BitRate = BitRate;
 
                                 // These reads depend on Globals.session having been set from this
                                 // same response a few lines above.
                                 AndroidGlobal.MemberName = Globals.session.MemberName;
-                                AndroidUserDefaultSetting.SetDefaultPath("MemberName", Globals.session.MemberName);
-                                AndroidUserDefaultSetting.SetDefaultPath("UserName", username);
+                                AndroidUserDefaultSetting.SetUserDefault("MemberName", Globals.session.MemberName);
+                                AndroidUserDefaultSetting.SetUserDefault("UserName", username);
                                 AndroidGlobal.SubscriberCategory = Globals.session.SubscriberCategory;
-                                AndroidUserDefaultSetting.SetDefaultPath("SubscriberCategory", Globals.session.SubscriberCategory);
+                                AndroidUserDefaultSetting.SetUserDefault("SubscriberCategory", Globals.session.SubscriberCategory);
                                 GoToLastView();
 
                             }
@@ -1219,11 +1219,11 @@ namespace RalreLor.Droid
                         {
                             BitRate = "064";
                         }
-                        AndroidUserDefaultSetting.SetDefaultPath("CurrentBitRate", BitRate);
+                        AndroidUserDefaultSetting.SetUserDefault("CurrentBitRate", BitRate);
                         AndroidGlobal.BitRate = BitRate;
                         AndroidGlobal.MemberName = Globals.session.MemberName;
-                        AndroidUserDefaultSetting.SetDefaultPath("MemberName", Globals.session.MemberName);
-                        AndroidUserDefaultSetting.SetDefaultPath("UserName", loginInfo[8]);
+                        AndroidUserDefaultSetting.SetUserDefault("MemberName", Globals.session.MemberName);
+                        AndroidUserDefaultSetting.SetUserDefault("UserName", loginInfo[8]);
                         ScreenUtility.StopLoading();
                         GoToLastView();
                     }

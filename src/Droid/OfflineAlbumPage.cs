@@ -114,12 +114,12 @@ namespace RalreLor.Droid
             {
                 base.OnStart();
                 Globals.LastViewController = "OfflineAlbumPage";
-                AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("OfflineAlbumPage"));
-                AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.LastActiveMenu));
-                AndroidUserDefaultSetting.SetDefaultPath("LastCatalogueID", JsonConvert.SerializeObject(CatalogueID));
+                AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("OfflineAlbumPage"));
+                AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.LastActiveMenu));
+                AndroidUserDefaultSetting.SetUserDefault("LastCatalogueID", JsonConvert.SerializeObject(CatalogueID));
                 if (AutoPlayTrack != null && !string.IsNullOrEmpty(AutoPlayTrack.AlbumCode))
                 {
-                    AndroidUserDefaultSetting.SetDefaultPath("LastAutoPlayTrack", JsonConvert.SerializeObject(AutoPlayTrack));
+                    AndroidUserDefaultSetting.SetUserDefault("LastAutoPlayTrack", JsonConvert.SerializeObject(AutoPlayTrack));
                 }
                 NMLMenuToolBar.InitMenuBar();
                 InitFooter();
@@ -1243,13 +1243,13 @@ namespace RalreLor.Droid
                     var CurrentTrackGroupStr = JsonConvert.SerializeObject(AndroidGlobal.CurrentTrackGroup);
                     var CurrentAlbumInfoStr = JsonConvert.SerializeObject(AndroidGlobal.CurrentAlbumInfo);
 
-                    AndroidUserDefaultSetting.SetDefaultPath("CurrentPlayingList", CurrentPlayingListStr);
-                    AndroidUserDefaultSetting.SetDefaultPath("CurrentTrackGroup", CurrentTrackGroupStr);
-                    AndroidUserDefaultSetting.SetDefaultPath("CurrentAlbumInfo", CurrentAlbumInfoStr);
+                    AndroidUserDefaultSetting.SetUserDefault("CurrentPlayingList", CurrentPlayingListStr);
+                    AndroidUserDefaultSetting.SetUserDefault("CurrentTrackGroup", CurrentTrackGroupStr);
+                    AndroidUserDefaultSetting.SetUserDefault("CurrentAlbumInfo", CurrentAlbumInfoStr);
                 }
 
                 Globals.isShowPlayingFooter = true;
-                AndroidUserDefaultSetting.SetDefaultPath("isShowPlayingFooter", JsonConvert.SerializeObject(Globals.isShowPlayingFooter));
+                AndroidUserDefaultSetting.SetUserDefault("isShowPlayingFooter", JsonConvert.SerializeObject(Globals.isShowPlayingFooter));
 
                 Globals.isAudioPlaying = true;
                 // Seq is one-based and iPlayNumber is zero-based. Example: Seq 1 becomes index 0.

@@ -50,8 +50,8 @@ namespace RalreLor.Droid
 			Globals.LastViewController = "OfflineContentAlbumsPage";
 			// The last screen and menu are saved as JSON strings so a later launch can come back
 			// to this page.
-			AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("OfflineContentAlbumsPage"));
-			AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
+			AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("OfflineContentAlbumsPage"));
+			AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
 			SELBERIOMenuToolBar.InitMenuBar();
 			InitFooter();
 		}

@@ -69,8 +69,8 @@ namespace RalreLor.Droid
             Globals.LastActiveMenu = Globals.MenuButton.Playlists;
             Globals.LastViewController = "OfflineContentPlaylistsPage";
 
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("OfflineContentPlaylistsPage"));
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("OfflineContentPlaylistsPage"));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
 
             // The bottom menu bar is re-initialised on every start, not only in OnCreate, so it
             // reflects the active menu just set above.

@@ -57,8 +57,8 @@ namespace RalreLor.Droid
             Globals.LastActiveMenu = Globals.MenuButton.Playlists;
             Globals.LastViewController = "OfflineContentTypePage";
 
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("OfflineContentTypePage"));
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("OfflineContentTypePage"));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
 
             SELBERIOMenuToolBar.InitMenuBar();
 

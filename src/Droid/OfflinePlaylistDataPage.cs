@@ -84,11 +84,11 @@ namespace RalreLor.Droid
 			{
 				base.OnStart();
 				Globals.LastViewController = "OfflinePlaylistDataPage";
-				AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("OfflinePlaylistDataPage"));
-				AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.LastActiveMenu));
+				AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("OfflinePlaylistDataPage"));
+				AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.LastActiveMenu));
 				// The selected playlist is saved so the app can reopen this page on restart; it is
 				// null if no extra was given.
-				AndroidUserDefaultSetting.SetDefaultPath("LastSelectedPlaylist", JsonConvert.SerializeObject(SelectedPlaylist));
+				AndroidUserDefaultSetting.SetUserDefault("LastSelectedPlaylist", JsonConvert.SerializeObject(SelectedPlaylist));
 				SELBERIOMenuToolBar.InitMenuBar();
 
 				InitFooter();
@@ -1141,14 +1141,14 @@ namespace RalreLor.Droid
 				string currentAlbumInfo = JsonConvert.SerializeObject(AndroidGlobal.CurrentAlbumInfo);
 				// The queue is saved to settings so playback state can be rebuilt if the process
 				// is restarted.
-				AndroidUserDefaultSetting.SetDefaultPath("CurrentPlayingList", currentPlayingList);
-				AndroidUserDefaultSetting.SetDefaultPath("CurrentTrackGroup", currentTrackGroup);
-				AndroidUserDefaultSetting.SetDefaultPath("CurrentAlbumInfo", currentAlbumInfo);
+				AndroidUserDefaultSetting.SetUserDefault("CurrentPlayingList", currentPlayingList);
+				AndroidUserDefaultSetting.SetUserDefault("CurrentTrackGroup", currentTrackGroup);
+				AndroidUserDefaultSetting.SetUserDefault("CurrentAlbumInfo", currentAlbumInfo);
 			}
 
 			Globals.isShowPlayingFooter = true;
 			string showFooter = JsonConvert.SerializeObject(Globals.isShowPlayingFooter);
-			AndroidUserDefaultSetting.SetDefaultPath("isShowPlayingFooter", showFooter);
+			AndroidUserDefaultSetting.SetUserDefault("isShowPlayingFooter", showFooter);
 
             Globals.isAudioPlaying = true;
             // iPlayNumber is a 0-based index taken from the 1-based Seq; Seq 1 gives 0.

@@ -69,8 +69,8 @@ namespace RalreLor.Droid
             // later start.
             Globals.LastActiveMenu = Globals.MenuButton.Others;
             Globals.LastViewController = "OthersPage";
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("OthersPage"));
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Others));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("OthersPage"));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Others));
             // Rebuilt on every start so the menu bar shows Others as active when the user comes
             // back from another page.
             SELBERIOMenuToolBar.InitMenuBar();

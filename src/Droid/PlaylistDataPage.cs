@@ -115,13 +115,13 @@ namespace RalreLor.Droid
 
                 // Save Last View Controller
                 Globals.LastViewController = "PlaylistDataPage";
-                AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject(Globals.LastViewController));
+                AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject(Globals.LastViewController));
 
                 // Save Last Selected Menu
-                AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.LastActiveMenu));
+                AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.LastActiveMenu));
 
                 // Save Last Selected Playlist
-                AndroidUserDefaultSetting.SetDefaultPath("LastSelectedPlaylist", JsonConvert.SerializeObject(SelectedPlaylist));
+                AndroidUserDefaultSetting.SetUserDefault("LastSelectedPlaylist", JsonConvert.SerializeObject(SelectedPlaylist));
 
                 // Init Menu Bar
                 NMLMenuToolBar.InitMenuBar();
@@ -1214,14 +1214,14 @@ namespace RalreLor.Droid
                 string playlist = JsonConvert.SerializeObject(AndroidGlobal.CurrentPlayingList);
                 string group    = JsonConvert.SerializeObject(AndroidGlobal.CurrentTrackGroup);
                 string album    = JsonConvert.SerializeObject(AndroidGlobal.CurrentAlbumInfo);
-                AndroidUserDefaultSetting.SetDefaultPath("CurrentPlayingList", playlist);
-                AndroidUserDefaultSetting.SetDefaultPath("CurrentTrackGroup", group);
-                AndroidUserDefaultSetting.SetDefaultPath("CurrentAlbumInfo", album);
+                AndroidUserDefaultSetting.SetUserDefault("CurrentPlayingList", playlist);
+                AndroidUserDefaultSetting.SetUserDefault("CurrentTrackGroup", group);
+                AndroidUserDefaultSetting.SetUserDefault("CurrentAlbumInfo", album);
             }
 
             Globals.isShowPlayingFooter = true;
             string isShowPlayingFooter = JsonConvert.SerializeObject(Globals.isShowPlayingFooter);
-            AndroidUserDefaultSetting.SetDefaultPath("isShowPlayingFooter", isShowPlayingFooter);
+            AndroidUserDefaultSetting.SetUserDefault("isShowPlayingFooter", isShowPlayingFooter);
 
             Globals.isAudioPlaying = true;
             Globals.iPlayNumber = Globals.isPlayListShuffle ? 0 : selectedTrack.Seq - 1;

@@ -69,13 +69,13 @@ namespace RalreLor.Droid
             // Set last Ative Menu
             Globals.LastActiveMenu = Globals.MenuButton.Playlists;
             Globals.LastViewController = "PlaylistFoldersPage";
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("PlaylistFoldersPage"));
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("PlaylistFoldersPage"));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
 
             // Save Playlist Last Tab Active
             if (CurrentPlaylistTab != null && !string.IsNullOrEmpty(CurrentPlaylistTab.Name))
             {
-                AndroidUserDefaultSetting.SetDefaultPath("CurrentPlaylistTab", JsonConvert.SerializeObject(CurrentPlaylistTab));
+                AndroidUserDefaultSetting.SetUserDefault("CurrentPlaylistTab", JsonConvert.SerializeObject(CurrentPlaylistTab));
             }
 
             // Menu Tool Bar

@@ -75,12 +75,12 @@ namespace RalreLor.Droid
             base.OnStart();
             Globals.LastActiveMenu = Globals.MenuButton.Playlists;
             Globals.LastViewController = "PlaylistItemsPage";
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("PlaylistItemsPage"));
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("PlaylistItemsPage"));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
             if (CurrentPlaylistFolder != null)
             {
                 if (!string.IsNullOrEmpty(CurrentPlaylistFolder.Name))
-                    AndroidUserDefaultSetting.SetDefaultPath("CurrentPlaylistFolder", JsonConvert.SerializeObject(CurrentPlaylistFolder));
+                    AndroidUserDefaultSetting.SetUserDefault("CurrentPlaylistFolder", JsonConvert.SerializeObject(CurrentPlaylistFolder));
             }
             SELBERIOMenuToolBar.InitMenuBar();
             InitFooter();

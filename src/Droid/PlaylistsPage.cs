@@ -63,8 +63,8 @@ namespace RalreLor.Droid
             Globals.LastActiveMenu = Globals.MenuButton.Playlists;
             Globals.LastViewController = "PlaylistsPage";
 
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", Newtonsoft.Json.JsonConvert.SerializeObject("PlaylistsPage"));
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", Newtonsoft.Json.JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", Newtonsoft.Json.JsonConvert.SerializeObject("PlaylistsPage"));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", Newtonsoft.Json.JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
 
             SELBERIOMenuToolBar.InitMenuBar();
 

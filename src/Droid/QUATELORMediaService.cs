@@ -68,7 +68,7 @@ namespace RalreLor.Droid
             playContext = context ?? this;
             AndroidGlobal.CurrentPlayingTrack = list[Globals.iPlayNumber];
             // Kept like the playing list, so the next start restores the track (MainActivity reads it).
-            AndroidUserDefaultSetting.SetDefaultPath("CurrentPlayingTrack", Newtonsoft.Json.JsonConvert.SerializeObject(AndroidGlobal.CurrentPlayingTrack));
+            AndroidUserDefaultSetting.SetUserDefault("CurrentPlayingTrack", Newtonsoft.Json.JsonConvert.SerializeObject(AndroidGlobal.CurrentPlayingTrack));
             player.Reset();
             MediaPlayerState = PlaybackStateCode.None;
             string source = AndroidGlobal.CurrentPlayingTrack.UrlStream;

@@ -55,9 +55,9 @@ namespace RalreLor.Droid
             Globals.LastActiveMenu = Globals.MenuButton.Home;
             Globals.LastViewController = "RecentAdditionsPage";
 
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", Newtonsoft.Json.JsonConvert.SerializeObject("RecentAdditionsPage"));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", Newtonsoft.Json.JsonConvert.SerializeObject("RecentAdditionsPage"));
 
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", Newtonsoft.Json.JsonConvert.SerializeObject(Globals.MenuButton.Home));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", Newtonsoft.Json.JsonConvert.SerializeObject(Globals.MenuButton.Home));
 
             SELBERIOMenuToolBar.InitMenuBar();
             InitFooter();

@@ -57,8 +57,8 @@ namespace RalreLor.Droid
             base.OnStart();
             Globals.LastActiveMenu = Globals.MenuButton.Playlists;
             Globals.LastViewController = "RecentlyPlayedPage";
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("RecentlyPlayedPage"));
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("RecentlyPlayedPage"));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Playlists));
             NMLMenuToolBar.InitMenuBar();
             InitFooter();
         }

@@ -65,13 +65,13 @@ namespace RalreLor.Droid
 
             // Values are stored as JSON strings so the last screen and its continent can be
             // restored later.
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("RegionPage"));
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Browse));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("RegionPage"));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Browse));
             // A continent is saved only when it has a name, so a previously saved continent is not
             // overwritten with an empty one.
             if (LoadedContinent != null && !string.IsNullOrEmpty(LoadedContinent.CategoryName))
             {
-                AndroidUserDefaultSetting.SetDefaultPath("LoadedContinent", JsonConvert.SerializeObject(LoadedContinent));
+                AndroidUserDefaultSetting.SetUserDefault("LoadedContinent", JsonConvert.SerializeObject(LoadedContinent));
             }
             NMLMenuToolBar.InitMenuBar();
             InitFooter();

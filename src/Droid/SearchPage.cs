@@ -97,14 +97,14 @@ namespace RalreLor.Droid
 
             Globals.LastActiveMenu = Globals.MenuButton.Search;
             Globals.LastViewController = "SearchPage";
-            AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("SearchPage"));
-            AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Search));
+            AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("SearchPage"));
+            AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Search));
 
             // The paging state is reset here the same way as on a submitted query, because
             // PrepareData and LoadResults read CurrentPageNo, TotalPage and PerPage.
             if (!string.IsNullOrEmpty(SearchBarText) && IsFromLoad)
             {
-                AndroidUserDefaultSetting.SetDefaultPath("SearchBarText", JsonConvert.SerializeObject(SearchBarText));
+                AndroidUserDefaultSetting.SetUserDefault("SearchBarText", JsonConvert.SerializeObject(SearchBarText));
 
                 IsNew = true;
                 IsFromLoad = false;
@@ -440,7 +440,7 @@ namespace RalreLor.Droid
 
             if (!string.IsNullOrEmpty(SearchBarText))
             {
-                AndroidUserDefaultSetting.SetDefaultPath("SearchBarText", JsonConvert.SerializeObject(SearchBarText));
+                AndroidUserDefaultSetting.SetUserDefault("SearchBarText", JsonConvert.SerializeObject(SearchBarText));
             }
 
             vwSearch.ClearFocus();

@@ -78,10 +78,10 @@ namespace RalreLor.Droid
                 Globals.LastActiveMenu = Globals.MenuButton.Others;
                 Globals.LastViewController = "StaticPage";
 
-                AndroidUserDefaultSetting.SetDefaultPath("LastViewController", JsonConvert.SerializeObject("StaticPage"));
-                AndroidUserDefaultSetting.SetDefaultPath("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Others));
-                AndroidUserDefaultSetting.SetDefaultPath("LastContentURL", JsonConvert.SerializeObject(ContentURL));
-                AndroidUserDefaultSetting.SetDefaultPath("LastContentTitle", JsonConvert.SerializeObject(ContentTitle));
+                AndroidUserDefaultSetting.SetUserDefault("LastViewController", JsonConvert.SerializeObject("StaticPage"));
+                AndroidUserDefaultSetting.SetUserDefault("LastActiveMenu", JsonConvert.SerializeObject(Globals.MenuButton.Others));
+                AndroidUserDefaultSetting.SetUserDefault("LastContentURL", JsonConvert.SerializeObject(ContentURL));
+                AndroidUserDefaultSetting.SetUserDefault("LastContentTitle", JsonConvert.SerializeObject(ContentTitle));
 
                 SELBERIOMenuToolBar.InitMenuBar();
             }

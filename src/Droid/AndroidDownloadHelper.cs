@@ -158,7 +158,7 @@ namespace RalreLor.Droid
             }
             else
             {
-                phoneFreeSpace = (UInt64)(statFs.BlockSize * statFs.AvailableBlocks);
+                phoneFreeSpace = (UInt64)((long)statFs.BlockSize * statFs.AvailableBlocks);
             }
 
             // Keeps 50 MB free on the device. For example, 1,200 MB free leaves 1,150 MB for
@@ -209,7 +209,14 @@ namespace RalreLor.Droid
                 
             });
 
-            await wc.DownloadFileTaskAsync(imageURI, imagePath);
+            try
+            {
+                await wc.DownloadFileTaskAsync(imageURI, imagePath);
+            }
+            catch (WebException)
+            {
+                // The completed handler has already set Unauthorized.
+            }
 
             return await tcs.Task;
         }
@@ -305,7 +312,14 @@ namespace RalreLor.Droid
                         }
                     });
 
-                    await wc.DownloadFileTaskAsync(TrackToDownload.DownloadURL, TrackToDownload.LocalPath);
+                    try
+                    {
+                        await wc.DownloadFileTaskAsync(TrackToDownload.DownloadURL, TrackToDownload.LocalPath);
+                    }
+                    catch (WebException)
+                    {
+                        // The completed handler has already set the failure; the rest of the queue goes on.
+                    }
                 }
             }
             else

@@ -27,6 +27,10 @@ namespace RalreLor.Tests
             Assert.Contains("== AlbumPage", album);
             Assert.Contains("\"Grieg: Peer Gynt Suites\"", album);
             Assert.Contains("\"1. Morning Mood\"", album);
+            Assert.DoesNotContain("Object reference", app.Do("tap AlbumPageScrollView"));
+            app.Stop();
+            Assert.Contains("== AlbumPage", app.Start("--density 0.75"));
+            Assert.DoesNotContain("DivideByZeroException", app.Do("scroll AlbumPageScrollView"));
 
             using var three = new AppSession("--data " + AccountJobsTests.DataFile(d => { var albums = d["Albums"].AsArray(); while (albums.Count > 3) albums.RemoveAt(3); }));
             Assert.Contains("textCaption TextView \"Grieg: Peer Gynt Suites\"", three.LogIn("anna"));

@@ -420,9 +420,6 @@ namespace RalreLor.Droid
                 SupportActionBar.SetBackgroundDrawable(ActionBarBG);
             }
 
-            //Special Handling or Webview overflow vertical scroll issue.
-            ScrollViewContainer.SetOnTouchListener(new AlbumParentScrollTouchListener(LoadedAlbumMeta));
-
             AlbumHeaderView = FindViewById<LinearLayout>(Resource.Id.AlbumHeaderView);
             LoadedAlbumInfoView = FindViewById<ViewPager>(Resource.Id.TabBodyViewPager);
             LoadedAlbumInfoView.AddOnPageChangeListener(new AlbumInfoPageChangeListener(this));
@@ -431,6 +428,7 @@ namespace RalreLor.Droid
 
 
             //Special Handling or Webview overflow vertical scroll issue.
+            ScrollViewContainer.SetOnTouchListener(new AlbumParentScrollTouchListener(LoadedAlbumMeta));
             LoadedAlbumMeta.SetOnTouchListener(new AlbumChildScrollTouchListener(LoadedAlbumMeta, ScrollViewContainer));
 
             LoadedAlbumMeta.Click += (c, d) =>
@@ -1033,7 +1031,7 @@ namespace RalreLor.Droid
         private void AlbumPageScrollView_ScrollChange(object sender, View.ScrollChangeEventArgs e)
         {
             int y = e.ScrollY;
-            int opacity = (e.ScrollY / (int)ScreenUtility.ScreenDensity) * 2;
+            int opacity = (e.ScrollY / Math.Max(1, (int)ScreenUtility.ScreenDensity)) * 2;
             Drawable ActionBarBG;
             if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
             {

@@ -1098,7 +1098,7 @@ namespace RalreLor.Droid
 
         /// <summary>
         /// Fades the toolbar background in as the page scrolls. Alpha is scroll pixels divided by
-        /// the integer screen density, times two, clamped to 0..255. Example: 300 px at density 3
+        /// the integer screen density (at least 1), times two, clamped to 0..255. Example: 300 px at density 3
         /// gives alpha 200. At the very top it is forced to 0 and the title is hidden while the
         /// metadata page is showing.
         /// </summary>
@@ -1106,7 +1106,7 @@ namespace RalreLor.Droid
         {
             var ScrollY = e.ScrollY;
 
-            var alpha = (e.ScrollY / (int)ScreenUtility.ScreenDensity) * 2;
+            var alpha = (e.ScrollY / Math.Max(1, (int)ScreenUtility.ScreenDensity)) * 2;
             Drawable drawable;
             if ((int)Build.VERSION.SdkInt >= 21)
             {

@@ -766,8 +766,8 @@ namespace RalreLor.Droid
 
 			// The alpha rises by 2 per dp scrolled and is clamped to 0 to 255. On a density-3
 			// screen a scroll of 300px gives 100dp, which is an alpha of 200. Integer division by
-			// a density cast to int drops any fraction, so 2.625 counts as 2.
-			var nTransparent = e.ScrollY / (int)ScreenUtility.ScreenDensity;
+			// a density cast to int drops any fraction, so 2.625 counts as 2 and 0.75 as 1.
+			var nTransparent = e.ScrollY / Math.Max(1, (int)ScreenUtility.ScreenDensity);
 			nTransparent = nTransparent * 2;
 
 			Android.Graphics.Drawables.Drawable opBackground;

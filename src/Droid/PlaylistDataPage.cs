@@ -795,7 +795,7 @@ namespace RalreLor.Droid
             int currentScrollPosition = e.ScrollY;
 
             // dp/4 * dpDensity/4 (Min = 160) => 0.5 per dp
-            int alpha = (e.ScrollY / (int)ScreenUtility.ScreenDensity) * 2;
+            int alpha = (e.ScrollY / Math.Max(1, (int)ScreenUtility.ScreenDensity)) * 2;
             Drawable ActionBarBGImage;
             if ((int)Build.VERSION.SdkInt >= 21)
             {

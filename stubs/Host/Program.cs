@@ -9,7 +9,8 @@ for (int i = 0; i < args.Length; i++)
     if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
     else if (args[i] == "--resources" && i + 1 < args.Length) resources = args[++i];
     else if (args[i] == "--offline") Device.Online = false;   // the device starts with no network
-    else if (args[i] == "--help") { Console.WriteLine("Host [--data DIR] [--resources DIR] [--offline] [LINK]\n" + Screen.Help); return 0; }
+    else if (args[i] == "--density" && i + 1 < args.Length) Device.Density = float.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture);
+    else if (args[i] == "--help") { Console.WriteLine("Host [--data DIR] [--resources DIR] [--offline] [--density D] [LINK]\n" + Screen.Help); return 0; }
     else link = args[i];
 }
 if (resources == null)

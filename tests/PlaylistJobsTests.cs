@@ -184,6 +184,9 @@ namespace RalreLor.Tests
             Assert.DoesNotContain("Delete", menu);
             app.Do("tap Cancel");
             Assert.DoesNotContain("Delete from Playlist", app.Do("tap listMenu 0"));
+            app.Do("tap Add to Playlist");
+            app.Do("item TrackList_MenuList 0");
+            Assert.Contains("This folder is protected.", app.Do("item TrackList_MenuList 1"));   // Private
         }
 
         [Fact]

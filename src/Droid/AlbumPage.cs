@@ -1983,7 +1983,7 @@ namespace RalreLor.Droid
                     txtPassword.ClearFocus();
                 };
 
-                PasswordPopupWindow.ShowAtLocation(UserPlaylistMenuView.CurrentFocus, GravityFlags.Center, 0, -SELBERIOUtility.ConvertDPToPixels(20));
+                PasswordPopupWindow.ShowAtLocation(UserPlaylistMenuView.CurrentFocus ?? UserPlaylistMenuView.Window.DecorView.RootView, GravityFlags.Center, 0, -SELBERIOUtility.ConvertDPToPixels(20));
             }
             catch (Exception ex)
             {

@@ -2190,7 +2190,7 @@ namespace RalreLor.Droid
                     txvPlaylistPassword.ClearFocus();
                 };
 
-                popupWindow.ShowAtLocation(UserPlaylistMenuView.CurrentFocus, GravityFlags.Center, 0, -SELBERIOUtility.ConvertDPToPixels(20));
+                popupWindow.ShowAtLocation(UserPlaylistMenuView.CurrentFocus ?? UserPlaylistMenuView.Window.DecorView.RootView, GravityFlags.Center, 0, -SELBERIOUtility.ConvertDPToPixels(20));
             }
             catch (Exception ex)
             {

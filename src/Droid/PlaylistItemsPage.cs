@@ -1355,7 +1355,7 @@ namespace RalreLor.Droid
                 {
                     txtNewPlaylistName.ClearFocus();
                 };
-                pop.ShowAtLocation(UserPlaylistMenuView.CurrentFocus, GravityFlags.Center, 0, 0);
+                pop.ShowAtLocation(UserPlaylistMenuView.CurrentFocus ?? UserPlaylistMenuView.Window.DecorView.RootView, GravityFlags.Center, 0, 0);
             }
             catch (Exception e)
             {
@@ -1533,7 +1533,7 @@ namespace RalreLor.Droid
                 {
                     txtPlaylisPasswordText.ClearFocus();
                 };
-                pop.ShowAtLocation(UserPlaylistMenuView.CurrentFocus, GravityFlags.Center, 0, -SELBERIOUtility.ConvertDPToPixels(20));
+                pop.ShowAtLocation(UserPlaylistMenuView.CurrentFocus ?? UserPlaylistMenuView.Window.DecorView.RootView, GravityFlags.Center, 0, -SELBERIOUtility.ConvertDPToPixels(20));
             }
             catch (Exception e)
             {

@@ -185,7 +185,8 @@ namespace Android.Views
         public void SetContentView(View view) { decor.RemoveAllViews(); if (view != null) decor.AddView(view, view.LayoutParameters ?? new FrameLayout.LayoutParams(-1, -1)); }
         public View FindViewById(int id) => decor.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => decor.FindViewById<T>(id);
-        public View CurrentFocus => View.focused != null && decor.Find(v => v == View.focused) != null ? View.focused : ContentView;
+        /// <summary>The focused view in this window, or null when none has focus.</summary>
+        public View CurrentFocus => View.focused != null && decor.Find(v => v == View.focused) != null ? View.focused : null;
         public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();
         public void AddFlags(WindowManagerFlags flags) => Attributes.Flags |= flags;
         public void SetLayout(int width, int height) { Attributes.Width = width; Attributes.Height = height; }

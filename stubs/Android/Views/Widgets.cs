@@ -137,7 +137,8 @@ namespace Android.Widget
         public void SetBackgroundDrawable(Drawable d) { }
         public bool IsShowing { get; private set; }
         public event EventHandler DismissEvent;
-        public void ShowAtLocation(View parent, GravityFlags gravity, int x, int y) => Show();
+        /// <summary>A null parent fails, as the device's NullPointerException on its window token.</summary>
+        public void ShowAtLocation(View parent, GravityFlags gravity, int x, int y) { if (parent == null) throw new NullReferenceException("parent"); Show(); }
         void Show()
         {
             if (IsShowing || ContentView == null) return;

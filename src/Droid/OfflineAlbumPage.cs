@@ -1218,6 +1218,7 @@ namespace RalreLor.Droid
             {
                 if (selectedTrack.Audio == null)
                 {
+                    ScreenUtility.StopLoading();
                     AlertUtility.Alert(this, Messages.Val_title, Messages.Err_NoAudio, false);
                     return;
                 }

@@ -1193,6 +1193,7 @@ namespace RalreLor.Droid
         {
             if (selectedTrack.Audio == null)
             {
+                ScreenUtility.StopLoading();
                 AlertUtility.Alert(this, Messages.Val_title, Messages.Err_NoAudio);
                 return;
             }
